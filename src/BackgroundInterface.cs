@@ -1,0 +1,70 @@
+using UnityEngine;
+using DG.Tweening;
+
+public class BackgroundInterface : NovelInterface
+{
+    RectTransform rt;
+
+    public float moveDuration = 1.5f;
+    public float ShowPosY = 191.5f;
+    public float HidePosY = -240f;
+
+    float h;
+    bool logOpen = false;
+
+    private DG.Tweening.Tween tween;
+
+    void Start()
+    {
+        rt = GetComponent<RectTransform>();
+        float keepMD = moveDuration;
+        moveDuration = 0;
+        h = rt.rect.height;
+
+        MoveOut_impl(false);
+        moveDuration = keepMD;
+
+        ShakeEvent.ShakeStart.AddListener(t => FreezeButtons(false));
+        ShakeEvent.ShakeEnd.AddListener(t => FreezeButtons(true));
+        logOpen = false;
+    }
+
+    public override void MoveIn()
+    {
+        tween = rt.DOAnchorPosY(ShowPosY, moveDuration);
+    }
+
+    public override void MoveOut()
+    {
+        MoveOut_impl(true);
+    }
+
+    private void MoveOut_impl(bool freezeButtons)
+    {
+        FreezeButtons(freezeButtons);
+        tween = rt.DOAnchorPosY(HidePosY, moveDuration);
+    }
+
+    private void FreezeButtons(bool freezeButtons)
+    {
+        DontMove[] dms = GetComponentsInChildren<DontMove>(true);
+        foreach (var item in dms)
+        {
+            item.enabled = freezeButtons;
+        }
+    }
+
+    protected void ForceCompletion()
+    {
+        tween.Complete();
+    }
+
+    public void FirtMove()
+    {
+        if (rt == null)
+        {
+            rt = GetComponent<RectTransform>();
+        }
+        rt.anchoredPosition = new Vector3(rt.position.x, HidePosY, rt.position.z);
+    }
+}

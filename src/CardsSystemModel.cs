@@ -1,0 +1,12 @@
+using UnityEngine; 
+public class CardsSystemModel : MonoBehaviour { 
+    // Use this for initialization 
+    void Start() { 
+
+    }
+
+    // Update is called once per frame 
+    void Update() {
+
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ChapterDetailView : IView<ChapterListModel>
+{
+    public void Display(ChapterListModel data)
+    {
+    }
+}

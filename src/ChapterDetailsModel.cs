@@ -1,0 +1,7 @@
+public class ChapterDetailsModel : Model
+{
+    public ChapterDetailsModel(ChapterDetailsModel origin) : base(origin)
+    {
+        if (origin == null) return;
+    }
+}

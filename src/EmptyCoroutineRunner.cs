@@ -1,0 +1,9 @@
+/*
+ * An empty component whose OnDisable does nothing.
+ */
+using UnityEngine;
+
+class EmptyCoroutineRunner : MonoBehaviour
+{
+    void OnDisable() {}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class GachaOverviewView : MonoBehaviour
+{
+    public GachaOverviewNameView text;
+    public Transform itemOrigin;
+
+    public void Display()
+    {
+    }
+}

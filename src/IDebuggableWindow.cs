@@ -1,0 +1,4 @@
+interface IDebuggableWindow
+{
+    void DebugWindow();
+}

@@ -1,0 +1,4 @@
+interface IMasterModel<T> where T : Model
+{
+    T GetById(int id);
+}

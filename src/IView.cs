@@ -1,0 +1,4 @@
+public interface IView<M> where M : IModel
+{
+    void Display(M data);
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class LegionEventRewardView : MonoBehaviour, IView<LegionEventRewardModel>
+{
+	public void Display(LegionEventRewardModel d)
+	{
+	}
+}

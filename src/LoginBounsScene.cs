@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class LoginBounsScene : UIScene
+{
+    public LoginBounsController controller;
+
+	public override void Load(IModel data)
+	{
+		controller.Dispatch();
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class MarkerEvent : Event {
+	public MarkerEvent() : base() {
+		duration = 0;
+	}
+}

@@ -1,0 +1,7 @@
+namespace MelnoZa
+{
+    public class BattleData : UnityEngine.MonoBehaviour
+    {
+        public BattleExchangeData exchangeData = new BattleExchangeData();
+    }
+}

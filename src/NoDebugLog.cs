@@ -1,0 +1,9 @@
+using UnityEngine;
+using QuavoVio;
+
+
+public class NoDebugLog : MonoBehaviour {
+    void Awake() {
+        QuavoVio.APIManager.Instance.NoDebugLog();
+    }
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+public class NovelDialogueContainer : MonoBehaviour
+{
+    public DontMove dm;
+    public Transform target;
+
+    void Start()
+    {
+        ShakeEvent.ShakeStart.AddListener(EnableMovement);
+        ShakeEvent.ShakeEnd.AddListener(DisableMovement);
+    }
+
+    private void EnableMovement(Transform t)
+    {
+        if (t == target)
+        {
+            dm.enabled = false;
+        }
+    }
+    private void DisableMovement(Transform t)
+    {
+        if (t == target)
+        {
+            dm.enabled = true;
+        }
+    }
+}

@@ -1,0 +1,91 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.Networking;
+using UnityEngine.UI;
+
+public class NovelImage : MonoBehaviour
+{
+    public UnityEvent OnLoad;
+    public bool local = true;
+
+    void Start()
+    {
+        GetComponentInChildren<Image>().color = Color.clear;
+    }
+
+    void OnDestroy()
+    {
+        var img = GetComponentInChildren<Image>();
+        img.sprite = null;
+    }
+
+    public void Init(string url)
+    {
+        Image img = GetComponentInChildren<Image>();
+        if (local)
+        {
+            string[] splitURL = url.Split('/');
+            AssetBundles.ChildrenAssetLoader loader = new AssetBundles.ChildrenAssetLoader();
+
+            if (AssetBundles.AssetBundleManager.LoadingDataResources)
+            {
+                loader.parentName = splitURL[0] + "/" + splitURL[1];
+            }
+            else
+            {
+                loader.parentName = splitURL[1];
+            }
+
+            loader.childrenName = splitURL[2];
+            loader.LoadCompCallbackSprite = (Sprite asset) =>
+            {
+                img.sprite = asset;
+                img.SetNativeSize();
+                img.material = Instantiate(img.material);
+                img.material.SetTextureOffset("_MainTex", new Vector2(0, 0));
+            };
+            AssetBundles.AssetBundleManager.Instance.LoadAssetStorage(loader);
+        }
+        else
+        {
+            StartCoroutine("downloadTexture", url);
+        }
+        Debug.Log("Fetching img from " + url);
+    }
+
+    IEnumerator downloadTexture(string url)
+    {
+        WWW www = new WWW(url);
+
+        yield return www;
+        if (www.error != null && www.error != string.Empty)
+        {
+            Debug.LogWarning(www.error);
+        }
+
+        Debug.Log("Texture width: " + www.texture.width + " Texture height: " + www.texture.height);
+
+        Texture2D tex = www.texture;
+        SetSprite(tex);
+
+        Debug.Log("DOWNLOAD");
+        OnLoad.Invoke();
+    }
+
+    private void SetSprite(Texture2D tex)
+    {
+        Image img = GetComponentInChildren<Image>();
+        img.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
+        img.SetNativeSize();
+        img.material = Instantiate(img.material);
+        img.material.SetTextureOffset("_MainTex", new Vector2(0, 0));
+    }
+
+    public void SetLayer(int layer)
+    {
+        GetComponent<Canvas>().sortingOrder = layer;
+    }
+}

@@ -1,0 +1,7 @@
+/*
+ * Declares an empty MonoBehaviour with no fields or methods.
+ */
+using UnityEngine;
+
+public class OnFusionSelectionBaseAddArmor : MonoBehaviour {
+}

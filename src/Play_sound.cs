@@ -1,0 +1,42 @@
+/*
+ * Plays a click sound whenever the same object's Button is clicked: Start adds and configures an
+ * AudioSource and registers PlaySound with the button.
+ */
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Audio;
+
+public class Play_sound : MonoBehaviour {
+    public AudioClip sound;
+    public AudioMixerGroup group;
+
+    private Button button
+    {
+        get { return GetComponent<Button>(); }
+    }
+
+    private AudioSource source
+    {
+        get { return GetComponent<AudioSource>(); }
+    }
+
+    [Range(0f, 1f)]
+    public float clipVolume;
+
+    // Use this for initialization
+	void Start () {
+		gameObject.AddComponent<AudioSource>();
+        source.clip = sound;
+        source.playOnAwake = false;
+        source.volume = clipVolume;
+        source.outputAudioMixerGroup = group;
+        button.onClick.AddListener(() => { PlaySound(); });
+	}
+
+    public void PlaySound()
+    {
+        // Uses a temporary one-shot source at the main camera's position with clipVolume; requires
+        // a camera tagged MainCamera.
+        AudioSource.PlayClipAtPoint(sound, Camera.main.transform.position,clipVolume);
+    }
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+using AssetBundles;
+using AW_ClubDefine;
+
+
+public class PointEventRankingRewardScene : UIScene {
+	public PointEventRankingRewardController controller;
+
+    private PointEventRankingRewardListModel model_;
+
+    public override void Load(IModel data) {
+		controller.Dispatch(model_);
+    }
+
+	public override void RequestScene(IModel data){
+		model_ = (PointEventRankingRewardListModel)data;
+		UISceneManager.Instance.StartCoroutine(model_.ApiRequest(OnLoadComplete));
+	}
+
+}

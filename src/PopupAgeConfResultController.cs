@@ -1,0 +1,9 @@
+public class PopupAgeConfResultController : Controller<ShopBuyItemModel> {
+
+	public PopupAgeConfResultView	view;
+
+	public override void Dispatch( ShopBuyItemModel data )
+	{
+		this.view.Display( data );
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PopupUsePolicyButtonController : MonoBehaviour
+{
+    public void OnClickCloseButton()
+    {
+        UISceneManager.Instance.Back(true);
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ToCharacterCustomize : MonoBehaviour {
+	
+	void Tap () {
+		DeckView deck = GetComponentInParent<DeckView>();
+	}
+}

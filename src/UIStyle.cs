@@ -1,0 +1,6 @@
+using UnityEngine;
+using DG.Tweening;
+
+public abstract class UIStyle : MonoBehaviour
+{
+}
