@@ -1,0 +1,452 @@
+// The game server stand-in's API: a dispatcher from the paths of the client's QuavoVio/APIDefine.cs to handlers.
+// Each answer is the envelope that APIManager.isErr reads: res (0 ok, -1/-2 input, -3 data, -4 maintenance,
+// -7 ban, 1001.. sign-up and takeover codes), msg, server_time (Unix seconds), and the data keys beside them.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public class ApiError : Exception
+    {
+        public readonly int Res;
+
+        public ApiError(int res, string msg) : base(msg)
+        {
+            Res = res;
+        }
+    }
+
+    public class Call
+    {
+        public State State;
+        public Dictionary<string, string> Form;
+        public User User;
+
+        public string Get(string key)
+        {
+            string value;
+            return Form.TryGetValue(key, out value) ? value : string.Empty;
+        }
+
+        public int GetInt(string key)
+        {
+            int value;
+            return int.TryParse(Get(key), out value) ? value : 0;
+        }
+    }
+
+    public static class Api
+    {
+        // The sign-up secret of the client's AW_API_PostCreate/PostCreate.cs (NONCE_SECRET, a placeholder there);
+        // that file is the source of truth.
+        public const string NonceSecret = "YOUR_NONCE_SECRET";
+
+        private class Route
+        {
+            public bool NeedsUser;
+            public Func<Call, JObject> Handler;
+        }
+
+        private static readonly Dictionary<string, Route> Routes = new Dictionary<string, Route>();
+
+        private static void Add(string path, bool needsUser, Func<Call, JObject> handler)
+        {
+            Routes[path] = new Route { NeedsUser = needsUser, Handler = handler };
+        }
+
+        static Api()
+        {
+            // Before login.
+            Add("user/get_nonce.php", false, Nonce);                                 // SYS_NONCE
+            Add("user/create.php", false, UserCreate);                               // SYS_USER_CREATE
+            Add("user/takeover.php", false, Takeover);                               // SYS_USER_TAKEOVER
+            Add("user/check_takeover.php", false, TakeoverCheck);                    // SYS_USER_TAKEOVER_CONF
+            Add("info/get_database_version.php", false, DatabaseVersion);            // SYS_DATABASE_VERSION
+            Add("info/get_client_version.php", false, ClientVersion);                // SYS_CLIENT_VERSION
+            Add("info/get_asset_version.php", false, AssetVersion);                  // SYS_ASSET_VERSION
+            Add("info/get_review_version.php", false, c => Data("review_version", c.State.ReviewVersion)); // SYS_GET_REVIEW_VERSION
+
+            // Master tables, served as data/masters/<API name>.json holds them.
+            Master("masters/get_item_masters.php", "MST_ITEM_LIST");
+            Master("masters/get_evolution_masters.php", "MST_EVOLUTION_LIST");
+            Master("masters/get_level_calculate_masters.php", "MST_EXPERIENCE");
+            Master("masters/get_constant_masters.php", "MST_CONSTANT");
+            Master("masters/get_card_masters.php", "MST_CARD");
+            Master("masters/get_stage_masters.php", "MST_STAGE");
+            Master("masters/get_state_abnormal_masters.php", "MST_ABNORMAL");
+
+            // After login.
+            Add("user/get_user_status.php", true, c => Data("user_status", UserStatus(c.State, c.User)));   // USER_STATUS
+            Add("user/login.php", true, Login);                                      // USER_LOGIN
+            Add("user/get_profile.php", true, Profile);                              // USER_PROFILE
+            Add("user/get_takeover.php", true, TakeoverInfo);                        // USER_TAKEOVER_INFO
+            Add("user/get_user_monthly_purchase_amount.php", true, c => Data("amount", 0)); // USER_MONTHLY_PAYMENT
+            Add("shop/get_product_list.php", true, c => Data("stone_sale_list", c.State.Shop["stone_sale_list"].DeepClone())); // SHOP_STONE_LIST
+            Add("user/set_takeover_password.php", true, TakeoverPassword);           // TAKEOVER_CHANGE_PASSWORD
+            Add("info/set_database_version.php", true, c => { c.User.DatabaseVersion = c.Get("version"); return new JObject(); }); // UPDATE_DATABASE_VERSION
+            Add("info/set_client_version.php", true, c => { c.User.ClientVersion = c.Get("version"); return new JObject(); });     // UPDATE_CLIENT_VERSION
+            Add("info/set_asset_version.php", true, c => { c.User.AssetVersion = c.Get("version"); return new JObject(); });       // UPDATE_ACCET_VERSION
+            Add("user/set_tutorial_progress.php", true, TutorialStep);               // UPDATE_TUTORIAL_STEP
+
+            // Interrupted battles (MISSION_GET_INTERRUPT / MISSION_CANCEL_INTERRPUT, EV_RAID_*, EV_LEGION_*).
+            Add("mission/get_temporary.php", true, c => c.User.InterruptedMission != null ? (JObject)c.User.InterruptedMission.DeepClone() : NoMission());
+            Add("mission/cancel_temporary.php", true, c => { c.User.InterruptedMission = null; return new JObject(); });
+            Add("raid/get_temporary.php", true, c => c.User.RaidTemporary != null ? (JObject)c.User.RaidTemporary.DeepClone() : Data("event_raid_boss_summaries_id", 0));
+            Add("raid/cancel_temporary.php", true, c => { c.User.RaidTemporary = null; return new JObject(); });
+            Add("legion/get_temporary.php", true, c => c.User.LegionTemporary != null ? (JObject)c.User.LegionTemporary.DeepClone() : Data("event_team_masters_id", 0));
+            Add("legion/cancel_temporary.php", true, c => { c.User.LegionTemporary = null; return new JObject(); });
+        }
+
+        private static void Master(string path, string name)
+        {
+            Add(path, false, c => (JObject)c.State.Masters[name].DeepClone());
+        }
+
+        // Answers one POST: the gates of State first (maintenance, then ban), then the handler.
+        public static JObject Call(State state, string path, Dictionary<string, string> form)
+        {
+            Route route;
+            if (!Routes.TryGetValue(path, out route))
+            {
+                Console.WriteLine("[server] unknown API POST /" + path);
+                return Envelope(-3, "unknown API: /" + path, null);
+            }
+            if (state.Maintenance)
+            {
+                return Envelope(-4, state.MaintenanceMessage, null);
+            }
+            Call call = new Call { State = state, Form = form };
+            string uuid;
+            if (form.TryGetValue("uuid", out uuid))
+            {
+                state.ByUuid.TryGetValue(uuid, out call.User);
+            }
+            if (call.User == null && route.NeedsUser)
+            {
+                return Envelope(-3, "unknown user", null);
+            }
+            if (call.User != null && (state.Ban || call.User.Banned))
+            {
+                return Envelope(-7, state.BanMessage, null);
+            }
+            try
+            {
+                return Envelope(0, string.Empty, route.Handler(call));
+            }
+            catch (ApiError e)
+            {
+                Console.WriteLine("[server] /" + path + " answers " + e.Res + ": " + e.Message);
+                return Envelope(e.Res, e.Message, null);
+            }
+        }
+
+        private static JObject Envelope(int res, string msg, JObject data)
+        {
+            JObject answer = new JObject();
+            answer["res"] = res;
+            answer["msg"] = msg;
+            answer["server_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            if (data != null)
+            {
+                foreach (KeyValuePair<string, JToken> pair in data)
+                {
+                    answer[pair.Key] = pair.Value;
+                }
+            }
+            return answer;
+        }
+
+        private static JObject Data(string key, JToken value)
+        {
+            JObject data = new JObject();
+            data[key] = value;
+            return data;
+        }
+
+        // The same algorithm as the client's PostCreate.createSignature: SHA-512 of "nonce=<nonce>&secret=<secret>",
+        // lowercase hex (the text is ASCII, so UTF-8 gives the client's bytes).
+        public static string Signature(string nonce)
+        {
+            byte[] hash = SHA512.Create().ComputeHash(Encoding.UTF8.GetBytes("nonce=" + nonce + "&secret=" + NonceSecret));
+            StringBuilder hex = new StringBuilder();
+            foreach (byte b in hash)
+            {
+                hex.Append(b.ToString("x2"));
+            }
+            return hex.ToString();
+        }
+
+        private static JObject Nonce(Call c)
+        {
+            return Data("nonce", c.State.NewNonce());
+        }
+
+        private static JObject UserCreate(Call c)
+        {
+            string nonce = c.Get("nonce");
+            if (!c.State.Nonces.Remove(nonce))
+            {
+                throw new ApiError(1003, "nonce mismatch");
+            }
+            if (c.Get("signature") != Signature(nonce))
+            {
+                throw new ApiError(1002, "signature check failed");
+            }
+            string name = c.Get("name");
+            if (name.Trim().Length == 0)
+            {
+                throw new ApiError(1005, "name not allowed");
+            }
+            if (name.Length > 12)
+            {
+                throw new ApiError(1004, "name too long");
+            }
+            User user = c.State.CreateUser(name, c.Get("platform_identifier"));
+            Console.WriteLine("[server] user " + user.Id + " created (" + name + ")");
+            JObject data = new JObject();
+            data["user_masters_id"] = user.Id;
+            data["uuid"] = user.Uuid;
+            return data;
+        }
+
+        private static JObject ClientVersion(Call c)
+        {
+            JObject master = new JObject();
+            master["id"] = 1;
+            master["platform_type"] = c.GetInt("platform_type");
+            master["version"] = c.State.ClientVersion;
+            return Data("client_version_master", master);
+        }
+
+        private static JObject DatabaseVersion(Call c)
+        {
+            JObject row = new JObject();
+            row["id"] = 1;
+            row["data_type"] = 2;
+            row["version"] = c.State.DatabaseVersion;
+            return Data("database_version_masters", new JArray(row));
+        }
+
+        private static JObject AssetVersion(Call c)
+        {
+            JObject row = new JObject();
+            row["id"] = 1;
+            row["version"] = c.State.AssetVersion.ToString();
+            return Data("asset_version_masters", new JArray(row));
+        }
+
+        private static JObject TutorialStep(Call c)
+        {
+            c.User.TutorialStep = c.GetInt("progress_no");
+            return Data("tutorial_progress_no", c.User.TutorialStep);
+        }
+
+        // ---- takeover ----
+
+        private static JObject TakeoverInfo(Call c)
+        {
+            JObject data = new JObject();
+            data["takeover_id"] = c.State.TakeoverAway ? "MOVEDOUT" : c.User.TakeoverId;
+            data["takeover_password"] = c.User.TakeoverPassword;
+            return data;
+        }
+
+        private static JObject TakeoverPassword(Call c)
+        {
+            string password = c.Get("takeover_password");
+            if (password.Length < 8 || password.Length > 16)
+            {
+                throw new ApiError(-1, "takeover password must be 8 to 16 characters");
+            }
+            c.User.TakeoverPassword = password;
+            JObject data = new JObject();
+            data["takeover_id"] = c.User.TakeoverId;
+            data["takeover_password"] = password;
+            return data;
+        }
+
+        private static User CheckTakeover(Call c)
+        {
+            User user = c.State.FindByTakeoverId(c.Get("takeover_id"));
+            if (user == null)
+            {
+                throw new ApiError(1008, "takeover id not found");
+            }
+            if (user.Banned || c.State.Ban)
+            {
+                throw new ApiError(1013, "banned user");
+            }
+            if (user.TakeoverPassword.Length == 0 || user.TakeoverPassword != c.Get("takeover_password"))
+            {
+                throw new ApiError(1009, "wrong takeover password");
+            }
+            return user;
+        }
+
+        private static JObject TakeoverCheck(Call c)
+        {
+            User user = CheckTakeover(c);
+            return Data("name", user.Name);
+        }
+
+        // Moves the account to the asking device: a new uuid, a new takeover id (the old one is spent) and no
+        // password. The old uuid still finds the account, so the old device learns that its data moved away.
+        private static JObject Takeover(Call c)
+        {
+            User user = CheckTakeover(c);
+            user.Uuid = Guid.NewGuid().ToString();
+            c.State.ByUuid[user.Uuid] = user;
+            user.PlatformIdentifier = c.Get("platform_identifier");
+            user.TakeoverId = c.State.NewTakeoverId();
+            user.TakeoverPassword = string.Empty;
+            Console.WriteLine("[server] user " + user.Id + " taken over to a new device");
+            JObject data = new JObject();
+            data["uuid"] = user.Uuid;
+            data["user_masters_id"] = user.Id;
+            return data;
+        }
+
+        // ---- login ----
+
+        private static JObject Login(Call c)
+        {
+            User user = c.User;
+            DateTime now = DateTime.UtcNow.AddHours(9);
+            string today = now.ToString("yyyy-MM-dd");
+            if (user.LastLoginDay != today)
+            {
+                user.ContinuityCount = user.LastLoginDay == now.AddDays(-1).ToString("yyyy-MM-dd") ? user.ContinuityCount + 1 : 1;
+                user.LoginCount++;
+                user.LastLoginDay = today;
+            }
+            JObject data = (JObject)c.State.Login.DeepClone();
+            JArray periods = new JArray();
+            foreach (JToken bonus in data["login_bonus_masters"])
+            {
+                JObject period = new JObject();
+                period["login_bonus_masters_id"] = bonus["id"];
+                period["login_count"] = user.LoginCount;
+                period["login_datetime"] = now.ToString("yyyy-MM-dd HH:mm:ss");
+                periods.Add(period);
+            }
+            data["user_period_login_managers"] = periods;
+            data["received_login_bonus_reward_masters_group_ids"] = new JArray();
+            data["exist_suspend_mission"] = user.InterruptedMission != null ? 1 : 0;
+            JObject manager = new JObject();
+            manager["last_login_datetime"] = now.ToString("yyyy-MM-dd HH:mm:ss");
+            manager["continuity_count"] = user.ContinuityCount;
+            manager["total_count"] = user.LoginCount;
+            data["user_login_manager"] = manager;
+            return data;
+        }
+
+        private static JObject NoMission()
+        {
+            JObject data = new JObject();
+            data["mission_type_masters_id"] = 0;
+            data["mission_masters_id"] = 0;
+            data["current_wave_no"] = 0;
+            data["return_information_blob"] = string.Empty;
+            return data;
+        }
+
+        // ---- user data ----
+
+        private static int Level(State state, int exp, out int needExp)
+        {
+            int level = 1;
+            needExp = 0;
+            foreach (JToken row in state.Masters["MST_EXPERIENCE"]["player_level_calculate_masters"])
+            {
+                if ((int)row["need_exp"] <= exp)
+                {
+                    level = (int)row["level"];
+                }
+                else
+                {
+                    needExp = (int)row["need_exp"];
+                    break;
+                }
+            }
+            return level;
+        }
+
+        public static JObject UserStatus(State state, User user)
+        {
+            JObject status = (JObject)user.Status.DeepClone();
+            int needExp;
+            status["level"] = Level(state, (int)status["exp"], out needExp);
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            status["user_masters_id"] = user.Id;
+            status["name"] = user.Name;
+            status["previous_recovery_time"] = now;
+            status["previous_recovery_time_battle_stamina"] = now;
+            status["last_action_datetime"] = DateTime.UtcNow.AddHours(9).ToString("yyyy-MM-dd HH:mm:ss");
+            status["asset_bundle_version_masters_id"] = user.AssetVersion;
+            status["client_version_masters_id"] = user.ClientVersion;
+            status["database_version_masters_id"] = user.DatabaseVersion;
+            status["tutorial_progress_no"] = user.TutorialStep;
+            return status;
+        }
+
+        private static JObject Row(State state, string table, string list, int id)
+        {
+            JToken row = state.Masters[table][list].FirstOrDefault(r => (int)r["id"] == id);
+            return row == null ? null : (JObject)row.DeepClone();
+        }
+
+        private static JObject Profile(Call c)
+        {
+            User user = c.User;
+            User target;
+            if (c.State.Users.TryGetValue(c.GetInt("target_user_masters_id"), out target))
+            {
+                user = target;
+            }
+            JObject status = user.Status;
+            JObject data = new JObject();
+
+            JObject master = new JObject();
+            master["id"] = user.Id;
+            master["name"] = user.Name;
+            master["group_type"] = 0;
+            master["register_datetime"] = user.RegisterDatetime;
+            data["user_master"] = master;
+            data["user_stone"] = user.Stone.DeepClone();
+
+            JObject detail = new JObject();
+            int needExp;
+            detail["name"] = user.Name;
+            detail["level"] = Level(c.State, (int)status["exp"], out needExp);
+            detail["exp"] = status["exp"];
+            detail["need_exp"] = needExp;
+            foreach (string key in new[] { "money", "gacha_point", "now_stamina", "max_stamina", "now_battle_stamina", "max_battle_stamina", "introduction_comment" })
+            {
+                detail[key] = status[key];
+            }
+            detail["friend_limit"] = status["friend_max_number"];
+            detail["friend_count"] = 0;
+            data["user_detail_info"] = detail;
+
+            // The leader: slot 1 of the selected deck.
+            JToken deck = user.Decks.FirstOrDefault(d => (int)d["deck_no"] == (int)status["select_deck_no"]) ?? user.Decks.First();
+            int leaderId = (int)deck["cards"].First(s => (int)s["slot_number"] == 1)["user_cards_id"];
+            JObject card = (JObject)user.Cards.First(x => (int)x["user_cards_id"] == leaderId).DeepClone();
+            card["id"] = card["user_cards_id"];
+            JObject cardMaster = Row(c.State, "MST_CARD", "card_masters", (int)card["card_masters_id"]);
+            JObject leader = new JObject();
+            leader["user_card"] = card;
+            leader["card_master"] = cardMaster;
+            leader["card_kill_master"] = Row(c.State, "MST_CARD", "card_skill_masters", (int)cardMaster["card_skill_masters_id"]);
+            leader["card_ability_master"] = Row(c.State, "MST_CARD", "card_ability_masters", (int)cardMaster["card_ability_masters_id"]);
+            leader["card_level"] = card["level"];
+            leader["skill_level"] = card["skill_level"];
+            data["user_card_detail_info"] = leader;
+            return data;
+        }
+    }
+}

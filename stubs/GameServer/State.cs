@@ -1,0 +1,156 @@
+// The game server stand-in's state, in memory: the switches that tests and the start flip (maintenance, ban,
+// forced update, data transferred away), the versions, the master tables and the users, seeded from data/.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public class State
+    {
+        // Every API answers res -4 (maintenance) with MaintenanceMessage.
+        public bool Maintenance;
+        public string MaintenanceMessage;
+        // Every request of a known user answers res -7 (ban) with BanMessage; User.Banned does it for one user.
+        public bool Ban;
+        public string BanMessage;
+        // SYS_CLIENT_VERSION answers this; above the client's own "1.0.8" the client asks for an update.
+        public string ClientVersion;
+        // SYS_GET_REVIEW_VERSION answers this; "9007.9.0" moves the client to its backup servers.
+        public string ReviewVersion;
+        // SYS_DATABASE_VERSION answers this ("time_major_minor"); a newer one makes the client refetch masters.
+        public string DatabaseVersion;
+        // The asset version the CDN serves (masterVersion.txt and the <ver>/ folder).
+        public int AssetVersion;
+        // USER_TAKEOVER_INFO answers another takeover id than the device keeps: the data was moved away.
+        public bool TakeoverAway;
+
+        public readonly Dictionary<int, User> Users = new Dictionary<int, User>();
+        // uuid to user, including the uuids a takeover left behind.
+        public readonly Dictionary<string, User> ByUuid = new Dictionary<string, User>();
+        public readonly HashSet<string> Nonces = new HashSet<string>();
+        // Master tables by API name (MST_CARD, ...), as the client reads them.
+        public readonly Dictionary<string, JObject> Masters = new Dictionary<string, JObject>();
+        public readonly JObject NewUser;
+        public readonly JObject Login;
+        public readonly JObject Shop;
+
+        private int nextUserId = 1;
+        private readonly Random random = new Random();
+
+        public State(string dataDir)
+        {
+            JObject server = Read(dataDir, "server.json");
+            ReviewVersion = (string)server["review_version"];
+            ClientVersion = (string)server["client_version"];
+            DatabaseVersion = (string)server["database_version"];
+            AssetVersion = (int)server["asset_version"];
+            MaintenanceMessage = (string)server["maintenance_message"];
+            BanMessage = (string)server["ban_message"];
+            foreach (string file in Directory.GetFiles(Path.Combine(dataDir, "masters"), "*.json"))
+            {
+                Masters[Path.GetFileNameWithoutExtension(file)] = JObject.Parse(File.ReadAllText(file));
+            }
+            NewUser = Read(dataDir, "new_user.json");
+            Login = Read(dataDir, "login.json");
+            Shop = Read(dataDir, "shop.json");
+        }
+
+        private static JObject Read(string dataDir, string name)
+        {
+            return JObject.Parse(File.ReadAllText(Path.Combine(dataDir, name)));
+        }
+
+        public User CreateUser(string name, string platformIdentifier)
+        {
+            User user = new User();
+            user.Id = nextUserId++;
+            user.Uuid = Guid.NewGuid().ToString();
+            user.Name = name;
+            user.PlatformIdentifier = platformIdentifier;
+            user.TakeoverId = NewTakeoverId();
+            user.RegisterDatetime = DateTime.UtcNow.AddHours(9).ToString("yyyy-MM-dd HH:mm:ss");
+            user.Status = (JObject)NewUser["status"].DeepClone();
+            user.Stone = (JObject)NewUser["stone"].DeepClone();
+            user.Cards = (JArray)NewUser["cards"].DeepClone();
+            user.Items = (JArray)NewUser["items"].DeepClone();
+            user.Decks = (JArray)NewUser["decks"].DeepClone();
+            user.EnhancedArmaments = (JArray)NewUser["enhanced_armaments"].DeepClone();
+            Users[user.Id] = user;
+            ByUuid[user.Uuid] = user;
+            return user;
+        }
+
+        public User FindByTakeoverId(string takeoverId)
+        {
+            return Users.Values.FirstOrDefault(u => u.TakeoverId == takeoverId);
+        }
+
+        // 8 characters, as the client's takeover screen expects.
+        public string NewTakeoverId()
+        {
+            const string chars = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
+            string id;
+            do
+            {
+                char[] c = new char[8];
+                for (int i = 0; i < c.Length; i++)
+                {
+                    c[i] = chars[random.Next(chars.Length)];
+                }
+                id = new string(c);
+            }
+            while (FindByTakeoverId(id) != null);
+            return id;
+        }
+
+        public string NewNonce()
+        {
+            string nonce = Guid.NewGuid().ToString("N");
+            Nonces.Add(nonce);
+            return nonce;
+        }
+
+        // An interrupted battle that MISSION_GET_INTERRUPT reports until MISSION_CANCEL_INTERRPUT clears it.
+        public void SetInterruptedMission(int userId, int missionMastersId, int waveNo = 1, string blob = "1")
+        {
+            JObject m = new JObject();
+            m["mission_type_masters_id"] = 1;
+            m["mission_masters_id"] = missionMastersId;
+            m["current_wave_no"] = waveNo;
+            m["return_information_blob"] = blob;
+            Users[userId].InterruptedMission = m;
+        }
+    }
+
+    public class User
+    {
+        public int Id;
+        public string Uuid;
+        public string Name;
+        public string PlatformIdentifier;
+        public string TakeoverId;
+        public string TakeoverPassword = string.Empty;
+        public bool Banned;
+        public int TutorialStep;
+        public string ClientVersion = string.Empty;
+        public string AssetVersion = string.Empty;
+        public string DatabaseVersion = string.Empty;
+        public string RegisterDatetime;
+        public JObject Status;
+        public JObject Stone;
+        public JArray Cards;
+        public JArray Items;
+        public JArray Decks;
+        public JArray EnhancedArmaments;
+        // Login days: the count the login bonus reads, the last day (server date) and the streak.
+        public int LoginCount;
+        public int ContinuityCount;
+        public string LastLoginDay = string.Empty;
+        public JObject InterruptedMission;
+        public JObject RaidTemporary;
+        public JObject LegionTemporary;
+    }
+}
