@@ -1,0 +1,71 @@
+// Stand-in for Unity's UnityEngine.Behaviour: a component that can be enabled or disabled.
+namespace UnityEngine
+{
+    public class Behaviour : Component
+    {
+        bool enabledFlag = true;
+        internal bool awoken;
+
+        public bool enabled
+        {
+            get { return enabledFlag; }
+            set
+            {
+                if (enabledFlag == value)
+                {
+                    return;
+                }
+                enabledFlag = value;
+                if (awoken && !isDestroyed && owner != null && owner.activeInHierarchy)
+                {
+                    if (value)
+                    {
+                        OnBehaviourEnabled();
+                    }
+                    else
+                    {
+                        OnBehaviourDisabled();
+                    }
+                }
+            }
+        }
+
+        public bool isActiveAndEnabled
+        {
+            get { return enabledFlag && awoken && !isDestroyed && owner != null && owner.activeInHierarchy; }
+        }
+
+        internal override void OnBecameActive()
+        {
+            if (!awoken)
+            {
+                awoken = true;
+                OnAwake();
+            }
+            if (enabledFlag && !isDestroyed && owner.activeInHierarchy)
+            {
+                OnBehaviourEnabled();
+            }
+        }
+
+        internal override void OnBecameInactive()
+        {
+            if (awoken && enabledFlag)
+            {
+                OnBehaviourDisabled();
+            }
+        }
+
+        internal virtual void OnAwake()
+        {
+        }
+
+        internal virtual void OnBehaviourEnabled()
+        {
+        }
+
+        internal virtual void OnBehaviourDisabled()
+        {
+        }
+    }
+}
