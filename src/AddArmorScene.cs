@@ -25,7 +25,7 @@ public class AddArmorScene : UIScene
         {
             GetComponentInChildren<RowsAnimator>().Exit(() =>
             {
-                onBeforeTransitionComplete();
+                onBeforeTransitionComplete.Invoke();
             });
         }
 

@@ -247,7 +247,7 @@ public class AddArmorSelectCardSellController : Controller<AddArmorSelectCardSel
 		string messageInput = string.Empty;
 
 		UISceneManager.Instance.SetCheckpoint();
-		UISceneManager.Instance.LocalTransition<PopupModel>(
+		UISceneManager.Instance.LocalTransition(
 			UIScene.Id.Popup,
 			new PopupModel(
 				PopupModel.TitleLabel.AddArmorSell,
@@ -350,7 +350,7 @@ public class AddArmorSelectCardSellController : Controller<AddArmorSelectCardSel
 			string messageInput = string.Empty;
 			messageInput = "強化外装を売却しました。";
 
-			UISceneManager.Instance.Transition<PopupModel>(
+			UISceneManager.Instance.Transition(
 			UIScene.Id.Popup,
 			new PopupModel(
 				PopupModel.TitleLabel.Info,

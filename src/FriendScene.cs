@@ -29,12 +29,12 @@ public class FriendScene : UIScene
             animator.Exit(
             () =>
             {
-                onBeforeTransitionComplete();
+                onBeforeTransitionComplete.Invoke();
             });
         }
         else
         {
-            onBeforeTransitionComplete();
+            onBeforeTransitionComplete.Invoke();
         }
     }
 

@@ -32,7 +32,7 @@ public class PartyFormationScene : UIScene
     }
 
 	public override void BeforeTransition () {
-        anim.Exit(() => { onBeforeTransitionComplete(); });
+        anim.Exit(() => { onBeforeTransitionComplete.Invoke(); });
 	}
 
 	public void GoToPartyFormationMain() {

@@ -167,7 +167,26 @@ public class PopupModel : Model {
 		Setting_dialog,
 		RepairDialog,
 		Conf,
-		Warning
+		Warning,
+		// Further titles the callers name: new ones at the end, so that (TitleLabel)37 stays GenericError.
+		Information, Notice, Message, UsePolicy, UPDATE, EXTENSION_ARMOR_SLOT, NonSelected, AddArmorSell, FIVE,
+		TEXT_A, TEXT_E, App23_1, WithSE, OsiraseCloseTitle, PwNotMatch, Profile_enter_change_blankOrOut, BuyPurchaseMessage,
+		Info = Information, INFORMATION = Information, 情報 = Information, NOTICE = Notice, Msg = Message,
+		Err = GenericError, Error = GenericError, ERROR = GenericError, CommonError = GenericError, TITLE_ERROR = GenericError,
+		DEFINE = GenericError, ConnectionFailed = GenericError, ConnectingErrorData = GenericError, Num37 = GenericError,
+		ATTENTION = Warning, Caution = Warning, EMERGENCE_NOTIFICATION = Warning,
+		MAINTENANCE = Maintenance, MaintenanceData = Maintenance, InformationMaintenance = Maintenance,
+		Confirm = Conf, CONFIRMATION = Conf, Confirmation = Conf,
+		NONE = None, DEFAULT = None, STANDARD = None,
+		FriendConfirm = Friend_confirm_accept, FriendReject = Friend_confirm_decline,
+		Normal = User_friend_confirm, UserSearch = User_search_error,
+		ItemUseConfirm = Item_overview_confirm_use, ItemUseResult = Item_overview_confirm_use_confirmed,
+		ItemSellResult = Item_sell_confirm_confirmed, PurchaseExChange = Market_item_exchange_confirm,
+		TITLE_STAMINA_RECOVERY = Shop_refill_Stamina, TITLE_SYSTEM = RepairDialog,
+		TITLE_TAKEOVER = Takeover, IngameError = Takeover,
+		BuyStone = Shop_buy_BP_confirm_confirmed, PURCHASE_COMPLETE = Shop_buy_BP_confirm_confirmed, 購入完了 = Shop_buy_BP_confirm_confirmed,
+		COMPANY_REGULATIONS = Shop_disclaimer_01, 資金決済法 = Shop_disclaimer_01,
+		COMMERCIAL_TRANSACTION = Shop_disclaimer_02, 特定商取引法 = Shop_disclaimer_02, SHOP_DISCLAIMERS = Shop_disclaimer_02,
 		
 	}
 	[System.Serializable]

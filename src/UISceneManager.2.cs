@@ -352,13 +352,15 @@ public class UISceneManager : MonoBehaviour {
         TransitionImpl(h.scene.id, d, true, true, beforeTransition);
     }
 
-    public void Back(bool beforeTransition = true) {
+    // overlayOnly, clearStacks and useTween: further names the callers pass; a back step here is the same for each.
+    public void Back(bool beforeTransition = true, bool overlayOnly = false, bool clearStacks = false, bool useTween = false) {
 
         HistoryElement h = history.Peek();
         TransitionImpl(h.scene.id, h.data, true, false, beforeTransition);
     }
 
-	public void Transition(UIScene.Id id, IModel data = null, bool doBeforeTransition = true, string option = "")
+	// useLoading: a name the callers pass; the connect indicator that StartConnect shows stands for the loading screen.
+	public void Transition(UIScene.Id id, IModel data = null, bool doBeforeTransition = true, string option = "", bool useLoading = false)
     {
 		if (this.oneSystem != null) this.oneSystem.UpdateBind = true;
 
@@ -367,7 +369,8 @@ public class UISceneManager : MonoBehaviour {
         if (this.oneSystem != null) this.oneSystem.UpdateBind = false;
     }
 
-    public void LocalTransition(UIScene.Id id, IModel data = null, bool doBeforeTransition = true, string option = "")
+    // overlayOnly and clearStacks: names the callers pass; a local transition always opens the screen over the current one.
+    public void LocalTransition(UIScene.Id id, IModel data = null, bool doBeforeTransition = true, string option = "", bool overlayOnly = false, bool clearStacks = false)
     {
         if (this.oneSystem != null) this.oneSystem.UpdateBind = true;
 

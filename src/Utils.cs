@@ -15,6 +15,9 @@ using AssetBundles;
 
 public static class Utils
 {
+    // Card rarities the home screen tells apart, by their GameDefine.rarityType numbers.
+    public enum Rarity { SR = 5, LE = 8 }
+
     #region Wrapper
 
     static MonoBehaviour dummy;
@@ -91,7 +94,7 @@ public static class Utils
         yield return new WaitForSeconds(delay);
         a();
     }
-    public static void DelayedAction(Action a, float delay)
+    public static void DelayedAction(Action a, float delay = 0f)
     {
         service.StartCoroutine(_DelayedAction(a, delay));
     }

@@ -109,7 +109,7 @@ public class TutorialPartyFormationScene : TutorialUIScene
 		{
 			anim.Exit(() =>
 			{
-				this.onBeforeTransitionComplete();
+				this.onBeforeTransitionComplete.Invoke();
 			});
 		}
 

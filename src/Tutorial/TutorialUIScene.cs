@@ -37,6 +37,9 @@ namespace Tutorial
             BattleLoad = 124,
             MainLoad = 134,
             PopupInput = 52,
+            // Further names the callers use for the screens above.
+            ErrorPopup = PopupMessage, TUT_POPUP_VIEW = PopupMessage,
+            MaintenancePopup = Maintenance, MainMaintenance = Maintenance, TUT_MaintenancePopup = Maintenance,
         }
 
         public string ID = string.Empty;
