@@ -13,6 +13,6 @@ public class AddArmorMakeScene : UIScene
     public override void RequestScene(IModel data)
     {
         this.model = new AddArmorMakeModel();
-        UISceneManager.UISceneManager.Instance.StartCoroutine(this.model.ApiRequest(OnLoadComplete));
+        UISceneManager.Instance.StartCoroutine(this.model.ApiRequest(OnLoadComplete));
     }
 }

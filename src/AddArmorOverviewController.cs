@@ -44,7 +44,7 @@ public class AddArmorOverviewController : Controller<AddArmorOverviewModel>
             this.gridSelect.OnCardTap.AddListener(
                 (UserEnhancedArmorModel userArmor) =>
                 {
-                    UISceneManager.UISceneManager.Instance.Back(false);
+                    UISceneManager.Instance.Back(false);
                 }
             );
         }
@@ -90,7 +90,7 @@ public class AddArmorOverviewController : Controller<AddArmorOverviewModel>
             this.gridSelect.OnCardTap.AddListener(
                 (UserEnhancedArmorModel userArmor) =>
                 {
-                    UISceneManager.UISceneManager.Instance.Back(false);
+                    UISceneManager.Instance.Back(false);
                 }
             );
         }
@@ -112,7 +112,7 @@ public class AddArmorOverviewController : Controller<AddArmorOverviewModel>
     public void OnClickSort()
     {
         Audio.SystemSeAudioHandler.Instance.PlaySystemSeOneshotPushMenu();
-        UISceneManager.UISceneManager.Instance.SetCheckpoint();
+        UISceneManager.Instance.SetCheckpoint();
 
         if (this.sortModel_ == null)
         {
@@ -126,7 +126,7 @@ public class AddArmorOverviewController : Controller<AddArmorOverviewModel>
         this.sortModel_.sort_type = this.sortType;
         this.sortModel_.is_upper = this.isUpper;
 
-        UISceneManager.UISceneManager.Instance.SetCheckpoint();
-        UISceneManager.UISceneManager.Instance.LocalTransition(UIScene.Id.AddArmorSort, sortModel_);
+        UISceneManager.Instance.SetCheckpoint();
+        UISceneManager.Instance.LocalTransition(UIScene.Id.AddArmorSort, sortModel_);
     }
 }

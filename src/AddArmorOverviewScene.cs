@@ -26,7 +26,7 @@ public class AddArmorOverviewScene : UIScene
     public override void RequestScene(IModel data)
     {
         this.model = new AddArmorOverviewModel(AddArmorOverviewModel.OperationTap.ViewDescription, null, -1);
-        UISceneManager.UISceneManager.Instance.StartCoroutine(this.model.ApiRequest(OnLoadComplete));
+        UISceneManager.Instance.StartCoroutine(this.model.ApiRequest(OnLoadComplete));
     }
 
     public override void OnBack(IModel data)

@@ -128,7 +128,7 @@ public class AddArmorPushLimitsSelectBaseController : Controller<AddArmorPushLim
             (UserEnhancedArmorModel userArmor)=>
             {
                 this.model.SelectCard(userArmor);
-                UISceneManager.UISceneManager.Instance.LocalTransition(
+                UISceneManager.Instance.LocalTransition(
                     UIScene.Id.AddArmorPushLimits, this.model);
             }
         );
@@ -136,8 +136,8 @@ public class AddArmorPushLimitsSelectBaseController : Controller<AddArmorPushLim
         this.gridSelect.OnCardLongTap.AddListener(
             (UserEnhancedArmorModel userArmor) =>
             {
-                UISceneManager.UISceneManager.Instance.SetCheckpoint();
-                UISceneManager.UISceneManager.Instance.LocalTransition(UIScene.Id.AddArmorDetails, userArmor);
+                UISceneManager.Instance.SetCheckpoint();
+                UISceneManager.Instance.LocalTransition(UIScene.Id.AddArmorDetails, userArmor);
             }
         );
 
@@ -171,7 +171,7 @@ public class AddArmorPushLimitsSelectBaseController : Controller<AddArmorPushLim
     public void OnClickSort()
     {
         Audio.SystemSeAudioHandler.Instance.PlaySystemSeOneshotPushMenu();
-        UISceneManager.UISceneManager.Instance.SetCheckpoint();
+        UISceneManager.Instance.SetCheckpoint();
         if (this.sortModel_ == null)
         {
             this.sortModel_ = new AddArmorSortPopupModel(this.model.addarmors);
@@ -182,7 +182,7 @@ public class AddArmorPushLimitsSelectBaseController : Controller<AddArmorPushLim
         }
         this.sortModel_.sort_type = this.sortType;
         this.sortModel_.is_upper = this.isUpper;
-        UISceneManager.UISceneManager.Instance.SetCheckpoint();
-        UISceneManager.UISceneManager.Instance.LocalTransition(UIScene.Id.AddArmorSort, this.sortModel_);
+        UISceneManager.Instance.SetCheckpoint();
+        UISceneManager.Instance.LocalTransition(UIScene.Id.AddArmorSort, this.sortModel_);
     }
 }

@@ -37,7 +37,7 @@ public class AddArmorPushLimitsSelectScene : UIScene
             }
         } catch (Exception)
         {
-            Logger.Trace("Invalid back model from push limits");
+            Debug.Log("Invalid back model from push limits");
         }
     }
 }

@@ -6,7 +6,7 @@ using AW_DataClasses;
 using AW_GameDefine;
 using AW_API_PostCreate;
 using QuavoVio;
-using QuavoVio.APIDefine;
+using static QuavoVio.APIDefine;
 
 public class AddArmorSelectController : Controller<AddArmorSelectModel>{
 

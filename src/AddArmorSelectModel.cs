@@ -8,7 +8,7 @@ using AW_MasterDataClasses;
 using AW_DataClasses;
 using AW_API_PostCreate;
 using QuavoVio;
-using QuavoVio.APIDefine;
+using static QuavoVio.APIDefine;
 
 public class AddArmorSelectModel : Model{
     

@@ -5,7 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using QuavoVio;
-using QuavoVio.APIDefine;
+using static QuavoVio.APIDefine;
 using AW_API_PostCreate;
 
 using ELMERIA.Util;

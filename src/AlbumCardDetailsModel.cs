@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 
 using QuavoVio;
-using QuavoVio.APIDefine;
+using static QuavoVio.APIDefine;
 using AW_API_PostCreate;
 
 public class AlbumCardDetailsModel : Model

@@ -5,7 +5,7 @@
  * when useScale is set.
  */
 using ELMERIA.Util;
-using ELMERIA.Util.Utility;
+using static ELMERIA.Util.Utility;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -43,7 +43,7 @@ public class AlphaLoop : MonoBehaviour {
 		}
 
 		
-		target.color = target.color.ChangeAlpha ( minAlpah );
+		target.color = InAny.ChangeAlpha ( target.color, minAlpah );
 		// Scale is reset even when useScale is off, so minScale always applies.
 		target.rectTransform.localScale = new Vector3 ( minScale, minScale, 1f );
 
@@ -65,7 +65,7 @@ public class AlphaLoop : MonoBehaviour {
 		}
 
 		colorTimer.Update ( Time.deltaTime );
-		target.color = target.color.ChangeAlpha ( colorTimer.GetCurrentValue () );
+		target.color = InAny.ChangeAlpha ( target.color, colorTimer.GetCurrentValue () );
 
 		if ( useScale == true ) {
 			scaleTimer.Update ( Time.deltaTime );

@@ -14,7 +14,7 @@ using AW_MasterManager;
 using AW_APIManager;
 using AW_DataClasses;
 using battle;
-using Utils;
+using static Utils;
 
 public class CardUpgradeController : Controller<CardUpgradeModel>
 {

@@ -1,7 +1,7 @@
 using AW_DataClasses;
 using AW_MasterManager;
 using QuavoVio;
-using QuavoVio.APIDefine;
+using static QuavoVio.APIDefine;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -2,7 +2,7 @@ using GameEvents;
 using UnityEngine.Events;
 using KN_StateManager;
 using BasicStateMachine = KN_StateManager.BasicStateMachine;
-using Utils;
+using static Utils;
 using UnityEngine;
 using System;
 using AW_Popup;
@@ -41,7 +41,7 @@ public class CardUpgradeScene : UIScene {
 
 		if(UserLoginManager.Instance.TutorialCharacterUpgrade == 0){
 
-			PopupView popObj = Utils.Utils.Clone( tutorial_prefab, transform);
+			PopupView popObj = Utils.Clone( tutorial_prefab, transform);
 
 		}
 	}

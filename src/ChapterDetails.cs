@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 
 using FullSerializer;
-using UniWebViewManager;
+using static UniWebViewManager;
 
 public class ChapterDetails : JSONTemplate
 {
@@ -46,6 +46,6 @@ public class ChapterDetails : JSONTemplate
     public void RequestData(string chapterID)
     {
         string url = "http://203.0.113.10/webview/index2.html";
-        webView = UniWebViewManager.UniWebViewManager.OpenUrl(url, webViewAtach);
+        webView = UniWebViewManager.OpenUrl(url, webViewAtach);
     }
 }

@@ -5,8 +5,7 @@ using QuavoVio;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.UI;
-using Utils;
-using Utils.UI;
+using static Utils;
 
 public class ChapterDetailsPopupView : MonoBehaviour,  IView<ChapterModel> {
 	

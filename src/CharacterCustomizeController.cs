@@ -8,7 +8,7 @@ using AW_DataClasses;
 using AW_MasterManager;
 using QuavoVio;
 using AW_Common;
-using QuavoVio.APIDefine;
+using static QuavoVio.APIDefine;
 using AW_API_PostCreate;
 
 public class CharacterCustomizeController : Controller<CharacterCustomizeModel>

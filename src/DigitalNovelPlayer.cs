@@ -5,7 +5,7 @@ using UnityEngine.Events;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 using FullSerializer;
-using Event;
+using static Event;
 using System;
 
 
@@ -33,8 +33,8 @@ public class DigitalNovelPlayer : MonoBehaviour
     public NovelAudio[] soundClips;
     public Transform dialogueOrigin;
 
-    public Queue<Event.Event> eventQueue = new Queue<Event.Event>();
-    public List<Event.Event> activeQueue = new List<Event.Event>();
+    public Queue<Event> eventQueue = new Queue<Event>();
+    public List<Event> activeQueue = new List<Event>();
     public Queue<MarkerEvent> markers = new Queue<MarkerEvent>();
     public UnityEvent NovelEnd = new UnityEvent();
 
@@ -206,7 +206,7 @@ public class DigitalNovelPlayer : MonoBehaviour
         Debug.Log("Skip");
 
         bool skipped = false;
-        foreach (Event.Event item in activeQueue)
+        foreach (Event item in activeQueue)
         {
             try
             {
@@ -264,13 +264,13 @@ public class DigitalNovelPlayer : MonoBehaviour
 
         while (eventQueue.Peek().timestamp < time)
         {
-            Event.Event eventItem = eventQueue.Dequeue();
+            Event eventItem = eventQueue.Dequeue();
             eventItem.active = true;
             eventItem.skip = true;
             eventItem.Update(0);
             activeQueue.Add(eventItem);
         }
-        foreach (Event.Event activeEvent in activeQueue)
+        foreach (Event activeEvent in activeQueue)
         {
             if (activeEvent.timestamp < time)
             {
@@ -447,14 +447,14 @@ public class DigitalNovelPlayer : MonoBehaviour
 
     private void LoadCommands(List<fsData> commands, NovelImage[] images, NovelDialogue[] dialogues, NovelAudio[] sounds)
     {
-        List<Event.Event> sortedEvents = new List<Event.Event>();
+        List<Event> sortedEvents = new List<Event>();
         foreach (fsData o in commands)
         {
-            sortedEvents.Add(Event.Event.Parse(o, images, dialogues, soundClips, shakeBoxes, this, nameplate));
+            sortedEvents.Add(Event.Parse(o, images, dialogues, soundClips, shakeBoxes, this, nameplate));
         }
 
-        sortedEvents.Sort((Event.Event e1, Event.Event e2) => e1.timestamp.CompareTo(e2.timestamp));
-        foreach (Event.Event item in sortedEvents)
+        sortedEvents.Sort((Event e1, Event e2) => e1.timestamp.CompareTo(e2.timestamp));
+        foreach (Event item in sortedEvents)
         {
             if (item.GetType() == typeof(MarkerEvent))
             {
@@ -485,7 +485,7 @@ public class DigitalNovelPlayer : MonoBehaviour
         timestamp.text = currentTime.ToString();
 
         bool dlg = false;
-        foreach (Event.Event item in activeQueue)
+        foreach (Event item in activeQueue)
         {
             try
             {
@@ -501,7 +501,7 @@ public class DigitalNovelPlayer : MonoBehaviour
             float shiftedCurrentTime = currentTime;
             do
             {
-                Event.Event next = eventQueue.Peek();
+                Event next = eventQueue.Peek();
                 if (shiftedCurrentTime - delay >= next.timestamp)
                 {
                     next = eventQueue.Dequeue();
@@ -516,7 +516,7 @@ public class DigitalNovelPlayer : MonoBehaviour
             } while (eventQueue.Count > 0);
         }
 
-        foreach (Event.Event item in activeQueue)
+        foreach (Event item in activeQueue)
         {
             if (item.duration > 0 && item.timestamp + item.duration <= currentTime)
             {
@@ -531,7 +531,7 @@ public class DigitalNovelPlayer : MonoBehaviour
             NovelEnd.Invoke();
         }
 
-        foreach (Event.Event item in activeQueue)
+        foreach (Event item in activeQueue)
         {
             item.Update(delta);
         }

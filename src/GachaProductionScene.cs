@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Gasha;
 using AssetBundles;
+using Utility = AssetBundles.Utility;
 using Audio;
 using ELMERIA.Util;
 

@@ -79,6 +79,13 @@ public class ItemModel : Model
         set { alm = value; }
     }
 
+    // The item's master id: the number Id gives.
+    protected int masterId
+    {
+        get { return alm; }
+        set { alm = value; }
+    }
+
     public string Name
     {
         get { return name; }

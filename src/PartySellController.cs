@@ -1,5 +1,5 @@
 using System;
-using AW_GameDefine.GameDefine;
+using static AW_GameDefine.GameDefine;
 using QuavoVio;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using AW_DataClasses.UserItemList;
+using static AW_DataClasses.UserItemList;
 
 public class PopupSelectItemModel : Model
 {

@@ -7,7 +7,7 @@ using QuavoVio;
 using AW_MasterManager;
 using UnityEngine.UI;
 using AW_API_PostCreate;
-using static Raid_Event_Defines;
+using Raid_Event_Defines;
 using AW_DataClasses;
 using AssetBundles;
 using AW_API;

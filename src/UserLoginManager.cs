@@ -1061,6 +1061,9 @@ public class UserLoginManager {
     /// ========================
     /// メインチュートリアル進行度
     /// ========================
+    // TutorialMain's values: 0 until the home screen's first guide (news and camera buttons) is closed.
+    public enum TutorialsMain { INFO = 1 }
+
     public int TutorialMain
     {
         get

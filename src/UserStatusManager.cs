@@ -130,6 +130,13 @@ public class UserStatusManager
 		}
 	}
 
+	// Writes back the recovered in-game values of both staminas without taking any cost.
+	public void UpdateRecoverForBattle()
+	{
+		UpdateRecoverForBattle(0);
+		UpdateRecoverForBattle(0, false);
+	}
+
 	public void UpdateRefreshForAPI(object data)
 	{
 		var json = (Dictionary<string,object>)data;

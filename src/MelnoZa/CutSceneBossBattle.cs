@@ -1,5 +1,5 @@
-using ELMERIA.Util.Bezier;
-using ELMERIA.Util.Utility;
+using static ELMERIA.Util.Bezier;
+using static ELMERIA.Util.Utility;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using ELMERIA.Util;
-using ELMERIA.Util.Utility;
+using static ELMERIA.Util.Utility;
 
 namespace MelnoZa
 {

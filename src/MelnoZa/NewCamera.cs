@@ -1,7 +1,7 @@
 using UnityEngine;
 using ELMERIA.Util;
 using ELMERIA.Util.Network;
-using ELMERIA.Util.Utility;
+using static ELMERIA.Util.Utility;
 using System;
 using UnityStandardAssets.ImageEffects;
 

@@ -17,6 +17,8 @@ namespace QuavoVio
 	/// </summary>
 	public class APIDefine
 	{
+		// The error code of a call that succeeded (APIManager.errRes.None).
+		public const int API_ERR_NONE = 0;
 		//---------------------------------------------------------------------------------------------------
 		public const string BASE_ENDPOINT = "https://api.game.example/";			
 		/// <summary>

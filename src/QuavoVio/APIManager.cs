@@ -59,6 +59,10 @@ namespace QuavoVio
             , UnknowErr = 9999
         }
 
+        // Names some callers use for the codes above.
+        public enum APIErrorCodes { API_ERROR_MAINTENANCE = (int)errRes.Mentenance }
+        public enum ERROR_API { NONE = (int)errRes.None }
+
         public const string CONNECT_CHANGE_VERSION = "9007.9.0";
 
         public const int REQUEST_VALUE = 9000;

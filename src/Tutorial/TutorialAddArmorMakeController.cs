@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Text;
 using UnityEngine.UI;
 using UnityEngine;
 using AssetBundles;

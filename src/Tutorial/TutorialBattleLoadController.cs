@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Text;
 using DG.Tweening;
 using GameCore;
 using UnityEngine;

@@ -5,7 +5,7 @@ using AW_APIMaster;
 using AW_APIMasterList;
 using AW_API_PostCreate;
 using Audio;
-using GameUtils;
+using static GameUtils;
 using UnityEngine;
 using UnityEngine.UI;
 

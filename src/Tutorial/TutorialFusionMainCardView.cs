@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GameUtils;
+using static GameUtils;
 using UnityEngine;
 using UnityEngine.UI;
 

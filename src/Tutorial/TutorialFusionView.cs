@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using AW_GameDefine;
 using AW_GameInfoManager;
-using GameUtils;
+using static GameUtils;
 using UnityEngine;
 using UnityEngine.UI;
 

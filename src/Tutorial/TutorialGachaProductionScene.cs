@@ -3,6 +3,7 @@ namespace Tutorial
 	using Audio;
 	using AW_MasterManager;
 	using AssetBundles;
+	using Utility = AssetBundles.Utility;
 	using Gasha;
 	using UnityEngine;
 	using System.Collections;

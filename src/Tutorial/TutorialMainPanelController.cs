@@ -8,6 +8,7 @@ using DG.Tweening;
 using Audio;
 using ELMERIA.Util;
 using AssetBundles;
+using Utility = AssetBundles.Utility;
 using AW_MasterManager;
 using QuavoVio;
 using AW_GameInfoManager;

@@ -8,7 +8,6 @@ using UnityEngine.SceneManagement;
 using Battle;
 using AssetBundles;
 using Cutin;
-using Text;
 
 namespace Tutorial
 {

@@ -7,7 +7,7 @@
  * step. When the outgoing scene reports that its BeforeTransition is complete, TransitionImplImpl
  * rearranges the stack and raises OnTransitionEnd.
  */
-using ELMERIA.Util.Utility;
+using static ELMERIA.Util.Utility;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -566,7 +566,7 @@ namespace Tutorial
 		/// </summary>
 		public void StartConnectRecov( float alpha = 0.5f ) {
 			scene_load = true;
-            scenes [TutorialUIScene.Id.Connect].gameObject.GetComponent<ConnectController> ( ).bg.color = scenes [TutorialUIScene.Id.Connect].gameObject.GetComponent<ConnectController> ( ).bg.color.ChangeAlpha ( alpha );
+            scenes [TutorialUIScene.Id.Connect].gameObject.GetComponent<ConnectController> ( ).bg.color = InAny.ChangeAlpha ( scenes [TutorialUIScene.Id.Connect].gameObject.GetComponent<ConnectController> ( ).bg.color, alpha );
             scenes [TutorialUIScene.Id.Connect].gameObject.SetActive ( true );
         }
 		public void EndConnectRecov() {
@@ -581,7 +581,7 @@ namespace Tutorial
 			if (scene_load )
 				return;
 
-			scenes [TutorialUIScene.Id.Connect].gameObject.GetComponent<ConnectController> ().bg.color = scenes [TutorialUIScene.Id.Connect].gameObject.GetComponent<ConnectController> ().bg.color.ChangeAlpha ( alpha );
+			scenes [TutorialUIScene.Id.Connect].gameObject.GetComponent<ConnectController> ().bg.color = InAny.ChangeAlpha ( scenes [TutorialUIScene.Id.Connect].gameObject.GetComponent<ConnectController> ().bg.color, alpha );
 			scenes [TutorialUIScene.Id.Connect].gameObject.SetActive (true );
 		}
 		public void EndConnect() {
