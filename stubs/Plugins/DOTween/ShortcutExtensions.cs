@@ -208,9 +208,9 @@ namespace DG.Tweening
         }
     }
 
-    // Stand-in for DOTween's UI module (DOTweenModuleUI): tweens of RectTransform anchors, Image colours
-    // and Slider values.
-    public static class DOTweenModuleUI
+    // Stand-in for DOTween's UI module (DOTweenModuleUI): tweens of RectTransform anchors; the Image and
+    // Slider tweens are in DOTweenModuleUI.Graphics.cs.
+    public static partial class DOTweenModuleUI
     {
         public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration, bool snapping = false)
         {
@@ -237,41 +237,6 @@ namespace DG.Tweening
                     p.y = Values.Snap(y, snapping);
                     target.anchoredPosition = p;
                 },
-                endValue, duration, Values.Lerp, Values.Add);
-            tween.target = target;
-            return tween;
-        }
-
-        public static Tweener DOFade(this UnityEngine.UI.Image target, float endValue, float duration)
-        {
-            var tween = new ValueTweener<float>(
-                () => target.color.a,
-                a =>
-                {
-                    Color c = target.color;
-                    c.a = a;
-                    target.color = c;
-                },
-                endValue, duration, Values.Lerp, Values.Add);
-            tween.target = target;
-            return tween;
-        }
-
-        public static Tweener DOColor(this UnityEngine.UI.Image target, Color endValue, float duration)
-        {
-            var tween = new ValueTweener<Color>(
-                () => target.color,
-                c => target.color = c,
-                endValue, duration, Values.Lerp, Values.Add);
-            tween.target = target;
-            return tween;
-        }
-
-        public static Tweener DOValue(this UnityEngine.UI.Slider target, float endValue, float duration, bool snapping = false)
-        {
-            var tween = new ValueTweener<float>(
-                () => target.value,
-                v => target.value = Values.Snap(v, snapping),
                 endValue, duration, Values.Lerp, Values.Add);
             tween.target = target;
             return tween;
