@@ -85,13 +85,6 @@ namespace UnityEngine
             }
         }
 
-        [Obsolete("use activeSelf")]
-        public bool active
-        {
-            get { return activeSelf; }
-            set { SetActive(value); }
-        }
-
         public void SetActive(bool value)
         {
             if (isDestroyed || activeSelfFlag == value)

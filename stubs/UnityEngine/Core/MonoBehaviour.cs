@@ -11,8 +11,6 @@ namespace UnityEngine
     {
         internal bool started;
 
-        public bool useGUILayout { get; set; }
-
         internal override void OnAwake()
         {
             EngineLoop.Register(this);
@@ -92,12 +90,6 @@ namespace UnityEngine
             object r = m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : new object[0]);
             IEnumerator e = r as IEnumerator;
             return e == null ? null : StartCoroutine(e, methodName);
-        }
-
-        [Obsolete("use StartCoroutine")]
-        public Coroutine StartCoroutine_Auto(IEnumerator routine)
-        {
-            return StartCoroutine(routine);
         }
 
         public void StopCoroutine(IEnumerator routine)

@@ -174,7 +174,6 @@ namespace UnityEngine
             return t;
         }
 
-        [Obsolete("use Find")]
         public Transform FindChild(string n)
         {
             return Find(n);
