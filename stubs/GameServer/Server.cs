@@ -134,7 +134,8 @@ namespace GameServer
             if (file == null)
             {
                 Console.WriteLine("[server] unknown file GET /" + path);
-                Write(context.Response, 404, "text/plain", Encoding.UTF8.GetBytes("not found: /" + path));
+                string envelope = "{\"res\":-3,\"msg\":\"not found: /" + path.Replace("\"", "") + "\"}";
+                Write(context.Response, 404, "application/json; charset=utf-8", Encoding.UTF8.GetBytes(envelope));
                 return;
             }
             Write(context.Response, 200, type, file);
