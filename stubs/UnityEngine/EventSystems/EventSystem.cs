@@ -19,15 +19,6 @@ namespace UnityEngine.EventSystems
                 s_EventSystems.RemoveAll(e => e == null);
                 return s_EventSystems.Count > 0 ? s_EventSystems[0] : null;
             }
-            set
-            {
-                int index = s_EventSystems.IndexOf(value);
-                if (index > 0)
-                {
-                    s_EventSystems.RemoveAt(index);
-                    s_EventSystems.Insert(0, value);
-                }
-            }
         }
 
         public GameObject currentSelectedGameObject

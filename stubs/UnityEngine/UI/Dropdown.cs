@@ -1,9 +1,8 @@
 // Stand-in for Unity's UnityEngine.UI.Dropdown: keeps the options and the chosen value, shows the chosen
 // option's text in captionText (a "Label" child made on first need, like the one Unity's default control
-// has), and raises onValueChanged. No list is drawn.
+// has). No list is drawn.
 using System;
 using System.Collections.Generic;
-using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
@@ -24,16 +23,9 @@ namespace UnityEngine.UI
             public string text { get; set; }
         }
 
-        [Serializable]
-        public class DropdownEvent : UnityEvent<int>
-        {
-        }
-
         private List<OptionData> m_Options = new List<OptionData>();
         private Text m_CaptionText;
         private int m_Value;
-
-        public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
 
         public List<OptionData> options
         {
@@ -71,7 +63,6 @@ namespace UnityEngine.UI
                 }
                 m_Value = Mathf.Clamp(value, 0, m_Options.Count - 1);
                 RefreshShownValue();
-                onValueChanged.Invoke(m_Value);
             }
         }
 

@@ -42,19 +42,9 @@ namespace UnityEngine.UI
             set { m_Material = value; }
         }
 
-        public virtual Texture mainTexture
-        {
-            get { return null; }
-        }
-
         public RectTransform rectTransform
         {
             get { return transform as RectTransform; }
-        }
-
-        public Canvas canvas
-        {
-            get { return GetComponentInParent<Canvas>(); }
         }
 
         public virtual void SetNativeSize()

@@ -21,19 +21,10 @@ namespace UnityEngine.UI
             set { m_FillAmount = Mathf.Clamp01(value); }
         }
 
-        public override Texture mainTexture
-        {
-            get { return overrideSprite != null ? overrideSprite.texture : null; }
-        }
     }
 
     public class RawImage : MaskableGraphic
     {
         public Texture texture { get; set; }
-
-        public override Texture mainTexture
-        {
-            get { return texture; }
-        }
     }
 }

@@ -58,14 +58,7 @@ namespace UnityEngine.UI
 
     public class Scrollbar : Selectable
     {
-        private float m_Value;
         private float m_Size = 0.2f;
-
-        public float value
-        {
-            get { return m_Value; }
-            set { m_Value = Mathf.Clamp01(value); }
-        }
 
         public float size
         {

@@ -48,9 +48,7 @@ namespace UnityEngine.UI
 
         protected override void OnDisable()
         {
-            var keep = m_Group;
             SetToggleGroup(null, false);
-            m_Group = keep;
             base.OnDisable();
         }
 
