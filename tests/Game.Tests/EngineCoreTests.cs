@@ -22,6 +22,7 @@ namespace Game.Tests
 
             void Start() { log.Add("Start@" + Time.frameCount); }
             void Update() { if (!log.Contains("Update")) { log.Add("Update"); } }
+            void OnDisable() { log.Add("OnDisable"); }
             void OnDestroy() { log.Add("OnDestroy"); }
 
             public IEnumerator Waits()
@@ -62,6 +63,14 @@ namespace Game.Tests
             Assert.Equal(new[] { "Start@1", "Update" }, rec.log);
             EngineLoop.RunFor(1f);
             Assert.Equal("waited@1.00", rec.log[2]);
+
+            // Switching the GameObject off runs OnDisable and stops its coroutines.
+            rec.StartCoroutine(rec.Waits());
+            root.SetActive(false);
+            Assert.Equal("OnDisable", rec.log[3]);
+            root.SetActive(true);
+            EngineLoop.RunFor(1.1f);
+            Assert.Equal(4, rec.log.Count);
 
             // Instantiate clones the tree and points inner references at the copies.
             Recorder copy = Object.Instantiate(rec);

@@ -118,6 +118,8 @@ namespace UnityEngine.StandIn
             timers.Clear();
             destroys.Clear();
             Time.Reset();
+            Application.OpenedUrls.Clear();
+            Application.QuitRequested = false;
             PlayerPrefs.Reload();
         }
 

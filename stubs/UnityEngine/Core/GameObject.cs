@@ -130,10 +130,15 @@ namespace UnityEngine
             }
         }
 
-        // Runs OnDisable on this subtree, which is no longer active.
+        // Runs OnDisable on this subtree, which is no longer active (the root may just have been switched off).
         internal void Deactivate()
         {
-            if (!activeSelfFlag)
+            DeactivateTree(true);
+        }
+
+        void DeactivateTree(bool isRoot)
+        {
+            if (!isRoot && !activeSelfFlag)
             {
                 return;
             }
@@ -146,7 +151,7 @@ namespace UnityEngine
             }
             foreach (Transform child in transformComponent.Children.ToArray())
             {
-                child.gameObject.Deactivate();
+                child.gameObject.DeactivateTree(false);
             }
         }
 
