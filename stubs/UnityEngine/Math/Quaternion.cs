@@ -136,6 +136,16 @@ namespace UnityEngine
             return FromBasis(r, u, f);
         }
 
+        public void SetLookRotation(Vector3 view)
+        {
+            this = LookRotation(view);
+        }
+
+        public void SetLookRotation(Vector3 view, Vector3 up)
+        {
+            this = LookRotation(view, up);
+        }
+
         // The rotation whose matrix has the given right, up and forward columns.
         private static Quaternion FromBasis(Vector3 r, Vector3 u, Vector3 f)
         {
