@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using DG.Tweening;
+using FullSerializer;
 using SG.Util;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -48,6 +49,31 @@ namespace Game.Tests
             Assert.Equal(1L, list[0]);
             Assert.Equal(2L, ((Dictionary<string, object>)list[1])["k"]);
             Assert.Null(MiniJSON.Deserialize("{broken"));
+        }
+
+        public class Sample
+        {
+            public int id;
+            public double rate;
+            public Dictionary<string, string> names;
+            public List<long> counts;
+        }
+
+        [Fact]
+        public void FullSerializerRoundTrips()
+        {
+            const string json = "{\"a\":1,\"b\":2.5,\"c\":\"x\\\"y\",\"d\":[true,null,{\"e\":-3}]}";
+            fsData data = fsJsonParser.Parse(json);
+            Assert.Equal(fsDataType.Int64, data.AsDictionary["a"].Type);
+            Assert.Equal(2.5, data.AsDictionary["b"].AsDouble);
+            Assert.Equal(json, fsJsonPrinter.CompressedJson(data));
+
+            var sample = new Sample { id = 7, rate = 1.0, names = new Dictionary<string, string> { { "k", "v" } }, counts = new List<long> { 4, 5 } };
+            string text = StringSerializationAPI.Serialize(typeof(Sample), sample);
+            Assert.Equal("{\"id\":7,\"rate\":1.0,\"names\":{\"k\":\"v\"},\"counts\":[4,5]}", text);
+            var back = (Sample)StringSerializationAPI.Deserialize(typeof(Sample), text);
+            Assert.Equal("v", back.names["k"]);
+            Assert.Equal(new List<long> { 4, 5 }, back.counts);
         }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for the MiniJSON parser (SG.Util.MiniJSON): turns JSON text into Dictionary<string, object>,
 // List<object>, long, double, string, bool and null; the parsing itself is done by Newtonsoft.Json.
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -58,9 +57,9 @@ namespace SG.Util
                         return value;
                     }
                     // Too large for a long: MiniJSON reads such a number as a double.
-                    return System.Convert.ToDouble(value, CultureInfo.InvariantCulture);
+                    return (double)token;
                 case JTokenType.Float:
-                    return System.Convert.ToDouble(((JValue)token).Value, CultureInfo.InvariantCulture);
+                    return (double)token;
                 case JTokenType.String:
                     return (string)token;
                 case JTokenType.Boolean:
