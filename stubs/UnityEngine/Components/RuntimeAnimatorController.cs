@@ -1,0 +1,67 @@
+// Stand-in for Unity's RuntimeAnimatorController. The controller is art and none ships, so a loaded one
+// is blank; whoever builds a scene or prefab may declare the states the game waits on (their length and
+// StateMachineBehaviours) and the transitions between them, which the stand-in Animator then follows.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class RuntimeAnimatorController : Object
+    {
+        internal sealed class State
+        {
+            internal readonly string fullPath;
+            internal readonly int fullPathHash;
+            internal readonly int shortNameHash;
+            internal readonly float length;
+            internal readonly StateMachineBehaviour[] behaviours;
+
+            internal State(string name, float length, StateMachineBehaviour[] behaviours)
+            {
+                fullPath = FullPath(name);
+                fullPathHash = Animator.StringToHash(fullPath);
+                shortNameHash = Animator.StringToHash(fullPath.Substring(fullPath.LastIndexOf('.') + 1));
+                this.length = length;
+                this.behaviours = behaviours ?? new StateMachineBehaviour[0];
+            }
+        }
+
+        internal sealed class Transition
+        {
+            internal string from;
+            internal string condition;
+            internal string to;
+        }
+
+        internal readonly List<State> states = new List<State>();
+        internal readonly List<Transition> transitions = new List<Transition>();
+
+        // "Name" and "Base Layer.Name" both name a state of the base layer.
+        internal static string FullPath(string name)
+        {
+            name = name ?? "";
+            return name.StartsWith("Base Layer.") ? name : "Base Layer." + name;
+        }
+
+        // Stand-in only: declares a state ("Name" or "Base Layer.Sub.Name"); the first one declared is the
+        // default state.
+        public RuntimeAnimatorController AddState(string name, float length, params StateMachineBehaviour[] behaviours)
+        {
+            states.Add(new State(name, length, behaviours));
+            return this;
+        }
+
+        // Stand-in only: a transition from state `from` (null: from any state) to state `to`, taken when the
+        // trigger or bool parameter `condition` is set, or, with a null condition, when `from` has played
+        // to its end.
+        public RuntimeAnimatorController AddTransition(string from, string condition, string to)
+        {
+            transitions.Add(new Transition
+            {
+                from = from == null ? null : FullPath(from),
+                condition = condition,
+                to = FullPath(to),
+            });
+            return this;
+        }
+    }
+}
