@@ -20,14 +20,16 @@ namespace UnityEngine.StandIn
         // The object being touched, which EventSystem.RaycastAll reports as under the pointer.
         internal static GameObject PointerTarget { get; private set; }
 
-        // A touch anywhere: pressed and released on the Input stand-in over two frames; if some active
-        // full-screen raycast target is showing (a title screen's tap-to-start), the topmost one gets the click.
+        // A touch anywhere (the middle of the screen): pressed and released on the Input stand-in over two
+        // frames; if some active full-screen raycast target is showing (a title screen's tap-to-start), the
+        // topmost one gets the pointer events and the click.
         public static string Tap()
         {
             var target = FullScreenTarget();
-            var data = Press(target, target != null ? ScreenPoint(target) : Vector2.zero);
+            var data = Press(target, new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f));
             EngineLoop.Frame();
             Release(data, target);
+            Finish();
             return null;
         }
 
@@ -43,6 +45,7 @@ namespace UnityEngine.StandIn
             var data = Press(target, ScreenPoint(target));
             EngineLoop.Frame();
             Release(data, target);
+            Finish();
             return null;
         }
 
@@ -58,6 +61,7 @@ namespace UnityEngine.StandIn
             var data = Press(target, ScreenPoint(target));
             EngineLoop.RunFor(HoldSeconds);
             Release(data, target);
+            Finish();
             return null;
         }
 
@@ -101,6 +105,7 @@ namespace UnityEngine.StandIn
             }
             data.delta = Vector2.zero;
             Release(data, target);
+            Finish();
             return null;
         }
 
@@ -122,7 +127,9 @@ namespace UnityEngine.StandIn
                     return "type: the input field at '" + path + "' is not interactable";
                 }
                 var data = Press(target, ScreenPoint(target));
+                EngineLoop.Frame();
                 Release(data, target);
+                Finish();
                 field.text = text ?? "";
                 field.EndEdit();
                 return null;
@@ -283,21 +290,29 @@ namespace UnityEngine.StandIn
                 }
                 data.pointerEnter = null;
             }
+        }
+
+        // The frame on which the Input stand-in shows the release; the pointer is still over its target there.
+        private static void Finish()
+        {
+            EngineLoop.Frame();
             PointerTarget = null;
         }
 
-        // TODO(h4b Input): press, move and release the Input stand-in's touch here, so that
-        // Input.GetMouseButtonDown(0), Input.mousePosition and the touches see it on the next frame.
+        // The Input stand-in shows each of these on the next frame (Input.GetMouseButtonDown(0), the touches).
         private static void InputDown(Vector2 position)
         {
+            Input.BeginHold(position);
         }
 
         private static void InputMove(Vector2 position)
         {
+            Input.MoveHold(position);
         }
 
         private static void InputUp(Vector2 position)
         {
+            Input.EndHold(position);
         }
 
         // With no screen geometry, an object's screen point is its world position, as on an overlay canvas.
