@@ -1,7 +1,7 @@
 // Stand-in for Unity's UnityEngine.WWW: a real HTTP GET (or a form POST) with .NET's own client on a
 // background task; GAME_SERVER redirects it (see WebTransport). Like Unity's, isDone turns true once the
-// answer is in, and a coroutine that yields the WWW resumes on a later frame. texture and audioClip are
-// blank placeholders; assetBundle reads the body as a stand-in bundle (a zip archive).
+// answer is in, and a coroutine that yields the WWW resumes on a later frame. texture is a blank texture of
+// the picture's size, audioClip a blank clip; assetBundle reads the body as a stand-in bundle (a zip archive).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -87,7 +87,12 @@ namespace UnityEngine
 
         public Texture2D texture
         {
-            get { return (Texture2D)Placeholders.Create(typeof(Texture2D), url); }
+            get
+            {
+                Texture2D texture = (Texture2D)Placeholders.Create(typeof(Texture2D), url);
+                texture.LoadImage(bytes);
+                return texture;
+            }
         }
 
         public AudioClip audioClip

@@ -36,10 +36,6 @@ namespace UnityEngine.StandIn
                 Texture2D texture = new Texture2D(8, 8);
                 made = Sprite.Create(texture, new Rect(0f, 0f, 8f, 8f), new Vector2(0.5f, 0.5f));
             }
-            else if (type == typeof(AudioClip))
-            {
-                made = AudioClip.Create(name, 1, 1, 44100, false);
-            }
             else
             {
                 made = Construct(type);
