@@ -17,7 +17,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    [Collection("Engine")]
+    [Collection("EngineLoop")]
     public class EngineLoadingTests
     {
         private class Fetcher : MonoBehaviour
