@@ -44,6 +44,7 @@ namespace Tutorial
 
         public string ID = string.Empty;
         protected Model resultModel;
+        public Model model;
         public bool is_connect_error;
 
         public bool Overlay;
