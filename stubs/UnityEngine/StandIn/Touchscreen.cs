@@ -389,10 +389,12 @@ namespace UnityEngine.StandIn
             return null;
         }
 
-        // The topmost (last in hierarchy order) active raycast target stretched over its whole parent.
+        // The topmost active raycast target stretched over its whole parent: on the canvas of the highest
+        // sorting order, and of those the last in hierarchy order (drawn last).
         private static GameObject FullScreenTarget()
         {
             GameObject found = null;
+            int foundOrder = int.MinValue;
             foreach (var t in ActiveObjects())
             {
                 var rect = t as RectTransform;
@@ -401,13 +403,40 @@ namespace UnityEngine.StandIn
                     continue;
                 }
                 var graphic = t.GetComponent<Graphic>();
-                if (graphic != null && graphic.isActiveAndEnabled && graphic.raycastTarget
-                    && graphic.Raycast(ScreenPoint(t.gameObject), null))
+                if (graphic == null || !graphic.isActiveAndEnabled || !graphic.raycastTarget
+                    || !graphic.Raycast(ScreenPoint(t.gameObject), null))
+                {
+                    continue;
+                }
+                int order = SortingOrder(t);
+                if (order >= foundOrder)
                 {
                     found = t.gameObject;
+                    foundOrder = order;
                 }
             }
             return found;
+        }
+
+        // The sorting order an object is drawn with: that of its nearest canvas that is a root canvas or
+        // overrides the sorting.
+        private static int SortingOrder(Transform t)
+        {
+            Canvas last = null;
+            for (; t != null; t = t.parent)
+            {
+                var canvas = t.GetComponent<Canvas>();
+                if (canvas == null || !canvas.enabled)
+                {
+                    continue;
+                }
+                if (canvas.overrideSorting)
+                {
+                    return canvas.sortingOrder;
+                }
+                last = canvas;
+            }
+            return last != null ? last.sortingOrder : 0;
         }
 
         // Every active object, roots first in their order, each followed by its children depth-first.
