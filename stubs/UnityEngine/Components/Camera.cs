@@ -32,13 +32,26 @@ namespace UnityEngine
             get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); }
         }
 
-        private float Aspect
+        // Width over height: the pixel rect's unless set, until ResetAspect.
+        private float setAspect;
+
+        public float aspect
         {
             get
             {
+                if (setAspect > 0f)
+                {
+                    return setAspect;
+                }
                 Rect p = pixelRect;
                 return p.height > 0f ? p.width / p.height : 1f;
             }
+            set { setAspect = value; }
+        }
+
+        public void ResetAspect()
+        {
+            setAspect = 0f;
         }
 
         public Vector3 WorldToViewportPoint(Vector3 position)
@@ -54,7 +67,7 @@ namespace UnityEngine
                 float depth = rel.z != 0f ? rel.z : 1e-5f;
                 halfHeight = depth * (float)System.Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             }
-            float halfWidth = halfHeight * Aspect;
+            float halfWidth = halfHeight * aspect;
             return new Vector3(0.5f + rel.x / (2f * halfWidth), 0.5f + rel.y / (2f * halfHeight), rel.z);
         }
 
@@ -72,11 +85,11 @@ namespace UnityEngine
             float vy = p.height > 0f ? (position.y - p.y) / p.height - 0.5f : 0f;
             if (orthographic)
             {
-                Vector3 offset = new Vector3(vx * 2f * orthographicSize * Aspect, vy * 2f * orthographicSize, 0f);
+                Vector3 offset = new Vector3(vx * 2f * orthographicSize * aspect, vy * 2f * orthographicSize, 0f);
                 return new Ray(transform.position + transform.rotation * offset, transform.rotation * Vector3.forward);
             }
             float halfHeight = (float)System.Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-            Vector3 dir = new Vector3(vx * 2f * halfHeight * Aspect, vy * 2f * halfHeight, 1f);
+            Vector3 dir = new Vector3(vx * 2f * halfHeight * aspect, vy * 2f * halfHeight, 1f);
             return new Ray(transform.position, transform.rotation * dir.normalized);
         }
     }
