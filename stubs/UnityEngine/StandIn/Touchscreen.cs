@@ -148,12 +148,17 @@ namespace UnityEngine.StandIn
             return "type: no InputField or Dropdown at '" + path + "'";
         }
 
-        // Each active object's visible text with its hierarchy path, one a line, in hierarchy order.
+        // Each active object's visible text with its hierarchy path, one a line, in hierarchy order (line breaks
+        // in a text shown as \n).
         public static string Screen()
         {
             var lines = new StringBuilder();
             foreach (var t in ActiveObjects())
             {
+                if (Hidden(t))
+                {
+                    continue;
+                }
                 foreach (var component in t.GetComponents<Component>())
                 {
                     string shown = VisibleText(component);
@@ -165,6 +170,32 @@ namespace UnityEngine.StandIn
                 }
             }
             return lines.ToString();
+        }
+
+        // Not drawn: under a disabled canvas, or faded out by a CanvasGroup at alpha 0.
+        private static bool Hidden(Transform t)
+        {
+            bool groupsCount = true;
+            for (; t != null; t = t.parent)
+            {
+                var canvas = t.GetComponent<Canvas>();
+                if (canvas != null && !canvas.enabled)
+                {
+                    return true;
+                }
+                foreach (var group in t.GetComponents<CanvasGroup>())
+                {
+                    if (groupsCount && group.enabled && group.alpha <= 0f)
+                    {
+                        return true;
+                    }
+                    if (group.enabled && group.ignoreParentGroups)
+                    {
+                        groupsCount = false;
+                    }
+                }
+            }
+            return false;
         }
 
         private static string VisibleText(Component component)
