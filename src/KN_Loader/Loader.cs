@@ -2,12 +2,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Threading;
 using UnityEngine;
-using UnityEngine.Networking;
 
 namespace KN_Loader
 {
 	/// <summary>
-	/// ローダー: sends one request through the engine's web request, a form as POST or a plain GET, and fills a
+	/// ローダー: sends one request through the engine's WWW, a form as POST or a plain GET, and fills a
 	/// Response. A request that has not finished after TIME_OUT seconds is given up as timed out; with no
 	/// network reachable nothing is sent and the Response says notConnect.
 	/// </summary>
@@ -36,15 +35,13 @@ namespace KN_Loader
 				res.isDone = true;
 				yield break;
 			}
-			using (UnityWebRequest request = Create(url, reqType, sendData))
+			using (WWW request = Create(url, reqType, sendData))
 			{
-				request.SendWebRequest();
 				float start = Time.realtimeSinceStartup;
 				while (!request.isDone)
 				{
 					if (Time.realtimeSinceStartup - start > TIME_OUT)
 					{
-						request.Abort();
 						res.isTimeOut = true;
 						res.isDone = true;
 						yield break;
@@ -59,15 +56,13 @@ namespace KN_Loader
 		public void GetRequestSimple(string url, Response res, LoadType loadType)
 		{
 			res.Clear();
-			using (UnityWebRequest request = UnityWebRequest.Get(url))
+			using (WWW request = new WWW(url))
 			{
-				request.SendWebRequest();
 				var wait = System.Diagnostics.Stopwatch.StartNew();
 				while (!request.isDone)
 				{
 					if (wait.Elapsed.TotalSeconds > TIME_OUT)
 					{
-						request.Abort();
 						res.isTimeOut = true;
 						res.isDone = true;
 						return;
@@ -78,11 +73,11 @@ namespace KN_Loader
 			}
 		}
 
-		private static UnityWebRequest Create(string url, RequestType reqType, Dictionary<string, string> sendData)
+		private static WWW Create(string url, RequestType reqType, Dictionary<string, string> sendData)
 		{
 			if (reqType == RequestType.GET)
 			{
-				return UnityWebRequest.Get(url);
+				return new WWW(url);
 			}
 			WWWForm form = new WWWForm();
 			if (sendData != null)
@@ -92,18 +87,18 @@ namespace KN_Loader
 					form.AddField(pair.Key, pair.Value ?? string.Empty);
 				}
 			}
-			return UnityWebRequest.Post(url, form);
+			return new WWW(url, form);
 		}
 
-		private static void Fill(UnityWebRequest request, Response res)
+		private static void Fill(WWW request, Response res)
 		{
-			if (request.isNetworkError || request.isHttpError)
+			if (!string.IsNullOrEmpty(request.error))
 			{
-				res.err = string.IsNullOrEmpty(request.error) ? "HTTP " + request.responseCode : request.error;
+				res.err = request.error;
 			}
 			else
 			{
-				res.text = request.downloadHandler.text;
+				res.text = request.text;
 			}
 			res.isDone = true;
 		}
