@@ -17,6 +17,11 @@ namespace UnityEngine
         // Every URL the game asked to open, in order.
         internal static readonly List<string> OpenedUrls = new List<string>();
 
+        public static event Action quitting;
+
+        // The thread that runs the frames; logMessageReceived is raised on it only, as in Unity.
+        internal static System.Threading.Thread MainThread;
+
         [ThreadStatic]
         static bool raising;
 
@@ -35,7 +40,7 @@ namespace UnityEngine
                     threaded(condition, stackTrace, type);
                 }
                 LogCallback handler = logMessageReceived;
-                if (handler != null)
+                if (handler != null && (MainThread == null || MainThread == System.Threading.Thread.CurrentThread))
                 {
                     handler(condition, stackTrace, type);
                 }
@@ -143,6 +148,11 @@ namespace UnityEngine
         {
             QuitRequested = true;
             PlayerPrefs.Save();
+            Action handler = quitting;
+            if (handler != null)
+            {
+                handler();
+            }
         }
     }
 }

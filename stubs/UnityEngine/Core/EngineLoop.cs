@@ -47,6 +47,7 @@ namespace UnityEngine.StandIn
             Time.timeExact += Time.frameDelta;
             Time.frameCount++;
             InFrame = true;
+            Application.MainThread = System.Threading.Thread.CurrentThread;
             try
             {
                 Action before = BeforeUpdate;
@@ -170,6 +171,22 @@ namespace UnityEngine.StandIn
             foreach (MethodInfo m in before.Concat(after))
             {
                 Messages.Invoke(m, null, new object[0]);
+            }
+        }
+
+        // Runs a prefab builder: the GameObjects it makes are assets, outside the scene and sent no messages,
+        // as a loaded prefab is; Instantiate makes live copies of them.
+        internal static T BuildAsset<T>(Func<T> build)
+        {
+            bool was = GameObject.BuildingAssets;
+            GameObject.BuildingAssets = true;
+            try
+            {
+                return build();
+            }
+            finally
+            {
+                GameObject.BuildingAssets = was;
             }
         }
 

@@ -12,6 +12,12 @@ namespace UnityEngine
 
         internal readonly List<Component> ComponentList = new List<Component>();
         internal bool dontDestroyOnLoad;
+
+        // Set while EngineLoop.BuildAsset runs: objects made then are prefab assets, outside the scene.
+        internal static bool BuildingAssets;
+
+        // A prefab asset: not in the scene, never sent messages; Instantiate makes live copies of it.
+        internal readonly bool isAsset;
         bool activeSelfFlag = true;
         Transform transformComponent;
         string tagName = "Untagged";
@@ -39,7 +45,11 @@ namespace UnityEngine
             transformComponent = (Transform)Activator.CreateInstance(transformType, true);
             transformComponent.gameObject = this;
             ComponentList.Add(transformComponent);
-            All.Add(this);
+            isAsset = BuildingAssets;
+            if (!isAsset)
+            {
+                All.Add(this);
+            }
         }
 
         public Transform transform
@@ -110,7 +120,7 @@ namespace UnityEngine
         // Runs Awake/OnEnable on this now-active subtree.
         internal void Activate()
         {
-            if (!activeSelfFlag || isDestroyed)
+            if (!activeSelfFlag || isDestroyed || isAsset)
             {
                 return;
             }
@@ -138,7 +148,7 @@ namespace UnityEngine
 
         void DeactivateTree(bool isRoot)
         {
-            if (!isRoot && !activeSelfFlag)
+            if ((!isRoot && !activeSelfFlag) || isAsset)
             {
                 return;
             }
@@ -161,7 +171,7 @@ namespace UnityEngine
             {
                 return;
             }
-            if (activeInHierarchy)
+            if (activeInHierarchy && !isAsset)
             {
                 Deactivate();
             }
@@ -213,7 +223,7 @@ namespace UnityEngine
             Component c = (Component)Activator.CreateInstance(componentType, true);
             c.gameObject = this;
             ComponentList.Add(c);
-            if (activeInHierarchy)
+            if (activeInHierarchy && !isAsset)
             {
                 c.OnBecameActive();
             }
