@@ -183,7 +183,9 @@ namespace UnityEngine
             int frame = Time.frameCount;
             if (R.current == null || R.lastTickFrame < frame - 1)
             {
-                // First update, or enabled again after being off: Unity starts again from the default state.
+                // First update, or enabled again after being off: Unity starts again from the default state,
+                // without calling the old state's exit.
+                R.current = null;
                 EnterState(DefaultState(), 0f);
             }
             R.lastTickFrame = frame;
