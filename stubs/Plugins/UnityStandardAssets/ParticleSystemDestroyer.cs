@@ -1,5 +1,7 @@
-// Stand-in for Unity Standard Assets' ParticleSystemDestroyer: destroys its object after a random time
-// between minDuration and maxDuration (nothing is emitted here).
+// Stand-in for Unity Standard Assets' ParticleSystemDestroyer (with the extinguishedCallback the game's copy
+// adds): after a random time between minDuration and maxDuration the effect is over (nothing is emitted
+// here); it calls extinguishedCallback and destroys its object.
+using System;
 using System.Collections;
 using UnityEngine;
 
@@ -9,10 +11,15 @@ namespace UnityStandardAssets.Utility
     {
         public float minDuration = 8;
         public float maxDuration = 10;
+        public Action extinguishedCallback;
 
         IEnumerator Start()
         {
-            yield return new WaitForSeconds(Random.Range(minDuration, maxDuration));
+            yield return new WaitForSeconds(UnityEngine.Random.Range(minDuration, maxDuration));
+            if (extinguishedCallback != null)
+            {
+                extinguishedCallback();
+            }
             Destroy(gameObject);
         }
     }
