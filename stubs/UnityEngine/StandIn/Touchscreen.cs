@@ -84,7 +84,7 @@ namespace UnityEngine.StandIn
                     direction = new Vector2(0f, -1f);
                     break;
                 default:
-                    return "swipe: direction must be left, right, up or down, not '" + dir + "'";
+                    return "direction must be left, right, up or down, not '" + dir + "'";
             }
             string error;
             var target = Reachable(path, out error);
@@ -124,7 +124,7 @@ namespace UnityEngine.StandIn
             {
                 if (!field.IsActive() || !field.IsInteractable())
                 {
-                    return "type: the input field at '" + path + "' is not interactable";
+                    return "the input field at '" + path + "' is not interactable";
                 }
                 var data = Press(target, ScreenPoint(target));
                 EngineLoop.Frame();
@@ -140,12 +140,12 @@ namespace UnityEngine.StandIn
                 int index = dropdown.options.FindIndex(o => o.text == text);
                 if (index < 0)
                 {
-                    return "type: the dropdown at '" + path + "' has no option '" + text + "'";
+                    return "the dropdown at '" + path + "' has no option '" + text + "'";
                 }
                 dropdown.value = index;
                 return null;
             }
-            return "type: no InputField or Dropdown at '" + path + "'";
+            return "no InputField or Dropdown at '" + path + "'";
         }
 
         // Each active object's visible text with its hierarchy path, one a line, in hierarchy order (line breaks
