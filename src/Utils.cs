@@ -17,6 +17,8 @@ public static class Utils
 {
     // Card rarities the home screen tells apart, by their GameDefine.rarityType numbers.
     public enum Rarity { SR = 5, LE = 8 }
+    // Item types as UserItemList.getItem takes them (GameDefine.itemType numbers).
+    public enum UserItemType { WEAPONS_SELECT_MATERIAL = 9 }
 
     #region Wrapper
 

@@ -17,8 +17,10 @@ namespace QuavoVio
 	/// </summary>
 	public class APIDefine
 	{
-		// The error code of a call that succeeded (APIManager.errRes.None).
+		// Names some callers use for APIManager.errRes codes: success and maintenance.
 		public const int API_ERR_NONE = 0;
+		public enum ERR { NONE = 0, MANTENANCE = 99 }
+		public enum API_ANSWER { NONE = 0, MAINTENANCE = 99 }
 		//---------------------------------------------------------------------------------------------------
 		public const string BASE_ENDPOINT = "https://api.game.example/";			
 		/// <summary>
