@@ -44,8 +44,6 @@ namespace FullSerializer
             _value = list;
         }
 
-        public static readonly fsData Null = new fsData();
-
         public fsDataType Type
         {
             get

@@ -12,11 +12,6 @@ namespace FullSerializer
 
         public static readonly fsResult Success = new fsResult { _success = true };
 
-        public static fsResult Warn(string warning)
-        {
-            return new fsResult { _success = true, _messages = new List<string> { warning } };
-        }
-
         public static fsResult Fail(string warning)
         {
             return new fsResult { _success = false, _messages = new List<string> { warning } };
