@@ -10,7 +10,7 @@ public class ChapterDetails : JSONTemplate
 {
     [SerializeField] RectTransform webViewAtach;
 
-    UniWebViewHelper webView;
+    UniWebViewManager.UniWebViewHelper webView;
 
     void Start()
     {

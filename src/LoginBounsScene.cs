@@ -6,6 +6,6 @@ public class LoginBounsScene : UIScene
 
 	public override void Load(IModel data)
 	{
-		controller.Dispatch();
+		controller.Dispatch(data as Model);
 	}
 }
