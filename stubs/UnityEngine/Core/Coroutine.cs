@@ -36,6 +36,11 @@ namespace UnityEngine
             stack.Push(root);
         }
 
+        internal bool WaitsOnCoroutine
+        {
+            get { return waitCoroutine != null; }
+        }
+
         internal bool IsReady(Phase now)
         {
             if (done || now != phase)

@@ -121,6 +121,7 @@ namespace UnityEngine.StandIn
             Time.Reset();
             Application.OpenedUrls.Clear();
             Application.QuitRequested = false;
+            Debug.logger.logEnabled = true;
             PlayerPrefs.Reload();
         }
 
@@ -283,19 +284,30 @@ namespace UnityEngine.StandIn
 
         static void RunCoroutines(Coroutine.Phase phase)
         {
-            foreach (Coroutine c in coroutines.ToArray())
+            // A routine waiting on another one goes on in the same frame that the other one ends.
+            bool again = true;
+            for (int pass = 0; again && pass < 100; pass++)
             {
-                if (c.owner.isDestroyed)
+                again = false;
+                foreach (Coroutine c in coroutines.ToArray())
                 {
-                    c.done = true;
-                }
-                else if (c.IsReady(phase))
-                {
-                    c.Step();
-                }
-                if (c.done)
-                {
-                    coroutines.Remove(c);
+                    if (c.done || (pass > 0 && !c.WaitsOnCoroutine))
+                    {
+                        continue;
+                    }
+                    if (c.owner.isDestroyed)
+                    {
+                        c.done = true;
+                    }
+                    else if (c.IsReady(phase))
+                    {
+                        c.Step();
+                    }
+                    if (c.done)
+                    {
+                        coroutines.Remove(c);
+                        again = true;
+                    }
                 }
             }
         }
