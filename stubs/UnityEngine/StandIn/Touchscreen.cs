@@ -84,7 +84,7 @@ namespace UnityEngine.StandIn
                     direction = new Vector2(0f, -1f);
                     break;
                 default:
-                    return "swipe: direction must be left, right, up or down, not '" + dir + "'";
+                    return "direction must be left, right, up or down, not '" + dir + "'";
             }
             string error;
             var target = Reachable(path, out error);
@@ -124,7 +124,7 @@ namespace UnityEngine.StandIn
             {
                 if (!field.IsActive() || !field.IsInteractable())
                 {
-                    return "type: the input field at '" + path + "' is not interactable";
+                    return "the input field at '" + path + "' is not interactable";
                 }
                 var data = Press(target, ScreenPoint(target));
                 EngineLoop.Frame();
@@ -140,20 +140,25 @@ namespace UnityEngine.StandIn
                 int index = dropdown.options.FindIndex(o => o.text == text);
                 if (index < 0)
                 {
-                    return "type: the dropdown at '" + path + "' has no option '" + text + "'";
+                    return "the dropdown at '" + path + "' has no option '" + text + "'";
                 }
                 dropdown.value = index;
                 return null;
             }
-            return "type: no InputField or Dropdown at '" + path + "'";
+            return "no InputField or Dropdown at '" + path + "'";
         }
 
-        // Each active object's visible text with its hierarchy path, one a line, in hierarchy order.
+        // Each active object's visible text with its hierarchy path, one a line, in hierarchy order (line breaks
+        // in a text shown as \n).
         public static string Screen()
         {
             var lines = new StringBuilder();
             foreach (var t in ActiveObjects())
             {
+                if (Hidden(t))
+                {
+                    continue;
+                }
                 foreach (var component in t.GetComponents<Component>())
                 {
                     string shown = VisibleText(component);
@@ -165,6 +170,32 @@ namespace UnityEngine.StandIn
                 }
             }
             return lines.ToString();
+        }
+
+        // Not drawn: under a disabled canvas, or faded out by a CanvasGroup at alpha 0.
+        private static bool Hidden(Transform t)
+        {
+            bool groupsCount = true;
+            for (; t != null; t = t.parent)
+            {
+                var canvas = t.GetComponent<Canvas>();
+                if (canvas != null && !canvas.enabled)
+                {
+                    return true;
+                }
+                foreach (var group in t.GetComponents<CanvasGroup>())
+                {
+                    if (groupsCount && group.enabled && group.alpha <= 0f)
+                    {
+                        return true;
+                    }
+                    if (group.enabled && group.ignoreParentGroups)
+                    {
+                        groupsCount = false;
+                    }
+                }
+            }
+            return false;
         }
 
         private static string VisibleText(Component component)
