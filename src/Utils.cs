@@ -38,7 +38,7 @@ public static class Utils
         }
     }
 
-    public static void CleanChildren(Transform t)
+    public static void CleanChildren(this Transform t)
     {
         for (int i = 0; i < t.childCount; i++)
         {
@@ -57,7 +57,7 @@ public static class Utils
         return null;
     }
 
-    public static T Clone<T>(T o, Transform parent = null, bool worldPosStays = false, bool inactive = false
+    public static T Clone<T>(this T o, Transform parent = null, bool worldPosStays = false, bool inactive = false
         ) where T : MonoBehaviour
     {
         var ret = (UnityEngine.Object.Instantiate(o.gameObject) as GameObject).GetComponent<T>();

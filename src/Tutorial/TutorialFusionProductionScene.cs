@@ -149,10 +149,7 @@ namespace Tutorial
 
             //インターフェース読み込み
             extend_interface =
-                Utils.Clone(this.extend_scene,
-                            callback: null,
-                            isLoad: false,
-                            hasUniqueName: false);
+                Utils.Clone(this.extend_scene);
             extend_interface.SetSceneCallback(EndCallback);
             extend_interface.SetAudioCallback(AudioCallback);
 
