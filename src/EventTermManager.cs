@@ -132,7 +132,10 @@ public class EventTermManager
 
     private static string Today()
     {
-        return GameTimeManager.Instance.Now.AddHours(-GameTimeManager.CHANGE_HOUR).ToString("yyyyMMdd", CultureInfo.InvariantCulture);
+        DateTime now = GameTimeManager.Instance.Now;
+        TimeSpan shift = TimeSpan.FromHours(GameTimeManager.CHANGE_HOUR);
+        DateTime day = now.Ticks >= shift.Ticks ? now - shift : now;
+        return day.ToString("yyyyMMdd", CultureInfo.InvariantCulture);
     }
 
     private static int ToInt(Dictionary<string, object> d, string key)
