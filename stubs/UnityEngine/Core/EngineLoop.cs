@@ -50,6 +50,8 @@ namespace UnityEngine.StandIn
             Application.MainThread = System.Threading.Thread.CurrentThread;
             try
             {
+                // What was destroyed between frames (by Awake during a build, say) goes before any Start.
+                RunDestroys();
                 Action before = BeforeUpdate;
                 if (before != null)
                 {
