@@ -52,12 +52,12 @@ namespace AW_GameDefine
             EVENT_POINT = 12
         }
 
-        // The same ids as the gacha views name them: the four kinds drawn with a "_0" icon are
-        // the item types 1, 2, 3 and 12; the tickets are 13 (single) and 14 (continuous).
-        public const int RESOURCE_SPEND__ITEM_TYPE_MASTERS_ID_KAKERAS = 1;
-        public const int RESOURCE_SPEND__ITEM_TYPE_MASTERS_ID_STONE = 2;
+        // The same ids in the order GachaTopView tests the literals: 3 (gacha points), 2 (stone),
+        // 12 (event points), 1 (money), 13 (single ticket), 14 (continuous ticket).
         public const int RESOURCE_SPEND__ITEM_TYPE_MASTERS_ID_POINT = 3;
-        public const int RESOURCE_SPEND__ITEM_TYPE_MASTERS_ID_FRIENDSHIP_POINT = 12;
+        public const int RESOURCE_SPEND__ITEM_TYPE_MASTERS_ID_STONE = 2;
+        public const int RESOURCE_SPEND__ITEM_TYPE_MASTERS_ID_KAKERAS = 12;
+        public const int RESOURCE_SPEND__ITEM_TYPE_MASTERS_ID_FRIENDSHIP_POINT = 1;
         public const int RESOURCE_SPEND__ITEM_TYPE_MASTERS_ID_ITEM = 13;
         public const int RESOURCE_SPEND__ITEM_TYPE_MASTERS_ID_CONTINUITY_ITEM = 14;
 
