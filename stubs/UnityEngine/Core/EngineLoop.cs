@@ -47,8 +47,11 @@ namespace UnityEngine.StandIn
             Time.timeExact += Time.frameDelta;
             Time.frameCount++;
             InFrame = true;
+            Application.MainThread = System.Threading.Thread.CurrentThread;
             try
             {
+                // What was destroyed between frames (by Awake during a build, say) goes before any Start.
+                RunDestroys();
                 Action before = BeforeUpdate;
                 if (before != null)
                 {
@@ -118,6 +121,9 @@ namespace UnityEngine.StandIn
             timers.Clear();
             destroys.Clear();
             Time.Reset();
+            Application.OpenedUrls.Clear();
+            Application.QuitRequested = false;
+            Debug.logger.logEnabled = true;
             PlayerPrefs.Reload();
         }
 
@@ -168,6 +174,22 @@ namespace UnityEngine.StandIn
             foreach (MethodInfo m in before.Concat(after))
             {
                 Messages.Invoke(m, null, new object[0]);
+            }
+        }
+
+        // Runs a prefab builder: the GameObjects it makes are assets, outside the scene and sent no messages,
+        // as a loaded prefab is; Instantiate makes live copies of them.
+        internal static T BuildAsset<T>(Func<T> build)
+        {
+            bool was = GameObject.BuildingAssets;
+            GameObject.BuildingAssets = true;
+            try
+            {
+                return build();
+            }
+            finally
+            {
+                GameObject.BuildingAssets = was;
             }
         }
 
@@ -264,19 +286,30 @@ namespace UnityEngine.StandIn
 
         static void RunCoroutines(Coroutine.Phase phase)
         {
-            foreach (Coroutine c in coroutines.ToArray())
+            // A routine waiting on another one goes on in the same frame that the other one ends.
+            bool again = true;
+            for (int pass = 0; again && pass < 100; pass++)
             {
-                if (c.owner.isDestroyed)
+                again = false;
+                foreach (Coroutine c in coroutines.ToArray())
                 {
-                    c.done = true;
-                }
-                else if (c.IsReady(phase))
-                {
-                    c.Step();
-                }
-                if (c.done)
-                {
-                    coroutines.Remove(c);
+                    if (c.done || (pass > 0 && !c.WaitsOnCoroutine))
+                    {
+                        continue;
+                    }
+                    if (c.owner.isDestroyed)
+                    {
+                        c.done = true;
+                    }
+                    else if (c.IsReady(phase))
+                    {
+                        c.Step();
+                    }
+                    if (c.done)
+                    {
+                        coroutines.Remove(c);
+                        again = true;
+                    }
                 }
             }
         }
