@@ -424,13 +424,6 @@ namespace GameFramework.ExceptionHandling
     }
 }
 
-namespace GP.Const
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
 namespace GP.Metrics
 {
     internal static class NamespaceMarker

@@ -414,6 +414,8 @@ namespace AW_API_PostCreate
             /// </summary>
             Lose = 0,//敗北
             Win = 1,//勝利
+            LOSE = Lose,
+            WIN = Win,
         }
 
         //---------------------

@@ -24,6 +24,10 @@ namespace Audio
                 }
                 return instance;
             }
+            set
+            {
+                instance = value;
+            }
         }
 
         private enum Channel { Bgm, Se, Voice }

@@ -23,7 +23,7 @@ namespace Battle
             allRenderers.AddRange(GetComponentsInChildren<MeshRenderer>());
 
             // update all of them
-            Color ambientColor = scene.GetComponent<SceneAmbientColor>().ambientColor;
+            Color ambientColor = scene.GetComponent<Gp.Renderer.SceneAmbientColor>().ambientColor;
             float h, s, v;
             Color.RGBToHSV(ambientColor, out h, out s, out v);
             s *= 1.5f;

@@ -16,6 +16,16 @@ namespace MelnoZa
         }
         
         /// <summary>
+        /// The occasions a battle is fought on, as the quest types that stand for them.
+        /// FriendSelect (a battle that only leads to the friend request) has no quest type of its
+        /// own in QuestType and no host sets it, so it is a value outside QuestType's names.
+        /// </summary>
+        public static class Occasion
+        {
+            public const QuestData.QuestType FriendSelect = (QuestData.QuestType)(-1);
+        }
+
+        /// <summary>
         /// ミッションデータ
         /// </summary>
         [Serializable]

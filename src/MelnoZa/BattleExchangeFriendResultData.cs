@@ -15,6 +15,7 @@ namespace MelnoZa
 			UserFriendMax,			// 相手のフレンドが満杯であるか
             UserFriendRequestMax,   // 一杯でフレンド登録できない
             AnyError,                // なんらかのエラーが発生
+            None = Success,          // no error: the request was sent
         }
         
         public ErrorType errorType;     //エラータイプを判別する(サーバーでChoiceをコンバートしているから)

@@ -859,6 +859,11 @@ namespace MelnoZa
 			uiManager.SetLimit(exchangeData.questData.limitTurnCount - limitTurnCount);
 		}
 
+		public void ActionStart(ActionType actionType)
+		{
+			ActionStart(actionType, null);
+		}
+
 		public void ActionStart(ActionType actionType, System.Action actionEndCallback)
 		{
 			this.actionType = actionType;

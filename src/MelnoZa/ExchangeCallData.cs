@@ -16,6 +16,9 @@ namespace MelnoZa
             ResultWin,      // バトルに勝利
             ResultLose,     // バトルに負けた
             Continue,      // バトルをコンティニュー
+            Wave = WaveEnd,         // the wave end under the name DebugTBC uses
+            Exchange = WaveEnd,     // the wave end under the name the legion host uses (nothing to send)
+            None = -1,              // no call; the raid host does nothing for it
         }
 
         public CallType calltype; // 命令動作切り替え番号

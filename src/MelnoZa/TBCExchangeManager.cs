@@ -911,7 +911,7 @@ namespace MelnoZa
             BattleExchangeData exchangeData,
             OnWaveEnd onWaveEnd,
             System.Action onBattleEnd,
-            System.Action onRequestFriend,
+            System.Action onRequestFriend = null,
             ExchangeRecoveryData recoverData = null)
         {
             if (this.startOnece)

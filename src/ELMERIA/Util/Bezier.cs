@@ -459,6 +459,18 @@ namespace ELMERIA.Util
 				
 			}
 			
+			/// <summary>The easing presets that a cutscene names: Out is EaseOut, InOut is EaseInOut.</summary>
+			public enum Ease
+			{
+				Out,
+				InOut,
+			}
+
+			public void Set(float start, float end, float time, Ease ease)
+			{
+				Set(start, end, time, ease == Ease.InOut ? EaseInOut : EaseOut);
+			}
+
 			public void Set(float start, float end, float time, ControlPoint point, bool start_flag = true)
 			{
 				timer = new DeltaTimer();

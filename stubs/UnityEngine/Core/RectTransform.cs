@@ -24,7 +24,7 @@ namespace UnityEngine
         Vector2 max = new Vector2(0.5f, 0.5f);
         Vector2 pivotValue = new Vector2(0.5f, 0.5f);
 
-        RectTransform()
+        public RectTransform()
         {
         }
 
