@@ -107,11 +107,6 @@ namespace UnityEngine
             get { return false; }
         }
 
-        public static bool isMobilePlatform
-        {
-            get { return true; }
-        }
-
         public static string version
         {
             get { return "1.0.0"; }

@@ -43,16 +43,6 @@ namespace UnityEngine
             get { return (float)(timeExact - levelLoadTime); }
         }
 
-        public static float fixedTime
-        {
-            get { return (float)fixedExact; }
-        }
-
-        public static float smoothDeltaTime
-        {
-            get { return frameDelta; }
-        }
-
         public static float timeScale
         {
             get { return scale; }
@@ -60,8 +50,6 @@ namespace UnityEngine
         }
 
         public static float fixedDeltaTime { get; set; }
-
-        public static float maximumDeltaTime { get; set; }
 
         public static int frameCount { get; internal set; }
 
@@ -73,7 +61,6 @@ namespace UnityEngine
             inFixedUpdate = false;
             scale = 1f;
             fixedDeltaTime = 0.02f;
-            maximumDeltaTime = 1f / 3f;
             frameCount = 0;
         }
 
