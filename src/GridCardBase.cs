@@ -25,10 +25,14 @@ public class GridCardBase<T> : MonoBehaviour
         return model;
     }
 
-    // Keeps the model and loads its picture.
+    // Keeps the model, shows the card unselected and loads its picture.
     public virtual void Display(T data)
     {
         model = data;
+        if (SelectFrame != null && SelectFrame.gameObject != gameObject)
+        {
+            SelectFrame.gameObject.SetActive(false);
+        }
         Utility.BundleList list;
         string path = PortraitPath(data, out list);
         if (string.IsNullOrEmpty(path))
@@ -85,10 +89,10 @@ public class GridCardBase<T> : MonoBehaviour
         }
     }
 
-    // Toggles the selection frame.
+    // Toggles the selection frame (never the card's own object).
     public void ChangeSelected()
     {
-        if (SelectFrame != null)
+        if (SelectFrame != null && SelectFrame.gameObject != gameObject)
         {
             SelectFrame.gameObject.SetActive(!SelectFrame.gameObject.activeSelf);
         }

@@ -8,16 +8,19 @@ public class ItemView : MonoBehaviour
     public Image Portrait;
     public Image Placeholder;
 
-    // Shows the picture and hides the placeholder, or the other way round.
+    // Shows the picture and hides the placeholder, or the other way round (a picture on the
+    // view's own object is left showing, so that the view itself stays active).
     protected void ShowPortrait(bool show)
     {
-        if (Portrait != null)
+        SetShown(Portrait, show);
+        SetShown(Placeholder, !show);
+    }
+
+    private void SetShown(Image image, bool show)
+    {
+        if (image != null && image.gameObject != gameObject)
         {
-            Portrait.gameObject.SetActive(show);
-        }
-        if (Placeholder != null)
-        {
-            Placeholder.gameObject.SetActive(!show);
+            image.gameObject.SetActive(show);
         }
     }
 }
