@@ -32,6 +32,15 @@ namespace UnityEngine.UI
 
         public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
 
+        private Image m_Image;
+
+        /// <summary>The graphic that shows the selectable: the Image set here, else the one on its own object.</summary>
+        public Image image
+        {
+            get { return m_Image != null ? m_Image : GetComponent<Image>(); }
+            set { m_Image = value; }
+        }
+
         public bool interactable
         {
             get { return m_Interactable; }
