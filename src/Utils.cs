@@ -538,13 +538,13 @@ public static class Utils
             switch (type)
             {
                 case GameDefine.itemType.NormalItem:
-                    return (master as NormalItem).name;
+                    return ((NormalItem)master).name;
                 case GameDefine.itemType.CombineItem:
-                    return (master as CombineItem).name;
+                    return ((CombineItem)master).name;
                 case GameDefine.itemType.EvolutionItem:
                 case GameDefine.itemType.EnhancedArmamentCreateItem:
                 case GameDefine.itemType.ExchangeItem:
-                    return (master as ItemBase).name;
+                    return ((ItemBase)master).name;
                 default:
                     return string.Empty;
             }
