@@ -11,6 +11,7 @@ public class DeckModel : Model
     private List<DeckUserCardModel> cards = new List<DeckUserCardModel>();
     private bool principal;
     private SendType sendType;
+    public UnityEngine.Events.UnityEvent onFinishSend = new UnityEngine.Events.UnityEvent(); // raised when a change is ready to send
 
     public DeckModel(DeckModel origin) : base(origin)
     {

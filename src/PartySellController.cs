@@ -89,9 +89,9 @@ public class PartySellController : Controller<PartySellModel>, IView<PartySellMo
         this.model = data;
 
         this.gridModel = new CardsGridModel(
-            prevModel: data.grid.pool,
-            gray: new UserCardModel[0],
-            unused: data.selectedCards.ToArray()
+            cardsPool: data.grid.pool,
+            alreadySelected: new UserCardModel[0],
+            topCards: data.selectedCards.ToArray()
             );
 
         SetCardsAlreadyUsed();
@@ -122,9 +122,9 @@ public class PartySellController : Controller<PartySellModel>, IView<PartySellMo
         grid.Clear();
         this.model = data;
         this.gridModel = new CardsGridModel(
-            prevModel: data.grid.pool,
-            gray: new UserCardModel[0],
-            unused: data.selectedCards.ToArray()
+            cardsPool: data.grid.pool,
+            alreadySelected: new UserCardModel[0],
+            topCards: data.selectedCards.ToArray()
             );
         SetCardsAlreadyUsed();
 
@@ -616,7 +616,7 @@ public class PartySellController : Controller<PartySellModel>, IView<PartySellMo
         model.selectedCards = model.selectedCards.Select(x =>
         {
             x = null;
-            return null;
+            return (UserCardModel)null;
         }).ToList();
         Display(model);
     }

@@ -334,7 +334,7 @@ namespace AW_DataClasses
             return data;
         }
 
-        public int getDeckSlotIndexCard(int deckNo, int slotNo,int indexNo)
+        public int getDeckSlotIndexCard(int deckNo, int slotNo,int indexNo = 0) // index 0: the slot's main card
         {
             if (!this.decks.ContainsKey(deckNo))
             {

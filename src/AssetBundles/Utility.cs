@@ -82,7 +82,9 @@ namespace AssetBundles
 			SceneEnvironment,
 			MarketBanner,
 			MyPageBunner,
-			AddArmorBanner
+			AddArmorBanner,
+			SPR_LIP_BIG = Mypage, // big portraits (myp_ma_*) lie in the mypage bundle
+			SPR_LIP_SMALL = Subcards, // small icons (myp_su_*) in the sub cards bundle, as PathList.MAIN_ICON_PATH
 		}
 
 		private static readonly string[] bundleNames =

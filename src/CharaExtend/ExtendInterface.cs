@@ -82,7 +82,7 @@ namespace CharaExtend
         {
             EndDrawString,
             EndScene,
-
+            UserDecided = EndDrawString, // the card and its text are shown: the screen shows its result view
         }
 
         // 成功フラグ

@@ -49,6 +49,7 @@ namespace Rebirth
 		{
 			EndDrawString,
 			EndScene,
+			CardDisp = EndDrawString, // the card and its text are shown: the screen shows its result panel
 		}
 
 		// エフェクトが来たらシーン側の処理を開始するようにコールバックを挟む
