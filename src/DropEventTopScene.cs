@@ -77,6 +77,7 @@ public class DropEventTopScene : UIScene
 	public override void RequestScene(IModel data)
 	{
 		model = new DropEventTopModel();
+		if (data is DropEventTopModel) ((DropEventTopModel)model).event_id = ((DropEventTopModel)data).event_id;	// id given in the model
 		if (this.option != string.Empty) {
 			((DropEventTopModel)model).event_id = Convert.ToInt32 (this.option);
 		}

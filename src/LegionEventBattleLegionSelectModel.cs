@@ -126,7 +126,7 @@ public class LegionEventBattleLegionSelectModel : Model
 
 			if(legion_point > kvp.Value)
 			{
-				legion_info [kvp.Key].rank = rank+1;
+				legion_info [kvp.Key].rank = isExistequalsLegion ? rank : rank+1;	// after a tie, rank already counts ours
 			}else
 			{
 				legion_info [kvp.Key].rank = rank;

@@ -15,7 +15,7 @@ public class PointEventRankingRewardScene : UIScene {
     }
 
 	public override void RequestScene(IModel data){
-		model_ = (PointEventRankingRewardListModel)data;
+		model = model_ = (PointEventRankingRewardListModel)data;	// model: the base checks its err
 		UISceneManager.Instance.StartCoroutine(model_.ApiRequest(OnLoadComplete));
 	}
 

@@ -16,7 +16,7 @@ public class PointEventReachRewardScene : UIScene {
 
     
 	public override void RequestScene(IModel data){
-		model_ = (PointEventReachRewardListModel)data;
+		model = model_ = (PointEventReachRewardListModel)data;	// model: the base checks its err
 		UISceneManager.Instance.StartCoroutine(model_.ApiRequest(OnLoadComplete));
 	}
 }

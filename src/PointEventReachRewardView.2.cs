@@ -189,7 +189,7 @@ public class PointEventReachRewardView : MonoBehaviour,IView<PointEventReachRewa
 		{
 			loader.parentName = Utility.GetBundlePath(Utility.PathList.ITEM_PATH);
 			loader.childrenName = CardPaths.ItemMaterial(rewardData.item_type_masters_id, rewardData.masters_id);
-			object newItem = MasterManager.Instanse.getItemMasterById (GameDefine.itemType.ExchangeItem, rewardData.masters_id);
+			object newItem = MasterManager.Instanse.getItemMasterById (GameDefine.itemType.SingleGashaTicket, rewardData.masters_id);
 			if( newItem != null )
 			{
 				ItemBase itemBase = (ItemBase)newItem;
@@ -207,7 +207,7 @@ public class PointEventReachRewardView : MonoBehaviour,IView<PointEventReachRewa
 		{
 			loader.parentName = Utility.GetBundlePath(Utility.PathList.ITEM_PATH);
 			loader.childrenName = CardPaths.ItemMaterial(rewardData.item_type_masters_id, rewardData.masters_id);
-			object newItem = MasterManager.Instanse.getItemMasterById (GameDefine.itemType.ExchangeItem, rewardData.masters_id);
+			object newItem = MasterManager.Instanse.getItemMasterById (GameDefine.itemType.ContinueGashaTicket, rewardData.masters_id);
 			if( newItem != null )
 			{
 				ItemBase itemBase = (ItemBase)newItem;

@@ -75,6 +75,7 @@ public class PointEventTopScene : UIScene
     public override void RequestScene( IModel data )
     {
         model = new PointEventTopModel();
+        if (data is PointEventTopModel) ((PointEventTopModel)model).event_id = ((PointEventTopModel)data).event_id;   // id given in the model
         
         // 対象切り替えの判定
         if (option != string.Empty)

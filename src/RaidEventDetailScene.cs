@@ -30,7 +30,7 @@ public class RaidEventDetailScene : UIScene
 
     public override void OnLoadComplete()
     {
-        LoadCompleteFlag = true;
+        base.OnLoadComplete();
     }
 
     #endregion

@@ -148,7 +148,7 @@ public class RaidEventResultView : MonoBehaviour {
 		if (data_.success_flag == 2) {
 			last_time.text = "0:00:00";
 		} else {
-			System.TimeSpan b = data_.Summary.limit_datetime - System.DateTime.Now;
+			System.TimeSpan b = data_.Summary.limit_datetime - AW_GameTimeManager.GameTimeManager.Instance.Now;
 			if (b < System.TimeSpan.Zero) {
 				b = System.TimeSpan.Zero;
 			}

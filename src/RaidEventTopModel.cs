@@ -100,6 +100,7 @@ public class RaidEventTopModel : Model
 			err = api_err;
 		}
 
+		if (raid_master == null) { if (callback != null) callback(); yield break; }	// no description: report the error
 		APIManager.Instance.init(false);
 		loadId.Clear();
 		bool start = false;

@@ -16,6 +16,8 @@ namespace MelnoZa
             ResultWin,      // バトルに勝利
             ResultLose,     // バトルに負けた
             Continue,      // バトルをコンティニュー
+            None,          // No event: the connect managers do nothing for it
+            Exchange,      // An exchange with no server round trip: the connect managers do nothing for it
         }
 
         public CallType calltype; // 命令動作切り替え番号
