@@ -318,7 +318,10 @@ public class GachaResult10Controller : Controller<GachaResultListModel>, IView<G
 	void ClosePopup(UIScene s){
 		UISceneManager.Instance.OnTransitionEnd.RemoveListener (ClosePopup);
 
-		var paymentType = temp_data.gacha_model.gacha_master.resource_spend__item_type_masters_id;
+		// Only a normal gacha has gacha_master; step-up and box gachas keep the spend resource in their own master.
+		var m = temp_data.gacha_model;
+		var paymentType = m.gacha_master != null ? m.gacha_master.resource_spend__item_type_masters_id
+			: m.step_gacha_master != null ? m.step_gacha_master.resource_spend__item_type_masters_id : m.box_gacha_master.resource_spend__item_type_masters_id;
 		if (paymentType == (int)GameDefine.GachaResourceSpendItemTypeMasterIds.STONE) {
 			ShowDialogNotEnoughSpendStone ();
 		} else {

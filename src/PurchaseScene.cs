@@ -224,7 +224,7 @@ public class PurchaseScene : MonoBehaviour
 		Destroy(popup_age_conf_result.gameObject);
 		popup_age_conf_result = null;
 
-		if (popup_age_conf_result == null)
+		if (age_conf_scene == null)
 		{
 			age_conf_scene = Utils.Clone(popupAgeConfScene, transform);
 		}

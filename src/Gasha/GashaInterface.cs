@@ -8,7 +8,10 @@ namespace Gasha
 		public enum SceneParam
 		{
 			End3DScene,
-			EndScene
+			EndScene,
+			// The production scenes resume their BGM on these two; GashaManager raises neither.
+			Preload,
+			Lighting
 		}
 
 		public enum AudioParam
