@@ -1,13 +1,64 @@
 using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.StandIn;
 
 namespace Start
 {
-    /// <summary>The host's part: builds the first scene and runs frames (filled in by the start issue).</summary>
+    /// <summary>
+    /// The host's part: boots the game (Boot), then runs frames paced to real time and, between frames, the
+    /// touchscreen and screen commands read from standard input (Commands). Ends on "quit", at the end of
+    /// the input, or when the game quits.
+    /// </summary>
     public static class Program
     {
         public static int Main(string[] args)
         {
-            Console.WriteLine("start: the first scene is not built yet");
+            var input = new BlockingCollection<string>();
+            var reader = new Thread(() => {
+                string line;
+                while ((line = Console.In.ReadLine()) != null)
+                {
+                    input.Add(line);
+                }
+                input.CompleteAdding();
+            });
+            reader.IsBackground = true;
+            reader.Start();
+
+            bool quit = false;
+            Application.quitting += () => quit = true;
+            Boot.Run();
+            var clock = Stopwatch.StartNew();
+            double next = 0;
+            while (!quit)
+            {
+                string line;
+                if (input.TryTake(out line))
+                {
+                    string output = Commands.Run(line, out quit);
+                    if (output != null)
+                    {
+                        Console.Out.WriteLine(output);
+                        Console.Out.Flush();
+                    }
+                    continue;
+                }
+                if (input.IsCompleted)
+                {
+                    break;
+                }
+                EngineLoop.Frame();
+                next += EngineLoop.Step;
+                int sleep = (int)((next - clock.Elapsed.TotalSeconds) * 1000);
+                if (sleep > 0)
+                {
+                    Thread.Sleep(sleep);
+                }
+            }
+            Boot.Stop();
             return 0;
         }
     }

@@ -45,6 +45,11 @@ namespace UnityEngine
                     handler(condition, stackTrace, type);
                 }
             }
+            catch (Exception e)
+            {
+                // Like Unity, an exception in a log handler is reported and does not reach the code that logged.
+                Console.Error.WriteLine("[Exception in a log handler] " + e);
+            }
             finally
             {
                 raising = false;
