@@ -165,7 +165,7 @@ namespace Gasha
 				Debug.LogErrorFormat("NULL reference in particle system {0}", idx);
 				return;
 			}
-			Debug.Log(string.Format("EnableParticles : {0}", p.gameObject.name));
+			Debug.Log(string.Format("DisableParticles : {0}", p.gameObject.name));
 			var ps = p.GetComponentsInChildren<ParticleSystem>();
 			foreach (var v in ps)
 			{
@@ -223,7 +223,7 @@ namespace Gasha
 					Debug.LogErrorFormat("NULL reference in particle system {0}", idx);
 					return;
 				}
-				Debug.Log(string.Format("EnableParticles : {0}", p.gameObject.name));
+				Debug.Log(string.Format("DisableBranchParticles : {0}", p.gameObject.name));
 				var ps = p.GetComponentsInChildren<ParticleSystem>();
 				foreach (var v in ps)
 				{

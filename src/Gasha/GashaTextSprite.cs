@@ -380,7 +380,7 @@ namespace Gasha
         {
             foreach (var data in textDataList)
             {
-                data.PlayEndAnim(startAnimOneTime);
+                data.PlayEndAnim(endAnimTime);
             }
 
             playTimer.Set(0f, textDataList.Count, endAnimTimeRange, true);
