@@ -180,7 +180,7 @@ public class AddArmorMakeController : Controller<AddArmorMakeModel>, IView<AddAr
 			filter.enabled = false;
 			UISceneManager.Instance.Back(true);
 		});
-		UISceneManager.Instance.LocalTransition(UIScene.Id.Popup, new PopupModel(PopupModel.TitleLabel.Error, ERROR_OVER_EA_MAX_NUMBER_TEXT, " ", callbacks));
+		UISceneManager.Instance.LocalTransition(UIScene.Id.PopupMessage, new PopupModel(PopupModel.TitleLabel.Error, ERROR_OVER_EA_MAX_NUMBER_TEXT, " ", callbacks));
 	}
 
 	void ShowDialogCraftConfirm(){

@@ -248,7 +248,7 @@ public class AddArmorSelectCardSellController : Controller<AddArmorSelectCardSel
 
 		UISceneManager.Instance.SetCheckpoint();
 		UISceneManager.Instance.LocalTransition(
-			UIScene.Id.Popup,
+			UIScene.Id.PopupMessage,
 			new PopupModel(
 				PopupModel.TitleLabel.AddArmorSell,
 				message_confirm,
@@ -351,7 +351,7 @@ public class AddArmorSelectCardSellController : Controller<AddArmorSelectCardSel
 			messageInput = "強化外装を売却しました。";
 
 			UISceneManager.Instance.Transition(
-			UIScene.Id.Popup,
+			UIScene.Id.PopupMessage,
 			new PopupModel(
 				PopupModel.TitleLabel.Info,
 				messageInput,

@@ -124,7 +124,7 @@ public class AddArmorSelectController : Controller<AddArmorSelectModel>{
         Audio.SystemSeAudioHandler.Instance.PlaySystemSeOneshotPushMenu();
 
         UISceneManager.Instance.LocalTransition(
-            UIScene.Id.AddArmorSortPopup,
+            UIScene.Id.AddArmorSort,
             new PopupModel(
                 (int)sort_type,
                 this.sort_isUpper ? 1 : 0,

@@ -1120,7 +1120,7 @@ public class BattleLoadController : Controller<BattleLoadModel>
 
 	public void CallBackRaidBossError()
 	{
-		const UIScene.Id scene_id	= UIScene.Id.POPUP_2;
+		const UIScene.Id scene_id	= UIScene.Id.PopupMessage;
 
 		UISceneManager ui_scene_manager = UISceneManager.Instance;
 		PopupModel.TitleLabel title_label				= PopupModel.TitleLabel.ERROR;
@@ -1139,7 +1139,7 @@ public class BattleLoadController : Controller<BattleLoadModel>
 
 	public void CallBackError( int load_err )
 	{
-		const UIScene.Id scene_id	= UIScene.Id.POPUP_2;
+		const UIScene.Id scene_id	= UIScene.Id.PopupMessage;
 
 		UISceneManager ui_scene_manager = UISceneManager.Instance;
 		PopupModel.TitleLabel title_label				= PopupModel.TitleLabel.ERROR;

@@ -300,7 +300,7 @@ public class CharacterCustomizeController : Controller<CharacterCustomizeModel>
     public void OnRecommend()
     {
         UISceneManager.Instance.LocalTransition(
-            UIScene.Id.PatyRcommendPopup,
+            UIScene.Id.PartyFormationRecommended,
             new PatyRcommendModel(new Dictionary<PatyRcommendModel.ComponentLabel, System.Action<int, int>>(){
 					          {
 							PatyRcommendModel.ComponentLabel.OkBt,
@@ -360,7 +360,7 @@ public class CharacterCustomizeController : Controller<CharacterCustomizeModel>
         {
 
             UISceneManager.Instance.LocalTransition(
-                UIScene.Id.PopupMessageInformation,
+                UIScene.Id.PopupMessageClose,
                 new PopupModel(
                     PopupModel.TitleLabel.Confirmation,
                     "メインカードが設定されていません。", "　",

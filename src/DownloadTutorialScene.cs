@@ -187,7 +187,7 @@ public class DownloadTutorialScene : UIScene
 	public void CallBackError()
 	{
 		var uim = UISceneManager.Instance;
-		var c = (int)UIScene.Id.Popup;
+		var c = (int)UIScene.Id.PopupMessage;
 		var d = (int)PopupModel.TitleLabel.ConnectionFailed;
 		var text_str = string.Format(AW_GameDefine.GameDefine.CONNECT_ERROR_STRING[model.err], model.err);
 		var deta_str = string.Empty;

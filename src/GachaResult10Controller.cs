@@ -334,7 +334,7 @@ public class GachaResult10Controller : Controller<GachaResultListModel>, IView<G
 		UISceneManager t = UISceneManager.Instance;
 
 		//	モーダルプレハブ
-		UIScene.Id x = UIScene.Id.COMMON_POPUP_VIEW;
+		UIScene.Id x = UIScene.Id.PopupMessageClose;
 
 		//	タイトル
 		PopupModel.TitleLabel y = PopupModel.TitleLabel.ATTENTION;
@@ -365,7 +365,7 @@ public class GachaResult10Controller : Controller<GachaResultListModel>, IView<G
 		UISceneManager t = UISceneManager.Instance;
 
 		//	モーダルプレハブ
-		UIScene.Id x = UIScene.Id.COMMON_POPUP_VIEW;
+		UIScene.Id x = UIScene.Id.PopupMessageClose;
 
 		//	タイトル
 		PopupModel.TitleLabel y = PopupModel.TitleLabel.ATTENTION;
@@ -391,7 +391,7 @@ public class GachaResult10Controller : Controller<GachaResultListModel>, IView<G
 		UISceneManager t = UISceneManager.Instance;
 
 		//	モーダルプレハブ
-		UIScene.Id x = UIScene.Id.COMMON_YESNO_POPUP_VIEW;
+		UIScene.Id x = UIScene.Id.PopupMessageQuestion;
 
 		//	タイトル
 		PopupModel.TitleLabel y = PopupModel.TitleLabel.ATTENTION;
@@ -985,7 +985,7 @@ public class GachaResult10Controller : Controller<GachaResultListModel>, IView<G
 		UISceneManager t = UISceneManager.Instance;
 
 		//	モーダルプレハブ
-		UIScene.Id x = UIScene.Id.COMMON_POPUP_VIEW;
+		UIScene.Id x = UIScene.Id.PopupMessageClose;
 
 		//	タイトル
 		PopupModel.TitleLabel y = PopupModel.TitleLabel.ATTENTION;
@@ -1044,7 +1044,7 @@ public class GachaResult10Controller : Controller<GachaResultListModel>, IView<G
 		UISceneManager t = UISceneManager.Instance;
 		
 		//	モーダルプレハブ
-		UIScene.Id x = UIScene.Id.COMMON_POPUP_VIEW;
+		UIScene.Id x = UIScene.Id.PopupMessageClose;
 		
 		//	タイトル
 		PopupModel.TitleLabel y = PopupModel.TitleLabel.NOTICE;

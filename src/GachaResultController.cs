@@ -233,7 +233,7 @@ public class GachaResultController : Controller<GachaResultListModel>, IView<Gac
 	private void ShowDialogOutPeriod()
 	{
 		UISceneManager.Instance.LocalTransition(
-			UIScene.Id.Popup_25_1,
+			UIScene.Id.PopupMessageClose,
 			new PopupModel(
 				PopupModel.TitleLabel.App23_1,
 				"期間外です",
@@ -277,7 +277,7 @@ public class GachaResultController : Controller<GachaResultListModel>, IView<Gac
 		if (resource == 2)
 		{
             UISceneManager.Instance.LocalTransition(
-                UIScene.Id.Popup_23_1,
+                UIScene.Id.PopupMessageQuestion,
 				new PopupModel(
 					PopupModel.TitleLabel.App23_1,
 					"必要数に達していません",
@@ -307,7 +307,7 @@ public class GachaResultController : Controller<GachaResultListModel>, IView<Gac
 		else
 		{
 			UISceneManager.Instance.LocalTransition(
-				UIScene.Id.Popup_25_1,
+				UIScene.Id.PopupMessageClose,
 				new PopupModel(
 					PopupModel.TitleLabel.App23_1,
 					"必要数に達していません",
@@ -972,7 +972,7 @@ public class GachaResultController : Controller<GachaResultListModel>, IView<Gac
 	private void ShowDialogOverCardMaxNumber()
 	{
 		UISceneManager.Instance.LocalTransition(
-			UIScene.Id.Popup_25_1,
+			UIScene.Id.PopupMessageClose,
 			new PopupModel(
 				PopupModel.TitleLabel.App23_1,
 				"カード所持数が最大です\nガシャを引けません",

@@ -826,7 +826,7 @@ public class GachaTopController : Controller<GachaTopListModel>, IView<GachaTopL
     //カード所持数上限ダイアログ
     private void ShowDialogOverCardMaxNumber()
     {
-        UISceneManager.Instance.LocalTransition(UIScene.Id.POPUP2, new PopupModel(PopupModel.TitleLabel.TEXT_A,
+        UISceneManager.Instance.LocalTransition(UIScene.Id.PopupMessageClose, new PopupModel(PopupModel.TitleLabel.TEXT_A,
             "カード所持数が最大です\nガシャを引けません",
             " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>
             {
@@ -842,7 +842,7 @@ public class GachaTopController : Controller<GachaTopListModel>, IView<GachaTopL
     //不足ダイアログ
     private void ShowDialogNotEnoughSpend()
     {
-        UISceneManager.Instance.LocalTransition(UIScene.Id.POPUP2, new PopupModel(PopupModel.TitleLabel.TEXT_A,
+        UISceneManager.Instance.LocalTransition(UIScene.Id.PopupMessageClose, new PopupModel(PopupModel.TitleLabel.TEXT_A,
             "必要数に達していません",
             " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>
             {
@@ -858,7 +858,7 @@ public class GachaTopController : Controller<GachaTopListModel>, IView<GachaTopL
     //不足ダイアログ
     private void ShowDialogNotEnoughSpendStone()
     {
-        UISceneManager.Instance.LocalTransition(UIScene.Id.POPUP1, new PopupModel(PopupModel.TitleLabel.TEXT_A,
+        UISceneManager.Instance.LocalTransition(UIScene.Id.PopupMessageQuestion, new PopupModel(PopupModel.TitleLabel.TEXT_A,
             "必要数に達していません",
             "ショップに移動しますか？", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>
             {
@@ -882,7 +882,7 @@ public class GachaTopController : Controller<GachaTopListModel>, IView<GachaTopL
     //期間外ダイアログ
     private void ShowDialogOutPeriod()
     {
-        UISceneManager.Instance.LocalTransition(UIScene.Id.POPUP2, new PopupModel(PopupModel.TitleLabel.TEXT_A,
+        UISceneManager.Instance.LocalTransition(UIScene.Id.PopupMessageClose, new PopupModel(PopupModel.TitleLabel.TEXT_A,
             "期間外です",
             " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>
             {
@@ -901,7 +901,7 @@ public class GachaTopController : Controller<GachaTopListModel>, IView<GachaTopL
 
     public void CallBackGachaGet() {
         if(result_model.err != AW_Game.GameError.NONE) {
-			UISceneManager.Instance.LocalTransition(UIScene.Id.POPUP, new PopupModel(PopupModel.TitleLabel.TEXT_A,
+			UISceneManager.Instance.LocalTransition(UIScene.Id.PopupMessage, new PopupModel(PopupModel.TitleLabel.TEXT_A,
 				string.Format(AW_GameDefine.GameDefine.CONNECT_ERROR_STRING[result_model.err], result_model.err),
 				string.Empty, new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>
 				{
@@ -934,7 +934,7 @@ public class GachaTopController : Controller<GachaTopListModel>, IView<GachaTopL
 
         url = QuavoVio.APIManager.Instance.GetAWSStaticURL("tokusyo.html");
 
-        UISceneManager.Instance.LocalTransition(UIScene.Id.POPUP3, new PopupModel(PopupModel.TitleLabel.TEXT_E, url, 
+        UISceneManager.Instance.LocalTransition(UIScene.Id.PopupMessageClose, new PopupModel(PopupModel.TitleLabel.TEXT_E, url, 
             new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>
         {
             {

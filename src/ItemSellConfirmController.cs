@@ -52,7 +52,7 @@ public class ItemSellConfirmController : Controller<ItemSellConfirmModel>
         string titleText = string.Format("アイテムを売却して、\n{0} LC獲得しました", data_.TotalPrice);
         string bodyText = " ";
 
-        UISceneManager.Instance.LocalTransition(UIScene.Id.ApiError, new PopupModel(PopupModel.TitleLabel.ItemSellResult, titleText, bodyText, new System.Collections.Generic.Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>
+        UISceneManager.Instance.LocalTransition(UIScene.Id.PopupMessageClose, new PopupModel(PopupModel.TitleLabel.ItemSellResult, titleText, bodyText, new System.Collections.Generic.Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>
         {
                 {
                     PopupModel.ComponentLabel.CloseBt, (c, p) =>

@@ -11,7 +11,7 @@ internal class ItemUseButton : MonoBehaviour
         string titleText = "アイテムを使用しますか？";
         string bodyText = string.Empty;
 
-        (UISceneManager.Instance).LocalTransition(UIScene.Id.Result, new PopupModel(PopupModel.TitleLabel.ItemUseConfirm, titleText, bodyText,new System.Collections.Generic.Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>
+        (UISceneManager.Instance).LocalTransition(UIScene.Id.PopupMessageQuestion, new PopupModel(PopupModel.TitleLabel.ItemUseConfirm, titleText, bodyText,new System.Collections.Generic.Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>
 {
     {
         PopupModel.ComponentLabel.OkBt, (controller, payload)=>{
@@ -20,7 +20,7 @@ internal class ItemUseButton : MonoBehaviour
 
             UISceneManager.Instance.Back();
 
-            (UISceneManager.Instance).LocalTransition(UIScene.Id.ApiError, new PopupModel(PopupModel.TitleLabel.ItemUseResult, Title, Description, new System.Collections.Generic.Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>
+            (UISceneManager.Instance).LocalTransition(UIScene.Id.PopupMessageClose, new PopupModel(PopupModel.TitleLabel.ItemUseResult, Title, Description, new System.Collections.Generic.Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>
             {
                 {
                     PopupModel.ComponentLabel.CloseBt, (inner_controller, inner_payload) => Debug.Log(inner_payload)

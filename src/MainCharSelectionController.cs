@@ -204,7 +204,7 @@ public class MainCharSelectionController : Controller<MainCharSelectionModel>, I
 
     public void OnSort() {
         Audio.SystemSeAudioHandler.Instance.PlaySystemSeOneshotPushMenu();
-        UISceneManager.Instance.LocalTransition(UIScene.Id.CHARACTER_CUSTOMIZE_SELECTION_FILTER, new PopupModel((int)sort_type, System.Convert.ToInt32(sort_isUpper),
+        UISceneManager.Instance.LocalTransition(UIScene.Id.CharacterSortPopup, new PopupModel((int)sort_type, System.Convert.ToInt32(sort_isUpper),
         new Dictionary<PopupModel.ComponentLabel, System.Action<PopupModel.Payload>>() { 
             { PopupModel.ComponentLabel.OkBt,(PopupModel.Payload payload) =>{
                 __UpdateSort(payload.group1,payload.group2);

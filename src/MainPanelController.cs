@@ -239,7 +239,7 @@ public class MainPanelController : Controller<MainModel>, IView<MainModel>
         }
 
         // メインホーム時のみ
-        if (UISceneManager.Instance.NowScene.Equals(UIScene.Id.MYPAGE) && EventFirstShow)
+        if (UISceneManager.Instance.NowScene.Equals(UIScene.Id.Main) && EventFirstShow)
         {
             // 本日の最初の問いあわせで1つ表示
             var dicFirstShow = EventTermManager.Instance.GetFirstShow();

@@ -160,7 +160,7 @@ public class PartyFormationMainController : Controller<PartyFormationMainModel>
                 this.changeDeckName.SetActive(false);
             });
 
-            UISceneManager.Instance.LocalTransition(UIScene.Id.Popup,
+            UISceneManager.Instance.LocalTransition(UIScene.Id.PopupMessage,
             new PopupModel(
                 PopupModel.TitleLabel.CommonError,
                 deckErrormessage,
@@ -179,7 +179,7 @@ public class PartyFormationMainController : Controller<PartyFormationMainModel>
                 this.changeDeckName.SetActive(false);
             });
 
-            UISceneManager.Instance.LocalTransition(UIScene.Id.Popup,
+            UISceneManager.Instance.LocalTransition(UIScene.Id.PopupMessage,
             new PopupModel(
                 PopupModel.TitleLabel.CommonError,
                 "無効な文字を検出しました",
@@ -235,7 +235,7 @@ public class PartyFormationMainController : Controller<PartyFormationMainModel>
                 this.changeDeckName.SetActive(true);
             });
 
-            UISceneManager.Instance.LocalTransition(UIScene.Id.Popup,
+            UISceneManager.Instance.LocalTransition(UIScene.Id.PopupMessage,
             new PopupModel(
                 PopupModel.TitleLabel.CommonError,
                 deckErrormessage,
@@ -268,7 +268,7 @@ public class PartyFormationMainController : Controller<PartyFormationMainModel>
             UISceneManager.Instance.Back(true);
         });
 
-        UISceneManager.Instance.LocalTransition(UIScene.Id.Popup,
+        UISceneManager.Instance.LocalTransition(UIScene.Id.PopupMessage,
         new PopupModel(
             PopupModel.TitleLabel.NonSelected,
             deckErrormessage,
@@ -306,7 +306,7 @@ public class PartyFormationMainController : Controller<PartyFormationMainModel>
             UISceneManager.Instance.Back(true);
         });
 
-        UISceneManager.Instance.LocalTransition(UIScene.Id.Popup,
+        UISceneManager.Instance.LocalTransition(UIScene.Id.PopupMessage,
             new PopupModel(
                 PopupModel.TitleLabel.NonSelected,
                 deckErrormessage,
@@ -321,7 +321,7 @@ public class PartyFormationMainController : Controller<PartyFormationMainModel>
     #region 自動挿入系
     public void OnRecommend()
     {
-        UISceneManager.Instance.LocalTransition(UIScene.Id.PatyRecommend
+        UISceneManager.Instance.LocalTransition(UIScene.Id.PartyFormationRecommended
                                                 , new PatyRcommendModel(
                                                     new Dictionary<PatyRcommendModel.ComponentLabel, Action<int, int>>()
                                                         {{PatyRcommendModel.ComponentLabel.OkBt, (RecommendType, Attribute) => RecomendTask(RecommendType, Attribute)}}),
@@ -350,7 +350,7 @@ public class PartyFormationMainController : Controller<PartyFormationMainModel>
                 UISceneManager.Instance.Back(true);
             });
 
-            UISceneManager.Instance.LocalTransition(UIScene.Id.Popup,
+            UISceneManager.Instance.LocalTransition(UIScene.Id.PopupMessage,
                 new PopupModel(
                     PopupModel.TitleLabel.NonSelected,
                     deckErrormessage,
@@ -420,7 +420,7 @@ public class PartyFormationMainController : Controller<PartyFormationMainModel>
         if (main_card == null || !main_card.ContainsKey(1))
         {
             // There was no main leader set, show an error dialog and exit function
-            UISceneManager.Instance.LocalTransition(UIScene.Id.Popup,
+            UISceneManager.Instance.LocalTransition(UIScene.Id.PopupMessage,
                                 new PopupModel(PopupModel.TitleLabel.NonSelected,
                                                "MAIN1 キャラクターを設定して下さい",
                                                "　",

@@ -314,7 +314,7 @@ public class PartySellController : Controller<PartySellModel>, IView<PartySellMo
         string confirmMsg = GetConfirmMessage_(highestRarityCard);
         string confirmExpMsg = string.Empty;
 
-        UISceneManager.Instance.Transition(UIScene.Id.POPUP,
+        UISceneManager.Instance.Transition(UIScene.Id.PopupMessage,
             new PopupModel(PopupModel.TitleLabel.Message, confirmMsg, confirmExpMsg,
                 new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>
                 {
@@ -379,7 +379,7 @@ public class PartySellController : Controller<PartySellModel>, IView<PartySellMo
             string confirmMsg = string.Format("売却してもよろしいですか？\n※{0}以上のカードが含まれています。", rarityStr);
             string confirmExpMsg = string.Empty;
 
-            UISceneManager.Instance.Transition(UIScene.Id.POPUP,
+            UISceneManager.Instance.Transition(UIScene.Id.PopupMessage,
                 new PopupModel(PopupModel.TitleLabel.Message, confirmMsg, confirmExpMsg,
                     new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>
                     {
@@ -525,7 +525,7 @@ public class PartySellController : Controller<PartySellModel>, IView<PartySellMo
                     int addExp = apPlus;
                     message = string.Format("カードを売却しました。\n" + "{0}を{1}個入手しました。\n", addExpPopUpMessage, addExp);
                 }
-                UISceneManager.Instance.Transition(UIScene.Id.POPUP,
+                UISceneManager.Instance.Transition(UIScene.Id.PopupMessage,
                     new PopupModel(PopupModel.TitleLabel.Info, message,
 
                         string.Empty,

@@ -110,7 +110,7 @@ public class PopupAgeConfView : MonoBehaviour, IView<ShopBuyItemModel> {
 				data_.onCallAgeConfOk(false, data_);
 			} else {
 				UISceneManager.Instance.SetCheckpoint ();
-				UISceneManager.Instance.LocalTransition ( UIScene.Id.Generic
+				UISceneManager.Instance.LocalTransition ( UIScene.Id.PopupMessage
 					, new  PopupModel(	PopupModel.TitleLabel.GenericError
 						, "生年月日の登録が出来ませんでした。\n\n再度確認して入力し直してください。"
 						, string.Empty

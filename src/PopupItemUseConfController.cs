@@ -84,7 +84,7 @@ public class PopupItemUseConfController : Controller<PopupItemUseConfModel> {
 			body += string.Format("ＢＥを{0}回復しました", masterItem.effect_value);
 			break;
 		}
-		UISceneManager.Instance.LocalTransition (UIScene.Id.Popup, new PopupModel (PopupModel.TitleLabel.Item_overview_confirm_use_confirmed, this.model_.Item.name, body, new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>> {
+		UISceneManager.Instance.LocalTransition (UIScene.Id.PopupMessage, new PopupModel (PopupModel.TitleLabel.Item_overview_confirm_use_confirmed, this.model_.Item.name, body, new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>> {
 					{ PopupModel.ComponentLabel.CloseBt, (PopupController c, PopupModel.Payload p) => {
 						UISceneManager.Instance.Transition(UIScene.Id.ItemOverview, null, true);
 					}
@@ -98,7 +98,7 @@ public class PopupItemUseConfController : Controller<PopupItemUseConfModel> {
 	/// </summary>
 	public void ShowDialogStaminaMax(){
 
-		UISceneManager.Instance.LocalTransition (UIScene.Id.Generic, new PopupModel (PopupModel.TitleLabel.GenericError, "AEが最大のため、回復できませんでした。", " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>> {
+		UISceneManager.Instance.LocalTransition (UIScene.Id.PopupMessage, new PopupModel (PopupModel.TitleLabel.GenericError, "AEが最大のため、回復できませんでした。", " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>> {
 					{ PopupModel.ComponentLabel.OkBt, (PopupController c, PopupModel.Payload p) => {
 						UISceneManager.Instance.Transition(UIScene.Id.ItemOverview, null, true);
 					}
@@ -111,7 +111,7 @@ public class PopupItemUseConfController : Controller<PopupItemUseConfModel> {
 	/// BE最大の時
 	/// </summary>
 	public void ShowDialogBattleStaminaMax () {
-		UISceneManager.Instance.LocalTransition (UIScene.Id.Generic, new PopupModel (PopupModel.TitleLabel.GenericError, "BEが最大のため、回復できませんでした。", " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>> {
+		UISceneManager.Instance.LocalTransition (UIScene.Id.PopupMessage, new PopupModel (PopupModel.TitleLabel.GenericError, "BEが最大のため、回復できませんでした。", " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>> {
 					{ PopupModel.ComponentLabel.OkBt, (PopupController c, PopupModel.Payload p) => {
 						UISceneManager.Instance.Transition(UIScene.Id.ItemOverview, null, true);
 					}
@@ -124,7 +124,7 @@ public class PopupItemUseConfController : Controller<PopupItemUseConfModel> {
 	/// 使用できないアイテムを使用した場合
 	/// </summary>
 	public void ShowDialogNotUseItemFinish () {
-		UISceneManager.Instance.LocalTransition (UIScene.Id.Popup, new PopupModel (PopupModel.TitleLabel.Item_overview_confirm_use_confirmed, "使用できないアイテムです", " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>> {
+		UISceneManager.Instance.LocalTransition (UIScene.Id.PopupMessage, new PopupModel (PopupModel.TitleLabel.Item_overview_confirm_use_confirmed, "使用できないアイテムです", " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>> {
 					{ PopupModel.ComponentLabel.CloseBt, (PopupController c, PopupModel.Payload p) => {
 						UISceneManager.Instance.Transition(UIScene.Id.ItemOverview, null, true);
 					}

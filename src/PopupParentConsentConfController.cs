@@ -135,7 +135,7 @@ public class PopupParentConsentConfController : Controller<ShopBuyItemModel>
                 if (UISceneManager.Instance != null)
                 {
                     UISceneManager.Instance.LocalTransition(
-                                        UIScene.Id.ShopBuyItemResult,
+                                        UIScene.Id.PopupMessage,
                                         new PopupModel(
                                             PopupModel.TitleLabel.BuyStone,
                                             String.Format("[{0}]の購入が完了しました", data_.StoneData.Name),

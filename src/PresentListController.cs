@@ -283,7 +283,7 @@ public class PresentListController : Controller<PresentListModel>, IView<Present
 		else if(data_.getErr() == 0)
 		{
 			UISceneManager.Instance.SetCheckpoint();
-			UISceneManager.Instance.LocalTransition(UIScene.Id.POPUP, new PopupModel(PopupModel.TitleLabel.Info, ONE_RECEIVE_COMMENT,"", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>(){
+			UISceneManager.Instance.LocalTransition(UIScene.Id.PopupMessage, new PopupModel(PopupModel.TitleLabel.Info, ONE_RECEIVE_COMMENT,"", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>(){
 				{PopupModel.ComponentLabel.OkBt, (PopupController controller, PopupModel.Payload payload) =>
 						{
 							UISceneManager.Instance.Back(true);
@@ -344,7 +344,7 @@ public class PresentListController : Controller<PresentListModel>, IView<Present
 	public void OnAbstraction()
 	{
 		UISceneManager.Instance.SetCheckpoint();
-		UISceneManager.Instance.LocalTransition(UIScene.Id.POPUP_ABSTRACTION, new PopupModel(_AbsType, new Dictionary<PopupModel.ComponentLabel, System.Action<PopupModel.Payload>>(){
+		UISceneManager.Instance.LocalTransition(UIScene.Id.PopupMessage, new PopupModel(_AbsType, new Dictionary<PopupModel.ComponentLabel, System.Action<PopupModel.Payload>>(){
 			{PopupModel.ComponentLabel.OkBt, (PopupModel.Payload payload) =>
 				{
 					__AbstructionTask(payload.group1);
@@ -379,7 +379,7 @@ public class PresentListController : Controller<PresentListModel>, IView<Present
 		if(BatchCount < 1)
 		{
 			UISceneManager.Instance.SetCheckpoint();
-			UISceneManager.Instance.Transition(UIScene.Id.POPUP, new PopupModel(PopupModel.TitleLabel.Caution, NO_RECEIVE_COMMENT, " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>(){
+			UISceneManager.Instance.Transition(UIScene.Id.PopupMessage, new PopupModel(PopupModel.TitleLabel.Caution, NO_RECEIVE_COMMENT, " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>(){
 				{PopupModel.ComponentLabel.OkBt, (PopupController controller, PopupModel.Payload payload) =>
 					{
 						UISceneManager.Instance.Back(true);
@@ -393,7 +393,7 @@ public class PresentListController : Controller<PresentListModel>, IView<Present
 		if(!__checkAllReceive())
 		{
 			UISceneManager.Instance.SetCheckpoint();
-			UISceneManager.Instance.Transition(UIScene.Id.POPUP, new PopupModel(PopupModel.TitleLabel.Caution, ALL_COUNT_OVER_COMMENT, " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>(){
+			UISceneManager.Instance.Transition(UIScene.Id.PopupMessage, new PopupModel(PopupModel.TitleLabel.Caution, ALL_COUNT_OVER_COMMENT, " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>(){
 				{PopupModel.ComponentLabel.OkBt, (PopupController controller, PopupModel.Payload payload) =>
 					{
 						UISceneManager.Instance.Back(true);
@@ -453,7 +453,7 @@ public class PresentListController : Controller<PresentListModel>, IView<Present
 		if (_tmpPresentCount < 1)
 		{
 			UISceneManager.Instance.SetCheckpoint();
-			UISceneManager.Instance.Transition(UIScene.Id.POPUP, new PopupModel(PopupModel.TitleLabel.Caution, NO_RECEIVE_COMMENT, " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>(){
+			UISceneManager.Instance.Transition(UIScene.Id.PopupMessage, new PopupModel(PopupModel.TitleLabel.Caution, NO_RECEIVE_COMMENT, " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>(){
 				{PopupModel.ComponentLabel.OkBt, (PopupController controller, PopupModel.Payload payload) =>
 					{
 						UISceneManager.Instance.Back(true);
@@ -517,7 +517,7 @@ public class PresentListController : Controller<PresentListModel>, IView<Present
 		{
 			// 受取失敗
 			UISceneManager.Instance.SetCheckpoint();
-			UISceneManager.Instance.Transition(UIScene.Id.POPUP, new PopupModel(PopupModel.TitleLabel.Caution, ERR_RECEIVE_COMMENT, " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>(){
+			UISceneManager.Instance.Transition(UIScene.Id.PopupMessage, new PopupModel(PopupModel.TitleLabel.Caution, ERR_RECEIVE_COMMENT, " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>(){
 				{PopupModel.ComponentLabel.OkBt, (PopupController controller, PopupModel.Payload payload) =>
 					{
 						UISceneManager.Instance.Back(true);
@@ -533,7 +533,7 @@ public class PresentListController : Controller<PresentListModel>, IView<Present
 				msg = string.Format(NOT_RECEIVE_COMMENT, receiveCount, _tmpPresentCount - receiveCount);
 			}
 			UISceneManager.Instance.SetCheckpoint();
-			UISceneManager.Instance.Transition(UIScene.Id.POPUP, new PopupModel(PopupModel.TitleLabel.Info, msg, " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>(){
+			UISceneManager.Instance.Transition(UIScene.Id.PopupMessage, new PopupModel(PopupModel.TitleLabel.Info, msg, " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>(){
 				{PopupModel.ComponentLabel.OkBt, (PopupController controller, PopupModel.Payload payload) =>
 					{
 						UISceneManager.Instance.Back(true);

@@ -88,7 +88,7 @@ public class RaidEventMissionConfController : Controller<RaidEventMissionConfMod
 	public void ShowDialogRaidTimeUp()
 	{
 		var UIM = UISceneManager.Instance;
-		UIScene.Id DIID = UIScene.Id.Popup;
+		UIScene.Id DIID = UIScene.Id.PopupMessage;
 		PopupModel.TitleLabel PTID = PopupModel.TitleLabel.Msg;
 		string PIMsg = TIME_UP_TEXT;
 		string PIDat = " ";

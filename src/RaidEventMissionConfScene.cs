@@ -72,7 +72,7 @@ public class RaidEventMissionConfScene : UIScene
 		UISceneManager.Instance.OnTransitionEnd.RemoveListener (CallBackRaidBossError);
 
 		var UIM = UISceneManager.Instance;
-		UIScene.Id DIID = UIScene.Id.Popup;
+		UIScene.Id DIID = UIScene.Id.PopupMessage;
 		PopupModel.TitleLabel PTID = PopupModel.TitleLabel.Msg;
 		string PIMsg = "ボス情報を取得できませんでした。\nイベントトップに戻ります。";
 		string PIDat = string.Empty;

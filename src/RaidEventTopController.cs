@@ -193,7 +193,7 @@ public class RaidEventTopController : Controller<RaidEventTopModel>, IView<RaidE
 	public void OnDiscard(int summaryId) {
 		
 		UISceneManager.Instance.SetCheckpoint();
-		UISceneManager.Instance.LocalTransition(UIScene.Id.PopupOkCancel, new PopupModel(
+		UISceneManager.Instance.LocalTransition(UIScene.Id.PopupMessageQuestion, new PopupModel(
 		    PopupModel.TitleLabel.Confirm,
 		    CHECK_DISCARD_CONFIRM_TEXT,
 		    string.Empty,
@@ -218,7 +218,7 @@ public class RaidEventTopController : Controller<RaidEventTopModel>, IView<RaidE
 
 		UISceneManager.Instance.SetCheckpoint();
 		
-		UISceneManager.Instance.LocalTransition(UIScene.Id.PopupOkCancel, new PopupModel(
+		UISceneManager.Instance.LocalTransition(UIScene.Id.PopupMessageQuestion, new PopupModel(
 		    PopupModel.TitleLabel.Confirm,
 		    CHECK_HELP_CONFIRM_TEXT,
 		    string.Empty,
@@ -272,7 +272,7 @@ public class RaidEventTopController : Controller<RaidEventTopModel>, IView<RaidE
 				}
 				UISceneManager.Instance.SetCheckpoint();
 		
-				UISceneManager.Instance.LocalTransition(UIScene.Id.PopupOk, new PopupModel(
+				UISceneManager.Instance.LocalTransition(UIScene.Id.PopupMessage, new PopupModel(
 				    PopupModel.TitleLabel.Confirm,
 				    CHECK_HELP_FINISH_TEXT,
 				    string.Empty,

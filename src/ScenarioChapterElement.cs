@@ -57,7 +57,7 @@ public class ScenarioChapterElement : MonoBehaviour, IView<ScenarioSelectionMode
     public void Navigate()
     {
         var transition = UISceneManager.Instance;
-        var windowID = UIScene.Id.Popup;
+        var windowID = UIScene.Id.PopupMessage;
         var title = (int)PopupModel.TitleLabel.WithSE;
         var message = base_data.name;
         var message2 = "を再生しますか？";

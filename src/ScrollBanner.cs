@@ -66,7 +66,7 @@ public class ScrollBanner : MonoBehaviour
                 int target = System.Convert.ToInt32(parameters[0]);
                 string param = (parameters.Length > 1) ? parameters[1] : string.Empty;
 
-                if (target == (int)UIScene.Id.GachaList)
+                if (target == (int)UIScene.Id.Gacha)
                 {
                     gashaToggle_.ToggleNavigateSwitchToggleFromScript(((UIScene.Id)target), null, true, param);
                 }

@@ -46,7 +46,7 @@ public class ShopBuyItemView : MonoBehaviour, IView<ShopBuyItemModel> {
 			string message1 = string.Format("所持可能上限数を超過する為、\nアイテムをお買い上げ頂くことができません。\n{0} ⇒ {1}", UserStatusManager.Instance.UserStoneModel.paidStone, UserStatusManager.Instance.UserStoneModel.paidStone + data_.StoneData.SetNumber);
 			
 			UISceneManager.Instance.LocalTransition(
-				UIScene.Id.PopupAction, 
+				UIScene.Id.PopupMessage, 
 				new PopupModel(
 					PopupModel.TitleLabel.Num37,
 					message1,

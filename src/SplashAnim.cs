@@ -95,7 +95,7 @@ public class SplashAnim : Controllable
 
 		if(Application.internetReachability == NetworkReachability.NotReachable) {
 			UISceneManager.Instance.Transition(
-				UIScene.Id.ErrorPopup,
+				UIScene.Id.PopupMessageClose,
 				new PopupModel(
 					PopupModel.TitleLabel.Err,
 					"通信に失敗しました。\n\nエラーコード：7",
@@ -208,7 +208,7 @@ public class SplashAnim : Controllable
 
 			start_avtive = false;
 			UISceneManager.Instance.Transition(
-				UIScene.Id.PopupTwoButton,
+				UIScene.Id.PopupMessageQuestion,
 				new PopupModel(
 					PopupModel.TitleLabel.Notice,
 					"このアプリのデータはすでに引継ぎが完了しています。\n引継ぎ先のアプリにてお楽しみください。\nこのアプリからデータを削除してもよろしいですか？\n※引継ぎ先のデータは削除されません。",
@@ -415,7 +415,7 @@ public class SplashAnim : Controllable
 			// 中断情報の存在
 			if(mission_temporary_data.mission_masters_id != 0 || mission_temporary_data.event_raid_boss_summaries_id != 0 || mission_temporary_data.event_team_masters_id != 0 || mission_temporary_data.event_team_extra_legion_masters_id != 0) {
 				UISceneManager.Instance.Transition(
-					UIScene.Id.PopupTwoButton,
+					UIScene.Id.PopupMessageQuestion,
 					new PopupModel(
 						PopupModel.TitleLabel.Confirm,
 						"ミッションの中断データがあります。\nミッションを再開しますか?",
@@ -490,7 +490,7 @@ public class SplashAnim : Controllable
 			start_avtive = false;
 			UISceneManager.Instance.SetCheckpoint();
 			UISceneManager.Instance.LocalTransition(
-				UIScene.Id.Popup,
+				UIScene.Id.PopupMessage,
 				new PopupModel(
 					PopupModel.TitleLabel.Err,
 					"エラーが検出されました。",
@@ -819,7 +819,7 @@ public class SplashAnim : Controllable
 
 		APIManager.Instance.init(false);
 		UISceneManager.Instance.LocalTransition(
-			UIScene.Id.MaintenancePopup,
+			UIScene.Id.Maintenance,
 			new MaintenancePopupModel(
 				PopupModel.TitleLabel.Maintenance,
 				dev2,
@@ -852,7 +852,7 @@ public class SplashAnim : Controllable
 		start_avtive = false;
 		APIManager.Instance.init(false);
 		UISceneManager.Instance.LocalTransition(
-			UIScene.Id.Popup,
+			UIScene.Id.PopupMessage,
 			new PopupModel(
 				PopupModel.TitleLabel.Err,
 				USER_CREATE_ERROR,

@@ -71,7 +71,7 @@ public class TakeoverConfController : Controller<TakeoverModel>
 		{
 			isBusy = false;
 			UISceneManager.Instance.Back();
-			UISceneManager.Instance.LocalTransition(UIScene.Id.IngameErrMsg,
+			UISceneManager.Instance.LocalTransition(UIScene.Id.PopupMessage,
 				new PopupModel(
 					PopupModel.TitleLabel.IngameError,
 					FINISH_TAKEOVER_TEXT,

@@ -171,7 +171,7 @@ public class TakeoverController : Controller<TakeoverModel>
 		}
 
 		UISceneManager.Instance.LocalTransition(
-			UIScene.Id.RequestPopupNoCancel,
+			UIScene.Id.PopupMessageClose,
 			new PopupModel(
 				PopupModel.TitleLabel.Error,
 				mes,

@@ -153,25 +153,7 @@ public class UIScene : MonoBehaviour
         TakeOverConf = 132,
         TutorialLoading = 133,
         DownLoadTutorial = 134,
-        // Further names the callers use; each names one of the screens above (a popup by the buttons its callers give it).
-        Task = 136,
-        MYPAGE = Main,
-        GachaList = Gacha,
-        AddArmorSortPopup = AddArmorSort,
-        CHARACTER_CUSTOMIZE_SELECTION_FILTER = CharacterSortPopup,
-        PatyRecommend = PartyFormationRecommended, PatyRcommendPopup = PartyFormationRecommended,
-        FIRST_ATTENTION = PopupFirstAttention,
-        POLICY_CONFIRM = PopupFirstPolicyConf,
-        POLICY = PopupUsePolicy, UsePolicy = PopupUsePolicy,
-        MaintenancePopup = Maintenance,
-        Popup = PopupMessage, POPUP = PopupMessage, Generic = PopupMessage, POPUP_OK = PopupMessage, PopupOk = PopupMessage,
-        POPUP_2 = PopupMessage, POPUP_ABSTRACTION = PopupMessage, PopupAction = PopupMessage, PopupError = PopupMessage,
-        PopupMessageConfirmation = PopupMessage, IngameErrMsg = PopupMessage, ShopBuyItemResult = PopupMessage,
-        PopupTwoButton = PopupMessageQuestion, PopupOkCancel = PopupMessageQuestion, POPUP1 = PopupMessageQuestion,
-        COMMON_YESNO_POPUP_VIEW = PopupMessageQuestion, Popup_23_1 = PopupMessageQuestion, Result = PopupMessageQuestion,
-        ErrorPopup = PopupMessageClose, ApiError = PopupMessageClose, POPUP2 = PopupMessageClose, POPUP3 = PopupMessageClose,
-        COMMON_POPUP_VIEW = PopupMessageClose, Popup_25_1 = PopupMessageClose, PopupMessageInformation = PopupMessageClose,
-        RequestPopupNoCancel = PopupMessageClose, TUT_POPUP_VIEW = PopupMessageClose
+        Task = 136
 
     };
     public Id id = 0;

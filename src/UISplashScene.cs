@@ -225,7 +225,7 @@ public class UISplashScene : UIScene
     {
         UISceneManager.Instance.OnScenePushEnd.RemoveAllListeners();
         UISceneManager.Instance.SetCheckpoint();
-        UISceneManager.Instance.LocalTransition(UIScene.Id.FIRST_ATTENTION,
+        UISceneManager.Instance.LocalTransition(UIScene.Id.PopupFirstAttention,
            new PopupModel(
             PopupModel.TitleLabel.STANDARD,
             string.Empty,
@@ -260,7 +260,7 @@ public class UISplashScene : UIScene
     public void OnTransitionFirstPolicyConf(UIScene s)
     {
         UISceneManager.Instance.OnTransitionEnd.RemoveAllListeners();
-        UISceneManager.Instance.LocalTransition(UIScene.Id.POLICY_CONFIRM,
+        UISceneManager.Instance.LocalTransition(UIScene.Id.PopupFirstPolicyConf,
         new PopupModel(
            PopupModel.TitleLabel.STANDARD,
             string.Empty,
@@ -293,7 +293,7 @@ public class UISplashScene : UIScene
     public void OnTransitionPolicy(UIScene s)
     {
         UISceneManager.Instance.OnTransitionEnd.RemoveAllListeners();
-        UISceneManager.Instance.LocalTransition(UIScene.Id.POLICY,
+        UISceneManager.Instance.LocalTransition(UIScene.Id.PopupUsePolicy,
         new PopupModel(
            PopupModel.TitleLabel.STANDARD,
            string.Empty,
@@ -417,7 +417,7 @@ public class UISplashScene : UIScene
                             break;
                     }
                     Debug.Log("open url = " + market_url);
-                    UISceneManager.Instance.LocalTransition(UIScene.Id.POPUP,
+                    UISceneManager.Instance.LocalTransition(UIScene.Id.PopupMessage,
                         new PopupModel(
                                 PopupModel.TitleLabel.UPDATE,
                                 str,

@@ -9,7 +9,7 @@ public class UsePolicyButton : MonoBehaviour {
 		// 残ったリスナーの除去
 		UISceneManager.Instance.OnTransitionEnd.RemoveAllListeners ();
 
-		UISceneManager.Instance.LocalTransition (UIScene.Id.UsePolicy,
+		UISceneManager.Instance.LocalTransition (UIScene.Id.PopupUsePolicy,
 			new PopupModel (PopupModel.TitleLabel.UsePolicy, string.Empty, " ",
 				new System.Collections.Generic.Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>()
 				{

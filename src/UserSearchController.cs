@@ -48,7 +48,7 @@ public class UserSearchController : Controller<UserSearchModel>
     public void OnRequestButton(int user_id)
     {
         UISceneManager.Instance.SetCheckpoint();
-        UISceneManager.Instance.Transition(UIScene.Id.Popup, new PopupModel(PopupModel.TitleLabel.Normal, "このユーザーに\nフレンド申請を送りますか？", " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>{
+        UISceneManager.Instance.Transition(UIScene.Id.PopupMessage, new PopupModel(PopupModel.TitleLabel.Normal, "このユーザーに\nフレンド申請を送りますか？", " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>{
             {PopupModel.ComponentLabel.OkBt,  (PopupController controller, PopupModel.Payload payload) =>
             {
                 UISceneManager.Instance.StartConnect();
@@ -102,7 +102,7 @@ public class UserSearchController : Controller<UserSearchModel>
     public void OnMaxErrorButton()
     {
         UISceneManager.Instance.SetCheckpoint();
-        UISceneManager.Instance.Transition(UIScene.Id.PopupError, new PopupModel(PopupModel.TitleLabel.UserSearch, "フレンド数が最大のため、\n検索できませんでした。", " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>
+        UISceneManager.Instance.Transition(UIScene.Id.PopupMessage, new PopupModel(PopupModel.TitleLabel.UserSearch, "フレンド数が最大のため、\n検索できませんでした。", " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>
         {
             {PopupModel.ComponentLabel.OkBt,  (PopupController controller, PopupModel.Payload payload) =>
             {
@@ -117,7 +117,7 @@ public class UserSearchController : Controller<UserSearchModel>
     public void OnReqMaxErrorButton()
     {
         UISceneManager.Instance.SetCheckpoint();
-        UISceneManager.Instance.Transition(UIScene.Id.PopupError, new PopupModel(PopupModel.TitleLabel.UserSearch, "申請数が最大のため、\n検索できませんでした。", " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>
+        UISceneManager.Instance.Transition(UIScene.Id.PopupMessage, new PopupModel(PopupModel.TitleLabel.UserSearch, "申請数が最大のため、\n検索できませんでした。", " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>
         {
             {PopupModel.ComponentLabel.OkBt,  (PopupController controller, PopupModel.Payload payload) =>
             {

@@ -196,7 +196,7 @@ namespace Tutorial
         {
 
             var uiSceneManager = UISceneManager.Instance;
-            var sceneId = UIScene.Id.Popup;
+            var sceneId = UIScene.Id.PopupMessage;
             var titleLabel = PopupModel.TitleLabel.INFORMATION;
             //表示するメッセージ文とボタンを指定して、PopupModelのインスタンスを作成する
 

@@ -69,7 +69,7 @@ namespace Tutorial
 		}
 		private void ClosePopup( UIScene s ){
 			UISceneManager.Instance.OnTransitionEnd.RemoveListener(ClosePopup);
-			UISceneManager.Instance.LocalTransition( UIScene.Id.TUT_POPUP_VIEW, new PopupModel( PopupModel.TitleLabel.ERROR, "必要数に達していません", " ",
+			UISceneManager.Instance.LocalTransition( UIScene.Id.PopupMessageClose, new PopupModel( PopupModel.TitleLabel.ERROR, "必要数に達していません", " ",
 				new Dictionary< PopupModel.ComponentLabel, System.Action< PopupController, PopupModel.Payload > > {
 					{ PopupModel.ComponentLabel.CloseBt, (controller, payload) => {
 						UISceneManager.Instance.Back( useTween : true );

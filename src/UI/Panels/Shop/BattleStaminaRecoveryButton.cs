@@ -164,7 +164,7 @@ namespace UI.Panels.Shop
         private void CallBackErrorStonePopup(UIScene s)
         {
             UISceneManager.Instance.OnTransitionEnd.RemoveListener(CallBackErrorStonePopup);
-            UISceneManager.Instance.LocalTransition (UIScene.Id.PopupMessageConfirmation,
+            UISceneManager.Instance.LocalTransition (UIScene.Id.PopupMessage,
                                                      new PopupModel (PopupModel.TitleLabel.EMERGENCE_NOTIFICATION,
                                                                      "星屑石が不足しています",
                                                                      string.Empty,
@@ -181,7 +181,7 @@ namespace UI.Panels.Shop
         private void CallBackErrorStaminaPopup(UIScene s)
         {
             UISceneManager.Instance.OnTransitionEnd.RemoveListener(CallBackErrorStaminaPopup);
-            UISceneManager.Instance.LocalTransition (UIScene.Id.PopupMessageConfirmation,
+            UISceneManager.Instance.LocalTransition (UIScene.Id.PopupMessage,
                                                      new PopupModel (PopupModel.TitleLabel.EMERGENCE_NOTIFICATION,
                                                                      "BEが最大のため、\n回復できませんでした。",
                                                                      string.Empty,

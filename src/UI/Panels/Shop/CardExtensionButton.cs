@@ -181,7 +181,7 @@ namespace UI.Panels.Shop
         private void CallBackErrorStonePopup(UIScene s)
         {
             UISceneManager.Instance.OnTransitionEnd.RemoveListener(CallBackErrorStonePopup);
-            UISceneManager.Instance.LocalTransition (UIScene.Id.PopupMessageConfirmation,
+            UISceneManager.Instance.LocalTransition (UIScene.Id.PopupMessage,
                                                      new PopupModel (PopupModel.TitleLabel.EMERGENCE_NOTIFICATION,
                                                                      "星屑石が不足しています",
                                                                      string.Empty,
@@ -198,7 +198,7 @@ namespace UI.Panels.Shop
         private void CallBackErrorCardMaxPopup(UIScene s)
         {
             UISceneManager.Instance.OnTransitionEnd.RemoveListener(CallBackErrorCardMaxPopup);
-            UISceneManager.Instance.LocalTransition (UIScene.Id.PopupMessageConfirmation,
+            UISceneManager.Instance.LocalTransition (UIScene.Id.PopupMessage,
                                                      new PopupModel (PopupModel.TitleLabel.EMERGENCE_NOTIFICATION,
                                                                      "カード枠が最大のため、拡張できませんでした。",
                                                                      string.Empty,
