@@ -150,7 +150,7 @@ public class CardModel : ItemModel
 
 	public CardModel () {}
 
-	public CardModel (CardMaster master, int master_id, int overlapCount) {
+	public CardModel (CardMaster master, int master_id, int overlapCount = 0) {
 		this.Id = master_id;
 		this.cardGroupId = master.card_group;
 		this.name01 = master.name01;

@@ -9,7 +9,10 @@ public class CardUpgradeSelectMaterialModel : IModel
 	{
 		Base,
 		MaterialAdd,
-		MaterialSubstitute
+		MaterialSubstitute,
+		// The upgrade screen's names: an empty slot is filled, a filled one replaced.
+		REMOVE = MaterialAdd,
+		REPLACE = MaterialSubstitute
 	}
 
 	public UserCardModel[] cardPool { get; protected set; }

@@ -55,7 +55,7 @@ public class CharacterDetailsStatusView : MonoBehaviour {
 		}
         AW_DataClasses.UserCardDetail.userCard userCard = data.UserCards[user_card_id];
         int mcid = userCard.card_masters_id;
-        AW_DataClasses.UserCardDetail.cardMaster masterCrad = data.MasterCards[mcid];
+        AW_DataClasses.UserCardDetail.masterCard masterCrad = data.MasterCards[mcid];
         //名前
         string fullName = "【" + masterCrad.name01 + "】" + masterCrad.name02;
         name.text = fullName + "　" + GetOverlapString_(data.UserCards[user_card_id].overlap_count, data.MasterCards[mcid].max_overlap_count);
