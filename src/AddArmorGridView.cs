@@ -139,7 +139,7 @@ public class AddArmorGridView : GridViewBase<UserEnhancedArmorModel>
 
 						if (slotNo == slotKey)
 						{
-							equiping = false;
+							equiping = true;
 						}
 						else
 						{

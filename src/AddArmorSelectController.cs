@@ -88,6 +88,9 @@ public class AddArmorSelectController : Controller<AddArmorSelectModel>{
 
     public void OnChange(){
 
+        // 通信中くるくる非表示
+        UISceneManager.Instance.EndConnect();
+
         // マスターｓデータ更新がかかっている場合は更新後にTopにとぶようにする
         if (AW_MasterManager.MasterManager.Instanse.needUpdate && AW_MasterManager.MasterManager.Instanse.isUpdatePopup) {
 
@@ -98,9 +101,6 @@ public class AddArmorSelectController : Controller<AddArmorSelectModel>{
 
             GameUtils.TakeOverUpdate();
         } else if (model.getErr() == 0) {
-
-            // 通信中くるくる非表示
-            UISceneManager.Instance.EndConnect();
 
             // スロット別選択画面に戻る
             UISceneManager.Instance.Back(1, new PartyFormationMainModel(this.model.deck_no), true, false, false);

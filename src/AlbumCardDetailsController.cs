@@ -165,6 +165,7 @@ public class AlbumCardDetailsController : Controller<AlbumCardDetailsModel>
 
         APIManager.Instance.init(false);
         loadId.Clear();
+        opening_scenario_name = ending_scenario_name = string.Empty;
 
         // シナリオ取得
         int index = 0;

@@ -648,18 +648,7 @@ public class CardUpgradeController : Controller<CardUpgradeModel>
 
             userCardList = new AW_DataClasses.UserCardList(uData);
         }
-        else
-        {
-
-            load_flg = true;
-
-            if (callback != null)
-            {
-                callback();
-            }
-
-        }
-
+        // On an error the branch below ends the request and calls back once.
         if (userCardList == null)
         {
             load_flg = true;

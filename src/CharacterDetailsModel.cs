@@ -137,7 +137,7 @@ public class CharacterDetailsModel : Model
 		err = _err;
 		
 		load_flg = true;
-		isLock = flg;
+		if (_err == 0) isLock = flg;
 
 		if (callback != null)
 			callback ();

@@ -228,6 +228,9 @@ public class CharacterSortScene : UIScene
             case 4:
                 Hp.isOn = true;
                 break;
+            case 5:
+                Attack.isOn = true;
+                break;
             case 6:
                 Deffence.isOn = true;
                 break;

@@ -270,6 +270,7 @@ namespace CharaExtend
                     case MovePoint.Linear: return Priratix.Bezier.Linear;
                     case MovePoint.EaseIn: return Priratix.Bezier.EaseIn;
                     case MovePoint.EaseOut: return Priratix.Bezier.EaseOut;
+                    case MovePoint.EaseInOut: return Priratix.Bezier.EaseInOut;
                     case MovePoint.EaseInBack: return Priratix.Bezier.EaseInBack;
                     case MovePoint.EaseOutBack: return Priratix.Bezier.EaseOutBack;
                     case MovePoint.EaseInOutBack: return Priratix.Bezier.EaseInOutBack;
