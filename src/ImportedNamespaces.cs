@@ -60,6 +60,20 @@ namespace AW_BattleData
     }
 }
 
+namespace AW_BattleGimmickDefine.BattleGimmickDefine
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace AW_CalculateAbility
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+
 namespace AW_ClassDefine
 {
     internal static class NamespaceMarker
@@ -495,6 +509,13 @@ namespace KN_JsonModel
 }
 
 namespace KN_Module
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace KN_SSV3
 {
     internal static class NamespaceMarker
     {

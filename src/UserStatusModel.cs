@@ -30,6 +30,7 @@ public class UserStatusModel : Model
     public int before_ae = -1;
     public int before_be = -1;
     public string PreviousRecoveryTime;
+    public string previous_recovery_time { get { return PreviousRecoveryTime; } set { PreviousRecoveryTime = value; } }
     public string previous_recovery_time_battle_stamina;
 
     public int RestStaminaTime;

@@ -82,6 +82,7 @@ namespace CharaExtend
         {
             EndDrawString,
             EndScene,
+            EndIn,
 
         }
 

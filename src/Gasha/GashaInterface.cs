@@ -8,7 +8,8 @@ namespace Gasha
 		public enum SceneParam
 		{
 			End3DScene,
-			EndScene
+			EndScene,
+			Lighting
 		}
 
 		public enum AudioParam
