@@ -9,6 +9,8 @@ namespace Gasha
 		{
 			End3DScene,
 			EndScene,
+			// The production scenes resume their BGM on these two; GashaManager raises neither.
+			Preload,
 			Lighting
 		}
 
