@@ -110,7 +110,7 @@ public class DigitalNovelPlayer : MonoBehaviour
             }
             else
             {
-                replayButton.ButtonEnable(false);
+                replayButton.ButtonEnable(true);
             }
         }
     }
