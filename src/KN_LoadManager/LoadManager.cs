@@ -54,7 +54,10 @@ namespace KN_LoadManager
 			}
 		}
 
-		/// <summary>Empties the queue. With keepRunning, requests that are on their way stay and finish.</summary>
+		/// <summary>
+		/// Empties the queue; the ids start again from 0, as the callers count on (the first request after
+		/// init is 0). With keepRunning, requests that are on their way stay and finish, and new ids follow theirs.
+		/// </summary>
 		public void init(bool keepRunning)
 		{
 			foreach (int id in entries.Keys.ToList())
@@ -64,6 +67,7 @@ namespace KN_LoadManager
 					entries.Remove(id);
 				}
 			}
+			nextId = entries.Count == 0 ? 0 : entries.Keys.Max() + 1;
 		}
 
 		public int add(string url, Response res, Loader.LoadType loadType, Loader.RequestType reqType, Dictionary<string, string> sendData, Action callback, int target = DEFAULT_TARGET)
