@@ -318,7 +318,10 @@ public class GachaResult10Controller : Controller<GachaResultListModel>, IView<G
 	void ClosePopup(UIScene s){
 		UISceneManager.Instance.OnTransitionEnd.RemoveListener (ClosePopup);
 
-		var paymentType = temp_data.gacha_model.gacha_master.resource_spend__item_type_masters_id;
+		// Only a normal gacha has gacha_master; step-up and box gachas keep the spend resource in their own master.
+		var m = temp_data.gacha_model;
+		var paymentType = m.gacha_master != null ? m.gacha_master.resource_spend__item_type_masters_id
+			: m.step_gacha_master != null ? m.step_gacha_master.resource_spend__item_type_masters_id : m.box_gacha_master.resource_spend__item_type_masters_id;
 		if (paymentType == (int)GameDefine.GachaResourceSpendItemTypeMasterIds.STONE) {
 			ShowDialogNotEnoughSpendStone ();
 		} else {
@@ -331,7 +334,7 @@ public class GachaResult10Controller : Controller<GachaResultListModel>, IView<G
 		UISceneManager t = UISceneManager.Instance;
 
 		//	モーダルプレハブ
-		UIScene.Id x = UIScene.Id.COMMON_POPUP_VIEW;
+		UIScene.Id x = UIScene.Id.PopupMessageClose;
 
 		//	タイトル
 		PopupModel.TitleLabel y = PopupModel.TitleLabel.ATTENTION;
@@ -362,7 +365,7 @@ public class GachaResult10Controller : Controller<GachaResultListModel>, IView<G
 		UISceneManager t = UISceneManager.Instance;
 
 		//	モーダルプレハブ
-		UIScene.Id x = UIScene.Id.COMMON_POPUP_VIEW;
+		UIScene.Id x = UIScene.Id.PopupMessageClose;
 
 		//	タイトル
 		PopupModel.TitleLabel y = PopupModel.TitleLabel.ATTENTION;
@@ -388,7 +391,7 @@ public class GachaResult10Controller : Controller<GachaResultListModel>, IView<G
 		UISceneManager t = UISceneManager.Instance;
 
 		//	モーダルプレハブ
-		UIScene.Id x = UIScene.Id.COMMON_YESNO_POPUP_VIEW;
+		UIScene.Id x = UIScene.Id.PopupMessageQuestion;
 
 		//	タイトル
 		PopupModel.TitleLabel y = PopupModel.TitleLabel.ATTENTION;
@@ -982,7 +985,7 @@ public class GachaResult10Controller : Controller<GachaResultListModel>, IView<G
 		UISceneManager t = UISceneManager.Instance;
 
 		//	モーダルプレハブ
-		UIScene.Id x = UIScene.Id.COMMON_POPUP_VIEW;
+		UIScene.Id x = UIScene.Id.PopupMessageClose;
 
 		//	タイトル
 		PopupModel.TitleLabel y = PopupModel.TitleLabel.ATTENTION;
@@ -1041,7 +1044,7 @@ public class GachaResult10Controller : Controller<GachaResultListModel>, IView<G
 		UISceneManager t = UISceneManager.Instance;
 		
 		//	モーダルプレハブ
-		UIScene.Id x = UIScene.Id.COMMON_POPUP_VIEW;
+		UIScene.Id x = UIScene.Id.PopupMessageClose;
 		
 		//	タイトル
 		PopupModel.TitleLabel y = PopupModel.TitleLabel.NOTICE;
