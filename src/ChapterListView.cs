@@ -202,7 +202,7 @@ public class ChapterListView : MonoBehaviour, IView<ChapterListModel>
                 EventPointChapterListModel event_point_model = (EventPointChapterListModel)model;
                 campaign = AW_GameInfoManager.GameInfoManager.Instance.getMissionCampaign(
                     UserStatusManager.Instance.UserStatusModel.Level,
-                    GameDefine.CampaignMissionType.EvDrop,
+                    GameDefine.CampaignMissionType.EvPoint,
                     event_point_model.event_point_mission_group_masters_id);
 
                 break;

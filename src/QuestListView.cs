@@ -135,7 +135,7 @@ public class QuestListView : MonoBehaviour, IView<QuestListModel>
                 Utils.FindChild(dropDown, "Title").GetComponentInChildren<Text>().text = ev_point_model.group_name;
                 Dictionary<GameDefine.CampaignType, int> cam = GameInfoManager.Instance.getMissionCampaign(
                     UserStatusManager.Instance.UserStatusModel.Level,
-                    GameDefine.CampaignMissionType.EvDrop,
+                    GameDefine.CampaignMissionType.EvPoint,
                     ev_point_model.chapterListModel.event_point_mission_group_masters_id);
                 UserMissionModel user_model = null;
                 foreach (UserMissionModel missionModel in mission_model.models)

@@ -240,7 +240,7 @@ namespace Tutorial
 
 				inter_face.RemoveReference();
 
-				Destroy( inter_face );
+				Destroy( inter_face.gameObject );
 				inter_face = null;
 
 				Resources.UnloadUnusedAssets();
