@@ -550,13 +550,6 @@ namespace Prime31
     }
 }
 
-namespace QuavoVio.WrapperAPI
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
 namespace QuestHandler
 {
     internal static class NamespaceMarker
