@@ -38,7 +38,7 @@ public static class Utils
         }
     }
 
-    public static void CleanChildren(Transform t)
+    public static void CleanChildren(this Transform t)
     {
         for (int i = 0; i < t.childCount; i++)
         {
@@ -57,7 +57,7 @@ public static class Utils
         return null;
     }
 
-    public static T Clone<T>(T o, Transform parent = null, bool worldPosStays = false, bool inactive = false
+    public static T Clone<T>(this T o, Transform parent = null, bool worldPosStays = false, bool inactive = false
         ) where T : MonoBehaviour
     {
         var ret = (UnityEngine.Object.Instantiate(o.gameObject) as GameObject).GetComponent<T>();
@@ -538,13 +538,13 @@ public static class Utils
             switch (type)
             {
                 case GameDefine.itemType.NormalItem:
-                    return (master as NormalItem).name;
+                    return ((NormalItem)master).name;
                 case GameDefine.itemType.CombineItem:
-                    return (master as CombineItem).name;
+                    return ((CombineItem)master).name;
                 case GameDefine.itemType.EvolutionItem:
                 case GameDefine.itemType.EnhancedArmamentCreateItem:
                 case GameDefine.itemType.ExchangeItem:
-                    return (master as ItemBase).name;
+                    return ((ItemBase)master).name;
                 default:
                     return string.Empty;
             }
