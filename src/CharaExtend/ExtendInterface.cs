@@ -82,8 +82,9 @@ namespace CharaExtend
         {
             EndDrawString,
             EndScene,
-            EndIn,
-
+            // the card and its text are shown: the fusion screens show their result view
+            UserDecided = EndDrawString,
+            EndIn = EndDrawString,
         }
 
         // 成功フラグ
