@@ -1,9 +1,7 @@
+// The game's core component. Its presence in the scene tells a battle scene's UI that it runs inside
+// the whole game, not on its own (Battle.BattleUI); the debug window keeps a reference to it.
 using UnityEngine;
 
-/// <summary>
-/// The game's core object. Callers only look for its presence (a battle scene opened inside the
-/// game finds it and leaves the game's event system in charge), so it holds nothing.
-/// </summary>
 public class Game : MonoBehaviour
 {
 }
