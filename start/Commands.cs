@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.Threading;
 using System.Globalization;
 using System.Linq;
 using System.Text;
@@ -40,13 +42,30 @@ namespace Start
                     {
                         return "wait SECONDS";
                     }
-                    EngineLoop.RunFor(seconds);
+                    Run(seconds);
                     return null;
                 case "quit":
                     quit = true;
                     return null;
                 default:
                     return "unknown command: " + words[0];
+            }
+        }
+
+        /// <summary>Runs frames paced to real time for the given seconds.</summary>
+        public static void Run(double seconds)
+        {
+            var clock = Stopwatch.StartNew();
+            double next = 0;
+            while (next < seconds)
+            {
+                EngineLoop.Frame();
+                next += EngineLoop.Step;
+                int sleep = (int)((next - clock.Elapsed.TotalSeconds) * 1000);
+                if (sleep > 0)
+                {
+                    Thread.Sleep(sleep);
+                }
             }
         }
 

@@ -10,7 +10,8 @@ namespace Start
 {
     /// <summary>
     /// The first scene, "main", as the game's code finds it: _GAMEUI/Canvas/UISceneManager holding one object
-    /// per screen (its UIScene subclass with its id, and its controller), the top bar and the navigation bar
+    /// per screen (its UIScene subclass with its id, and its controller; inactive until shown; popups
+    /// overlay the screen below them and have their buttons), the top bar and the navigation bar
     /// with its five footer toggles; the event system; the scene's managers. The components' serialized
     /// references are filled blank by the engine stand-in after the build.
     /// </summary>
@@ -34,6 +35,8 @@ namespace Start
             "PopupMessageQuestion = PopupScene",
             "PopupAlertMessage = PopupScene",
             "PopupMessageClose = PopupScene",
+            "PopupFirstAttention = PopupScene",
+            "PopupFirstPolicyConf = PopupScene",
             "GenericPopup = PopupScene",
             "ItemUseConf = PopupItemUseConfScene",
             "ItemTop = ItemUseScene",
@@ -51,6 +54,41 @@ namespace Start
             "RaidEventMissonConf = RaidEventMissionConfScene",
         };
 
+        /// <summary>
+        /// Objects of a screen that the game's code expects to hold more than the class of its field:
+        /// "Id/child: component classes".
+        /// </summary>
+        private static readonly string[] Parts =
+        {
+            "Splash/overlay: Image BlackOverlay",
+        };
+
+        /// <summary>The buttons of each popup: "Id: labels" (PopupModel.ComponentLabel), in its view's buttons container.</summary>
+        private static readonly string[] PopupButtons =
+        {
+            "PopupMessage: OkBt", "GenericPopup: OkBt", "PopupAlertMessage: OkBt", "PopupFirstAttention: OkBt",
+            "PopupMessageQuestion: OkBt CancelBt", "PopupFirstPolicyConf: OkBt CancelBt",
+            "PopupMessageClose: CloseBt", "Maintenance: CloseBt", "PopupUsePolicy: CloseBt",
+        };
+
+        /// <summary>
+        /// The screens' buttons whose click the game's prefabs wire to a method: "Id/child: Class.Method", the
+        /// class found on the button or else on the screen, and added to the button when on neither;
+        /// "full" makes the button cover the screen (a tap anywhere).
+        /// </summary>
+        private static readonly string[] Clicks =
+        {
+            "Splash/StartButton: SplashAnim.DoTransition full",
+            "Splash/Repair: UI.Panels.Splash.RepairDataButton.Display",
+            "Splash/TakeOver: UI.Panels.Splash.TakeoverButton.Display",
+        };
+
+        /// <summary>Arrays of art that a class reads by index: "Class.field: count" blank placeholders.</summary>
+        private static readonly string[] ArtArrays =
+        {
+            "SplashAnim.clip: 20",
+        };
+
         /// <summary>The footer toggles, Button 1 to 5, and the screen each leads to.</summary>
         private static readonly UIScene.Id[] Footer =
         {
@@ -65,7 +103,19 @@ namespace Start
             foreach (var screen in ScreenTable())
             {
                 GameObject go = Child(managerObject, "Panel - " + screen.Key, screen.Value.Item1, screen.Value.Item2);
-                go.GetComponent<UIScene>().id = screen.Key;
+                UIScene scene = go.GetComponent<UIScene>();
+                scene.id = screen.Key;
+                scene.Overlay = screen.Key.ToString().Contains("Popup") || scene is PopupScene;
+                go.SetActive(false);
+            }
+            foreach (string part in Parts)
+            {
+                string[] words = part.Split(new[] { '/', ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                Transform screenObject = managerObject.transform.Find("Panel - " + words[0]);
+                if (screenObject != null)
+                {
+                    Child(screenObject.gameObject, words[1], words.Skip(2).Select(n => n == "Image" ? typeof(Image) : Game(n)).ToArray());
+                }
             }
             Child(managerObject, "Top bar", Game("TopBarView"), Game("TopBarController"));
             GameObject navigation = Child(Child(managerObject, "Navigation bar", Game("NavigationBarView")), "GameObject", Game("FootterNavigateSwitcher"));
@@ -74,12 +124,70 @@ namespace Start
                 GameObject button = Child(navigation, "Button " + (i + 1), typeof(Image), typeof(Toggle), typeof(NavigateTo), Game("FootterNavigateTo"));
                 button.GetComponent<NavigateTo>().scene = Footer[i];
             }
+            // Each screen and bar is its own prefab in the game: its references are filled within it first.
+            foreach (Transform part in managerObject.transform)
+            {
+                Prefabs.FillBlankReferences(part.gameObject);
+            }
+            foreach (string line in PopupButtons)
+            {
+                string[] words = line.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                Transform screenObject = managerObject.transform.Find("Panel - " + words[0]);
+                PopupView view = screenObject != null ? screenObject.GetComponentInChildren<PopupView>(true) : null;
+                foreach (string label in words.Skip(1).Where(l => view != null && view.buttonsContainer != null))
+                {
+                    PopupButton button = Child(view.buttonsContainer, label, typeof(Image), typeof(Button), typeof(PopupButton)).GetComponent<PopupButton>();
+                    button.label = (PopupModel.ComponentLabel)Enum.Parse(typeof(PopupModel.ComponentLabel), label);
+                    button.view = view;
+                    button.GetComponent<Button>().onClick.AddListener(button.Click);
+                }
+            }
+            foreach (string line in Clicks)
+            {
+                string[] words = line.Split(new[] { '/', ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                Transform button = managerObject.transform.Find("Panel - " + words[0] + "/" + words[1]);
+                int dot = words[2].LastIndexOf('.');
+                Type type = Game(words[2].Substring(0, dot));
+                if (button == null || type == null)
+                {
+                    continue;
+                }
+                if (words.Length > 3)
+                {
+                    RectTransform rect = button.GetComponent<RectTransform>() ?? button.gameObject.AddComponent<RectTransform>();
+                    rect.anchorMin = Vector2.zero;
+                    rect.anchorMax = Vector2.one;
+                    button = rect;
+                }
+                if (button.GetComponent<Image>() == null)
+                {
+                    button.gameObject.AddComponent<Image>();
+                }
+                Component target = button.GetComponent(type) ?? managerObject.transform.Find("Panel - " + words[0]).GetComponentInChildren(type, true) ?? button.gameObject.AddComponent(type);
+                var method = type.GetMethod(words[2].Substring(dot + 1), Type.EmptyTypes);
+                button.GetComponent<Button>().onClick.AddListener(() => method.Invoke(target, null));
+            }
+            foreach (string line in ArtArrays)
+            {
+                string[] words = line.Split(new[] { '.', ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                var field = Game(words[0]).GetField(words[1]);
+                foreach (Component owner in gameUi.GetComponentsInChildren(Game(words[0]), true))
+                {
+                    Type art = field.FieldType.GetElementType();
+                    Array items = Array.CreateInstance(art, int.Parse(words[2]));
+                    for (int i = 0; i < items.Length; i++)
+                    {
+                        items.SetValue(Resources.Load(words[0] + "/" + words[1] + i, art), i);
+                    }
+                    field.SetValue(owner, items);
+                }
+            }
             UISceneManager manager = managerObject.AddComponent<UISceneManager>();
             manager.StartingScene = UIScene.Id.Splash;
 
             Scenes.NewRoot("EventSystem").AddComponent(Game("SafeEventSystem") ?? typeof(EventSystem));
             GameObject managers = Scenes.NewRoot("Managers");
-            foreach (string name in new[] { "SystemBgmAudioHandler", "SystemSeAudioHandler", "GrowthbeatManager", "TopFadeManager" })
+            foreach (string name in new[] { "Audio.SystemBgmAudioHandler", "Audio.SystemSeAudioHandler", "GrowthbeatManager", "TopFadeManager", "PopupArchive" })
             {
                 Type type = Game(name);
                 if (type != null)

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using System.Diagnostics;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -31,8 +30,6 @@ namespace Start
             bool quit = false;
             Application.quitting += () => quit = true;
             Boot.Run();
-            var clock = Stopwatch.StartNew();
-            double next = 0;
             while (!quit)
             {
                 string line;
@@ -50,13 +47,7 @@ namespace Start
                 {
                     break;
                 }
-                EngineLoop.Frame();
-                next += EngineLoop.Step;
-                int sleep = (int)((next - clock.Elapsed.TotalSeconds) * 1000);
-                if (sleep > 0)
-                {
-                    Thread.Sleep(sleep);
-                }
+                Commands.Run(EngineLoop.Step);
             }
             Boot.Stop();
             return 0;

@@ -145,6 +145,8 @@ namespace GameServer
         {
             response.StatusCode = status;
             response.ContentType = type;
+            // One request a connection: Mono's listener can fail a request that comes on a kept-alive connection.
+            response.KeepAlive = false;
             response.ContentLength64 = body.Length;
             response.OutputStream.Write(body, 0, body.Length);
             response.OutputStream.Close();

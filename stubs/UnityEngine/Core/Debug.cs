@@ -34,6 +34,10 @@ namespace UnityEngine
             lock (consoleLock)
             {
                 Console.Error.WriteLine("[" + type + "] " + message);
+                if (type == LogType.Exception && !string.IsNullOrEmpty(stackTrace))
+                {
+                    Console.Error.WriteLine(stackTrace);
+                }
             }
             Application.RaiseLog(message, stackTrace, type);
         }

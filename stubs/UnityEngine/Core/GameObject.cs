@@ -221,6 +221,10 @@ namespace UnityEngine
                 return replaced;
             }
             Component c = (Component)Activator.CreateInstance(componentType, true);
+            if (componentType.Assembly != typeof(GameObject).Assembly)
+            {
+                SerializedDefaults.Fill(c);
+            }
             c.gameObject = this;
             ComponentList.Add(c);
             if (activeInHierarchy && !isAsset)

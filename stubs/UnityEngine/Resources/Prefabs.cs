@@ -86,9 +86,10 @@ namespace UnityEngine.StandIn
 
         /// <summary>
         /// Fills each serialized reference (a public or [SerializeField] field of a Component or GameObject
-        /// type, or an array or List of them) that is empty on the game's components under root: with the
-        /// component of that type already in the tree, else with a new child object holding one (a
-        /// GameObject field gets a new empty child). Empty arrays and lists are made empty, not null.
+        /// type, or an array or List of them, or an empty slot of such an array) that is empty on the game's
+        /// components under root: with the game component of that type already in the tree, else with a new
+        /// child object holding one (an engine component such as a Text is each field's own child; a
+        /// GameObject field gets a new empty child). Null arrays and lists are made empty.
         /// </summary>
         public static void FillBlankReferences(GameObject root)
         {
@@ -156,6 +157,18 @@ namespace UnityEngine.StandIn
                 {
                     field.SetValue(owner, Array.CreateInstance(type.GetElementType(), 0));
                 }
+                else
+                {
+                    // An array the class sizes itself (new Image[3]) is filled slot by slot, as a scene fills it.
+                    Array array = (Array)value;
+                    for (int i = 0; i < array.Length; i++)
+                    {
+                        if (array.GetValue(i) as Object == null)
+                        {
+                            array.SetValue(Blank(root, owner, field.Name + " " + i, type.GetElementType(), work), i);
+                        }
+                    }
+                }
             }
             else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)
                 && IsReferenceType(type.GetGenericArguments()[0]))
@@ -169,17 +182,19 @@ namespace UnityEngine.StandIn
 
         private static Object Blank(GameObject root, Component owner, string fieldName, Type type, Queue<Component> work)
         {
-            if (type != typeof(GameObject))
+            // A game component (a view, a controller) is taken from the tree when there is one; an engine
+            // component (a Text, an Image, a Button) is each field's own object.
+            if (type != typeof(GameObject) && type.Assembly != typeof(Object).Assembly)
             {
                 Component found = root.GetComponentInChildren(type, true);
                 if (found != null)
                 {
                     return found;
                 }
-                if (type.IsAbstract || type.IsInterface)
-                {
-                    return null;
-                }
+            }
+            if (type.IsAbstract || type.IsInterface)
+            {
+                return null;
             }
             GameObject child = new GameObject(fieldName);
             child.transform.SetParent(owner.transform, false);
