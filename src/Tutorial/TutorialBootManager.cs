@@ -220,9 +220,10 @@ namespace Tutorial
             AssetBundleManager.Instance.LoadScene("Tutorial", "Tutorial", LoadSceneMode.Single);
         }
 
-        /// <summary>Ends the tutorial's state: the manager goes with its object.</summary>
+        /// <summary>Ends the tutorial's state: the saved step is dropped and the manager goes with its object.</summary>
         public void Destroy()
         {
+            PlayerPrefs.DeleteKey(StepPrefsKey);
             if (Instance == this)
             {
                 Instance = null;
