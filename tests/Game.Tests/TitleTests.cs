@@ -16,6 +16,10 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("GAME_SERVER", null);
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N")));
             EngineLoop.Reset();
+            // A fresh install: the game's singletons outlive a test in this process.
+            UserLoginManager.Instance.FlushUserData();
+            UserLoginManager.Instance.Start_Up = false;
+            UserLoginManager.Instance.RegisterUserReset();
             Start.Boot.Run();
         }
 
