@@ -89,6 +89,12 @@ namespace Start
             "SplashAnim.clip: 20",
         };
 
+        /// <summary>Text data that a class reads from a TextAsset field: "Class.field: Resources path".</summary>
+        private static readonly string[] Texts =
+        {
+            "DownloadScene.Tips: tips", "DownloadTutorialScene.Tips: tips", "UISceneTutorialLoad.Tips: tips",
+        };
+
         /// <summary>The footer toggles, Button 1 to 5, and the screen each leads to.</summary>
         private static readonly UIScene.Id[] Footer =
         {
@@ -180,6 +186,14 @@ namespace Start
                         items.SetValue(Resources.Load(words[0] + "/" + words[1] + i, art), i);
                     }
                     field.SetValue(owner, items);
+                }
+            }
+            foreach (string line in Texts)
+            {
+                string[] words = line.Split(new[] { '.', ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                foreach (Component owner in gameUi.GetComponentsInChildren(Game(words[0]), true))
+                {
+                    Game(words[0]).GetField(words[1]).SetValue(owner, Resources.Load<TextAsset>(words[2]));
                 }
             }
             UISceneManager manager = managerObject.AddComponent<UISceneManager>();
