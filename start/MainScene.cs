@@ -63,6 +63,16 @@ namespace Start
             "Splash/overlay: Image BlackOverlay",
         };
 
+        /// <summary>
+        /// Objects that the code finds by name inside a screen's filled references: "Id/path: component
+        /// classes", made after the fill, each missing level of the path a new object.
+        /// </summary>
+        private static readonly string[] Inside =
+        {
+            "LoginBonus/core/days/number: Text", "LoginBonus/core/days/day: Image", "LoginBonus/core/tap_image: Image",
+            "LoginBonus/core/text_panel: Image", "LoginBonus/core/text_panel/Text: Text",
+        };
+
         /// <summary>The buttons of each popup: "Id: labels" (PopupModel.ComponentLabel), in its view's buttons container.</summary>
         private static readonly string[] PopupButtons =
         {
@@ -134,6 +144,20 @@ namespace Start
             foreach (Transform part in managerObject.transform)
             {
                 Prefabs.FillBlankReferences(part.gameObject);
+            }
+            foreach (string line in Inside)
+            {
+                string[] words = line.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                Transform at = managerObject.transform;
+                string[] path = ("Panel - " + words[0]).Split('/');
+                for (int i = 0; i < path.Length && at != null; i++)
+                {
+                    at = at.Find(path[i]) ?? (i > 0 ? Child(at.gameObject, path[i]).transform : null);
+                }
+                foreach (Type type in words.Skip(1).Select(n => Engine(n) ?? Game(n)).Where(t => at != null && at.GetComponent(t) == null))
+                {
+                    at.gameObject.AddComponent(type);
+                }
             }
             foreach (string line in PopupButtons)
             {
@@ -246,6 +270,11 @@ namespace Start
                 }
             }
             return table;
+        }
+
+        private static Type Engine(string name)
+        {
+            return typeof(Image).Assembly.GetType("UnityEngine.UI." + name) ?? typeof(Image).Assembly.GetType("UnityEngine." + name);
         }
 
         private static Type Game(string name)
