@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
@@ -71,6 +72,15 @@ namespace Start
         {
             "LoginBonus/core/days/number: Text", "LoginBonus/core/days/day: Image", "LoginBonus/core/tap_image: Image",
             "LoginBonus/core/text_panel: Image", "LoginBonus/core/text_panel/Text: Text",
+        };
+
+        /// <summary>
+        /// Lists of objects that a class reads by index: "Class.field: count", then "path: component classes"
+        /// of each item's own parts ("." the item itself).
+        /// </summary>
+        private static readonly string[] Lists =
+        {
+            "login_bonus.LoginBounsCore.item_prefab: 7, .: Image, Check-bg: Image, Check-bg/Check: Image",
         };
 
         /// <summary>The buttons of each popup: "Id: labels" (PopupModel.ComponentLabel), in its view's buttons container.</summary>
@@ -157,6 +167,32 @@ namespace Start
                 foreach (Type type in words.Skip(1).Select(n => Engine(n) ?? Game(n)).Where(t => at != null && at.GetComponent(t) == null))
                 {
                     at.gameObject.AddComponent(type);
+                }
+            }
+            foreach (string line in Lists)
+            {
+                string[] items = line.Split(',').Select(p => p.Trim()).ToArray();
+                string[] head = items[0].Split(':');
+                head = new[] { head[0].Substring(0, head[0].LastIndexOf('.')), head[0].Substring(head[0].LastIndexOf('.') + 1), head[1] };
+                FieldInfo field = Game(head[0]).GetField(head[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                foreach (Component owner in gameUi.GetComponentsInChildren(Game(head[0]), true))
+                {
+                    var list = (System.Collections.IList)Activator.CreateInstance(field.FieldType);
+                    for (int i = 0; i < int.Parse(head[2]); i++)
+                    {
+                        GameObject item = Child(owner.gameObject, head[1] + " " + i);
+                        foreach (string[] part in items.Skip(1).Select(p => p.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries)))
+                        {
+                            Transform at = item.transform;
+                            foreach (string name in part[0].Split('/').Where(n => n != "."))
+                            {
+                                at = at.Find(name) ?? Child(at.gameObject, name).transform;
+                            }
+                            at.gameObject.AddComponent(Engine(part[1]) ?? Game(part[1]));
+                        }
+                        list.Add(item);
+                    }
+                    field.SetValue(owner, list);
                 }
             }
             foreach (string line in PopupButtons)

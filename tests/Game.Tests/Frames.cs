@@ -12,6 +12,7 @@ namespace Game.Tests
         public static bool Until(Func<bool> condition, double seconds = 20)
         {
             var clock = Stopwatch.StartNew();
+            double next = 0;
             while (!condition())
             {
                 if (clock.Elapsed.TotalSeconds > seconds)
@@ -19,7 +20,11 @@ namespace Game.Tests
                     return false;
                 }
                 EngineLoop.Frame();
-                Thread.Sleep(2);
+                // A frame's step of game time is let pass in real time, so the game's own time-outs of the
+                // network are as long as the server's real answers.
+                next += EngineLoop.Step;
+                int sleep = (int)((next - clock.Elapsed.TotalSeconds) * 1000);
+                Thread.Sleep(Math.Max(sleep, 1));
             }
             return true;
         }

@@ -1,0 +1,65 @@
+// The rules that the login and download jobs rest on, through the game's own code: the client version
+// comparison, the sign-up signature the server checks, and the master cache kept until the server's
+// database version moves on.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using AW_MasterManager;
+using AW_SaveLoadManager;
+using SG.Util;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("EngineLoop")]
+    public class LoginRulesTests
+    {
+        [Theory]
+        [InlineData("1.0.9", true)]
+        [InlineData("1.0.10", true)]
+        [InlineData("1.1.0", true)]
+        [InlineData("2.0.0", true)]
+        [InlineData("1.0.8", false)]
+        [InlineData("1.0.7", false)]
+        [InlineData("0.9.9", false)]
+        public void ClientVersionAboveTheAppsOwnAsksForAnUpdate(string server, bool update)
+        {
+            Assert.Equal(update, MasterManager.Instanse.updateCheckClientVersion(server));
+        }
+
+        [Fact]
+        public void SignUpSignatureIsTheOneTheServerChecks()
+        {
+            Dictionary<string, string> form = AW_API_PostCreate.PostCreate.PostUserCreate("Player", "0123abcd", "dev");
+            Assert.Equal(GameServer.Api.Signature("0123abcd"), form["signature"]);
+            Assert.NotEqual(GameServer.Api.Signature("0123abcd"), AW_API_PostCreate.PostCreate.PostUserCreate("Player", "0123abce", "dev")["signature"]);
+        }
+
+        private static Dictionary<string, object> DbVersion(string version)
+        {
+            return (Dictionary<string, object>)MiniJSON.Deserialize("{\"database_version_masters\":[{\"id\":1,\"data_type\":2,\"version\":\"" + version + "\"}]}");
+        }
+
+        [Fact]
+        public void MasterCacheIsReadUntilTheServersDatabaseVersionIsNewer()
+        {
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N")));
+            EngineLoop.Reset();
+            MasterManager master = MasterManager.Instanse;
+            master.isDbCheck = true;
+            master.initVersion(DbVersion("20261201_1_0"));
+            string cards = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GameServerData", "masters", "MST_CARD.json"));
+            SaveLoadManager.Save((Dictionary<string, object>)MiniJSON.Deserialize(cards), SaveLoadManager.saveList.MST_CARD);
+
+            Assert.True(master.loadLocal(SaveLoadManager.saveList.MST_DBVERSION));
+            master.checkDBVersion(DbVersion("20261201_1_0"));
+            Assert.True(master.loadLocal(SaveLoadManager.saveList.MST_CARD));
+            Assert.NotEmpty(master.CardMaster);
+
+            master.checkDBVersion(DbVersion("20261201_1_1"));
+            Assert.False(master.loadLocal(SaveLoadManager.saveList.MST_CARD));
+            master.initVersion(DbVersion("20261201_1_1"));
+        }
+    }
+}
