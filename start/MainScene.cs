@@ -56,11 +56,12 @@ namespace Start
 
         /// <summary>
         /// Objects of a screen that the game's code expects to hold more than the class of its field:
-        /// "Id/child: component classes".
+        /// "Id/child: component classes"; a deeper path names an object that the filled references made.
         /// </summary>
         private static readonly string[] Parts =
         {
             "Splash/overlay: Image BlackOverlay",
+            "Maintenance/view/go: RectTransform ScrollRect",
         };
 
         /// <summary>The buttons of each popup: "Id: labels" (PopupModel.ComponentLabel), in its view's buttons container.</summary>
@@ -108,7 +109,7 @@ namespace Start
                 scene.Overlay = screen.Key.ToString().Contains("Popup") || scene is PopupScene;
                 go.SetActive(false);
             }
-            foreach (string part in Parts)
+            foreach (string part in Parts.Where(p => p.Split(':')[0].Count(c => c == '/') == 1))
             {
                 string[] words = part.Split(new[] { '/', ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 Transform screenObject = managerObject.transform.Find("Panel - " + words[0]);
@@ -128,6 +129,20 @@ namespace Start
             foreach (Transform part in managerObject.transform)
             {
                 Prefabs.FillBlankReferences(part.gameObject);
+            }
+            foreach (string part in Parts.Where(p => p.Split(':')[0].Count(c => c == '/') > 1))
+            {
+                string[] sides = part.Split(':');
+                Transform found = managerObject.transform.Find("Panel - " + sides[0].Trim());
+                GameObject target = found != null ? found.gameObject : null;
+                foreach (string name in sides[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Where(n => target != null))
+                {
+                    Type type = Game(name) ?? typeof(Image).Assembly.GetType("UnityEngine.UI." + name) ?? typeof(Image).Assembly.GetType("UnityEngine." + name);
+                    if (target.GetComponent(type) == null)
+                    {
+                        target.AddComponent(type);
+                    }
+                }
             }
             foreach (string line in PopupButtons)
             {
@@ -185,6 +200,9 @@ namespace Start
             UISceneManager manager = managerObject.AddComponent<UISceneManager>();
             manager.StartingScene = UIScene.Id.Splash;
 
+            GameObject mainCamera = Scenes.NewRoot("Main Camera");
+            mainCamera.tag = "MainCamera";
+            mainCamera.AddComponent<Camera>();
             Scenes.NewRoot("EventSystem").AddComponent(Game("SafeEventSystem") ?? typeof(EventSystem));
             GameObject managers = Scenes.NewRoot("Managers");
             foreach (string name in new[] { "Audio.SystemBgmAudioHandler", "Audio.SystemSeAudioHandler", "GrowthbeatManager", "TopFadeManager", "PopupArchive" })

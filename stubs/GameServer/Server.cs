@@ -119,7 +119,7 @@ namespace GameServer
                 JObject answer;
                 lock (State)
                 {
-                    answer = Api.Call(State, path, ParseForm(body));
+                    answer = path == Switches.Path ? Switches.Apply(State, ParseForm(body)) : Api.Call(State, path, ParseForm(body));
                 }
                 Write(context.Response, 200, "application/json; charset=utf-8",
                     Encoding.UTF8.GetBytes(answer.ToString(Formatting.None)));
