@@ -219,6 +219,10 @@ namespace GameServer
             master["id"] = 1;
             master["platform_type"] = c.GetInt("platform_type");
             master["version"] = c.State.ClientVersion;
+            master["url"] = string.Empty;
+            master["message"] = string.Empty;
+            master["primary_flag"] = 0;
+            master["description"] = string.Empty;
             return Data("client_version_master", master);
         }
 
