@@ -221,7 +221,7 @@ namespace GameServer
             master["version"] = c.State.ClientVersion;
             master["url"] = string.Empty;
             master["message"] = string.Empty;
-            master["primary_flag"] = 0;
+            master["primary_flag"] = 1;
             master["description"] = string.Empty;
             return Data("client_version_master", master);
         }
