@@ -52,15 +52,20 @@ namespace Start
             "LegionEventLegionSelect = LegionEventBattleLegionSelectScene",
             "LegionEventPlayerSelect = LegionEventBattlePlayerSelectScene",
             "RaidEventMissonConf = RaidEventMissionConfScene",
+            "Menu = UIScene",
         };
 
         /// <summary>
         /// Objects of a screen that the game's code expects to hold more than the class of its field:
-        /// "Id/child: component classes".
+        /// "Id/child: component classes" (a NavigateTo leads to the screen the child is named after).
         /// </summary>
         private static readonly string[] Parts =
         {
             "Splash/overlay: Image BlackOverlay",
+            "Main/Menu: Button NavigateTo",
+            "Menu/Takeover: Button TakeoverButton",
+            "Menu/TakeoverSetting: Button MenuNavigateTo",
+            "TakeoverSetting/Cancel: Button", "TakeOverSettingFinish/OK: Button", "TakeOverConf/OK: Button", "TakeOverConf/Cancel: Button",
         };
 
         /// <summary>The buttons of each popup: "Id: labels" (PopupModel.ComponentLabel), in its view's buttons container.</summary>
@@ -69,11 +74,13 @@ namespace Start
             "PopupMessage: OkBt", "GenericPopup: OkBt", "PopupAlertMessage: OkBt", "PopupFirstAttention: OkBt",
             "PopupMessageQuestion: OkBt CancelBt", "PopupFirstPolicyConf: OkBt CancelBt",
             "PopupMessageClose: CloseBt", "Maintenance: CloseBt", "PopupUsePolicy: CloseBt",
+            "Takeover: CancelBt",
         };
 
         /// <summary>
-        /// The screens' buttons whose click the game's prefabs wire to a method: "Id/child: Class.Method", the
-        /// class found on the button or else on the screen, and added to the button when on neither;
+        /// The screens' buttons whose click (an input field's change) the game's prefabs wire to a method:
+        /// "Id/path: Class.Method", the class found on the button or else on the screen, and added to the button
+        /// when on neither;
         /// "full" makes the button cover the screen (a tap anywhere).
         /// </summary>
         private static readonly string[] Clicks =
@@ -81,6 +88,19 @@ namespace Start
             "Splash/StartButton: SplashAnim.DoTransition full",
             "Splash/Repair: UI.Panels.Splash.RepairDataButton.Display",
             "Splash/TakeOver: UI.Panels.Splash.TakeoverButton.Display",
+            "Takeover/okBtn: TakeoverController.OnClickOk",
+            "Takeover/view/takeoverId: TakeoverController.OnChangedID",
+            "Takeover/view/takeoverPassword: TakeoverController.OnChangedPassword",
+            "Main/Menu: NavigateTo.Navigate",
+            "Menu/Takeover: TakeoverButton.OnClick",
+            "Menu/TakeoverSetting: MenuNavigateTo.OnClick",
+            "TakeoverSetting/view/okButton: TakeoverSettingController.OnClickOk",
+            "TakeoverSetting/view/takeoverPassword: TakeoverSettingController.OnChangedPassword",
+            "TakeoverSetting/view/confPassword: TakeoverSettingController.OnChangedPasswordConf",
+            "TakeoverSetting/Cancel: TakeoverSettingController.OnClickCancel",
+            "TakeOverSettingFinish/OK: TakeoverSettingFinishController.OnClickOKButton",
+            "TakeOverConf/OK: TakeoverConfController.OnClickOK",
+            "TakeOverConf/Cancel: TakeoverConfController.OnClickCancel",
         };
 
         /// <summary>Arrays of art that a class reads by index: "Class.field: count" blank placeholders.</summary>
@@ -114,7 +134,11 @@ namespace Start
                 Transform screenObject = managerObject.transform.Find("Panel - " + words[0]);
                 if (screenObject != null)
                 {
-                    Child(screenObject.gameObject, words[1], words.Skip(2).Select(n => n == "Image" ? typeof(Image) : Game(n)).ToArray());
+                    GameObject child = Child(screenObject.gameObject, words[1], words.Skip(2).Select(n => typeof(Image).Assembly.GetType("UnityEngine.UI." + n) ?? Game(n)).ToArray());
+                    foreach (NavigateTo navigate in child.GetComponents<NavigateTo>())
+                    {
+                        navigate.scene = (UIScene.Id)Enum.Parse(typeof(UIScene.Id), words[1]);
+                    }
                 }
             }
             Child(managerObject, "Top bar", Game("TopBarView"), Game("TopBarController"));
@@ -144,15 +168,15 @@ namespace Start
             }
             foreach (string line in Clicks)
             {
-                string[] words = line.Split(new[] { '/', ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                Transform button = managerObject.transform.Find("Panel - " + words[0] + "/" + words[1]);
-                int dot = words[2].LastIndexOf('.');
-                Type type = Game(words[2].Substring(0, dot));
+                string[] words = line.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                Transform button = managerObject.transform.Find("Panel - " + words[0]);
+                int dot = words[1].LastIndexOf('.');
+                Type type = Game(words[1].Substring(0, dot));
                 if (button == null || type == null)
                 {
                     continue;
                 }
-                if (words.Length > 3)
+                if (words.Length > 2)
                 {
                     RectTransform rect = button.GetComponent<RectTransform>() ?? button.gameObject.AddComponent<RectTransform>();
                     rect.anchorMin = Vector2.zero;
@@ -163,8 +187,14 @@ namespace Start
                 {
                     button.gameObject.AddComponent<Image>();
                 }
-                Component target = button.GetComponent(type) ?? managerObject.transform.Find("Panel - " + words[0]).GetComponentInChildren(type, true) ?? button.gameObject.AddComponent(type);
-                var method = type.GetMethod(words[2].Substring(dot + 1), Type.EmptyTypes);
+                Component target = button.GetComponent(type) ?? managerObject.transform.Find("Panel - " + words[0].Split('/')[0]).GetComponentInChildren(type, true) ?? button.gameObject.AddComponent(type);
+                var method = type.GetMethod(words[1].Substring(dot + 1), Type.EmptyTypes);
+                InputField field = button.GetComponent<InputField>();
+                if (field != null)
+                {
+                    field.onValueChanged.AddListener(text => method.Invoke(target, null));
+                    continue;
+                }
                 button.GetComponent<Button>().onClick.AddListener(() => method.Invoke(target, null));
             }
             foreach (string line in ArtArrays)
