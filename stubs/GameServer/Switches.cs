@@ -29,6 +29,21 @@ namespace GameServer
             {
                 state.ClientVersion = value;
             }
+            // interrupted_mission: a battle of that mission cut off at its first wave for every user (0 clears it).
+            if (form.TryGetValue("interrupted_mission", out value))
+            {
+                foreach (User user in state.Users.Values)
+                {
+                    if (value == "0")
+                    {
+                        user.InterruptedMission = null;
+                    }
+                    else
+                    {
+                        state.SetInterruptedMission(user.Id, int.Parse(value));
+                    }
+                }
+            }
             JObject answer = new JObject();
             answer["maintenance"] = state.Maintenance ? 1 : 0;
             answer["ban"] = state.Ban ? 1 : 0;
