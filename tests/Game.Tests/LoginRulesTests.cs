@@ -1,6 +1,6 @@
-// The rules that the login and download jobs rest on, through the game's own code: the client version
-// comparison, the sign-up signature the server checks, and the master cache kept until the server's
-// database version moves on.
+// The rules that the login and download jobs rest on, through the game's own code: the sign-up signature
+// the server checks, and the master cache kept until the server's database version moves on (the client
+// version comparison is in ClientVersionTests).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,19 +15,6 @@ namespace Game.Tests
     [Collection("EngineLoop")]
     public class LoginRulesTests
     {
-        [Theory]
-        [InlineData("1.0.9", true)]
-        [InlineData("1.0.10", true)]
-        [InlineData("1.1.0", true)]
-        [InlineData("2.0.0", true)]
-        [InlineData("1.0.8", false)]
-        [InlineData("1.0.7", false)]
-        [InlineData("0.9.9", false)]
-        public void ClientVersionAboveTheAppsOwnAsksForAnUpdate(string server, bool update)
-        {
-            Assert.Equal(update, MasterManager.Instanse.updateCheckClientVersion(server));
-        }
-
         [Fact]
         public void SignUpSignatureIsTheOneTheServerChecks()
         {
