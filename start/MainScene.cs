@@ -181,6 +181,11 @@ namespace Start
             {
                 Prefabs.FillBlankReferences(part.gameObject);
             }
+            // A screen's reference to another screen's class is filled with a blank one inside it; it is no screen.
+            foreach (UIScene blank in managerObject.GetComponentsInChildren<UIScene>(true).Where(s => s.transform.parent != managerObject.transform))
+            {
+                blank.id = UIScene.Id.None;
+            }
             foreach (string line in Inside)
             {
                 string[] words = line.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
