@@ -154,6 +154,14 @@ namespace Start
                 UIScene scene = go.GetComponent<UIScene>();
                 scene.id = screen.Key;
                 scene.Overlay = screen.Key.ToString().Contains("Popup") || scene is PopupScene;
+                if (scene.Overlay)
+                {
+                    // A popup's backdrop covers the screen below it and takes the taps meant for it.
+                    RectTransform backdrop = go.AddComponent<RectTransform>();
+                    backdrop.anchorMin = Vector2.zero;
+                    backdrop.anchorMax = Vector2.one;
+                    go.AddComponent<Image>();
+                }
                 go.SetActive(false);
             }
             foreach (string part in Parts.Where(p => p.Split(':')[0].Count(c => c == '/') == 1))
