@@ -80,6 +80,8 @@ namespace Game.Tests
         public void DownloadStoresTheBundlesAndGoesOnToTheLoginBonus()
         {
             GameServer.User user = SignUpAndRestart();
+            // The bundles that the tutorial's download stored are gone: this download fetches them again.
+            Directory.Delete(Path.Combine(dataDir, "files", "AssetsData"), true);
             LogIn();
             Assert.True(Frames.Until(() => On(UIScene.Id.LoginBonus), 30), Touchscreen.Screen());
             Assert.NotEmpty(user.AssetVersion);
