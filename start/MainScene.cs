@@ -68,26 +68,30 @@ namespace Start
             "Main/Menu: Button NavigateTo",
             "Menu/Takeover: Button TakeoverButton",
             "Menu/TakeoverSetting: Button MenuNavigateTo",
-            "TakeoverSetting/Cancel: Button", "TakeOverSettingFinish/OK: Button", "TakeOverConf/OK: Button", "TakeOverConf/Cancel: Button",
+            "News/Close: Button", "TakeoverSetting/Cancel: Button", "TakeOverSettingFinish/OK: Button", "TakeOverConf/OK: Button", "TakeOverConf/Cancel: Button",
         };
 
         /// <summary>
-        /// Objects that the code finds by name inside a screen's filled references: "Id/path: component
-        /// classes", made after the fill, each missing level of the path a new object.
+        /// Objects that the code finds by name inside a screen's or a bar's filled references: "Id/path: component
+        /// classes" ("Top bar/path" for a bar), made after the fill, each missing level of the path a new object.
         /// </summary>
         private static readonly string[] Inside =
         {
             "LoginBonus/core/days/number: Text", "LoginBonus/core/days/day: Image", "LoginBonus/core/tap_image: Image",
             "LoginBonus/core/text_panel: Image", "LoginBonus/core/text_panel/Text: Text",
+            "Main: RectTransform", "Main/circular_text: RectTransform Text", "Main/giftCounter/Counter: Text", "Main/infoCounter/Counter: Text",
+            "Top bar/expGauge: Scrollbar", "News/itemOrigin/label: Text",
         };
 
         /// <summary>
-        /// Lists of objects that a class reads by index: "Class.field: count", then "path: component classes"
-        /// of each item's own parts ("." the item itself).
+        /// Lists and arrays that a class reads by index: "Class.field: count", then "path: component classes"
+        /// of each item's own parts ("." the item itself); an item of a component type is that component on a
+        /// new object, its references filled blank.
         /// </summary>
         private static readonly string[] Lists =
         {
             "login_bonus.LoginBounsCore.item_prefab: 7, .: Image, Check-bg: Image, Check-bg/Check: Image",
+            "MainPanelController.Icons: 3",
         };
 
         /// <summary>The buttons of each popup: "Id: labels" (PopupModel.ComponentLabel), in its view's buttons container.</summary>
@@ -113,6 +117,7 @@ namespace Start
             "Takeover/okBtn: TakeoverController.OnClickOk",
             "Takeover/view/takeoverId: TakeoverController.OnChangedID",
             "Takeover/view/takeoverPassword: TakeoverController.OnChangedPassword",
+            "News/Close: UISceneNews.OnClose",
             "Main/Menu: NavigateTo.Navigate",
             "Menu/Takeover: TakeoverButton.OnClick",
             "Menu/TakeoverSetting: MenuNavigateTo.OnClick",
@@ -196,16 +201,18 @@ namespace Start
             }
             foreach (string line in Inside)
             {
-                string[] words = line.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                string[] sides = line.Split(':');
+                string[] words = sides[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 Transform at = managerObject.transform;
-                string[] path = ("Panel - " + words[0]).Split('/');
+                string[] path = (Enum.IsDefined(typeof(UIScene.Id), sides[0].Split('/')[0]) ? "Panel - " + sides[0] : sides[0]).Split('/');
                 for (int i = 0; i < path.Length && at != null; i++)
                 {
                     at = at.Find(path[i]) ?? (i > 0 ? Child(at.gameObject, path[i]).transform : null);
                 }
-                foreach (Type type in words.Skip(1).Select(n => Engine(n) ?? Game(n)).Where(t => at != null && at.GetComponent(t) == null))
+                GameObject target = at != null ? at.gameObject : null;
+                foreach (Type type in words.Select(n => Engine(n) ?? Game(n)).Where(t => target != null && target.GetComponent(t) == null))
                 {
-                    at.gameObject.AddComponent(type);
+                    target.AddComponent(type);
                 }
             }
             foreach (string line in Lists)
@@ -214,9 +221,10 @@ namespace Start
                 string[] head = items[0].Split(':');
                 head = new[] { head[0].Substring(0, head[0].LastIndexOf('.')), head[0].Substring(head[0].LastIndexOf('.') + 1), head[1] };
                 FieldInfo field = Game(head[0]).GetField(head[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                Type element = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
                 foreach (Component owner in gameUi.GetComponentsInChildren(Game(head[0]), true))
                 {
-                    var list = (System.Collections.IList)Activator.CreateInstance(field.FieldType);
+                    var list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
                     for (int i = 0; i < int.Parse(head[2]); i++)
                     {
                         GameObject item = Child(owner.gameObject, head[1] + " " + i);
@@ -229,9 +237,15 @@ namespace Start
                             }
                             at.gameObject.AddComponent(Engine(part[1]) ?? Game(part[1]));
                         }
-                        list.Add(item);
+                        list.Add(element == typeof(GameObject) ? (object)item : item.GetComponent(element) ?? item.AddComponent(element));
+                        Prefabs.FillBlankReferences(item);
                     }
-                    field.SetValue(owner, list);
+                    Array array = field.FieldType.IsArray ? Array.CreateInstance(element, list.Count) : null;
+                    if (array != null)
+                    {
+                        list.CopyTo(array, 0);
+                    }
+                    field.SetValue(owner, array ?? list);
                 }
             }
             foreach (string part in Parts.Where(p => p.Split(':')[0].Count(c => c == '/') > 1))

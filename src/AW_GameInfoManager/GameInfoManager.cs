@@ -77,6 +77,11 @@ namespace AW_GameInfoManager
             return news.Where(n => IsOpen(n.open, n.close)).Select(n => n.message).ToArray();
         }
 
+        public List<InformationData> getInformation()
+        {
+            return informations.Where(i => IsOpen(i.open, i.close)).ToList();
+        }
+
         /// <summary>The open information entries whose ids are not among the ones the player opened.</summary>
         public int getInfomationNewCount()
         {

@@ -99,6 +99,13 @@ namespace GameServer
             Add("raid/cancel_temporary.php", true, c => { c.User.RaidTemporary = null; return new JObject(); });
             Add("legion/get_temporary.php", true, c => c.User.LegionTemporary != null ? (JObject)c.User.LegionTemporary.DeepClone() : Data("event_team_masters_id", 0));
             Add("legion/cancel_temporary.php", true, c => { c.User.LegionTemporary = null; return new JObject(); });
+
+            // The home screen.
+            Add("party/get_deck.php", true, Deck);                                    // USER_DECK
+            Add("card/get_detail.php", true, c => CardDetail(c.State, c.User, c.GetInt("user_cards_id"))); // USER_CARD_DETAIL
+            Add("present/get_list.php", true, Presents);                              // USER_PRESENT_LIST
+            Add("mission/get_schedule_list.php", true, c => Data("event_term_masters", new JArray())); // EV_LIST
+            Add("friend/get_receive_list.php", true, c => Data("user_info_list", new JArray())); // USER_FRIEND_RECEIVE_LIST
         }
 
         private static void Master(string path, string name)
@@ -439,18 +446,54 @@ namespace GameServer
             // The leader: slot 1 of the selected deck.
             JToken deck = user.Decks.FirstOrDefault(d => (int)d["deck_no"] == (int)status["select_deck_no"]) ?? user.Decks.First();
             int leaderId = (int)deck["cards"].First(s => (int)s["slot_number"] == 1)["user_cards_id"];
-            JObject card = (JObject)user.Cards.First(x => (int)x["user_cards_id"] == leaderId).DeepClone();
-            card["id"] = card["user_cards_id"];
-            JObject cardMaster = Row(c.State, "MST_CARD", "card_masters", (int)card["card_masters_id"]);
-            JObject leader = new JObject();
-            leader["user_card"] = card;
-            leader["card_master"] = cardMaster;
-            leader["card_kill_master"] = Row(c.State, "MST_CARD", "card_skill_masters", (int)cardMaster["card_skill_masters_id"]);
-            leader["card_ability_master"] = Row(c.State, "MST_CARD", "card_ability_masters", (int)cardMaster["card_ability_masters_id"]);
-            leader["card_level"] = card["level"];
-            leader["skill_level"] = card["skill_level"];
-            data["user_card_detail_info"] = leader;
+            data["user_card_detail_info"] = CardDetail(c.State, user, leaderId);
             return data;
+        }
+
+        // One of the user's cards with its master rows (USER_CARD_DETAIL, and the profile's leader).
+        private static JObject CardDetail(State state, User user, int userCardId)
+        {
+            JToken owned = user.Cards.FirstOrDefault(x => (int)x["user_cards_id"] == userCardId);
+            if (owned == null)
+            {
+                throw new ApiError(-3, "no such card: " + userCardId);
+            }
+            JObject card = (JObject)owned.DeepClone();
+            card["id"] = card["user_cards_id"];
+            JObject cardMaster = Row(state, "MST_CARD", "card_masters", (int)card["card_masters_id"]);
+            JObject detail = new JObject();
+            detail["user_card"] = card;
+            detail["card_master"] = cardMaster;
+            detail["card_kill_master"] = Row(state, "MST_CARD", "card_skill_masters", (int)cardMaster["card_skill_masters_id"]);
+            detail["card_ability_master"] = Row(state, "MST_CARD", "card_ability_masters", (int)cardMaster["card_ability_masters_id"]);
+            detail["card_level"] = card["level"];
+            detail["skill_level"] = card["skill_level"];
+            return detail;
+        }
+
+        // The user's decks as UserDeck reads them: names, cards by deck, slot and index, armaments by deck and slot.
+        private static JObject Deck(Call c)
+        {
+            JArray decks = new JArray(), cards = new JArray(), armaments = new JArray();
+            foreach (JToken deck in c.User.Decks)
+            {
+                decks.Add(new JObject { ["deck_no"] = deck["deck_no"], ["name"] = deck["name"] });
+                foreach (JToken card in deck["cards"])
+                {
+                    cards.Add(new JObject { ["deck_no"] = deck["deck_no"], ["slot_number"] = card["slot_number"],
+                                            ["slot_index"] = card["slot_index"] ?? 0, ["user_cards_id"] = card["user_cards_id"] });
+                }
+                armaments.Add(new JObject { ["deck_no"] = deck["deck_no"], ["slot_number"] = 1,
+                                            ["user_enhanced_armaments_id"] = deck["user_enhanced_armaments_id"] });
+            }
+            return new JObject { ["user_decks"] = decks, ["user_deck_cards"] = cards, ["user_deck_enhanced_armaments"] = armaments };
+        }
+
+        // The present box: the stand-in keeps none, so both lists are empty.
+        private static JObject Presents(Call c)
+        {
+            return new JObject { ["user_limited_present_list"] = new JArray(), ["user_unlimited_present_list"] = new JArray(),
+                                 ["present_message_masters"] = new JArray() };
         }
     }
 }

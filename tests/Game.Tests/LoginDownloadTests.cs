@@ -77,7 +77,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DownloadStoresTheBundlesAndGoesOnToTheLoginBonus()
+        public void DownloadStoresTheBundlesAndGoesOnToTheLoginBonusAndHome()
         {
             GameServer.User user = SignUpAndRestart();
             // The bundles that the tutorial's download stored are gone: this download fetches them again.
@@ -90,6 +90,14 @@ namespace Game.Tests
             // The master tables fetched are kept in the cache (SaveLoadManager) and read back.
             Assert.True(AW_MasterManager.MasterManager.Instanse.loadLocal(AW_SaveLoadManager.SaveLoadManager.saveList.MST_CARD));
             Assert.Contains("Panel - LoginBonus/core/days/number: 1", Touchscreen.Screen());
+            // The login bonus goes on to home (party, status, presents, events, friends, the main cards) and the
+            // news, whose entries count as read; closed, home shows the news ticker.
+            Assert.True(Frames.Until(() => Touchscreen.Tap("whole_range_button") == null && On(UIScene.Id.News)));
+            Assert.Contains("Panel - News/listParent/info 1/label: Server stand-in notes", Touchscreen.Screen());
+            Assert.Equal(0, AW_GameInfoManager.GameInfoManager.Instance.getInfomationNewCount());
+            Assert.Null(Touchscreen.Tap("Close"));
+            Assert.True(Frames.Until(() => On(UIScene.Id.Main) && Touchscreen.Screen().Contains("Panel - Main/circular_text: Welcome")));
+            Assert.Equal(new[] { 1, 3, 4 }, GameObject.Find("Panel - Main").GetComponent<MainPanelController>().Icons.Select(i => i.SetCardId).OrderBy(id => id));
         }
     }
 }

@@ -54,8 +54,14 @@ namespace Game.Tests
             user.TutorialStep = 100;
             UserLoginManager.Instance.SetTakeOver(user.Uuid, user.Id, user.Name);
 
-            // The menu (opened from the home screen) leads to the takeover setting, which shows the ID.
-            UISceneManager.Instance.Transition(UIScene.Id.Menu);
+            // The title's login and download (the takeover counts as today's login: no login bonus), the news,
+            // then home's menu leads to the takeover setting, which shows the ID.
+            Frames.Until(() => false, 1);
+            Assert.Null(Touchscreen.Tap());
+            Assert.True(Frames.Until(() => On(UIScene.Id.News), 30));
+            Assert.Null(Touchscreen.Tap("Close"));
+            Assert.True(Frames.Until(() => On(UIScene.Id.Main)));
+            Assert.Null(Touchscreen.Tap("Menu"));
             Assert.True(Frames.Until(() => On(UIScene.Id.Menu)));
             Assert.Null(Touchscreen.Tap("TakeoverSetting"));
             Assert.True(Frames.Until(() => On(UIScene.Id.TakeoverSetting) && Shows("view/takeoverId: " + user.TakeoverId)));
