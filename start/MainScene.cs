@@ -73,12 +73,13 @@ namespace Start
 
         /// <summary>
         /// Objects that the code finds by name inside a screen's or a bar's filled references: "Id/path: component
-        /// classes" ("Top bar/path" for a bar), made after the fill, each missing level of the path a new object.
+        /// classes" ("Top bar/path" for a bar; "full" makes the object cover the screen), made after the fill, each
+        /// missing level of the path a new object.
         /// </summary>
         private static readonly string[] Inside =
         {
             "LoginBonus/core/days/number: Text", "LoginBonus/core/days/day: Image", "LoginBonus/core/tap_image: Image",
-            "LoginBonus/core/text_panel: Image", "LoginBonus/core/text_panel/Text: Text",
+            "LoginBonus/core/text_panel: Image", "LoginBonus/core/text_panel/Text: Text", "LoginBonus/core/whole_range_button: Image full",
             "Main: RectTransform", "Main/circular_text: RectTransform Text", "Main/giftCounter/Counter: Text", "Main/infoCounter/Counter: Text",
             "Top bar/expGauge: Scrollbar", "News/itemOrigin/label: Text",
         };
@@ -210,9 +211,13 @@ namespace Start
                     at = at.Find(path[i]) ?? (i > 0 ? Child(at.gameObject, path[i]).transform : null);
                 }
                 GameObject target = at != null ? at.gameObject : null;
-                foreach (Type type in words.Select(n => Engine(n) ?? Game(n)).Where(t => target != null && target.GetComponent(t) == null))
+                foreach (Type type in words.Where(n => n != "full").Select(n => Engine(n) ?? Game(n)).Where(t => target != null && target.GetComponent(t) == null))
                 {
                     target.AddComponent(type);
+                }
+                if (target != null && words.Contains("full"))
+                {
+                    Stretch(target);
                 }
             }
             foreach (string line in Lists)
@@ -287,10 +292,7 @@ namespace Start
                 }
                 if (words.Length > 2)
                 {
-                    RectTransform rect = button.GetComponent<RectTransform>() ?? button.gameObject.AddComponent<RectTransform>();
-                    rect.anchorMin = Vector2.zero;
-                    rect.anchorMax = Vector2.one;
-                    button = rect;
+                    button = Stretch(button.gameObject);
                 }
                 if (button.GetComponent<Image>() == null)
                 {
@@ -392,6 +394,15 @@ namespace Start
         private static Type Game(string name)
         {
             return typeof(UIScene).Assembly.GetType(name);
+        }
+
+        // The object covers the screen: a tap anywhere reaches it.
+        private static RectTransform Stretch(GameObject go)
+        {
+            RectTransform rect = go.GetComponent<RectTransform>() ?? go.AddComponent<RectTransform>();
+            rect.anchorMin = Vector2.zero;
+            rect.anchorMax = Vector2.one;
+            return rect;
         }
 
         private static GameObject Child(GameObject parent, string name, params Type[] components)

@@ -92,7 +92,7 @@ namespace Game.Tests
             Assert.Contains("Panel - LoginBonus/core/days/number: 1", Touchscreen.Screen());
             // The login bonus goes on to home (party, status, presents, events, friends, the main cards) and the
             // news, whose entries count as read; closed, home shows the news ticker.
-            Assert.True(Frames.Until(() => Touchscreen.Tap("whole_range_button") == null && On(UIScene.Id.News)));
+            Assert.True(Frames.Until(() => Touchscreen.Tap() == null && On(UIScene.Id.News)));
             Assert.Contains("Panel - News/listParent/info 1/label: Server stand-in notes", Touchscreen.Screen());
             Assert.Equal(0, AW_GameInfoManager.GameInfoManager.Instance.getInfomationNewCount());
             Assert.Null(Touchscreen.Tap("Close"));
