@@ -80,7 +80,8 @@ namespace Start
         {
             "LoginBonus/core/days/number: Text", "LoginBonus/core/days/day: Image", "LoginBonus/core/tap_image: Image",
             "LoginBonus/core/text_panel: Image", "LoginBonus/core/text_panel/Text: Text", "LoginBonus/core/whole_range_button: Image full",
-            "Main: RectTransform", "Main/circular_text: RectTransform Text", "Main/giftCounter/Counter: Text", "Main/infoCounter/Counter: Text",
+            "Main: RectTransform", "Main/circular_text: RectTransform Text", "Main/giftCounter: Text", "Main/giftCounter/Counter: Image",
+            "Main/infoCounter: Text", "Main/infoCounter/Counter: Image",
             "Top bar/expGauge: Scrollbar", "News/itemOrigin/label: Text",
         };
 

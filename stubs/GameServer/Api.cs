@@ -328,13 +328,29 @@ namespace GameServer
             User user = c.User;
             DateTime now = DateTime.UtcNow.AddHours(9);
             string today = now.ToString("yyyy-MM-dd");
+            JObject data = (JObject)c.State.Login.DeepClone();
             if (user.LastLoginDay != today)
             {
                 user.ContinuityCount = user.LastLoginDay == now.AddDays(-1).ToString("yyyy-MM-dd") ? user.ContinuityCount + 1 : 1;
                 user.LoginCount++;
                 user.LastLoginDay = today;
+                // The day's login bonus rewards go to the present box (present message 1).
+                foreach (JToken reward in data["login_bonus_reward_masters_list"].SelectMany(l => l["login_bonus_reward_masters"])
+                                              .Where(r => (int)r["login_count"] == user.LoginCount))
+                {
+                    JObject present = new JObject();
+                    present["id"] = user.Presents.Count + 1;
+                    present["user_masters_id"] = user.Id;
+                    present["present_message_masters_id"] = 1;
+                    foreach (string key in new[] { "item_type_masters_id", "masters_id", "quantity", "card_level", "card_skill_level" })
+                    {
+                        present[key] = reward[key];
+                    }
+                    present["send_datetime"] = now.ToString("yyyy-MM-dd HH:mm:ss");
+                    present["receipt_flag"] = 0;
+                    user.Presents.Add(present);
+                }
             }
-            JObject data = (JObject)c.State.Login.DeepClone();
             JArray periods = new JArray();
             foreach (JToken bonus in data["login_bonus_masters"])
             {
@@ -489,11 +505,13 @@ namespace GameServer
             return new JObject { ["user_decks"] = decks, ["user_deck_cards"] = cards, ["user_deck_enhanced_armaments"] = armaments };
         }
 
-        // The present box: the stand-in keeps none, so both lists are empty.
+        // The present box: the login bonus rewards not yet received, with no time limit.
         private static JObject Presents(Call c)
         {
-            return new JObject { ["user_limited_present_list"] = new JArray(), ["user_unlimited_present_list"] = new JArray(),
-                                 ["present_message_masters"] = new JArray() };
+            JObject message = new JObject { ["id"] = 1, ["reason_type"] = 1, ["name"] = "Login bonus", ["description_text"] = "Login bonus" };
+            return new JObject { ["user_limited_present_list"] = new JArray(),
+                                 ["user_unlimited_present_list"] = new JArray(c.User.Presents.Where(p => (int)p["receipt_flag"] == 0)),
+                                 ["present_message_masters"] = new JArray(message) };
         }
     }
 }

@@ -145,6 +145,7 @@ namespace GameServer
         public JArray Items;
         public JArray Decks;
         public JArray EnhancedArmaments;
+        public readonly JArray Presents = new JArray();
         // Login days: the count the login bonus reads, the last day (server date) and the streak.
         public int LoginCount;
         public int ContinuityCount;

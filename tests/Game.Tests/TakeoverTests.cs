@@ -58,7 +58,7 @@ namespace Game.Tests
             // then home's menu leads to the takeover setting, which shows the ID.
             Frames.Until(() => false, 1);
             Assert.Null(Touchscreen.Tap());
-            Assert.True(Frames.Until(() => On(UIScene.Id.News), 30));
+            Assert.True(Frames.Until(() => On(UIScene.Id.News), 30), Touchscreen.Screen());
             Assert.Null(Touchscreen.Tap("Close"));
             Assert.True(Frames.Until(() => On(UIScene.Id.Main)));
             Assert.Null(Touchscreen.Tap("Menu"));

@@ -303,9 +303,10 @@ namespace UnityEngine
             return GetComponentInChildren(type, false);
         }
 
+        // The object itself is always searched, active or not; its children only when active, unless includeInactive.
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
-            return ComponentsInChildren(type, includeInactive).FirstOrDefault();
+            return ComponentsInChildren(type, true).FirstOrDefault(c => includeInactive || c.gameObject == this || c.gameObject.activeInHierarchy);
         }
 
         public T[] GetComponentsInChildren<T>()
