@@ -306,7 +306,7 @@ namespace UnityEngine
         // The object itself is always searched, active or not; its children only when active, unless includeInactive.
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
-            return ComponentsInChildren(type, true).FirstOrDefault(c => includeInactive || c.gameObject == this || c.gameObject.activeInHierarchy);
+            return GetComponent(type) ?? ComponentsInChildren(type, includeInactive).FirstOrDefault();
         }
 
         public T[] GetComponentsInChildren<T>()
