@@ -39,7 +39,7 @@ namespace GameServer
         }
     }
 
-    public static class Api
+    public static partial class Api
     {
         // The sign-up secret of the client's AW_API_PostCreate/PostCreate.cs (NONCE_SECRET, a placeholder there);
         // that file is the source of truth.

@@ -1,0 +1,57 @@
+// A player at the device, as the tests drive the game: a fresh install booted through the start, and a
+// returning user (tutorial done) logged in through the title, the download and the news to home.
+using System;
+using System.IO;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    public static class Player
+    {
+        public static bool On(UIScene.Id id)
+        {
+            return UISceneManager.Instance != null && UISceneManager.Instance.currentScenes.Count > 0 && UISceneManager.Instance.currentScenes.Peek() == id;
+        }
+
+        public static bool Shows(string text)
+        {
+            return Touchscreen.Screen().Contains(text);
+        }
+
+        /// <summary>A device with its own data folder, booted from a fresh install to the title (the server stays when one runs).</summary>
+        public static void BootDevice()
+        {
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N")));
+            EngineLoop.Reset();
+            UserLoginManager.Instance.FlushUserData();
+            UserLoginManager.Instance.Start_Up = false;
+            UserLoginManager.Instance.RegisterUserReset();
+            Start.Boot.Run();
+            Assert.True(Frames.Until(() => On(UIScene.Id.PopupFirstAttention)));
+            Assert.Null(Touchscreen.Tap("OkBt"));
+            Assert.True(Frames.Until(() => On(UIScene.Id.PopupFirstPolicyConf)));
+            Assert.Null(Touchscreen.Tap("OkBt"));
+            Assert.True(Frames.Until(() => On(UIScene.Id.Splash)));
+        }
+
+        /// <summary>
+        /// A returning user (tutorial done) on a new device with the start's own server: the title's login and
+        /// download (the account handed to the device counts as today's login), the news closed, then home.
+        /// </summary>
+        public static GameServer.User AtHome()
+        {
+            Environment.SetEnvironmentVariable("GAME_SERVER", null);
+            BootDevice();
+            var user = Start.Boot.Server.State.CreateUser("Player", "test-device");
+            user.TutorialStep = 100;
+            UserLoginManager.Instance.SetTakeOver(user.Uuid, user.Id, user.Name);
+            Frames.Until(() => false, 1);
+            Assert.Null(Touchscreen.Tap());
+            Assert.True(Frames.Until(() => On(UIScene.Id.News), 30), Touchscreen.Screen());
+            Assert.Null(Touchscreen.Tap("Close"));
+            Assert.True(Frames.Until(() => On(UIScene.Id.Main)));
+            return user;
+        }
+    }
+}
