@@ -24,6 +24,7 @@ namespace Start
                 Environment.SetEnvironmentVariable("GAME_SERVER", Server.Url);
             }
             Scenes.Register(FirstScene, MainScene.Build);
+            StageScene.Register();
             EngineLoop.RunInitializeOnLoadMethods(typeof(UIScene).Assembly);
             SceneManager.LoadScene(FirstScene);
             EngineLoop.Frame();

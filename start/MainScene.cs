@@ -141,7 +141,7 @@ namespace Start
         /// <summary>Text data that a class reads from a TextAsset field: "Class.field: Resources path".</summary>
         private static readonly string[] Texts =
         {
-            "DownloadScene.Tips: tips", "DownloadTutorialScene.Tips: tips", "UISceneTutorialLoad.Tips: tips",
+            "DownloadScene.Tips: tips", "DownloadTutorialScene.Tips: tips", "UISceneTutorialLoad.Tips: tips", "UISceneBattleLoad.Tips: tips",
         };
 
         /// <summary>The footer toggles, Button 1 to 5, and the screen each leads to.</summary>

@@ -106,6 +106,16 @@ namespace GameServer
             Add("present/get_list.php", true, Presents);                              // USER_PRESENT_LIST
             Add("mission/get_schedule_list.php", true, c => Data("event_term_masters", new JArray())); // EV_LIST
             Add("friend/get_receive_list.php", true, c => Data("user_info_list", new JArray())); // USER_FRIEND_RECEIVE_LIST
+
+            // Battles.
+            Add("party/get_user_deck.php", true, DeckDetail);                         // USER_DECK_DETAIL
+            foreach (string kind in new[] { "", "_weekday", "_time_limited", "_character", "_event_drop", "_event_point" })
+            {
+                Add("mission/start" + kind + ".php", true, MissionStart);              // MISSION_*_START, EV_*_MISSION_START
+                Add("mission/update_wave" + kind + ".php", true, UpdateWave);          // MISSION_*_CHANGE_WAVE, EV_*_MISSION_CHANGE_WAVE
+                Add("mission/result" + kind + ".php", true, MissionResult);            // MISSION_*_RESULT, EV_*_MISSION_RESULT
+            }
+            Add("mission/battle_continue.php", true, BattleContinue);                 // BATTLE_CONTINUE
         }
 
         private static void Master(string path, string name)

@@ -36,6 +36,8 @@ namespace GameServer
         public readonly JObject NewUser;
         public readonly JObject Login;
         public readonly JObject Shop;
+        // The battles: missions with their waves, mission tasks and enemies (data/battles.json).
+        public readonly JObject Battles;
 
         private int nextUserId = 1;
         private readonly Random random = new Random();
@@ -56,6 +58,7 @@ namespace GameServer
             NewUser = Read(dataDir, "new_user.json");
             Login = Read(dataDir, "login.json");
             Shop = Read(dataDir, "shop.json");
+            Battles = Read(dataDir, "battles.json");
         }
 
         private static JObject Read(string dataDir, string name)
@@ -121,6 +124,8 @@ namespace GameServer
             m["mission_masters_id"] = missionMastersId;
             m["current_wave_no"] = waveNo;
             m["return_information_blob"] = blob;
+            m["mission_group_masters_id"] = 0;
+            m["mission_term_masters_id"] = 0;
             Users[userId].InterruptedMission = m;
         }
     }
@@ -150,7 +155,11 @@ namespace GameServer
         public int LoginCount;
         public int ContinuityCount;
         public string LastLoginDay = string.Empty;
+        // The running battle (kept from its start to its result, so a battle cut off is offered again on login).
         public JObject InterruptedMission;
+        // The missions won and the mission tasks done.
+        public readonly HashSet<int> ClearedMissions = new HashSet<int>();
+        public readonly HashSet<int> ClearedTasks = new HashSet<int>();
         public JObject RaidTemporary;
         public JObject LegionTemporary;
     }

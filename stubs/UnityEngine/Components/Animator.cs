@@ -24,6 +24,8 @@ namespace UnityEngine
             internal readonly List<RuntimeAnimatorController.State> adHocStates = new List<RuntimeAnimatorController.State>();
             internal RuntimeAnimatorController.State current;
             internal float stateTime;
+            // The normalized time of the current state up to which its clip's events have been sent.
+            internal float eventsSent;
             internal bool stopped;
             internal int lastTickFrame = -10;
             internal RuntimeAnimatorController.State pendingState;
@@ -208,6 +210,7 @@ namespace UnityEngine
                 R.stateTime += deltaTime * speed;
             }
 
+            SendEvents();
             RuntimeAnimatorController.State next = NextState();
             if (next != null)
             {
@@ -261,6 +264,26 @@ namespace UnityEngine
             return null;
         }
 
+        // The current state's clip events that its time has passed since the last update.
+        private void SendEvents()
+        {
+            if (controller == null || controller.events.Count == 0)
+            {
+                return;
+            }
+            RuntimeAnimatorController.State state = R.current;
+            float normalized = state.length > 0f ? R.stateTime / state.length : 1f;
+            float sent = R.eventsSent;
+            R.eventsSent = normalized;
+            foreach (RuntimeAnimatorController.Event e in controller.events.ToArray())
+            {
+                if (e.state == state.fullPath && e.time > sent && e.time <= normalized && R.current == state)
+                {
+                    Call(() => { if (e.parameter == null) gameObject.SendMessage(e.function); else gameObject.SendMessage(e.function, e.parameter); });
+                }
+            }
+        }
+
         private void SetPending(RuntimeAnimatorController.State s, float normalizedTime)
         {
             R.pendingState = s;
@@ -285,6 +308,7 @@ namespace UnityEngine
             }
             R.current = s;
             R.stateTime = normalizedTime * s.length;
+            R.eventsSent = normalizedTime - 1e-4f;
             AnimatorStateInfo info = Info(s);
             foreach (StateMachineBehaviour b in BehavioursOf(s))
             {

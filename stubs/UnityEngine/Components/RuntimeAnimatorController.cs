@@ -1,6 +1,7 @@
 // Stand-in for Unity's RuntimeAnimatorController. The controller is art and none ships, so a loaded one
 // is blank; whoever builds a scene or prefab may declare the states the game waits on (their length and
-// StateMachineBehaviours) and the transitions between them, which the stand-in Animator then follows.
+// StateMachineBehaviours), the transitions between them and the events of their clips, which the stand-in
+// Animator then follows.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -32,8 +33,17 @@ namespace UnityEngine
             internal string to;
         }
 
+        internal sealed class Event
+        {
+            internal string state;
+            internal float time;
+            internal string function;
+            internal object parameter;
+        }
+
         internal readonly List<State> states = new List<State>();
         internal readonly List<Transition> transitions = new List<Transition>();
+        internal readonly List<Event> events = new List<Event>();
 
         // "Name" and "Base Layer.Name" both name a state of the base layer.
         internal static string FullPath(string name)
@@ -61,6 +71,14 @@ namespace UnityEngine
                 condition = condition,
                 to = FullPath(to),
             });
+            return this;
+        }
+
+        // Stand-in only: an event of a state's clip: when the state's normalized time passes `time`, the animator's
+        // object gets SendMessage(function, parameter), as Unity calls a clip's animation events.
+        public RuntimeAnimatorController AddEvent(string state, float time, string function, object parameter = null)
+        {
+            events.Add(new Event { state = FullPath(state), time = time, function = function, parameter = parameter });
             return this;
         }
     }

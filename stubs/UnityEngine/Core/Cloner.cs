@@ -176,8 +176,13 @@ namespace UnityEngine
             }
             if (value is UnityEventBase)
             {
-                // listeners added from code are not copied by Unity
-                return Activator.CreateInstance(type, true);
+                // listeners added from code are not copied by Unity; the wired (persistent) calls are, remapped
+                object events = Activator.CreateInstance(type, true);
+                for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+                {
+                    CopyFields(t, value, events, map, false, depth + 1);
+                }
+                return events;
             }
             if (type.IsSerializable && !(value is Delegate) && !(value is IDictionary))
             {

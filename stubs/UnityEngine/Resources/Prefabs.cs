@@ -20,6 +20,9 @@ namespace UnityEngine.StandIn
             new Dictionary<string, GameObject>(StringComparer.OrdinalIgnoreCase);
         private static GameObject shelf;
 
+        /// <summary>Fields that a scene or prefab leaves empty because the code sets them at run time: the blank fill skips them.</summary>
+        public static readonly HashSet<FieldInfo> LeftEmpty = new HashSet<FieldInfo>();
+
         /// <summary>Registers the builder of the prefab at a Resources path (without extension).</summary>
         public static void Register(string path, Func<GameObject> build)
         {
@@ -106,7 +109,7 @@ namespace UnityEngine.StandIn
                 {
                     continue;
                 }
-                foreach (FieldInfo field in SerializedFields(component.GetType()))
+                foreach (FieldInfo field in SerializedFields(component.GetType()).Where(f => !LeftEmpty.Contains(f)))
                 {
                     Fill(root, component, field, work);
                 }
