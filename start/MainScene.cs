@@ -54,6 +54,8 @@ namespace Start
             "LegionEventPlayerSelect = LegionEventBattlePlayerSelectScene",
             "RaidEventMissonConf = RaidEventMissionConfScene",
             "Menu = UIScene",
+            "Settings = UIScene + SettingsController",
+            "PopupInputQuestion = PopupScene",
         };
 
         /// <summary>
@@ -66,8 +68,15 @@ namespace Start
             "Splash/overlay: Image BlackOverlay",
             "Maintenance/view/go: RectTransform ScrollRect",
             "Main/Menu: Button NavigateTo",
+            "Main/News: Button NewsButton", "Main/PresentBox: Button NavigateTo",
             "Menu/Takeover: Button TakeoverButton",
             "Menu/TakeoverSetting: Button MenuNavigateTo",
+            "Menu/Profile: Button MenuNavigateTo", "Menu/Friend: Button MenuNavigateTo", "Menu/PresentBox: Button MenuNavigateTo",
+            "Menu/ItemTop: Button MenuNavigateTo", "Menu/Album: Button MenuNavigateTo", "Menu/ScenarioSelection: Button MenuNavigateTo",
+            "Menu/Settings: Button MenuNavigateTo",
+            "Profile/Back: Button", "Profile/ChangeName: Button", "Profile/ChangeComment: Button",
+            "Settings/OK: Button", "Settings/Cancel: Button", "Settings/Default: Button",
+            "PopupInputQuestion/view: PopupInputView",
             "News/Close: Button", "TakeoverSetting/Cancel: Button", "TakeOverSettingFinish/OK: Button", "TakeOverConf/OK: Button", "TakeOverConf/Cancel: Button",
         };
 
@@ -83,6 +92,7 @@ namespace Start
             "Main: RectTransform", "Main/circular_text: RectTransform Text", "Main/giftCounter: Text", "Main/giftCounter/Counter: Image",
             "Main/infoCounter: Text", "Main/infoCounter/Counter: Image",
             "Top bar/expGauge: Scrollbar", "News/itemOrigin/label: Text",
+            "Main/banner/SlideshowElementPrefab: Image Button Canvas UIStyleBannerApplyer", "Main/eventButtonOrigin: Image Button EventButtonController",
         };
 
         /// <summary>
@@ -100,7 +110,7 @@ namespace Start
         private static readonly string[] PopupButtons =
         {
             "PopupMessage: OkBt", "GenericPopup: OkBt", "PopupAlertMessage: OkBt", "PopupFirstAttention: OkBt",
-            "PopupMessageQuestion: OkBt CancelBt", "PopupFirstPolicyConf: OkBt CancelBt",
+            "PopupMessageQuestion: OkBt CancelBt", "PopupFirstPolicyConf: OkBt CancelBt", "PopupInputQuestion: OkBt CancelBt",
             "PopupMessageClose: CloseBt", "Maintenance: CloseBt", "PopupUsePolicy: CloseBt",
             "Takeover: CancelBt",
         };
@@ -109,7 +119,9 @@ namespace Start
         /// The screens' buttons whose click (an input field's change) the game's prefabs wire to a method:
         /// "Id/path: Class.Method", the class found on the button or else on the screen, and added to the button
         /// when on neither;
-        /// "full" makes the button cover the screen (a tap anywhere).
+        /// "full" makes the button cover the screen (a tap anywhere); other words after the method are its
+        /// arguments, and a parameter of a component type gets that component of the button (a slider's or a
+        /// toggle's change calls the method, as an input field's does).
         /// </summary>
         private static readonly string[] Clicks =
         {
@@ -120,9 +132,21 @@ namespace Start
             "Takeover/view/takeoverId: TakeoverController.OnChangedID",
             "Takeover/view/takeoverPassword: TakeoverController.OnChangedPassword",
             "News/Close: UISceneNews.OnClose",
-            "Main/Menu: NavigateTo.Navigate",
+            "Main/Menu: NavigateTo.Navigate", "Main/News: NewsButton.OnClick", "Main/PresentBox: NavigateTo.Navigate",
             "Menu/Takeover: TakeoverButton.OnClick",
             "Menu/TakeoverSetting: MenuNavigateTo.OnClick",
+            "Menu/Profile: MenuNavigateTo.OnClick", "Menu/Friend: MenuNavigateTo.OnClick", "Menu/PresentBox: MenuNavigateTo.OnClick",
+            "Menu/ItemTop: MenuNavigateTo.OnClick", "Menu/Album: MenuNavigateTo.OnClick", "Menu/ScenarioSelection: MenuNavigateTo.OnClick",
+            "Menu/Settings: MenuNavigateTo.OnClick",
+            "NewsDetails/BackBtn: UISceneNewsDetails.OnBack",
+            "Profile/Back: ProfileController.OnClickBackButton",
+            "Profile/ChangeName: ProfileController.OnClickProfileChangeButton true",
+            "Profile/ChangeComment: ProfileController.OnClickProfileChangeButton false",
+            "Settings/OK: SettingsController.OnOkAction", "Settings/Cancel: SettingsController.OnClickCancelButton",
+            "Settings/Default: SettingsController.OnDefaultAction",
+            "Settings/view/bgm_slider: SettingsView.OnBgmValueChanged", "Settings/view/se_slider: SettingsView.OnSeValueChanged",
+            "Settings/view/voice_slider: SettingsView.OnVoiceValueChanged", "Settings/view/bgm_mute: SettingsView.OnBgmMute",
+            "Settings/view/se_mute: SettingsView.OnSeMute", "Settings/view/voice_mute: SettingsView.OnVoiceMute",
             "TakeoverSetting/view/okButton: TakeoverSettingController.OnClickOk",
             "TakeoverSetting/view/takeoverPassword: TakeoverSettingController.OnChangedPassword",
             "TakeoverSetting/view/confPassword: TakeoverSettingController.OnChangedPasswordConf",
@@ -135,7 +159,21 @@ namespace Start
         /// <summary>Arrays of art that a class reads by index: "Class.field: count" blank placeholders.</summary>
         private static readonly string[] ArtArrays =
         {
-            "SplashAnim.clip: 20",
+            "SplashAnim.clip: 20", "MainPanelController.eventButtonImages: 4",
+        };
+
+        /// <summary>The range of sliders: "Id/path: min max".</summary>
+        private static readonly string[] Sliders =
+        {
+            "Settings/view/bgm_slider: 0 100", "Settings/view/se_slider: 0 100", "Settings/view/voice_slider: 0 100",
+            "Settings/view/graphics_slider: 0 2",
+        };
+
+        /// <summary>Toggles that switch each other off (a ToggleGroup): "Id/parent path: toggle names", the first on.</summary>
+        private static readonly string[] ToggleGroups =
+        {
+            "Settings/view: buttle_auto_toggle_on buttle_auto_toggle_off", "Settings/view: ae_toggle_on ae_toggle_off",
+            "Settings/view: be_toggle_on be_toggle_off", "Settings/view: event_toggle_on event_toggle_off",
         };
 
         /// <summary>Text data that a class reads from a TextAsset field: "Class.field: Resources path".</summary>
@@ -186,10 +224,16 @@ namespace Start
             }
             Child(managerObject, "Top bar", Game("TopBarView"), Game("TopBarController"));
             GameObject navigation = Child(Child(managerObject, "Navigation bar", Game("NavigationBarView")), "GameObject", Game("FootterNavigateSwitcher"));
+            ToggleGroup footerGroup = navigation.AddComponent<ToggleGroup>();
             for (int i = 0; i < Footer.Length; i++)
             {
                 GameObject button = Child(navigation, "Button " + (i + 1), typeof(Image), typeof(Toggle), typeof(NavigateTo), Game("FootterNavigateTo"));
                 button.GetComponent<NavigateTo>().scene = Footer[i];
+                Toggle toggle = button.GetComponent<Toggle>();
+                toggle.isOn = i == 0;
+                toggle.group = footerGroup;
+                FootterNavigateTo footer = button.GetComponent<FootterNavigateTo>();
+                toggle.onValueChanged.AddListener(on => footer.ToggleNavigate());
             }
             // Each screen and bar is its own prefab in the game: its references are filled within it first.
             foreach (Transform part in managerObject.transform)
@@ -291,23 +335,38 @@ namespace Start
                 {
                     continue;
                 }
-                if (words.Length > 2)
+                if (words.Contains("full"))
                 {
                     button = Stretch(button.gameObject);
                 }
+                string[] args = words.Skip(2).Where(w => w != "full").ToArray();
                 if (button.GetComponent<Image>() == null)
                 {
                     button.gameObject.AddComponent<Image>();
                 }
                 Component target = button.GetComponent(type) ?? managerObject.transform.Find("Panel - " + words[0].Split('/')[0]).GetComponentInChildren(type, true) ?? button.gameObject.AddComponent(type);
-                var method = type.GetMethod(words[1].Substring(dot + 1), Type.EmptyTypes);
+                var method = type.GetMethods().First(m => m.Name == words[1].Substring(dot + 1) && m.GetParameters().Length == Math.Max(args.Length, m.GetParameters().Length == 1 ? 1 : 0));
+                Transform at = button;
+                object[] values = method.GetParameters().Select((p, i) => typeof(Component).IsAssignableFrom(p.ParameterType) ? at.GetComponent(p.ParameterType) : Convert.ChangeType(args[i], p.ParameterType)).ToArray();
                 InputField field = button.GetComponent<InputField>();
+                Slider slider = button.GetComponent<Slider>();
+                Toggle toggle = button.GetComponent<Toggle>();
                 if (field != null)
                 {
-                    field.onValueChanged.AddListener(text => method.Invoke(target, null));
-                    continue;
+                    field.onValueChanged.AddListener(text => method.Invoke(target, values));
                 }
-                button.GetComponent<Button>().onClick.AddListener(() => method.Invoke(target, null));
+                else if (slider != null)
+                {
+                    slider.onValueChanged.AddListener(value => method.Invoke(target, values));
+                }
+                else if (toggle != null)
+                {
+                    toggle.onValueChanged.AddListener(on => method.Invoke(target, values));
+                }
+                else
+                {
+                    button.GetComponent<Button>().onClick.AddListener(() => method.Invoke(target, values));
+                }
             }
             foreach (string line in ArtArrays)
             {
@@ -315,13 +374,32 @@ namespace Start
                 var field = Game(words[0]).GetField(words[1]);
                 foreach (Component owner in gameUi.GetComponentsInChildren(Game(words[0]), true))
                 {
-                    Type art = field.FieldType.GetElementType();
+                    Type art = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
                     Array items = Array.CreateInstance(art, int.Parse(words[2]));
                     for (int i = 0; i < items.Length; i++)
                     {
                         items.SetValue(Resources.Load(words[0] + "/" + words[1] + i, art), i);
                     }
-                    field.SetValue(owner, items);
+                    field.SetValue(owner, field.FieldType.IsArray ? items : Activator.CreateInstance(field.FieldType, items));
+                }
+            }
+            foreach (string line in Sliders)
+            {
+                string[] words = line.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                Slider slider = managerObject.transform.Find("Panel - " + words[0]).GetComponent<Slider>();
+                slider.minValue = float.Parse(words[1]);
+                slider.maxValue = float.Parse(words[2]);
+            }
+            foreach (string line in ToggleGroups)
+            {
+                string[] words = line.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                Transform parent = managerObject.transform.Find("Panel - " + words[0]);
+                ToggleGroup group = Child(parent.gameObject, words[1] + " group").AddComponent<ToggleGroup>();
+                for (int i = 1; i < words.Length; i++)
+                {
+                    Toggle toggle = parent.Find(words[i]).GetComponent<Toggle>();
+                    toggle.isOn = i == 1;
+                    toggle.group = group;
                 }
             }
             foreach (string line in Texts)
@@ -331,6 +409,14 @@ namespace Start
                 {
                     Game(words[0]).GetField(words[1]).SetValue(owner, Resources.Load<TextAsset>(words[2]));
                 }
+            }
+            // An input popup's SurrogateToSquare sits on its text field and trims the text as it changes.
+            foreach (PopupInputView input in managerObject.GetComponentsInChildren<PopupInputView>(true))
+            {
+                var square = input.textField.gameObject.AddComponent<AssetBundles.SurrogateToSquare>();
+                square.text = input.textField;
+                input.surrogateField = square;
+                input.textField.onValueChanged.AddListener(text => square.ValueChangeSquare());
             }
             UISceneManager manager = managerObject.AddComponent<UISceneManager>();
             manager.StartingScene = UIScene.Id.Splash;
@@ -347,6 +433,11 @@ namespace Start
                 {
                     managers.AddComponent(type);
                 }
+            }
+            // The popups' title art, one blank sprite a title.
+            foreach (PopupModel.TitleLabel title in Enum.GetValues(typeof(PopupModel.TitleLabel)).Cast<PopupModel.TitleLabel>().Distinct())
+            {
+                PopupArchive.Instance.mapTitles[title] = Resources.Load<Sprite>("PopupArchive/" + title);
             }
         }
 

@@ -100,12 +100,14 @@ namespace GameServer
             Add("legion/get_temporary.php", true, c => c.User.LegionTemporary != null ? (JObject)c.User.LegionTemporary.DeepClone() : Data("event_team_masters_id", 0));
             Add("legion/cancel_temporary.php", true, c => { c.User.LegionTemporary = null; return new JObject(); });
 
-            // The home screen.
+            // Home.
             Add("party/get_deck.php", true, Deck);                                    // USER_DECK
             Add("card/get_detail.php", true, c => CardDetail(c.State, c.User, c.GetInt("user_cards_id"))); // USER_CARD_DETAIL
             Add("present/get_list.php", true, Presents);                              // USER_PRESENT_LIST
-            Add("mission/get_schedule_list.php", true, c => Data("event_term_masters", new JArray())); // EV_LIST
+            Add("mission/get_schedule_list.php", true, Schedule);                     // EV_LIST
             Add("friend/get_receive_list.php", true, c => Data("user_info_list", new JArray())); // USER_FRIEND_RECEIVE_LIST
+            Add("info/get_news_list.php", true, NewsList);                            // NEWS_LIST
+            Add("user/set_profile.php", true, SetProfile);                            // PROFILE_CHANGE
         }
 
         private static void Master(string path, string name)
@@ -404,14 +406,12 @@ namespace GameServer
 
         public static JObject UserStatus(State state, User user)
         {
+            user.Recover(DateTimeOffset.UtcNow.ToUnixTimeSeconds());
             JObject status = (JObject)user.Status.DeepClone();
             int needExp;
             status["level"] = Level(state, (int)status["exp"], out needExp);
-            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             status["user_masters_id"] = user.Id;
             status["name"] = user.Name;
-            status["previous_recovery_time"] = now;
-            status["previous_recovery_time_battle_stamina"] = now;
             status["last_action_datetime"] = DateTime.UtcNow.AddHours(9).ToString("yyyy-MM-dd HH:mm:ss");
             status["asset_bundle_version_masters_id"] = user.AssetVersion;
             status["client_version_masters_id"] = user.ClientVersion;
@@ -434,6 +434,7 @@ namespace GameServer
             {
                 user = target;
             }
+            user.Recover(DateTimeOffset.UtcNow.ToUnixTimeSeconds());
             JObject status = user.Status;
             JObject data = new JObject();
 

@@ -36,6 +36,8 @@ namespace GameServer
         public readonly JObject NewUser;
         public readonly JObject Login;
         public readonly JObject Shop;
+        // The events' terms (EV_LIST).
+        public readonly JObject Schedule;
 
         private int nextUserId = 1;
         private readonly Random random = new Random();
@@ -56,6 +58,7 @@ namespace GameServer
             NewUser = Read(dataDir, "new_user.json");
             Login = Read(dataDir, "login.json");
             Shop = Read(dataDir, "shop.json");
+            Schedule = Read(dataDir, "schedule.json");
         }
 
         private static JObject Read(string dataDir, string name)
@@ -153,5 +156,29 @@ namespace GameServer
         public JObject InterruptedMission;
         public JObject RaidTemporary;
         public JObject LegionTemporary;
+
+        // Stamina (AE) comes back one point every 300 seconds and battle stamina (BE) one every 600, up to their
+        // maximums, counted from the status's previous_recovery_time(_battle_stamina) (Unix seconds), as the client's
+        // UserStatusManager counts it; a full gauge keeps its time at now. Brings the stored values up to now.
+        public void Recover(long now)
+        {
+            Recover("now_stamina", "max_stamina", "previous_recovery_time", 300, now);
+            Recover("now_battle_stamina", "max_battle_stamina", "previous_recovery_time_battle_stamina", 600, now);
+        }
+
+        private void Recover(string nowKey, string maxKey, string timeKey, long interval, long now)
+        {
+            long since = Status[timeKey] != null ? (long)Status[timeKey] : now;
+            int value = (int)Status[nowKey], max = (int)Status[maxKey];
+            long count = Math.Max(0, (now - since) / interval);
+            if (value + count >= max)
+            {
+                Status[nowKey] = Math.Max(value, max);
+                Status[timeKey] = now;
+                return;
+            }
+            Status[nowKey] = value + (int)count;
+            Status[timeKey] = since + count * interval;
+        }
     }
 }

@@ -1,7 +1,8 @@
 // The game server stand-in's switches, flipped from outside while the game runs (the start's runs use it; tests set
 // State directly): POST /standin/state with any of maintenance, ban, takeover_away (1 on, 0 off) and
-// client_version sets them on State; the answer shows all four.
+// client_version sets them on State; the answer shows all four. A few more set the users' data for a run.
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -42,6 +43,16 @@ namespace GameServer
                     {
                         state.SetInterruptedMission(user.Id, int.Parse(value));
                     }
+                }
+            }
+            // stamina / battle_stamina: every user's stamina or battle stamina set to that value now, recovering from here.
+            foreach (string key in new[] { "stamina", "battle_stamina" }.Where(k => form.ContainsKey(k)))
+            {
+                long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                foreach (User user in state.Users.Values)
+                {
+                    user.Recover(now);
+                    user.Status["now_" + key] = int.Parse(form[key]);
                 }
             }
             JObject answer = new JObject();
