@@ -106,6 +106,10 @@ namespace GameServer
             Add("present/get_list.php", true, Presents);                              // USER_PRESENT_LIST
             Add("mission/get_schedule_list.php", true, c => Data("event_term_masters", new JArray())); // EV_LIST
             Add("friend/get_receive_list.php", true, c => Data("user_info_list", new JArray())); // USER_FRIEND_RECEIVE_LIST
+
+            // Cards
+            Add("card/get_list.php", true, CardList);                                 // USER_CARD_LIST
+            Add("user/get_item_list.php", true, ItemList);                            // USER_ITEM_LIST
         }
 
         private static void Master(string path, string name)
@@ -461,7 +465,7 @@ namespace GameServer
 
             // The leader: slot 1 of the selected deck.
             JToken deck = user.Decks.FirstOrDefault(d => (int)d["deck_no"] == (int)status["select_deck_no"]) ?? user.Decks.First();
-            int leaderId = (int)deck["cards"].First(s => (int)s["slot_number"] == 1)["user_cards_id"];
+            int leaderId = (int)deck["cards"].First(s => (int)s["slot_number"] == 1 && (int)s["slot_index"] == 0)["user_cards_id"];
             data["user_card_detail_info"] = CardDetail(c.State, user, leaderId);
             return data;
         }
@@ -497,10 +501,13 @@ namespace GameServer
                 foreach (JToken card in deck["cards"])
                 {
                     cards.Add(new JObject { ["deck_no"] = deck["deck_no"], ["slot_number"] = card["slot_number"],
-                                            ["slot_index"] = card["slot_index"] ?? 0, ["user_cards_id"] = card["user_cards_id"] });
+                                            ["slot_index"] = card["slot_index"], ["user_cards_id"] = card["user_cards_id"] });
                 }
-                armaments.Add(new JObject { ["deck_no"] = deck["deck_no"], ["slot_number"] = 1,
-                                            ["user_enhanced_armaments_id"] = deck["user_enhanced_armaments_id"] });
+                foreach (JToken armament in deck["armaments"])
+                {
+                    armaments.Add(new JObject { ["deck_no"] = deck["deck_no"], ["slot_number"] = armament["slot_number"],
+                                                ["user_enhanced_armaments_id"] = armament["user_enhanced_armaments_id"] });
+                }
             }
             return new JObject { ["user_decks"] = decks, ["user_deck_cards"] = cards, ["user_deck_enhanced_armaments"] = armaments };
         }
