@@ -190,6 +190,8 @@ namespace Start
             {
                 GameObject button = Child(navigation, "Button " + (i + 1), typeof(Image), typeof(Toggle), typeof(NavigateTo), Game("FootterNavigateTo"));
                 button.GetComponent<NavigateTo>().scene = Footer[i];
+                FootterNavigateTo footer = button.GetComponent<FootterNavigateTo>();
+                button.GetComponent<Toggle>().onValueChanged.AddListener(on => footer.ToggleNavigate());
             }
             // Each screen and bar is its own prefab in the game: its references are filled within it first.
             foreach (Transform part in managerObject.transform)
