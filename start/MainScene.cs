@@ -68,6 +68,12 @@ namespace Start
             "Main/Menu: Button NavigateTo",
             "Menu/Takeover: Button TakeoverButton",
             "Menu/TakeoverSetting: Button MenuNavigateTo",
+            "AddArmor/Rows: RowsAnimator", "AddArmor/Make: Button", "AddArmor/Fusion: Button", "AddArmor/Overview: Button",
+            "AddArmor/PushLimits: Button", "AddArmor/Sell: Button", "AddArmorOverview/Sort: Button", "AddArmorSort/OK: Button",
+            "AddArmorSort/Cancel: Button", "AddArmorFusion/Materials: Button", "AddArmorFusion/PushLimits: Button",
+            "AddArmorFusionSelectMaterial/Sort: Button", "AddArmorFusionSelectMaterial/OK: Button", "AddArmorFusionSelectMaterial/CancelAll: Button",
+            "AddArmorFusionResult/OK: Button", "AddArmorPushLimits/Fusion: Button", "AddArmorPushLimitsSelectCard/Sort: Button",
+            "AddArmorSelectCardSell/Sort: Button", "AddArmorSelectCardSell/Back: Button", "AddArmorSelectCardSell/CancelAll: Button",
             "News/Close: Button", "TakeoverSetting/Cancel: Button", "TakeOverSettingFinish/OK: Button", "TakeOverConf/OK: Button", "TakeOverConf/Cancel: Button",
         };
 
@@ -83,6 +89,9 @@ namespace Start
             "Main: RectTransform", "Main/circular_text: RectTransform Text", "Main/giftCounter: Text", "Main/giftCounter/Counter: Image",
             "Main/infoCounter: Text", "Main/infoCounter/Counter: Image",
             "Top bar/expGauge: Scrollbar", "News/itemOrigin/label: Text",
+            "AddArmorSort/sort/Obtain: SystemSeSupporter", "AddArmorSort/sort/Rarity: SystemSeSupporter", "AddArmorSort/sort/Level: SystemSeSupporter",
+            "AddArmorSort/sort/PushLimits: SystemSeSupporter", "AddArmorSort/sort/Upper: SystemSeSupporter", "AddArmorSort/sort/Lower: SystemSeSupporter",
+            "AddArmorFusion/mainEnhancedView/mainCard: Button", "AddArmorPushLimits/BaseCard: Button", "AddArmorPushLimits/MaterialCard: Button",
         };
 
         /// <summary>
@@ -94,6 +103,7 @@ namespace Start
         {
             "login_bonus.LoginBounsCore.item_prefab: 7, .: Image, Check-bg: Image, Check-bg/Check: Image",
             "MainPanelController.Icons: 3",
+            "AddArmorFusionView.fusionEnhanceds: 10, .: Image, .: CardView",
         };
 
         /// <summary>The buttons of each popup: "Id: labels" (PopupModel.ComponentLabel), in its view's buttons container.</summary>
@@ -103,6 +113,7 @@ namespace Start
             "PopupMessageQuestion: OkBt CancelBt", "PopupFirstPolicyConf: OkBt CancelBt",
             "PopupMessageClose: CloseBt", "Maintenance: CloseBt", "PopupUsePolicy: CloseBt",
             "Takeover: CancelBt",
+            "AddArmorDetails: CloseBt",
         };
 
         /// <summary>
@@ -130,6 +141,35 @@ namespace Start
             "TakeOverSettingFinish/OK: TakeoverSettingFinishController.OnClickOKButton",
             "TakeOverConf/OK: TakeoverConfController.OnClickOK",
             "TakeOverConf/Cancel: TakeoverConfController.OnClickCancel",
+            "AddArmor/Make: AddArmorScene.GoToAddArmorMake", "AddArmor/Fusion: AddArmorScene.GoToAddArmorFusion",
+            "AddArmor/Overview: AddArmorScene.GoToAddArmorOverview", "AddArmor/PushLimits: AddArmorScene.GoToAddArmorPushLimits",
+            "AddArmor/Sell: AddArmorScene.GoToAddArmorSell",
+            "AddArmorOverview/Sort: AddArmorOverviewController.OnClickSort",
+            "AddArmorSort/OK: UI.Panels.AddArmor.AddArmorSort.OnClickOkButton", "AddArmorSort/Cancel: UI.Panels.AddArmor.AddArmorSort.OnClickCancelButton",
+            "AddArmorMake/CraftButton: AddArmorMakeController.OnClickCraftButton",
+            "AddArmorMakePopup/okButton: AddArmorMakePopupController.OnClickNext", "AddArmorMakePopup/cancelButton: AddArmorMakePopupController.OnClickTop",
+            "AddArmorFusion/mainEnhancedView/mainCard: AddArmorFusionController.ToCardSelect", "AddArmorFusion/Materials: AddArmorFusionController.ToMaterialSelect",
+            "AddArmorFusion/fusion_view/startFusion: AddArmorFusionController.Apply", "AddArmorFusion/fusion_view/recommendButton: AddArmorFusionController.SelectRecommendCards",
+            "AddArmorFusion/PushLimits: AddArmorFusionController.GotoAddArmorPushlimits",
+            "AddArmorFusionSelectMaterial/Sort: AddArmorFusionSelectMaterialController.OnClickSort", "AddArmorFusionSelectMaterial/OK: AddArmorFusionSelectMaterialController.Apply",
+            "AddArmorFusionSelectMaterial/CancelAll: AddArmorFusionSelectMaterialController.CancelAddArmorMaterialSelectionAll",
+            "AddArmorFusionResult/OK: AddArmorFusionResultScene.OnClickOk",
+            "AddArmorPushLimits/BaseCard: CardView.PortraitTap", "AddArmorPushLimits/MaterialCard: CardView.PortraitTap",
+            "AddArmorPushLimits/pushLimitsEnabledButton: AddArmorPushLimitsController.PushLimits", "AddArmorPushLimits/Fusion: AddArmorPushLimitsController.GotoAddArmorFusion",
+            "AddArmorPushLimitsSelectCard/Sort: AddArmorPushLimitsSelectBaseController.OnClickSort",
+            "AddArmorSelectCardSell/btnConfirm: AddArmorSelectCardSellController.Apply", "AddArmorSelectCardSell/Sort: AddArmorSelectCardSellController.OnClickSort",
+            "AddArmorSelectCardSell/Back: AddArmorSelectCardSellController.OnClickBack",
+            "AddArmorSelectCardSell/CancelAll: AddArmorSelectCardSellController.CancelAddArmorMaterialSelectionAll",
+        };
+
+        /// <summary>
+        /// Toggle groups of a prefab: "Id/path of a ToggleGroup: toggle name, ..." where each toggle is "field=Name": the
+        /// toggle that the group's sibling field made is named as in the prefab (the code reads the name) and joins the group.
+        /// </summary>
+        private static readonly string[] ToggleGroups =
+        {
+            "AddArmorSort/sort/group1: Obtain=ToggleObtainOrder Rarity=ToggleRarity PushLimits=TogglePushLimits Level=ToggleLevel",
+            "AddArmorSort/sort/group2: Upper=ToggleUpper Lower=ToggleLower",
         };
 
         /// <summary>Arrays of art that a class reads by index: "Class.field: count" blank placeholders.</summary>
@@ -311,6 +351,17 @@ namespace Start
                 }
                 button.GetComponent<Button>().onClick.AddListener(() => method.Invoke(target, null));
             }
+            foreach (string line in ToggleGroups)
+            {
+                string[] sides = line.Split(':');
+                Transform group = managerObject.transform.Find("Panel - " + sides[0]);
+                foreach (string[] pair in sides[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split('=')))
+                {
+                    Transform toggle = group.parent.Find(pair[0]);
+                    toggle.name = pair[1];
+                    toggle.GetComponent<Toggle>().group = group.GetComponent<ToggleGroup>();
+                }
+            }
             foreach (string line in ArtArrays)
             {
                 string[] words = line.Split(new[] { '.', ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
@@ -336,6 +387,11 @@ namespace Start
             }
             UISceneManager manager = managerObject.AddComponent<UISceneManager>();
             manager.StartingScene = UIScene.Id.Splash;
+
+            // The canvas over every screen: its filter, off until a confirmation or a request is pending, takes the touches.
+            GameObject topCanvas = Scenes.NewRoot("TopCanvas");
+            topCanvas.AddComponent<Canvas>().sortingOrder = 100;
+            Stretch(Child(topCanvas, "TopFilter", typeof(Image))).GetComponent<Image>().enabled = false;
 
             GameObject mainCamera = Scenes.NewRoot("Main Camera");
             mainCamera.tag = "MainCamera";

@@ -106,6 +106,13 @@ namespace GameServer
             Add("present/get_list.php", true, Presents);                              // USER_PRESENT_LIST
             Add("mission/get_schedule_list.php", true, c => Data("event_term_masters", new JArray())); // EV_LIST
             Add("friend/get_receive_list.php", true, c => Data("user_info_list", new JArray())); // USER_FRIEND_RECEIVE_LIST
+
+            // Armaments, fusion, album
+            Add("equip/get_list.php", true, c => Data("equip_list", new JArray(c.User.EnhancedArmaments.Select(a => Armament(c.State, a))))); // USER_EA_LIST
+            Add("equip/create.php", true, ArmamentCreate);                           // EA_CREATE
+            Add("equip/combine.php", true, ArmamentCombine);                         // EA_COMBINE
+            Add("equip/overlap.php", true, ArmamentOverlap);                         // EA_OVERLAP
+            Add("equip/sell.php", true, ArmamentSell);                               // EA_SELL
         }
 
         private static void Master(string path, string name)
@@ -385,9 +392,15 @@ namespace GameServer
 
         private static int Level(State state, int exp, out int needExp)
         {
+            return Level(state, "player_level_calculate_masters", exp, out needExp);
+        }
+
+        // The level that an amount of exp reaches in a table of MST_EXPERIENCE, and the exp the next level needs.
+        private static int Level(State state, string table, int exp, out int needExp)
+        {
             int level = 1;
             needExp = 0;
-            foreach (JToken row in state.Masters["MST_EXPERIENCE"]["player_level_calculate_masters"])
+            foreach (JToken row in state.Masters["MST_EXPERIENCE"][table])
             {
                 if ((int)row["need_exp"] <= exp)
                 {
