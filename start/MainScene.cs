@@ -334,6 +334,7 @@ namespace Start
             }
             UISceneManager manager = managerObject.AddComponent<UISceneManager>();
             manager.StartingScene = UIScene.Id.Splash;
+            DebugOverlay.Build(canvas);
 
             GameObject mainCamera = Scenes.NewRoot("Main Camera");
             mainCamera.tag = "MainCamera";

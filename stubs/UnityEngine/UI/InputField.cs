@@ -68,10 +68,18 @@ namespace UnityEngine.UI
             }
         }
 
-        // The end of an edit, as when the user leaves the field.
+        // The end of an edit, as when the user leaves the field: the event system's deselect, which logs what a
+        // listener throws.
         internal void EndEdit()
         {
-            onEndEdit.Invoke(m_Text);
+            try
+            {
+                onEndEdit.Invoke(m_Text);
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
         }
 
         private void UpdateLabel()
