@@ -135,7 +135,8 @@ namespace Kit.Socket
 
 				retries = 0;
 				tcpClient.BeginConnect(targetEP.Address, targetEP.Port, new AsyncCallback(ClientConnectCallback), null);
-				selfEP = this.tcpClient.Client.LocalEndPoint as IPEndPoint;         
+				// Under Mono the socket is bound only once the connect is made; until then the own end stays as it was.
+				selfEP = this.tcpClient.Client.LocalEndPoint as IPEndPoint ?? selfEP;
             }
 		}
 
@@ -166,6 +167,7 @@ namespace Kit.Socket
 			try
 			{
 				tcpClient.EndConnect(asyncResult);
+				selfEP = this.tcpClient.Client.LocalEndPoint as IPEndPoint;
                 inited = true;
 				var socketMessage = new SocketMessage(
 				  this.tcpClient.Client.RemoteEndPoint as IPEndPoint

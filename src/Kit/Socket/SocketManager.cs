@@ -1118,6 +1118,8 @@ namespace Kit.Socket
 
         private void HandleServerTcpSync()
         {
+            // A listener keeps what its socket threads saw until it is handed on here, on the frame.
+            serverTcpPort.ForEach(server => server.SyncEventHandler());
         }
 
         private void HandleNonExistConnection()
