@@ -1,5 +1,6 @@
 // The socket kit, which nothing in the game starts, used as README's example uses it: a SocketManager's TCP
-// listener and connection on 127.0.0.1 send a message each way, and so do two of its UDP ends.
+// listener and connection on 127.0.0.1 send a message each way, and so do two of its UDP ends; a client made by host
+// name reaches the listener too.
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -31,6 +32,9 @@ namespace Game.Tests
                 client.Write("ping");
             };
             Assert.True(sockets.OpenTcpConnection(IPAddress.Loopback, port));
+            var byName = new AsyncTcpClient("127.0.0.1", port);
+            byName.Connected += (s, m) => byName.Write("by name");
+            byName.Connect();
 
             int udpPort = FreePort();
             Assert.True(sockets.OpenUdpListener(IPAddress.Loopback, udpPort));
@@ -40,8 +44,8 @@ namespace Game.Tests
             end.Received += (s, m) => { lock (heard) heard.Add("end: " + m.data); };
             end.Write(new IPEndPoint(IPAddress.Loopback, udpPort), "ping");
 
-            Assert.True(Frames.Until(() => { lock (heard) return heard.Count == 4; }, 10), string.Join(", ", heard));
-            Assert.Equal(new[] { "client: pong", "end: pong", "listener: ping", "server: ping" }, heard.ToArray().OrderBy(h => h));
+            Assert.True(Frames.Until(() => { lock (heard) return heard.Count == 5; }, 10), string.Join(", ", heard));
+            Assert.Equal(new[] { "client: pong", "end: pong", "listener: ping", "server: by name", "server: ping" }, heard.ToArray().OrderBy(h => h));
             sockets.CloseTcpConnection(IPAddress.Loopback, port);
             sockets.CloseTcpListener(port);
             Assert.Null(sockets.GetTcpListener(port));

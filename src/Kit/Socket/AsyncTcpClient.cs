@@ -58,7 +58,7 @@ namespace Kit.Socket
 		{
 			tcpClient = new TcpClient();
 			HostName = hostNameOrAddress;
-			targetEP = new IPEndPoint(IPAddress.Any, 0);
+			targetEP = new IPEndPoint(IPAddress.Any, port);
 			selfEP = new IPEndPoint(IPAddress.Loopback, 0);
 			this.encoding = encoding == null ? Encoding.UTF8 : encoding;
 			this.clientReadBufferLength = clientReadBufferLength;
