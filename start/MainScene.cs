@@ -387,6 +387,7 @@ namespace Start
             }
             UISceneManager manager = managerObject.AddComponent<UISceneManager>();
             manager.StartingScene = UIScene.Id.Splash;
+            DebugOverlay.Build(canvas);
 
             // The canvas over every screen: its filter, off until a confirmation or a request is pending, takes the touches.
             GameObject topCanvas = Scenes.NewRoot("TopCanvas");
