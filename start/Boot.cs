@@ -7,7 +7,7 @@ namespace Start
     /// <summary>
     /// What the player does before the game's first frame: the game server stand-in in this process unless
     /// GAME_SERVER names another server, the scene builders registered, the RuntimeInitializeOnLoadMethod
-    /// methods run and the first scene ("main") loaded. The tests boot the game the same way.
+    /// methods run and the first scene ("main"), or the scene named, loaded. The tests boot the game the same way.
     /// </summary>
     public static class Boot
     {
@@ -15,7 +15,7 @@ namespace Start
 
         public static GameServer.Server Server { get; private set; }
 
-        public static void Run()
+        public static void Run(string scene = FirstScene)
         {
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER")))
             {
@@ -24,8 +24,9 @@ namespace Start
                 Environment.SetEnvironmentVariable("GAME_SERVER", Server.Url);
             }
             Scenes.Register(FirstScene, MainScene.Build);
+            Samples.Register();
             EngineLoop.RunInitializeOnLoadMethods(typeof(UIScene).Assembly);
-            SceneManager.LoadScene(FirstScene);
+            SceneManager.LoadScene(scene);
             EngineLoop.Frame();
         }
 

@@ -29,7 +29,7 @@ namespace Start
 
             bool quit = false;
             Application.quitting += () => quit = true;
-            Boot.Run();
+            Boot.Run(args.Length > 0 ? args[0] : Boot.FirstScene);
             while (!quit)
             {
                 string line;

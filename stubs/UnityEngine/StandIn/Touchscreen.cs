@@ -110,7 +110,7 @@ namespace UnityEngine.StandIn
         }
 
         // Text typed into the InputField at a path (then the edit ends, raising onEndEdit); on a Dropdown, the
-        // option with that text is chosen.
+        // option with that text is chosen; on a Slider, the number is its value (dragged there).
         public static string Type(string path, string text)
         {
             string error;
@@ -145,7 +145,14 @@ namespace UnityEngine.StandIn
                 dropdown.value = index;
                 return null;
             }
-            return "no InputField or Dropdown at '" + path + "'";
+            var slider = target.GetComponentInParent<Slider>();
+            float number;
+            if (slider != null && float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number))
+            {
+                slider.value = number;
+                return null;
+            }
+            return "no InputField, Dropdown or Slider (with a number) at '" + path + "'";
         }
 
         // Each active object's visible text with its hierarchy path, one a line, in hierarchy order (line breaks

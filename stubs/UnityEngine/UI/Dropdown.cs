@@ -1,8 +1,9 @@
-// Stand-in for Unity's UnityEngine.UI.Dropdown: keeps the options and the chosen value, shows the chosen
-// option's text in captionText (a "Label" child made on first need, like the one Unity's default control
+// Stand-in for Unity's UnityEngine.UI.Dropdown: keeps the options and the chosen value (a change raises
+// onValueChanged), shows the chosen option's text in captionText (a "Label" child made on first need, like the one Unity's default control
 // has). No list is drawn.
 using System;
 using System.Collections.Generic;
+using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
@@ -22,6 +23,13 @@ namespace UnityEngine.UI
 
             public string text { get; set; }
         }
+
+        [Serializable]
+        public class DropdownEvent : UnityEvent<int>
+        {
+        }
+
+        public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
 
         private List<OptionData> m_Options = new List<OptionData>();
         private Text m_CaptionText;
@@ -63,6 +71,7 @@ namespace UnityEngine.UI
                 }
                 m_Value = Mathf.Clamp(value, 0, m_Options.Count - 1);
                 RefreshShownValue();
+                onValueChanged.Invoke(m_Value);
             }
         }
 
