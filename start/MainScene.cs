@@ -77,6 +77,12 @@ namespace Start
             "Profile/Back: Button", "Profile/ChangeName: Button", "Profile/ChangeComment: Button",
             "Settings/OK: Button", "Settings/Cancel: Button", "Settings/Default: Button",
             "PopupInputQuestion/view: PopupInputView",
+            "AddArmor/Rows: RowsAnimator", "AddArmor/Make: Button", "AddArmor/Fusion: Button", "AddArmor/Overview: Button",
+            "AddArmor/PushLimits: Button", "AddArmor/Sell: Button", "AddArmorOverview/Sort: Button", "AddArmorSort/OK: Button",
+            "AddArmorSort/Cancel: Button", "AddArmorFusion/Materials: Button", "AddArmorFusion/PushLimits: Button",
+            "AddArmorFusionSelectMaterial/Sort: Button", "AddArmorFusionSelectMaterial/OK: Button", "AddArmorFusionSelectMaterial/CancelAll: Button",
+            "AddArmorFusionResult/OK: Button", "AddArmorPushLimits/Fusion: Button", "AddArmorPushLimitsSelectCard/Sort: Button",
+            "AddArmorSelectCardSell/Sort: Button", "AddArmorSelectCardSell/Back: Button", "AddArmorSelectCardSell/CancelAll: Button",
             "News/Close: Button", "TakeoverSetting/Cancel: Button", "TakeOverSettingFinish/OK: Button", "TakeOverConf/OK: Button", "TakeOverConf/Cancel: Button",
         };
 
@@ -93,6 +99,10 @@ namespace Start
             "Main/infoCounter: Text", "Main/infoCounter/Counter: Image",
             "Top bar/expGauge: Scrollbar", "News/itemOrigin/label: Text",
             "Main/banner/SlideshowElementPrefab: Image Button Canvas UIStyleBannerApplyer", "Main/eventButtonOrigin: Image Button EventButtonController",
+            "Settings/view/autoGroup: ToggleGroup", "Settings/view/aeGroup: ToggleGroup", "Settings/view/beGroup: ToggleGroup", "Settings/view/eventGroup: ToggleGroup",
+            "AddArmorSort/sort/Obtain: SystemSeSupporter", "AddArmorSort/sort/Rarity: SystemSeSupporter", "AddArmorSort/sort/Level: SystemSeSupporter",
+            "AddArmorSort/sort/PushLimits: SystemSeSupporter", "AddArmorSort/sort/Upper: SystemSeSupporter", "AddArmorSort/sort/Lower: SystemSeSupporter",
+            "AddArmorFusion/mainEnhancedView/mainCard: Button", "AddArmorPushLimits/BaseCard: Button", "AddArmorPushLimits/MaterialCard: Button",
         };
 
         /// <summary>
@@ -104,6 +114,7 @@ namespace Start
         {
             "login_bonus.LoginBounsCore.item_prefab: 7, .: Image, Check-bg: Image, Check-bg/Check: Image",
             "MainPanelController.Icons: 3",
+            "AddArmorFusionView.fusionEnhanceds: 10, .: Image, .: CardView",
         };
 
         /// <summary>The buttons of each popup: "Id: labels" (PopupModel.ComponentLabel), in its view's buttons container.</summary>
@@ -113,6 +124,7 @@ namespace Start
             "PopupMessageQuestion: OkBt CancelBt", "PopupFirstPolicyConf: OkBt CancelBt", "PopupInputQuestion: OkBt CancelBt",
             "PopupMessageClose: CloseBt", "Maintenance: CloseBt", "PopupUsePolicy: CloseBt",
             "Takeover: CancelBt",
+            "AddArmorDetails: CloseBt",
         };
 
         /// <summary>
@@ -154,6 +166,37 @@ namespace Start
             "TakeOverSettingFinish/OK: TakeoverSettingFinishController.OnClickOKButton",
             "TakeOverConf/OK: TakeoverConfController.OnClickOK",
             "TakeOverConf/Cancel: TakeoverConfController.OnClickCancel",
+            "AddArmor/Make: AddArmorScene.GoToAddArmorMake", "AddArmor/Fusion: AddArmorScene.GoToAddArmorFusion",
+            "AddArmor/Overview: AddArmorScene.GoToAddArmorOverview", "AddArmor/PushLimits: AddArmorScene.GoToAddArmorPushLimits",
+            "AddArmor/Sell: AddArmorScene.GoToAddArmorSell",
+            "AddArmorOverview/Sort: AddArmorOverviewController.OnClickSort",
+            "AddArmorSort/OK: UI.Panels.AddArmor.AddArmorSort.OnClickOkButton", "AddArmorSort/Cancel: UI.Panels.AddArmor.AddArmorSort.OnClickCancelButton",
+            "AddArmorMake/CraftButton: AddArmorMakeController.OnClickCraftButton",
+            "AddArmorMakePopup/okButton: AddArmorMakePopupController.OnClickNext", "AddArmorMakePopup/cancelButton: AddArmorMakePopupController.OnClickTop",
+            "AddArmorFusion/mainEnhancedView/mainCard: AddArmorFusionController.ToCardSelect", "AddArmorFusion/Materials: AddArmorFusionController.ToMaterialSelect",
+            "AddArmorFusion/fusion_view/startFusion: AddArmorFusionController.Apply", "AddArmorFusion/fusion_view/recommendButton: AddArmorFusionController.SelectRecommendCards",
+            "AddArmorFusion/PushLimits: AddArmorFusionController.GotoAddArmorPushlimits",
+            "AddArmorFusionSelectMaterial/Sort: AddArmorFusionSelectMaterialController.OnClickSort", "AddArmorFusionSelectMaterial/OK: AddArmorFusionSelectMaterialController.Apply",
+            "AddArmorFusionSelectMaterial/CancelAll: AddArmorFusionSelectMaterialController.CancelAddArmorMaterialSelectionAll",
+            "AddArmorFusionResult/OK: AddArmorFusionResultScene.OnClickOk",
+            "AddArmorPushLimits/BaseCard: CardView.PortraitTap", "AddArmorPushLimits/MaterialCard: CardView.PortraitTap",
+            "AddArmorPushLimits/pushLimitsEnabledButton: AddArmorPushLimitsController.PushLimits", "AddArmorPushLimits/Fusion: AddArmorPushLimitsController.GotoAddArmorFusion",
+            "AddArmorPushLimitsSelectCard/Sort: AddArmorPushLimitsSelectBaseController.OnClickSort",
+            "AddArmorSelectCardSell/btnConfirm: AddArmorSelectCardSellController.Apply", "AddArmorSelectCardSell/Sort: AddArmorSelectCardSellController.OnClickSort",
+            "AddArmorSelectCardSell/Back: AddArmorSelectCardSellController.OnClickBack",
+            "AddArmorSelectCardSell/CancelAll: AddArmorSelectCardSellController.CancelAddArmorMaterialSelectionAll",
+        };
+
+        /// <summary>
+        /// Toggle groups of a prefab: "Id/path of a ToggleGroup: toggle name, ..." where each toggle is "field=Name" or "field": the
+        /// toggle that the group's sibling field made is named as in the prefab (the code reads the name) and joins the group.
+        /// </summary>
+        private static readonly string[] ToggleGroups =
+        {
+            "AddArmorSort/sort/group1: Obtain=ToggleObtainOrder Rarity=ToggleRarity PushLimits=TogglePushLimits Level=ToggleLevel",
+            "AddArmorSort/sort/group2: Upper=ToggleUpper Lower=ToggleLower",
+            "Settings/view/autoGroup: buttle_auto_toggle_on buttle_auto_toggle_off", "Settings/view/aeGroup: ae_toggle_on ae_toggle_off",
+            "Settings/view/beGroup: be_toggle_on be_toggle_off", "Settings/view/eventGroup: event_toggle_on event_toggle_off",
         };
 
         /// <summary>Arrays of art that a class reads by index: "Class.field: count" blank placeholders.</summary>
@@ -167,13 +210,6 @@ namespace Start
         {
             "Settings/view/bgm_slider: 0 100", "Settings/view/se_slider: 0 100", "Settings/view/voice_slider: 0 100",
             "Settings/view/graphics_slider: 0 2",
-        };
-
-        /// <summary>Toggles that switch each other off (a ToggleGroup): "Id/parent path: toggle names", the first on.</summary>
-        private static readonly string[] ToggleGroups =
-        {
-            "Settings/view: buttle_auto_toggle_on buttle_auto_toggle_off", "Settings/view: ae_toggle_on ae_toggle_off",
-            "Settings/view: be_toggle_on be_toggle_off", "Settings/view: event_toggle_on event_toggle_off",
         };
 
         /// <summary>Text data that a class reads from a TextAsset field: "Class.field: Resources path".</summary>
@@ -368,6 +404,17 @@ namespace Start
                     button.GetComponent<Button>().onClick.AddListener(() => method.Invoke(target, values));
                 }
             }
+            foreach (string line in ToggleGroups)
+            {
+                string[] sides = line.Split(':');
+                Transform group = managerObject.transform.Find("Panel - " + sides[0]);
+                foreach (string[] pair in sides[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split('=')))
+                {
+                    Transform toggle = group.parent.Find(pair[0]);
+                    toggle.name = pair[pair.Length - 1];
+                    toggle.GetComponent<Toggle>().group = group.GetComponent<ToggleGroup>();
+                }
+            }
             foreach (string line in ArtArrays)
             {
                 string[] words = line.Split(new[] { '.', ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
@@ -390,18 +437,6 @@ namespace Start
                 slider.minValue = float.Parse(words[1]);
                 slider.maxValue = float.Parse(words[2]);
             }
-            foreach (string line in ToggleGroups)
-            {
-                string[] words = line.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                Transform parent = managerObject.transform.Find("Panel - " + words[0]);
-                ToggleGroup group = Child(parent.gameObject, words[1] + " group").AddComponent<ToggleGroup>();
-                for (int i = 1; i < words.Length; i++)
-                {
-                    Toggle toggle = parent.Find(words[i]).GetComponent<Toggle>();
-                    toggle.isOn = i == 1;
-                    toggle.group = group;
-                }
-            }
             foreach (string line in Texts)
             {
                 string[] words = line.Split(new[] { '.', ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
@@ -420,6 +455,12 @@ namespace Start
             }
             UISceneManager manager = managerObject.AddComponent<UISceneManager>();
             manager.StartingScene = UIScene.Id.Splash;
+            DebugOverlay.Build(canvas);
+
+            // The canvas over every screen: its filter, off until a confirmation or a request is pending, takes the touches.
+            GameObject topCanvas = Scenes.NewRoot("TopCanvas");
+            topCanvas.AddComponent<Canvas>().sortingOrder = 100;
+            Stretch(Child(topCanvas, "TopFilter", typeof(Image))).GetComponent<Image>().enabled = false;
 
             GameObject mainCamera = Scenes.NewRoot("Main Camera");
             mainCamera.tag = "MainCamera";

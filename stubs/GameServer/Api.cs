@@ -108,6 +108,17 @@ namespace GameServer
             Add("friend/get_receive_list.php", true, c => Data("user_info_list", new JArray())); // USER_FRIEND_RECEIVE_LIST
             Add("info/get_news_list.php", true, NewsList);                            // NEWS_LIST
             Add("user/set_profile.php", true, SetProfile);                            // PROFILE_CHANGE
+
+            // Armaments, fusion, album
+            Add("equip/get_list.php", true, c => Data("equip_list", new JArray(c.User.EnhancedArmaments.Select(a => Armament(c.State, a))))); // USER_EA_LIST
+            Add("equip/create.php", true, ArmamentCreate);                           // EA_CREATE
+            Add("equip/combine.php", true, ArmamentCombine);                         // EA_COMBINE
+            Add("equip/overlap.php", true, ArmamentOverlap);                         // EA_OVERLAP
+            Add("equip/sell.php", true, ArmamentSell);                               // EA_SELL
+
+            // Cards
+            Add("card/get_list.php", true, CardList);                                 // USER_CARD_LIST
+            Add("user/get_item_list.php", true, ItemList);                            // USER_ITEM_LIST
         }
 
         private static void Master(string path, string name)
@@ -387,9 +398,15 @@ namespace GameServer
 
         private static int Level(State state, int exp, out int needExp)
         {
+            return Level(state, "player_level_calculate_masters", exp, out needExp);
+        }
+
+        // The level that an amount of exp reaches in a table of MST_EXPERIENCE, and the exp the next level needs.
+        private static int Level(State state, string table, int exp, out int needExp)
+        {
             int level = 1;
             needExp = 0;
-            foreach (JToken row in state.Masters["MST_EXPERIENCE"]["player_level_calculate_masters"])
+            foreach (JToken row in state.Masters["MST_EXPERIENCE"][table])
             {
                 if ((int)row["need_exp"] <= exp)
                 {
@@ -462,7 +479,7 @@ namespace GameServer
 
             // The leader: slot 1 of the selected deck.
             JToken deck = user.Decks.FirstOrDefault(d => (int)d["deck_no"] == (int)status["select_deck_no"]) ?? user.Decks.First();
-            int leaderId = (int)deck["cards"].First(s => (int)s["slot_number"] == 1)["user_cards_id"];
+            int leaderId = (int)deck["cards"].First(s => (int)s["slot_number"] == 1 && (int)s["slot_index"] == 0)["user_cards_id"];
             data["user_card_detail_info"] = CardDetail(c.State, user, leaderId);
             return data;
         }
@@ -498,10 +515,13 @@ namespace GameServer
                 foreach (JToken card in deck["cards"])
                 {
                     cards.Add(new JObject { ["deck_no"] = deck["deck_no"], ["slot_number"] = card["slot_number"],
-                                            ["slot_index"] = card["slot_index"] ?? 0, ["user_cards_id"] = card["user_cards_id"] });
+                                            ["slot_index"] = card["slot_index"], ["user_cards_id"] = card["user_cards_id"] });
                 }
-                armaments.Add(new JObject { ["deck_no"] = deck["deck_no"], ["slot_number"] = 1,
-                                            ["user_enhanced_armaments_id"] = deck["user_enhanced_armaments_id"] });
+                foreach (JToken armament in deck["armaments"])
+                {
+                    armaments.Add(new JObject { ["deck_no"] = deck["deck_no"], ["slot_number"] = armament["slot_number"],
+                                                ["user_enhanced_armaments_id"] = armament["user_enhanced_armaments_id"] });
+                }
             }
             return new JObject { ["user_decks"] = decks, ["user_deck_cards"] = cards, ["user_deck_enhanced_armaments"] = armaments };
         }
