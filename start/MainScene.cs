@@ -398,8 +398,10 @@ namespace Start
             mainCamera.tag = "MainCamera";
             mainCamera.AddComponent<Camera>();
             Scenes.NewRoot("EventSystem").AddComponent(Game("SafeEventSystem") ?? typeof(EventSystem));
+            // Growthbeat's manager keeps its own object across loads, and a later copy destroys its own.
+            Scenes.NewRoot("GrowthbeatManager").AddComponent<GrowthbeatManager>();
             GameObject managers = Scenes.NewRoot("Managers");
-            foreach (string name in new[] { "Audio.SystemBgmAudioHandler", "Audio.SystemSeAudioHandler", "GrowthbeatManager", "TopFadeManager", "PopupArchive" })
+            foreach (string name in new[] { "Audio.SystemBgmAudioHandler", "Audio.SystemSeAudioHandler", "TopFadeManager", "PopupArchive", "CustomInput.InputManager" })
             {
                 Type type = Game(name);
                 if (type != null)

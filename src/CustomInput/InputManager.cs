@@ -251,7 +251,7 @@ namespace CustomInput
         {
             if (key == KeyCode.None ||
                 keyEventList == null ||
-                keyEventList.Length < (int)key)
+                keyEventList.Length <= (int)key)
             {
                 return;
             }
@@ -274,7 +274,7 @@ namespace CustomInput
         {
             if (key == KeyCode.None ||
                 keyEventList == null ||
-                keyEventList.Length < (int)key)
+                keyEventList.Length <= (int)key)
             {
                 return;
             }
