@@ -68,12 +68,11 @@ namespace Start
             "Splash/overlay: Image BlackOverlay",
             "Maintenance/view/go: RectTransform ScrollRect",
             "Main/Menu: Button NavigateTo",
-            "Main/News: Button NewsButton", "Main/PresentBox: Button NavigateTo",
+            "Main/News: Button NavigateTo", "Main/PresentBox: Button NavigateTo", "Menu/News: Button NewsButton",
             "Menu/Takeover: Button TakeoverButton",
             "Menu/TakeoverSetting: Button MenuNavigateTo",
-            "Menu/Profile: Button MenuNavigateTo", "Menu/Friend: Button MenuNavigateTo", "Menu/PresentBox: Button MenuNavigateTo",
-            "Menu/ItemTop: Button MenuNavigateTo", "Menu/Album: Button MenuNavigateTo", "Menu/ScenarioSelection: Button MenuNavigateTo",
-            "Menu/Settings: Button MenuNavigateTo",
+            "Menu/Profile: Button MenuNavigateTo", "Menu/PresentBox: Button MenuNavigateTo", "Menu/ItemTop: Button MenuNavigateTo",
+            "Menu/Settings: Button MenuNavigateTo", "Shop/Rows: RowsAnimator",
             "Profile/Back: Button", "Profile/ChangeName: Button", "Profile/ChangeComment: Button",
             "Settings/OK: Button", "Settings/Cancel: Button", "Settings/Default: Button",
             "PopupInputQuestion/view: PopupInputView",
@@ -89,7 +88,7 @@ namespace Start
         /// <summary>
         /// Objects that the code finds by name inside a screen's or a bar's filled references: "Id/path: component
         /// classes" ("Top bar/path" for a bar; "full" makes the object cover the screen), made after the fill, each
-        /// missing level of the path a new object.
+        /// missing level of the path a new object; the references of the components added are filled blank.
         /// </summary>
         private static readonly string[] Inside =
         {
@@ -144,11 +143,11 @@ namespace Start
             "Takeover/view/takeoverId: TakeoverController.OnChangedID",
             "Takeover/view/takeoverPassword: TakeoverController.OnChangedPassword",
             "News/Close: UISceneNews.OnClose",
-            "Main/Menu: NavigateTo.Navigate", "Main/News: NewsButton.OnClick", "Main/PresentBox: NavigateTo.Navigate",
+            "Main/Menu: NavigateTo.Navigate", "Main/News: NavigateTo.Navigate", "Main/PresentBox: NavigateTo.Navigate",
+            "Menu/News: NewsButton.OnClick",
             "Menu/Takeover: TakeoverButton.OnClick",
             "Menu/TakeoverSetting: MenuNavigateTo.OnClick",
-            "Menu/Profile: MenuNavigateTo.OnClick", "Menu/Friend: MenuNavigateTo.OnClick", "Menu/PresentBox: MenuNavigateTo.OnClick",
-            "Menu/ItemTop: MenuNavigateTo.OnClick", "Menu/Album: MenuNavigateTo.OnClick", "Menu/ScenarioSelection: MenuNavigateTo.OnClick",
+            "Menu/Profile: MenuNavigateTo.OnClick", "Menu/PresentBox: MenuNavigateTo.OnClick", "Menu/ItemTop: MenuNavigateTo.OnClick",
             "Menu/Settings: MenuNavigateTo.OnClick",
             "NewsDetails/BackBtn: UISceneNewsDetails.OnBack",
             "Profile/Back: ProfileController.OnClickBackButton",
@@ -295,6 +294,7 @@ namespace Start
                 foreach (Type type in words.Where(n => n != "full").Select(n => Engine(n) ?? Game(n)).Where(t => target != null && target.GetComponent(t) == null))
                 {
                     target.AddComponent(type);
+                    Prefabs.FillBlankReferences(target);
                 }
                 if (target != null && words.Contains("full"))
                 {
@@ -478,10 +478,8 @@ namespace Start
                 }
             }
             // The popups' title art, one blank sprite a title.
-            foreach (PopupModel.TitleLabel title in Enum.GetValues(typeof(PopupModel.TitleLabel)).Cast<PopupModel.TitleLabel>().Distinct())
-            {
-                PopupArchive.Instance.mapTitles[title] = Resources.Load<Sprite>("PopupArchive/" + title);
-            }
+            managers.GetComponent<PopupArchive>().titles = Enum.GetValues(typeof(PopupModel.TitleLabel)).Cast<PopupModel.TitleLabel>().Distinct()
+                .Select(title => new PopupArchive.Title { label = title, titleSprite = Resources.Load<Sprite>("PopupArchive/" + title) }).ToArray();
         }
 
         /// <summary>Each screen id with its scene and controller classes, of the screens in the build.</summary>

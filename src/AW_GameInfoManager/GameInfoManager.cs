@@ -45,9 +45,7 @@ namespace AW_GameInfoManager
                 target = Str(d, L.REDIRECT_URL), display_type = Int(d, L.DISPLAY_CONDITION_TYPE), display_value = Int(d, L.DISPLAY_CONDITION_VALUE),
                 display_number = Int(d, L.DISPLAY_NUMBER), open = Date(d, L.OPEN_DATETIME), close = Date(d, L.CLOSE_DATETIME) });
             banners.Sort((a, b) => a.display_number.CompareTo(b.display_number));
-            informations = Read(login_data, L.INFORMATION_MASTERS, d => new InformationData {
-                id = Int(d, L.ID), type = Int(d, L.TYPE), title = Str(d, L.TITLE), target = Str(d, L.REFERENCE_URL),
-                redirect = Str(d, L.REDIRECT_PAGE_INFORMATION), open = Date(d, L.OPEN_DATETIME), close = Date(d, L.CLOSE_DATETIME) });
+            informations = Read(login_data, L.INFORMATION_MASTERS, Information);
             news = Read(login_data, L.NEWS_MASTERS, d => new NewsData {
                 id = Int(d, L.ID), message = Str(d, L.DESCRIPTION_TEXT), display_number = Int(d, L.DISPLAY_NUMBER),
                 open = Date(d, L.OPEN_DATETIME), close = Date(d, L.CLOSE_DATETIME) });
@@ -65,6 +63,12 @@ namespace AW_GameInfoManager
                 percentage_ae = Int(d, L.PERCENTAGE_SPEND_STAMINA), percentage_exp = Int(d, L.PERCENTAGE_GRANT_EXP),
                 percentage_card_exp = Int(d, L.PERCENTAGE_GRANT_EXP_CARD), percentage_money = Int(d, L.PERCENTAGE_GRANT_MONEY),
                 percentage_drop_rate = Int(d, L.PERCENTAGE_ITEM_DROP_RATE), open = Date(d, L.OPEN_DATETIME), close = Date(d, L.CLOSE_DATETIME) });
+        }
+
+        /// <summary>Takes the information entries of a news list answer in place of the ones held.</summary>
+        public void setInformation(Dictionary<string, object> data)
+        {
+            informations = Read(data, L.INFORMATION_MASTERS, Information);
         }
 
         public List<BannerData> getBanner(int level)
@@ -136,6 +140,13 @@ namespace AW_GameInfoManager
             int now;
             result.TryGetValue(type, out now);
             result[type] = Math.Max(now, percentage);
+        }
+
+        private static InformationData Information(Dictionary<string, object> d)
+        {
+            return new InformationData {
+                id = Int(d, L.ID), type = Int(d, L.TYPE), title = Str(d, L.TITLE), target = Str(d, L.REFERENCE_URL),
+                redirect = Str(d, L.REDIRECT_PAGE_INFORMATION), open = Date(d, L.OPEN_DATETIME), close = Date(d, L.CLOSE_DATETIME) };
         }
 
         private static bool ForLevel(int rule, int value, int level)
