@@ -91,6 +91,12 @@ public class UISceneManager : MonoBehaviour {
         Application.logMessageReceived += onHandleLog;
     }
 
+    // The manager of a scene that is loaded again leaves the log to the new scene's manager.
+    private void OnDestroy()
+    {
+        Application.logMessageReceived -= onHandleLog;
+    }
+
     //-------------------------------------------------------------------
     public SafeEventSystem oneSystem;
     public UIScene.Id NowScene = UIScene.Id.Task;

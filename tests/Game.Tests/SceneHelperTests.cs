@@ -1,6 +1,6 @@
 // The scene helpers: what the first scene holds (the keyboard input manager, Growthbeat's manager, the quality
-// that the saved settings choose) and how they behave when the scene is loaded again from the debug panel; then
-// the rules of the key input, of the kit's level loader and of the text lookup.
+// that the saved settings choose) and how they and the screens behave when the scene is loaded again from the debug
+// panel; then the rules of the key input, of the kit's level loader and of the text lookup.
 using System;
 using System.IO;
 using System.Linq;
@@ -41,6 +41,10 @@ namespace Game.Tests
             Assert.Same(growthbeat, UnityEngine.Object.FindObjectOfType<GrowthbeatManager>());
             Assert.Single(UnityEngine.Object.FindObjectsOfType<GrowthbeatManager>());
             Assert.False(InputManager.Instance.GetKeyPress(KeyCode.A));
+            // The new scene's screens show the error popup of an exception, not the old scene's.
+            Assert.Null(Touchscreen.Tap("DebugButton"));
+            Assert.Null(Touchscreen.Type("FakeUserId", "x"));
+            Assert.True(Frames.Until(() => Player.On(UIScene.Id.PopupMessage)));
         }
 
         [Fact]
