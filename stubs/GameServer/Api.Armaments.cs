@@ -1,5 +1,5 @@
 // The game server stand-in's armament (enhanced armament) handlers: the list, craft, fusion, limit break and
-// sale of a user's armaments, with their plain effect on the user's armaments, items and money.
+// sale of a user's armaments, with their plain effect on the user's armaments, items and money; and the card album.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -168,6 +168,25 @@ namespace GameServer
             c.User.Status["money"] = Math.Min(999999999, before + price);
             sold.ForEach(a => c.User.EnhancedArmaments.Remove(a));
             return new JObject { ["before_money"] = before, ["after_money"] = c.User.Status["money"] };
+        }
+
+        // The card album takes in each card the user holds now, new until its details are seen.
+        private static void AlbumTakeIn(User user)
+        {
+            foreach (JToken card in user.Cards)
+            {
+                if (!user.AlbumCards.ContainsKey((int)card["card_masters_id"]))
+                {
+                    user.AlbumCards[(int)card["card_masters_id"]] = true;
+                }
+            }
+        }
+
+        // USER_ALBUM_CARD_LIST: the card masters the user has had, with their new flags.
+        private static JObject AlbumCards(Call c)
+        {
+            AlbumTakeIn(c.User);
+            return Data("user_album_card_info_list", new JArray(c.User.AlbumCards.Select(a => new JObject { ["card_masters_id"] = a.Key, ["new_flag"] = a.Value ? 1 : 0 })));
         }
     }
 }

@@ -113,6 +113,11 @@ namespace GameServer
             Add("equip/combine.php", true, ArmamentCombine);                         // EA_COMBINE
             Add("equip/overlap.php", true, ArmamentOverlap);                         // EA_OVERLAP
             Add("equip/sell.php", true, ArmamentSell);                               // EA_SELL
+            Add("card/combine.php", true, CardCombine);                              // CARD_COMBINE
+            Add("card/combine_item.php", true, CardCombineItem);                     // CARD_COMBINE_ITEM
+            Add("card/overlap.php", true, CardOverlap);                              // CARD_OVERLAP
+            Add("card/sell.php", true, CardSell);                                    // CARD_SELL
+            Add("album/get_card_list.php", true, AlbumCards);                        // USER_ALBUM_CARD_LIST
         }
 
         private static void Master(string path, string name)

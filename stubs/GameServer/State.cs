@@ -146,6 +146,8 @@ namespace GameServer
         public JArray Decks;
         public JArray EnhancedArmaments;
         public readonly JArray Presents = new JArray();
+        // The card album: each card master the user has had, and whether its details are still unseen (new).
+        public readonly Dictionary<int, bool> AlbumCards = new Dictionary<int, bool>();
         // Login days: the count the login bonus reads, the last day (server date) and the streak.
         public int LoginCount;
         public int ContinuityCount;

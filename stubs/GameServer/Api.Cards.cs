@@ -1,0 +1,159 @@
+// The game server stand-in's card handlers: fusion with cards or items, limit break and sale of a user's cards,
+// with their plain effect on the user's cards, items and money.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public static partial class Api
+    {
+        // The item types of the fusion items and of the exchange items (GameDefine.itemType).
+        private const int CombineItemType = 7, ExchangeItemType = 10;
+
+        private static JToken CardMasterRow(State state, JToken card)
+        {
+            return state.Masters["MST_CARD"]["card_masters"].First(m => (int)m["id"] == (int)card["card_masters_id"]);
+        }
+
+        // A user's card by its id; refused when the user has none such, or when a material is locked or in a deck.
+        private static JToken OwnedCard(Call c, int id, bool material)
+        {
+            JToken card = c.User.Cards.FirstOrDefault(x => (int)x["user_cards_id"] == id);
+            if (card == null)
+            {
+                throw new ApiError(-3, "no such card: " + id);
+            }
+            if (material && ((int)card["protection_flag"] != 0 || Deck(c)["user_deck_cards"].Any(d => (int)d["user_cards_id"] == id)))
+            {
+                throw new ApiError(-1, "the card is locked or in a deck: " + id);
+            }
+            return card;
+        }
+
+        // The base card of a fusion takes the exp and skill exp; its level stays within its master's maximum less five
+        // for each limit break it lacks (the client's CardModel.MaxCardLevel); the money is spent.
+        private static JObject FusedCard(Call c, JToken card, double exp, double skillExp, double money)
+        {
+            Spend(c, (int)Math.Floor(money));
+            JToken master = CardMasterRow(c.State, card);
+            int needExp;
+            card["exp"] = (int)card["exp"] + (int)Math.Floor(exp);
+            card["level"] = Math.Min(Level(c.State, "card_level_calculate_masters", (int)card["exp"], out needExp),
+                                     (int)master["max_card_level"] - ((int)master["max_overlap_count"] - (int)card["overlap_count"]) * 5);
+            card["skill_exp"] = (int)card["skill_exp"] + (int)Math.Floor(skillExp);
+            card["skill_level"] = Level(c.State, "card_skill_level_calculate_masters", (int)card["skill_exp"], out needExp);
+            JObject info = (JObject)card.DeepClone();
+            info["name_01"] = master["name_01"];
+            info["name_02"] = master["name_02"];
+            return new JObject { ["success_type"] = 0, ["card_info"] = info };
+        }
+
+        // CARD_COMBINE: the exp and money of the client's UISceneFusion.GetExp, GetSkillExp and GetSpendMoney (no campaign).
+        private static JObject CardCombine(Call c)
+        {
+            AlbumTakeIn(c.User);
+            JToken card = OwnedCard(c, c.GetInt("base_user_card_id"), false);
+            List<JToken> materials = Ids(c, "material_user_card_id_csv").Distinct().Select(id => OwnedCard(c, id, true)).ToList();
+            if (materials.Count == 0 || materials.Count > 10 || materials.Contains(card))
+            {
+                throw new ApiError(-1, "wrong materials");
+            }
+            JToken constant = c.State.Masters["MST_CONSTANT"]["constant_master"];
+            double exp = 0, skillExp = 0, money = (int)card["level"] * (double)constant["card_combine_spend_money_base"];
+            foreach (JToken m in materials)
+            {
+                JToken master = CardMasterRow(c.State, m);
+                int rarity = (int)master["rarity_type_masters_id"];
+                double baseExp = (int)RarityConstant(c.State, rarity)["card_combine_base_exp"];
+                double overlap = (int)m["overlap_count"] > 0 ? (double)constant["card_combine_material_overlap_count_correction_value"] : 1;
+                double evolution = rarity % 2 == 0 ? (double)constant["card_combine_material_evolution_correction_value"] : 1;
+                exp += (baseExp + baseExp * (((int)m["level"] - 1) * (double)constant["card_combine_level_correction_value"]) + baseExp * (int)m["overlap_count"] * overlap) * evolution;
+                if ((int)master["card_skill_masters_id"] == (int)CardMasterRow(c.State, card)["card_skill_masters_id"])
+                {
+                    skillExp += (int)master["combine_grant_card_skill_exp"] >= 1 ? (int)master["combine_grant_card_skill_exp"]
+                        : (double)constant["card_combine_card_skill_exp_base_value"] + ((int)m["skill_level"] - 1) * (double)constant["card_combine_card_skill_correction_value"];
+                }
+                money += (double)constant["card_combine_spend_money_material"] * ((int)m["level"] * (double)constant["card_combine_material_level_correction_value"]);
+            }
+            JObject answer = FusedCard(c, card, exp, skillExp, money);
+            materials.ForEach(m => c.User.Cards.Remove(m));
+            return answer;
+        }
+
+        // CARD_COMBINE_ITEM: one unit of a fusion item for each id sent (the client's user item ids), each giving its
+        // master's exp and skill exp (UISceneFusion.GetItemExp, GetItemSkillExp, GetItemSpendMoney).
+        private static JObject CardCombineItem(Call c)
+        {
+            JToken card = OwnedCard(c, c.GetInt("base_user_card_id"), false);
+            List<int> ids = Ids(c, "material_user_item_id_csv");
+            var units = ids.GroupBy(id => id).Select(g => new { Item = c.User.Items.FirstOrDefault(i => (int?)i["id"] == g.Key), Count = g.Count() }).ToList();
+            if (ids.Count == 0 || ids.Count > 10 || units.Any(u => u.Item == null || (int)u.Item["item_type_masters_id"] != CombineItemType || (int)u.Item["possession_number"] < u.Count))
+            {
+                throw new ApiError(-1, "wrong materials");
+            }
+            JToken constant = c.State.Masters["MST_CONSTANT"]["constant_master"];
+            double exp = 0, skillExp = 0;
+            foreach (var u in units)
+            {
+                JToken master = c.State.Masters["MST_ITEM_LIST"]["combine_item_masters"].First(m => (int)m["id"] == (int)u.Item["masters_id"]);
+                exp += u.Count * (int)master["grant_card_exp"];
+                skillExp += u.Count * (int)master["grant_card_skill_exp"];
+            }
+            JObject answer = FusedCard(c, card, exp, skillExp, (int)card["level"] * (double)constant["card_combine_spend_money_base"] + ids.Count * (double)constant["card_combine_spend_money_material"]);
+            units.ForEach(u => u.Item["possession_number"] = (int)u.Item["possession_number"] - u.Count);
+            return answer;
+        }
+
+        // CARD_OVERLAP: a card of the base's group, or a limit-break card, is spent for one more limit break at the
+        // client's price for it (PushLimitsController.GetOverlapPrice_); the maximum level rises with it.
+        private static JObject CardOverlap(Call c)
+        {
+            AlbumTakeIn(c.User);
+            JToken card = OwnedCard(c, c.GetInt("base_user_card_id"), false);
+            JToken material = OwnedCard(c, c.GetInt("material_user_card_id"), true);
+            JToken master = CardMasterRow(c.State, card), materialMaster = CardMasterRow(c.State, material);
+            int[] prices = { 1000, 5000, 10000, 20000 };
+            int next = (int)card["overlap_count"] + 1;
+            if (material == card || next > Math.Min((int)master["max_overlap_count"], prices.Length)
+                || ((int)materialMaster["card_group_id"] != (int)master["card_group_id"] && (int)materialMaster["card_group_id"] != LimitOverGroup))
+            {
+                throw new ApiError(-1, "wrong limit break");
+            }
+            Spend(c, prices[next - 1]);
+            card["overlap_count"] = next;
+            c.User.Cards.Remove(material);
+            return new JObject { ["card_info"] = card.DeepClone() };
+        }
+
+        // The card group of the limit-break cards (CardUtils.CARD_GROUP.LIMIT_OVER).
+        private const int LimitOverGroup = 800000000;
+
+        // CARD_SELL: each card out of the decks and unlocked brings its master's disposal value (money stops at
+        // 999,999,999) and its rarity's exchange items.
+        private static JObject CardSell(Call c)
+        {
+            AlbumTakeIn(c.User);
+            List<JToken> sold = Ids(c, "user_card_id_csv").Distinct().Select(id => OwnedCard(c, id, true)).ToList();
+            if (sold.Count == 0 || sold.Count > 10)
+            {
+                throw new ApiError(-1, "nothing to sell");
+            }
+            int before = (int)c.User.Status["money"];
+            c.User.Status["money"] = Math.Min(999999999, before + sold.Sum(x => (int)CardMasterRow(c.State, x)["disposal_value"]));
+            int medals = sold.Sum(x => (int)RarityConstant(c.State, (int)CardMasterRow(c.State, x)["rarity_type_masters_id"])["card_disposal_grant_item_value"]);
+            JToken exchange = c.User.Items.FirstOrDefault(i => (int)i["item_type_masters_id"] == ExchangeItemType && (int)i["masters_id"] == 1);
+            if (exchange == null && medals > 0)
+            {
+                c.User.Items.Add(exchange = new JObject { ["id"] = c.User.Items.Max(i => (int?)i["id"] ?? 0) + 1, ["item_type_masters_id"] = ExchangeItemType, ["masters_id"] = 1, ["possession_number"] = 0 });
+            }
+            if (exchange != null)
+            {
+                exchange["possession_number"] = (int)exchange["possession_number"] + medals;
+            }
+            sold.ForEach(x => c.User.Cards.Remove(x));
+            return new JObject { ["before_money"] = before, ["after_money"] = c.User.Status["money"] };
+        }
+    }
+}
