@@ -159,7 +159,7 @@ namespace Start
             "AddArmorPushLimits/BaseCard: CardView.PortraitTap", "AddArmorPushLimits/MaterialCard: CardView.PortraitTap",
             "AddArmorPushLimits/pushLimitsEnabledButton: AddArmorPushLimitsController.PushLimits", "AddArmorPushLimits/Fusion: AddArmorPushLimitsController.GotoAddArmorFusion",
             "AddArmorPushLimitsSelectCard/Sort: AddArmorPushLimitsSelectBaseController.OnClickSort",
-            "AddArmorSelectCardSell/btnConfirm: AddArmorSelectCardSellController.Apply", "AddArmorSelectCardSell/Sort: AddArmorSelectCardSellController.OnClickSort",
+            "AddArmorSelectCardSell/controller/btnConfirm: AddArmorSelectCardSellController.Apply", "AddArmorSelectCardSell/Sort: AddArmorSelectCardSellController.OnClickSort",
             "AddArmorSelectCardSell/Back: AddArmorSelectCardSellController.OnClickBack",
             "AddArmorSelectCardSell/CancelAll: AddArmorSelectCardSellController.CancelAddArmorMaterialSelectionAll",
         };
@@ -172,6 +172,12 @@ namespace Start
         {
             "AddArmorSort/sort/group1: Obtain=ToggleObtainOrder Rarity=ToggleRarity PushLimits=TogglePushLimits Level=ToggleLevel",
             "AddArmorSort/sort/group2: Upper=ToggleUpper Lower=ToggleLower",
+        };
+
+        /// <summary>The effect prefabs that a screen clones: "Class.field: effect" (Effects' builder), kept inactive in the screen.</summary>
+        private static readonly string[] EffectPrefabs =
+        {
+            "PushLimitsProductionScene.rebirth_scene: Rebirth", "FusionProductionScene.extend_scene: Extend",
         };
 
         /// <summary>Arrays of art that a class reads by index: "Class.field: count" blank placeholders.</summary>
@@ -364,6 +370,17 @@ namespace Start
                     toggle.GetComponent<Toggle>().group = group.GetComponent<ToggleGroup>();
                 }
             }
+            foreach (string line in EffectPrefabs)
+            {
+                string[] words = line.Split(new[] { '.', ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                foreach (Component owner in gameUi.GetComponentsInChildren(Game(words[0]), true))
+                {
+                    GameObject prefabs = Child(owner.gameObject, "prefabs");
+                    prefabs.SetActive(false);
+                    object effect = typeof(Effects).GetMethod(words[2]).Invoke(null, new object[] { prefabs.transform });
+                    Game(words[0]).GetField(words[1]).SetValue(owner, effect);
+                }
+            }
             foreach (string line in ArtArrays)
             {
                 string[] words = line.Split(new[] { '.', ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
@@ -399,6 +416,9 @@ namespace Start
             GameObject mainCamera = Scenes.NewRoot("Main Camera");
             mainCamera.tag = "MainCamera";
             mainCamera.AddComponent<Camera>();
+            // The UI's camera, which the production screens switch off while their effect plays.
+            GameObject uiCamera = Child(gameUi, "Camera", typeof(Camera));
+            uiCamera.tag = "MainCamera";
             Scenes.NewRoot("EventSystem").AddComponent(Game("SafeEventSystem") ?? typeof(EventSystem));
             GameObject managers = Scenes.NewRoot("Managers");
             foreach (string name in new[] { "Audio.SystemBgmAudioHandler", "Audio.SystemSeAudioHandler", "GrowthbeatManager", "TopFadeManager", "PopupArchive" })
