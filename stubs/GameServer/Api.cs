@@ -118,6 +118,10 @@ namespace GameServer
             Add("card/overlap.php", true, CardOverlap);                              // CARD_OVERLAP
             Add("card/sell.php", true, CardSell);                                    // CARD_SELL
             Add("album/get_card_list.php", true, AlbumCards);                        // USER_ALBUM_CARD_LIST
+
+            // Cards
+            Add("card/get_list.php", true, CardList);                                 // USER_CARD_LIST
+            Add("user/get_item_list.php", true, ItemList);                            // USER_ITEM_LIST
         }
 
         private static void Master(string path, string name)
@@ -479,7 +483,7 @@ namespace GameServer
 
             // The leader: slot 1 of the selected deck.
             JToken deck = user.Decks.FirstOrDefault(d => (int)d["deck_no"] == (int)status["select_deck_no"]) ?? user.Decks.First();
-            int leaderId = (int)deck["cards"].First(s => (int)s["slot_number"] == 1)["user_cards_id"];
+            int leaderId = (int)deck["cards"].First(s => (int)s["slot_number"] == 1 && (int)s["slot_index"] == 0)["user_cards_id"];
             data["user_card_detail_info"] = CardDetail(c.State, user, leaderId);
             return data;
         }
@@ -515,10 +519,13 @@ namespace GameServer
                 foreach (JToken card in deck["cards"])
                 {
                     cards.Add(new JObject { ["deck_no"] = deck["deck_no"], ["slot_number"] = card["slot_number"],
-                                            ["slot_index"] = card["slot_index"] ?? 0, ["user_cards_id"] = card["user_cards_id"] });
+                                            ["slot_index"] = card["slot_index"], ["user_cards_id"] = card["user_cards_id"] });
                 }
-                armaments.Add(new JObject { ["deck_no"] = deck["deck_no"], ["slot_number"] = 1,
-                                            ["user_enhanced_armaments_id"] = deck["user_enhanced_armaments_id"] });
+                foreach (JToken armament in deck["armaments"])
+                {
+                    armaments.Add(new JObject { ["deck_no"] = deck["deck_no"], ["slot_number"] = armament["slot_number"],
+                                                ["user_enhanced_armaments_id"] = armament["user_enhanced_armaments_id"] });
+                }
             }
             return new JObject { ["user_decks"] = decks, ["user_deck_cards"] = cards, ["user_deck_enhanced_armaments"] = armaments };
         }
