@@ -68,6 +68,7 @@ namespace Start
             "Main/Menu: Button NavigateTo",
             "Menu/Takeover: Button TakeoverButton",
             "Menu/TakeoverSetting: Button MenuNavigateTo",
+            "Menu/Album: Button NavigateTo", "Album/AlbumCardOverview: Button NavigateTo",
             "AddArmor/Rows: RowsAnimator", "AddArmor/Make: Button", "AddArmor/Fusion: Button", "AddArmor/Overview: Button",
             "AddArmor/PushLimits: Button", "AddArmor/Sell: Button", "AddArmorOverview/Sort: Button", "AddArmorSort/OK: Button",
             "AddArmorSort/Cancel: Button", "AddArmorFusion/Materials: Button", "AddArmorFusion/PushLimits: Button",
@@ -134,6 +135,7 @@ namespace Start
             "Main/Menu: NavigateTo.Navigate",
             "Menu/Takeover: TakeoverButton.OnClick",
             "Menu/TakeoverSetting: MenuNavigateTo.OnClick",
+            "Menu/Album: NavigateTo.Navigate", "Album/AlbumCardOverview: NavigateTo.Navigate",
             "TakeoverSetting/view/okButton: TakeoverSettingController.OnClickOk",
             "TakeoverSetting/view/takeoverPassword: TakeoverSettingController.OnChangedPassword",
             "TakeoverSetting/view/confPassword: TakeoverSettingController.OnChangedPasswordConf",
@@ -157,7 +159,7 @@ namespace Start
             "AddArmorPushLimits/BaseCard: CardView.PortraitTap", "AddArmorPushLimits/MaterialCard: CardView.PortraitTap",
             "AddArmorPushLimits/pushLimitsEnabledButton: AddArmorPushLimitsController.PushLimits", "AddArmorPushLimits/Fusion: AddArmorPushLimitsController.GotoAddArmorFusion",
             "AddArmorPushLimitsSelectCard/Sort: AddArmorPushLimitsSelectBaseController.OnClickSort",
-            "AddArmorSelectCardSell/btnConfirm: AddArmorSelectCardSellController.Apply", "AddArmorSelectCardSell/Sort: AddArmorSelectCardSellController.OnClickSort",
+            "AddArmorSelectCardSell/controller/btnConfirm: AddArmorSelectCardSellController.Apply", "AddArmorSelectCardSell/Sort: AddArmorSelectCardSellController.OnClickSort",
             "AddArmorSelectCardSell/Back: AddArmorSelectCardSellController.OnClickBack",
             "AddArmorSelectCardSell/CancelAll: AddArmorSelectCardSellController.CancelAddArmorMaterialSelectionAll",
         };
@@ -170,6 +172,12 @@ namespace Start
         {
             "AddArmorSort/sort/group1: Obtain=ToggleObtainOrder Rarity=ToggleRarity PushLimits=TogglePushLimits Level=ToggleLevel",
             "AddArmorSort/sort/group2: Upper=ToggleUpper Lower=ToggleLower",
+        };
+
+        /// <summary>The effect prefabs that a screen clones: "Class.field: effect" (Effects' builder), kept inactive in the screen.</summary>
+        private static readonly string[] EffectPrefabs =
+        {
+            "PushLimitsProductionScene.rebirth_scene: Rebirth", "FusionProductionScene.extend_scene: Extend",
         };
 
         /// <summary>Arrays of art that a class reads by index: "Class.field: count" blank placeholders.</summary>
@@ -362,6 +370,17 @@ namespace Start
                     toggle.GetComponent<Toggle>().group = group.GetComponent<ToggleGroup>();
                 }
             }
+            foreach (string line in EffectPrefabs)
+            {
+                string[] words = line.Split(new[] { '.', ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                foreach (Component owner in gameUi.GetComponentsInChildren(Game(words[0]), true))
+                {
+                    GameObject prefabs = Child(owner.gameObject, "prefabs");
+                    prefabs.SetActive(false);
+                    object effect = typeof(Effects).GetMethod(words[2]).Invoke(null, new object[] { prefabs.transform });
+                    Game(words[0]).GetField(words[1]).SetValue(owner, effect);
+                }
+            }
             foreach (string line in ArtArrays)
             {
                 string[] words = line.Split(new[] { '.', ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
@@ -397,6 +416,9 @@ namespace Start
             GameObject mainCamera = Scenes.NewRoot("Main Camera");
             mainCamera.tag = "MainCamera";
             mainCamera.AddComponent<Camera>();
+            // The UI's camera, which the production screens switch off while their effect plays.
+            GameObject uiCamera = Child(gameUi, "Camera", typeof(Camera));
+            uiCamera.tag = "MainCamera";
             Scenes.NewRoot("EventSystem").AddComponent(Game("SafeEventSystem") ?? typeof(EventSystem));
             // Growthbeat's manager keeps its own object across loads, and a later copy destroys its own.
             Scenes.NewRoot("GrowthbeatManager").AddComponent<GrowthbeatManager>();
