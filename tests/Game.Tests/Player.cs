@@ -36,15 +36,20 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A returning user (tutorial done) on a new device with the start's own server: the title's login and
-        /// download (the account handed to the device counts as today's login), the news closed, then home.
+        /// A returning user (tutorial done; its server state set up as given) on a new device with the start's own
+        /// server: the title's login and download (the account handed to the device counts as today's login), the news
+        /// closed, then home.
         /// </summary>
-        public static GameServer.User AtHome()
+        public static GameServer.User AtHome(Action<GameServer.User> setUp = null)
         {
             Environment.SetEnvironmentVariable("GAME_SERVER", null);
             BootDevice();
             var user = Start.Boot.Server.State.CreateUser("Player", "test-device");
             user.TutorialStep = 100;
+            if (setUp != null)
+            {
+                setUp(user);
+            }
             UserLoginManager.Instance.SetTakeOver(user.Uuid, user.Id, user.Name);
             Frames.Until(() => false, 1);
             Assert.Null(Touchscreen.Tap());
