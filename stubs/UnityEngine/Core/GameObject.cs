@@ -340,9 +340,11 @@ namespace UnityEngine
             return ComponentsInChildren(type, includeInactive).ToArray();
         }
 
-        internal IEnumerable<Component> ComponentsInChildren(Type type, bool includeInactive)
+        // The object itself is always searched, active or not, as Unity's docs say; below it, the children that are
+        // active themselves (those that are active once it is), unless includeInactive.
+        internal IEnumerable<Component> ComponentsInChildren(Type type, bool includeInactive, bool root = true)
         {
-            if (!includeInactive && !activeInHierarchy)
+            if (!includeInactive && !root && !activeSelf)
             {
                 yield break;
             }
@@ -355,7 +357,7 @@ namespace UnityEngine
             }
             foreach (Transform child in transformComponent.Children.ToArray())
             {
-                foreach (Component c in child.gameObject.ComponentsInChildren(type, includeInactive))
+                foreach (Component c in child.gameObject.ComponentsInChildren(type, includeInactive, false))
                 {
                     yield return c;
                 }

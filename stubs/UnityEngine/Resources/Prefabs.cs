@@ -87,9 +87,11 @@ namespace UnityEngine.StandIn
         /// <summary>
         /// Fills each serialized reference (a public or [SerializeField] field of a Component or GameObject
         /// type, or an array or List of them, or an empty slot of such an array) that is empty on the game's
-        /// components under root: with the game component of that type already in the tree, else with a new
-        /// child object holding one (an engine component such as a Text is each field's own child; a
-        /// GameObject field gets a new empty child). Null arrays and lists are made empty.
+        /// components under root: with the prefab registered as "Owner.field" (the owner's object name or its
+        /// class name), else with the owner's child named after the field, else with the game component of
+        /// that type already in the tree, else with a new child object holding one (an engine component such
+        /// as a Text is each field's own child; a GameObject field gets a new empty child). Null arrays and
+        /// lists are made empty.
         /// </summary>
         public static void FillBlankReferences(GameObject root)
         {
@@ -182,6 +184,31 @@ namespace UnityEngine.StandIn
 
         private static Object Blank(GameObject root, Component owner, string fieldName, Type type, Queue<Component> work)
         {
+            // A field that the scene's data gives a prefab of its own (a list's item template, a player to clone).
+            GameObject prefab = Get(owner.name + "." + fieldName) ?? Get(owner.GetType().Name + "." + fieldName);
+            if (prefab != null)
+            {
+                return type == typeof(GameObject) ? prefab : type == typeof(Transform) ? prefab.transform : (Object)prefab.GetComponent(type);
+            }
+            // A prefab's object named after the field is the one it points at.
+            Transform named = owner.transform.Find(fieldName);
+            if (named != null)
+            {
+                if (type == typeof(GameObject) || type == typeof(Transform))
+                {
+                    return type == typeof(GameObject) ? (Object)named.gameObject : named;
+                }
+                Component own = named.GetComponent(type);
+                if (own == null && !type.IsAbstract && !type.IsInterface)
+                {
+                    own = named.gameObject.AddComponent(type);
+                    work.Enqueue(own);
+                }
+                if (own != null)
+                {
+                    return own;
+                }
+            }
             // A game component (a view, a controller) is taken from the tree when there is one; an engine
             // component (a Text, an Image, a Button) is each field's own object.
             if (type != typeof(GameObject) && type.Assembly != typeof(Object).Assembly)

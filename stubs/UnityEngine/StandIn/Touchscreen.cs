@@ -494,12 +494,16 @@ namespace UnityEngine.StandIn
             }
         }
 
+        // Objects of one name among the active children of their parent (a list's rows cloned from one
+        // prefab) are told apart by their place among them: "row#1", "row#2", ...
         private static string PathOf(Transform t)
         {
             var parts = new List<string>();
             for (; t != null; t = t.parent)
             {
-                parts.Add(t.name);
+                var twins = t.parent == null ? new List<Transform>()
+                    : t.parent.Children.Where(c => c.name == t.name && c.gameObject.activeInHierarchy).ToList();
+                parts.Add(twins.Count > 1 ? t.name + "#" + (twins.IndexOf(t) + 1) : t.name);
             }
             parts.Reverse();
             return string.Join("/", parts.ToArray());
