@@ -55,7 +55,7 @@ public class ChapterElement : MonoBehaviour, IView<ChapterModel>
         }
         else
         {
-            UISceneManager.Instance.Transition(UIScene.Id.QuestConfirmation, new QuestConfirmationModel(model, null, string.Empty), true, string.Empty);
+            UISceneManager.Instance.Transition(UIScene.Id.FriendSelect, model, true, string.Empty);
         }
     }
 

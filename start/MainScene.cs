@@ -65,7 +65,13 @@ namespace Start
         {
             "Splash/overlay: Image BlackOverlay",
             "Maintenance/view/go: RectTransform ScrollRect",
-            "Main/Menu: Button NavigateTo",
+            "Main/Menu: Button NavigateTo", "Main/MainQuestSelection: Button NavigateTo",
+            "MainQuestSelection/MainQuestListView: RectTransform QuestListView TabPanel", "MainQuestSelection/CharQuestListView: RectTransform QuestListView TabPanel",
+            "MainQuestSelection/EventQuestListView: RectTransform QuestListView TabPanel ScrollRect", "MainQuestSelection/Tabs: ToggleGroup",
+            "MainQuestSelection/MainQuestTab: Toggle QuestToggleController", "MainQuestSelection/CharQuestTab: Toggle QuestToggleController",
+            "MainQuestSelection/EventQuestTab: Toggle QuestToggleController", "MainQuestSelection/button_image: Button", "MainQuestSelection/Back: Button",
+            "ChapterDetailsPopup/Close: Button", "FriendSelect/Back: Button", "QuestConfirmation/deck: DeckViewQuestConfirmation",
+            "QuestConfirmation/Left: Button", "QuestConfirmation/Right: Button", "QuestConfirmation/Back: Button",
             "Menu/Takeover: Button TakeoverButton",
             "Menu/TakeoverSetting: Button MenuNavigateTo",
             "News/Close: Button", "TakeoverSetting/Cancel: Button", "TakeOverSettingFinish/OK: Button", "TakeOverConf/OK: Button", "TakeOverConf/Cancel: Button",
@@ -94,6 +100,7 @@ namespace Start
         {
             "login_bonus.LoginBounsCore.item_prefab: 7, .: Image, Check-bg: Image, Check-bg/Check: Image",
             "MainPanelController.Icons: 3",
+            "QuestConfirmationView.buttafly_images: 3", "QuestConfirmationView.chapter_attribute_icons: 7",
         };
 
         /// <summary>The buttons of each popup: "Id: labels" (PopupModel.ComponentLabel), in its view's buttons container.</summary>
@@ -120,7 +127,14 @@ namespace Start
             "Takeover/view/takeoverId: TakeoverController.OnChangedID",
             "Takeover/view/takeoverPassword: TakeoverController.OnChangedPassword",
             "News/Close: UISceneNews.OnClose",
-            "Main/Menu: NavigateTo.Navigate",
+            "Main/Menu: NavigateTo.Navigate", "Main/MainQuestSelection: NavigateTo.Navigate",
+            "MainQuestSelection/button_image: MainQuestSelectionController.OnButtonClick",
+            "MainQuestSelection/Back: MainQuestSelectionController.OnClickBackButton",
+            "ChapterDetailsPopup/Close: PopupUsePolicyButtonController.OnClickCloseButton", "FriendSelect/Back: PopupUsePolicyButtonController.OnClickCloseButton",
+            "QuestConfirmation/StartBattleButton: QuestConfirmationController.OnClickStartQuest",
+            "QuestConfirmation/AbilityButton: QuestConfirmationController.OnClickAbilityButton",
+            "QuestConfirmation/Left: QuestConfirmationController.OnClickLeftArrow", "QuestConfirmation/Right: QuestConfirmationController.OnClickRightArrow",
+            "QuestConfirmation/Back: QuestConfirmationController.OnClickBackButton",
             "Menu/Takeover: TakeoverButton.OnClick",
             "Menu/TakeoverSetting: MenuNavigateTo.OnClick",
             "TakeoverSetting/view/okButton: TakeoverSettingController.OnClickOk",
@@ -130,6 +144,45 @@ namespace Start
             "TakeOverSettingFinish/OK: TakeoverSettingFinishController.OnClickOKButton",
             "TakeOverConf/OK: TakeoverConfController.OnClickOK",
             "TakeOverConf/Cancel: TakeoverConfController.OnClickCancel",
+        };
+
+        /// <summary>
+        /// References that a screen's prefab sets by hand, set after the fill: "path Class.member: path ..." (a list or an
+        /// array takes each path given), paths as in Inside.
+        /// </summary>
+        private static readonly string[] Links =
+        {
+            "MainQuestSelection MainQuestSelectionController.questToggleList: MainQuestSelection/MainQuestTab MainQuestSelection/CharQuestTab MainQuestSelection/EventQuestTab",
+            "MainQuestSelection/MainQuestTab QuestToggleController.panel: MainQuestSelection/MainQuestListView",
+            "MainQuestSelection/CharQuestTab QuestToggleController.panel: MainQuestSelection/CharQuestListView",
+            "MainQuestSelection/EventQuestTab QuestToggleController.panel: MainQuestSelection/EventQuestListView",
+            "MainQuestSelection/MainQuestListView TabPanel.content: MainQuestSelection/MainQuestListView",
+            "MainQuestSelection/CharQuestListView TabPanel.content: MainQuestSelection/CharQuestListView",
+            "MainQuestSelection/EventQuestListView TabPanel.content: MainQuestSelection/EventQuestListView",
+            "MainQuestSelection/MainQuestTab Toggle.group: MainQuestSelection/Tabs", "MainQuestSelection/CharQuestTab Toggle.group: MainQuestSelection/Tabs",
+            "MainQuestSelection/EventQuestTab Toggle.group: MainQuestSelection/Tabs",
+        };
+
+        /// <summary>
+        /// Prefabs that a class's field holds (a list's row, a player to clone): "Owner.field ...: parts" (Owner the
+        /// class, or the name of the object holding it), parts as in Lists ("path: component classes", "." the root);
+        /// a "Class.Method" or "Class.Method(argument)" among the classes is the object's click, wired to that method
+        /// of the nearest such component as the prefab's saved event is.
+        /// </summary>
+        private static readonly string[] Templates =
+        {
+            "QuestListView.prefab: .: DropDown LayoutElement RectTransform, Title: Text, clear: Image, new: Image, Camp: Text, Subtitle: Text, "
+                + "Chapters: ChapterListView, Header: DropDown.ToggleExpansion",
+            "CharQuestListView.prefab: .: DropDown LayoutElement RectTransform, Title: Text, clear: Image, new: Image, Camp: Text, Subtitle: Text, "
+                + "Chapters: CharacterListView, Header: DropDown.ToggleExpansion",
+            "ChapterListView.prefab CharacterListView.prefab: .: ChapterElement ChapterElement.Navigate, Details: ChapterElement.ToChapterDetails, "
+                + "more_easy/Text: Text, easy/Text: Text, normal/Text: Text, hard/Text: Text, very_hard/Text: Text, extream/Text: Text",
+            "UISceneChapterDetailsPopup.itemTemplate: .: ChapterDetailsPopupView",
+            "FriendSelectView.friendCardPrefab: .: FriendSelectCardView FriendSelectCardView.GoToMainCharSelection, user_level: Text",
+            "DeckViewQuestConfirmation.CardInfoPrefab DeckViewQuestConfirmation.CardInfoPrefabMain DeckViewQuestConfirmation.CardInfoPrefabSub1 "
+                + "DeckViewQuestConfirmation.CardInfoPrefabSub2: .: CardStats",
+            "DeckViewQuestConfirmation.CardPrefab: .: DeckCardView, Portrait: DeckCardView.OnCardTap, Placeholder: DeckCardView.OnPlaceholderTap, "
+                + "button: DeckCardView.OnButtonTap",
         };
 
         /// <summary>Arrays of art that a class reads by index: "Class.field: count" blank placeholders.</summary>
@@ -152,6 +205,14 @@ namespace Start
 
         public static void Build()
         {
+            foreach (string line in Templates)
+            {
+                int colon = line.IndexOf(':');
+                foreach (string key in line.Substring(0, colon).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    Prefabs.Register(key, () => Template(key, line.Substring(colon + 1)));
+                }
+            }
             GameObject gameUi = Scenes.NewRoot("_GAMEUI");
             GameObject canvas = Child(gameUi, "Canvas", typeof(Canvas), typeof(GraphicRaycaster));
             GameObject managerObject = Child(canvas, "UISceneManager");
@@ -177,7 +238,7 @@ namespace Start
                 Transform screenObject = managerObject.transform.Find("Panel - " + words[0]);
                 if (screenObject != null)
                 {
-                    GameObject child = Child(screenObject.gameObject, words[1], words.Skip(2).Select(n => typeof(Image).Assembly.GetType("UnityEngine.UI." + n) ?? Game(n)).ToArray());
+                    GameObject child = Child(screenObject.gameObject, words[1], words.Skip(2).Select(n => Engine(n) ?? Game(n)).ToArray());
                     foreach (NavigateTo navigate in child.GetComponents<NavigateTo>())
                     {
                         navigate.scene = (UIScene.Id)Enum.Parse(typeof(UIScene.Id), words[1]);
@@ -219,6 +280,45 @@ namespace Start
                 if (target != null && words.Contains("full"))
                 {
                     Stretch(target);
+                }
+            }
+            foreach (string line in Links)
+            {
+                string[] sides = line.Split(':');
+                string[] left = sides[0].Split(' ');
+                int dot = left[1].LastIndexOf('.');
+                Type type = Engine(left[1].Substring(0, dot)) ?? Game(left[1].Substring(0, dot));
+                Component owner = At(managerObject.transform, left[0]).GetComponent(type);
+                string name = left[1].Substring(dot + 1);
+                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                PropertyInfo property = field == null ? type.GetProperty(name) : null;
+                Type memberType = field != null ? field.FieldType : property.PropertyType;
+                Type element = memberType.IsArray ? memberType.GetElementType() : memberType.IsGenericType ? memberType.GetGenericArguments()[0] : memberType;
+                var targets = new List<object>();
+                foreach (string path in sides[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    Transform target = At(managerObject.transform, path);
+                    targets.Add(element == typeof(GameObject) ? (object)target.gameObject : element == typeof(Transform) ? target : target.GetComponent(element));
+                }
+                object value = targets[0];
+                if (memberType.IsArray || memberType.IsGenericType)
+                {
+                    var list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
+                    targets.ForEach(t => list.Add(t));
+                    Array array = memberType.IsArray ? Array.CreateInstance(element, list.Count) : null;
+                    if (array != null)
+                    {
+                        list.CopyTo(array, 0);
+                    }
+                    value = array ?? list;
+                }
+                if (field != null)
+                {
+                    field.SetValue(owner, value);
+                }
+                else
+                {
+                    property.SetValue(owner, value, null);
                 }
             }
             foreach (string line in Lists)
@@ -385,6 +485,63 @@ namespace Start
                 }
             }
             return table;
+        }
+
+        // An object of the first scene by its path under the screens ("Id/..." for a screen, else "Top bar/...").
+        private static Transform At(Transform screens, string path)
+        {
+            string[] names = path.Split('/');
+            Transform at = screens.Find(Enum.IsDefined(typeof(UIScene.Id), names[0]) ? "Panel - " + names[0] : names[0]);
+            for (int i = 1; i < names.Length && at != null; i++)
+            {
+                at = at.Find(names[i]);
+            }
+            return at;
+        }
+
+        // A prefab built from its parts (see Templates), on the prefabs' shelf.
+        private static GameObject Template(string key, string body)
+        {
+            // Named after the root's first class (the name the row shows up under), else after the field.
+            string[] rootClasses = body.Split(',')[0].Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            GameObject root = Prefabs.NewRoot(rootClasses[0] == "." ? rootClasses[1] : key.Substring(key.LastIndexOf('.') + 1));
+            var clicks = new List<KeyValuePair<Transform, string>>();
+            foreach (string[] part in body.Split(',').Select(p => p.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries)))
+            {
+                Transform at = root.transform;
+                foreach (string name in part[0].Split('/').Where(n => n != "."))
+                {
+                    at = at.Find(name) ?? Child(at.gameObject, name).transform;
+                }
+                foreach (string word in part.Skip(1))
+                {
+                    if (word.Contains('.'))
+                    {
+                        clicks.Add(new KeyValuePair<Transform, string>(at, word));
+                    }
+                    else if (at.GetComponent(Engine(word) ?? Game(word)) == null)
+                    {
+                        at.gameObject.AddComponent(Engine(word) ?? Game(word));
+                    }
+                }
+            }
+            foreach (var click in clicks)
+            {
+                string[] call = click.Value.Split('.', '(', ')');
+                Type type = Game(call[0]);
+                Component target = click.Key.GetComponentInParent(type) ?? root.GetComponentInChildren(type, true);
+                GameObject button = click.Key.gameObject;
+                if (button.GetComponent<Button>() == null)
+                {
+                    button.AddComponent<Image>();
+                    button.AddComponent<Button>();
+                }
+                PrefabClick wire = button.AddComponent<PrefabClick>();
+                wire.target = target;
+                wire.method = call[1];
+                wire.argument = call.Length > 2 ? call[2] : string.Empty;
+            }
+            return root;
         }
 
         private static Type Engine(string name)

@@ -106,6 +106,17 @@ namespace GameServer
             Add("present/get_list.php", true, Presents);                              // USER_PRESENT_LIST
             Add("mission/get_schedule_list.php", true, c => Data("event_term_masters", new JArray())); // EV_LIST
             Add("friend/get_receive_list.php", true, c => Data("user_info_list", new JArray())); // USER_FRIEND_RECEIVE_LIST
+
+            // Quests (Api.Quests.cs): lists, progress, helpers, scenarios and their album.
+            Add("mission/get_list.php", true, MissionList);                          // MISSION_LIST
+            Add("mission/get_user_mission.php", true, UserMissions);                 // USER_MISSION_LIST
+            Add("mission/get_helper_list.php", true, HelperList);                    // MISSION_HELP_LIST
+            Add("album/get_scenario.php", true, ScenarioFile);                       // USER_ALBUM_ADV_NAME
+            Add("album/get_scenario_list.php", true, ScenarioList);                  // USER_ALBUM_ADV_LIST
+            // The cards, armaments and decks the quest confirmation reads (Api.Quests.cs).
+            Add("card/get_list.php", true, CardList);                                // USER_CARD_LIST
+            Add("equip/get_list.php", true, ArmamentList);                           // USER_EA_LIST
+            Add("party/get_user_deck.php", true, DeckDetail);                        // USER_DECK_DETAIL
         }
 
         private static void Master(string path, string name)

@@ -36,6 +36,10 @@ namespace GameServer
         public readonly JObject NewUser;
         public readonly JObject Login;
         public readonly JObject Shop;
+        // The quests of each kind with their groups and periods, and the scenario masters (data/quests.json).
+        public readonly JObject Quests;
+        // Other players that the helper list offers (data/helpers.json); they are not among Users.
+        public readonly List<User> Helpers = new List<User>();
 
         private int nextUserId = 1;
         private readonly Random random = new Random();
@@ -56,6 +60,18 @@ namespace GameServer
             NewUser = Read(dataDir, "new_user.json");
             Login = Read(dataDir, "login.json");
             Shop = Read(dataDir, "shop.json");
+            Quests = Read(dataDir, "quests.json");
+            foreach (JToken helper in Read(dataDir, "helpers.json")["helpers"])
+            {
+                User user = new User { Id = (int)helper["id"], Name = (string)helper["name"], Friend = (int)helper["friend"] == 1 };
+                user.Status = (JObject)NewUser["status"].DeepClone();
+                user.Status["exp"] = helper["exp"];
+                user.Status["introduction_comment"] = helper["introduction_comment"];
+                user.Cards = (JArray)helper["cards"];
+                user.Decks = (JArray)helper["decks"];
+                user.EnhancedArmaments = (JArray)helper["enhanced_armaments"];
+                Helpers.Add(user);
+            }
         }
 
         private static JObject Read(string dataDir, string name)
@@ -78,6 +94,7 @@ namespace GameServer
             user.Items = (JArray)NewUser["items"].DeepClone();
             user.Decks = (JArray)NewUser["decks"].DeepClone();
             user.EnhancedArmaments = (JArray)NewUser["enhanced_armaments"].DeepClone();
+            user.Missions = (JObject)NewUser["missions"].DeepClone();
             Users[user.Id] = user;
             ByUuid[user.Uuid] = user;
             return user;
@@ -145,6 +162,12 @@ namespace GameServer
         public JArray Items;
         public JArray Decks;
         public JArray EnhancedArmaments;
+        // Cleared missions: mission id to its three mission marks ([1, 0, 1]); a battle's clear adds one.
+        public JObject Missions;
+        // Scenarios seen (album): "<scenario type>_<scenario id>" to 1 while new, 0 once replayed from the album.
+        public readonly JObject Album = new JObject();
+        // A helper offered as a friend (helpers only).
+        public bool Friend;
         public readonly JArray Presents = new JArray();
         // Login days: the count the login bonus reads, the last day (server date) and the streak.
         public int LoginCount;
