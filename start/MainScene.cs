@@ -74,6 +74,13 @@ namespace Start
             "QuestConfirmation/Left: Button", "QuestConfirmation/Right: Button", "QuestConfirmation/Back: Button",
             "Menu/Takeover: Button TakeoverButton",
             "Menu/TakeoverSetting: Button MenuNavigateTo",
+            "Menu/Album: Button NavigateTo", "Album/AlbumCardOverview: Button NavigateTo",
+            "AddArmor/Rows: RowsAnimator", "AddArmor/Make: Button", "AddArmor/Fusion: Button", "AddArmor/Overview: Button",
+            "AddArmor/PushLimits: Button", "AddArmor/Sell: Button", "AddArmorOverview/Sort: Button", "AddArmorSort/OK: Button",
+            "AddArmorSort/Cancel: Button", "AddArmorFusion/Materials: Button", "AddArmorFusion/PushLimits: Button",
+            "AddArmorFusionSelectMaterial/Sort: Button", "AddArmorFusionSelectMaterial/OK: Button", "AddArmorFusionSelectMaterial/CancelAll: Button",
+            "AddArmorFusionResult/OK: Button", "AddArmorPushLimits/Fusion: Button", "AddArmorPushLimitsSelectCard/Sort: Button",
+            "AddArmorSelectCardSell/Sort: Button", "AddArmorSelectCardSell/Back: Button", "AddArmorSelectCardSell/CancelAll: Button",
             "News/Close: Button", "TakeoverSetting/Cancel: Button", "TakeOverSettingFinish/OK: Button", "TakeOverConf/OK: Button", "TakeOverConf/Cancel: Button",
         };
 
@@ -89,6 +96,9 @@ namespace Start
             "Main: RectTransform", "Main/circular_text: RectTransform Text", "Main/giftCounter: Text", "Main/giftCounter/Counter: Image",
             "Main/infoCounter: Text", "Main/infoCounter/Counter: Image",
             "Top bar/expGauge: Scrollbar", "News/itemOrigin/label: Text",
+            "AddArmorSort/sort/Obtain: SystemSeSupporter", "AddArmorSort/sort/Rarity: SystemSeSupporter", "AddArmorSort/sort/Level: SystemSeSupporter",
+            "AddArmorSort/sort/PushLimits: SystemSeSupporter", "AddArmorSort/sort/Upper: SystemSeSupporter", "AddArmorSort/sort/Lower: SystemSeSupporter",
+            "AddArmorFusion/mainEnhancedView/mainCard: Button", "AddArmorPushLimits/BaseCard: Button", "AddArmorPushLimits/MaterialCard: Button",
         };
 
         /// <summary>
@@ -101,6 +111,7 @@ namespace Start
             "login_bonus.LoginBounsCore.item_prefab: 7, .: Image, Check-bg: Image, Check-bg/Check: Image",
             "MainPanelController.Icons: 3",
             "QuestConfirmationView.buttafly_images: 3", "QuestConfirmationView.chapter_attribute_icons: 7",
+            "AddArmorFusionView.fusionEnhanceds: 10, .: Image, .: CardView",
         };
 
         /// <summary>The buttons of each popup: "Id: labels" (PopupModel.ComponentLabel), in its view's buttons container.</summary>
@@ -110,6 +121,7 @@ namespace Start
             "PopupMessageQuestion: OkBt CancelBt", "PopupFirstPolicyConf: OkBt CancelBt",
             "PopupMessageClose: CloseBt", "Maintenance: CloseBt", "PopupUsePolicy: CloseBt",
             "Takeover: CancelBt",
+            "AddArmorDetails: CloseBt",
         };
 
         /// <summary>
@@ -137,6 +149,7 @@ namespace Start
             "QuestConfirmation/Back: QuestConfirmationController.OnClickBackButton",
             "Menu/Takeover: TakeoverButton.OnClick",
             "Menu/TakeoverSetting: MenuNavigateTo.OnClick",
+            "Menu/Album: NavigateTo.Navigate", "Album/AlbumCardOverview: NavigateTo.Navigate",
             "TakeoverSetting/view/okButton: TakeoverSettingController.OnClickOk",
             "TakeoverSetting/view/takeoverPassword: TakeoverSettingController.OnChangedPassword",
             "TakeoverSetting/view/confPassword: TakeoverSettingController.OnChangedPasswordConf",
@@ -144,6 +157,41 @@ namespace Start
             "TakeOverSettingFinish/OK: TakeoverSettingFinishController.OnClickOKButton",
             "TakeOverConf/OK: TakeoverConfController.OnClickOK",
             "TakeOverConf/Cancel: TakeoverConfController.OnClickCancel",
+            "AddArmor/Make: AddArmorScene.GoToAddArmorMake", "AddArmor/Fusion: AddArmorScene.GoToAddArmorFusion",
+            "AddArmor/Overview: AddArmorScene.GoToAddArmorOverview", "AddArmor/PushLimits: AddArmorScene.GoToAddArmorPushLimits",
+            "AddArmor/Sell: AddArmorScene.GoToAddArmorSell",
+            "AddArmorOverview/Sort: AddArmorOverviewController.OnClickSort",
+            "AddArmorSort/OK: UI.Panels.AddArmor.AddArmorSort.OnClickOkButton", "AddArmorSort/Cancel: UI.Panels.AddArmor.AddArmorSort.OnClickCancelButton",
+            "AddArmorMake/CraftButton: AddArmorMakeController.OnClickCraftButton",
+            "AddArmorMakePopup/okButton: AddArmorMakePopupController.OnClickNext", "AddArmorMakePopup/cancelButton: AddArmorMakePopupController.OnClickTop",
+            "AddArmorFusion/mainEnhancedView/mainCard: AddArmorFusionController.ToCardSelect", "AddArmorFusion/Materials: AddArmorFusionController.ToMaterialSelect",
+            "AddArmorFusion/fusion_view/startFusion: AddArmorFusionController.Apply", "AddArmorFusion/fusion_view/recommendButton: AddArmorFusionController.SelectRecommendCards",
+            "AddArmorFusion/PushLimits: AddArmorFusionController.GotoAddArmorPushlimits",
+            "AddArmorFusionSelectMaterial/Sort: AddArmorFusionSelectMaterialController.OnClickSort", "AddArmorFusionSelectMaterial/OK: AddArmorFusionSelectMaterialController.Apply",
+            "AddArmorFusionSelectMaterial/CancelAll: AddArmorFusionSelectMaterialController.CancelAddArmorMaterialSelectionAll",
+            "AddArmorFusionResult/OK: AddArmorFusionResultScene.OnClickOk",
+            "AddArmorPushLimits/BaseCard: CardView.PortraitTap", "AddArmorPushLimits/MaterialCard: CardView.PortraitTap",
+            "AddArmorPushLimits/pushLimitsEnabledButton: AddArmorPushLimitsController.PushLimits", "AddArmorPushLimits/Fusion: AddArmorPushLimitsController.GotoAddArmorFusion",
+            "AddArmorPushLimitsSelectCard/Sort: AddArmorPushLimitsSelectBaseController.OnClickSort",
+            "AddArmorSelectCardSell/controller/btnConfirm: AddArmorSelectCardSellController.Apply", "AddArmorSelectCardSell/Sort: AddArmorSelectCardSellController.OnClickSort",
+            "AddArmorSelectCardSell/Back: AddArmorSelectCardSellController.OnClickBack",
+            "AddArmorSelectCardSell/CancelAll: AddArmorSelectCardSellController.CancelAddArmorMaterialSelectionAll",
+        };
+
+        /// <summary>
+        /// Toggle groups of a prefab: "Id/path of a ToggleGroup: toggle name, ..." where each toggle is "field=Name": the
+        /// toggle that the group's sibling field made is named as in the prefab (the code reads the name) and joins the group.
+        /// </summary>
+        private static readonly string[] ToggleGroups =
+        {
+            "AddArmorSort/sort/group1: Obtain=ToggleObtainOrder Rarity=ToggleRarity PushLimits=TogglePushLimits Level=ToggleLevel",
+            "AddArmorSort/sort/group2: Upper=ToggleUpper Lower=ToggleLower",
+        };
+
+        /// <summary>The effect prefabs that a screen clones: "Class.field: effect" (Effects' builder), kept inactive in the screen.</summary>
+        private static readonly string[] EffectPrefabs =
+        {
+            "PushLimitsProductionScene.rebirth_scene: Rebirth", "FusionProductionScene.extend_scene: Extend",
         };
 
         /// <summary>
@@ -251,6 +299,8 @@ namespace Start
             {
                 GameObject button = Child(navigation, "Button " + (i + 1), typeof(Image), typeof(Toggle), typeof(NavigateTo), Game("FootterNavigateTo"));
                 button.GetComponent<NavigateTo>().scene = Footer[i];
+                FootterNavigateTo footer = button.GetComponent<FootterNavigateTo>();
+                button.GetComponent<Toggle>().onValueChanged.AddListener(on => footer.ToggleNavigate());
             }
             // Each screen and bar is its own prefab in the game: its references are filled within it first.
             foreach (Transform part in managerObject.transform)
@@ -409,6 +459,28 @@ namespace Start
                 }
                 button.GetComponent<Button>().onClick.AddListener(() => method.Invoke(target, null));
             }
+            foreach (string line in ToggleGroups)
+            {
+                string[] sides = line.Split(':');
+                Transform group = managerObject.transform.Find("Panel - " + sides[0]);
+                foreach (string[] pair in sides[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split('=')))
+                {
+                    Transform toggle = group.parent.Find(pair[0]);
+                    toggle.name = pair[1];
+                    toggle.GetComponent<Toggle>().group = group.GetComponent<ToggleGroup>();
+                }
+            }
+            foreach (string line in EffectPrefabs)
+            {
+                string[] words = line.Split(new[] { '.', ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                foreach (Component owner in gameUi.GetComponentsInChildren(Game(words[0]), true))
+                {
+                    GameObject prefabs = Child(owner.gameObject, "prefabs");
+                    prefabs.SetActive(false);
+                    object effect = typeof(Effects).GetMethod(words[2]).Invoke(null, new object[] { prefabs.transform });
+                    Game(words[0]).GetField(words[1]).SetValue(owner, effect);
+                }
+            }
             foreach (string line in ArtArrays)
             {
                 string[] words = line.Split(new[] { '.', ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
@@ -434,13 +506,24 @@ namespace Start
             }
             UISceneManager manager = managerObject.AddComponent<UISceneManager>();
             manager.StartingScene = UIScene.Id.Splash;
+            DebugOverlay.Build(canvas);
+
+            // The canvas over every screen: its filter, off until a confirmation or a request is pending, takes the touches.
+            GameObject topCanvas = Scenes.NewRoot("TopCanvas");
+            topCanvas.AddComponent<Canvas>().sortingOrder = 100;
+            Stretch(Child(topCanvas, "TopFilter", typeof(Image))).GetComponent<Image>().enabled = false;
 
             GameObject mainCamera = Scenes.NewRoot("Main Camera");
             mainCamera.tag = "MainCamera";
             mainCamera.AddComponent<Camera>();
+            // The UI's camera, which the production screens switch off while their effect plays.
+            GameObject uiCamera = Child(gameUi, "Camera", typeof(Camera));
+            uiCamera.tag = "MainCamera";
             Scenes.NewRoot("EventSystem").AddComponent(Game("SafeEventSystem") ?? typeof(EventSystem));
+            // Growthbeat's manager keeps its own object across loads, and a later copy destroys its own.
+            Scenes.NewRoot("GrowthbeatManager").AddComponent<GrowthbeatManager>();
             GameObject managers = Scenes.NewRoot("Managers");
-            foreach (string name in new[] { "Audio.SystemBgmAudioHandler", "Audio.SystemSeAudioHandler", "GrowthbeatManager", "TopFadeManager", "PopupArchive" })
+            foreach (string name in new[] { "Audio.SystemBgmAudioHandler", "Audio.SystemSeAudioHandler", "TopFadeManager", "PopupArchive", "CustomInput.InputManager" })
             {
                 Type type = Game(name);
                 if (type != null)

@@ -1,7 +1,7 @@
 // The game server stand-in's quests: the mission lists of each kind (main groups opening one after another,
 // normal and hard; character quests; weekday, time-limited and event groups within their periods), the
 // user's cleared missions, the helpers a quest can take, the scenarios a quest plays and the album of those
-// seen, and the card, armament and deck lists that the quest confirmation reads.
+// seen, and the decks of other players that the quest confirmation reads.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -201,7 +201,7 @@ namespace GameServer
             return Data("deck_list", new JArray(new JObject { ["deck_no"] = deck["deck_no"], ["name"] = deck["name"], ["slot_list"] = slots }));
         }
 
-        // One deck slot: its main card (slot index 0) and sub cards with their masters, and the deck's armament.
+        // One deck slot: its main card (slot index 0) and sub cards with their masters, and the slot's armament.
         private static JObject Slot(State state, User user, JToken deck, int slotNumber)
         {
             List<JToken> cards = deck["cards"].Where(s => (int)s["slot_number"] == slotNumber).OrderBy(s => (int?)s["slot_index"] ?? 0)
@@ -215,7 +215,8 @@ namespace GameServer
             slot["main_state_abnormal_masters"] = new JArray();
             slot["sub_user_cards"] = new JArray(cards.Skip(1).Select(x => DeckCard(user, x)));
             slot["sub_card_masters"] = new JArray(cards.Skip(1).Select(x => DeckCardMaster(state, (int)x["card_masters_id"])));
-            JToken armament = user.EnhancedArmaments.FirstOrDefault(a => (int)a["user_equip_id"] == ((int?)deck["user_enhanced_armaments_id"] ?? 0));
+            JToken set = deck["armaments"].FirstOrDefault(a => (int)a["slot_number"] == slotNumber);
+            JToken armament = set == null ? null : user.EnhancedArmaments.FirstOrDefault(a => (int)a["user_equip_id"] == (int)set["user_enhanced_armaments_id"]);
             slot["user_enhanced_armament"] = slot["enhanced_armament_master"] = slot["ea_state_abnormal_master"] = JValue.CreateNull();
             if (armament != null)
             {
@@ -245,40 +246,6 @@ namespace GameServer
             JObject master = Row(state, "MST_CARD", "card_masters", id);
             master["normal_attack_add_wait"] = master["normal_attack_add_wait"] ?? 0;
             return master;
-        }
-
-        // USER_CARD_LIST: the user's cards with their names.
-        private static JObject CardList(Call c)
-        {
-            JArray list = new JArray();
-            foreach (JToken card in c.User.Cards)
-            {
-                JObject row = (JObject)card.DeepClone();
-                JObject master = Row(c.State, "MST_CARD", "card_masters", (int)card["card_masters_id"]);
-                row["name_01"] = master["name_01"];
-                row["name_02"] = master["name_02"];
-                row["get_datetime"] = row["get_datetime"] ?? c.User.RegisterDatetime;
-                list.Add(row);
-            }
-            return Data("card_info_list", list);
-        }
-
-        // USER_EA_LIST: the user's armaments with their names.
-        private static JObject ArmamentList(Call c)
-        {
-            JArray list = new JArray();
-            foreach (JToken armament in c.User.EnhancedArmaments)
-            {
-                JObject row = (JObject)armament.DeepClone();
-                row["name"] = Row(c.State, "MST_ITEM_LIST", "enhanced_armament_masters", (int)armament["equip_masters_id"])["name"];
-                foreach (string n in new[] { "first", "second", "third", "fourth", "fifth" })
-                {
-                    row[n + "__sub_effect_type_masters_id"] = row[n + "__sub_effect_type_masters_id"] ?? 0;
-                    row[n + "_sub_effect_value"] = row[n + "_sub_effect_value"] ?? 0;
-                }
-                list.Add(row);
-            }
-            return Data("equip_list", list);
         }
 
         // USER_ALBUM_ADV_NAME: the file of a scenario's opening or ending; a first view adds it to the album as

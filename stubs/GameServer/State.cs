@@ -169,6 +169,8 @@ namespace GameServer
         // A helper offered as a friend (helpers only).
         public bool Friend;
         public readonly JArray Presents = new JArray();
+        // The card album: each card master the user has had, and whether its details are still unseen (new).
+        public readonly Dictionary<int, bool> AlbumCards = new Dictionary<int, bool>();
         // Login days: the count the login bonus reads, the last day (server date) and the streak.
         public int LoginCount;
         public int ContinuityCount;

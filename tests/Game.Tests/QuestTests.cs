@@ -69,7 +69,7 @@ namespace Game.Tests
             Assert.Null(Touchscreen.Tap("Back"));
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.MainQuestSelection)));
 
-            // A cleared quest has no opening scenario to play: decks 1 to 5, the empty ones not startable.
+            // A cleared quest has no opening scenario to play: decks 1 to 5 round the arrows, then the start.
             Assert.Null(Touchscreen.Tap("MainQuestTab"));
             Assert.Null(Touchscreen.Tap("ChapterElement#2"));
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.FriendSelect) && Player.Shows("friend_name: Aoi")));
@@ -81,9 +81,12 @@ namespace Game.Tests
             Assert.Null(Touchscreen.Tap("Right"));
             Assert.Null(Touchscreen.Tap("Right"));
             Assert.Contains("DeckNumber: 3/5", Touchscreen.Screen());
-            Assert.False(start.interactable);
+            Assert.Contains("DeckName: Party 3", Touchscreen.Screen());
             Assert.Null(Touchscreen.Tap("Left"));
             Assert.Null(Touchscreen.Tap("Left"));
+            Assert.Null(Touchscreen.Tap("Left"));
+            Assert.Contains("DeckNumber: 5/5", Touchscreen.Screen());
+            Assert.Null(Touchscreen.Tap("Right"));
             Assert.Contains("DeckName: Party 1", Touchscreen.Screen());
             Assert.True(start.interactable);
             Assert.Null(Touchscreen.Tap("StartBattleButton"));
