@@ -122,6 +122,14 @@ namespace GameServer
             // Cards
             Add("card/get_list.php", true, CardList);                                 // USER_CARD_LIST
             Add("user/get_item_list.php", true, ItemList);                            // USER_ITEM_LIST
+
+            // Quests (Api.Quests.cs): lists, progress, helpers, scenarios and their album.
+            Add("mission/get_list.php", true, MissionList);                          // MISSION_LIST
+            Add("mission/get_user_mission.php", true, UserMissions);                 // USER_MISSION_LIST
+            Add("mission/get_helper_list.php", true, HelperList);                    // MISSION_HELP_LIST
+            Add("album/get_scenario.php", true, ScenarioFile);                       // USER_ALBUM_ADV_NAME
+            Add("album/get_scenario_list.php", true, ScenarioList);                  // USER_ALBUM_ADV_LIST
+            Add("party/get_user_deck.php", true, DeckDetail);                        // USER_DECK_DETAIL
         }
 
         private static void Master(string path, string name)
