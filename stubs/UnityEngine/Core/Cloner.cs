@@ -176,8 +176,10 @@ namespace UnityEngine
             }
             if (value is UnityEventBase)
             {
-                // listeners added from code are not copied by Unity
-                return Activator.CreateInstance(type, true);
+                // listeners added from code are not copied by Unity; persistent calls are, onto the copies
+                UnityEventBase events = (UnityEventBase)Activator.CreateInstance(type, true);
+                ((UnityEventBase)value).CopyPersistentCalls(events, target => { Object clone; return target != null && map.TryGetValue(target, out clone) ? clone : target; });
+                return events;
             }
             if (type.IsSerializable && !(value is Delegate) && !(value is IDictionary))
             {

@@ -314,9 +314,11 @@ namespace UnityEngine
             return GetComponentsInChildren<T>(false);
         }
 
+        // As Unity documents it, the object itself is always searched; includeInactive decides which children are: those
+        // set active (so a screen's view finds its buttons while the screen itself is still inactive).
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
-            return ComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
+            return ComponentsInChildren(typeof(T), includeInactive, true).Cast<T>().ToArray();
         }
 
         public void GetComponentsInChildren<T>(List<T> results)
@@ -337,12 +339,12 @@ namespace UnityEngine
 
         public Component[] GetComponentsInChildren(Type type, bool includeInactive)
         {
-            return ComponentsInChildren(type, includeInactive).ToArray();
+            return ComponentsInChildren(type, includeInactive, true).ToArray();
         }
 
-        internal IEnumerable<Component> ComponentsInChildren(Type type, bool includeInactive)
+        internal IEnumerable<Component> ComponentsInChildren(Type type, bool includeInactive, bool bySelf = false, bool root = true)
         {
-            if (!includeInactive && !activeInHierarchy)
+            if (!includeInactive && (bySelf ? !root && !activeSelf : !activeInHierarchy))
             {
                 yield break;
             }
@@ -355,7 +357,7 @@ namespace UnityEngine
             }
             foreach (Transform child in transformComponent.Children.ToArray())
             {
-                foreach (Component c in child.gameObject.ComponentsInChildren(type, includeInactive))
+                foreach (Component c in child.gameObject.ComponentsInChildren(type, includeInactive, bySelf, false))
                 {
                     yield return c;
                 }

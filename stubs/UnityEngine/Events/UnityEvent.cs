@@ -1,7 +1,11 @@
 // Stand-in for Unity's UnityEngine.Events: listeners added from code, called in the order added. An
 // Invoke calls the listeners present when it starts, so adding or removing one during it is safe.
+// Persistent calls are those a scene or prefab wires in the editor (a method of an object, with no argument or
+// the event's own): the start adds them with AddPersistentCall; Instantiate keeps them, pointed at the copied
+// objects; an Invoke calls them first, skipping a destroyed target, as Unity does.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -45,9 +49,36 @@ namespace UnityEngine.Events
             listeners.Clear();
         }
 
+        [NonSerialized]
+        private readonly List<KeyValuePair<Object, MethodInfo>> persistent = new List<KeyValuePair<Object, MethodInfo>>();
+
+        public void AddPersistentCall(Object target, MethodInfo method)
+        {
+            persistent.Add(new KeyValuePair<Object, MethodInfo>(target, method));
+        }
+
+        internal void CopyPersistentCalls(UnityEventBase to, Func<Object, Object> remap)
+        {
+            foreach (KeyValuePair<Object, MethodInfo> call in persistent)
+            {
+                to.AddPersistentCall(remap(call.Key), call.Value);
+            }
+        }
+
+        protected void InvokePersistent(params object[] args)
+        {
+            foreach (KeyValuePair<Object, MethodInfo> call in persistent.ToArray())
+            {
+                if (call.Key != null)
+                {
+                    call.Value.Invoke(call.Key, call.Value.GetParameters().Length == 0 ? null : args);
+                }
+            }
+        }
+
         public int GetPersistentEventCount()
         {
-            return 0;
+            return persistent.Count;
         }
     }
 
@@ -66,6 +97,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            InvokePersistent();
             foreach (Delegate call in Calls())
             {
                 ((UnityAction)call)();
@@ -88,6 +120,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
+            InvokePersistent(arg0);
             foreach (Delegate call in Calls())
             {
                 ((UnityAction<T0>)call)(arg0);

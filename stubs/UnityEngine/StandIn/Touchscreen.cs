@@ -387,11 +387,18 @@ namespace UnityEngine.StandIn
         }
 
         // The active object whose hierarchy path is the given one; else the one whose path ends with it (a
-        // name alone, or its last parts), when exactly one does.
+        // name alone, or its last parts), when exactly one does. "PATH#N" picks the N-th of those (from 1, in
+        // hierarchy order), for the items of a list that share a name.
         private static GameObject Find(string path, out string error)
         {
             error = null;
             path = (path ?? "").Trim().Trim('/');
+            int nth = 0;
+            int hash = path.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth) && nth > 0)
+            {
+                path = path.Substring(0, hash).Trim('/');
+            }
             if (path.Length == 0)
             {
                 error = "no path given";
@@ -403,13 +410,17 @@ namespace UnityEngine.StandIn
             {
                 matches = all.Where(t => PathOf(t).EndsWith("/" + path, StringComparison.Ordinal)).ToList();
             }
-            if (matches.Count == 1)
+            if (nth > 0 && nth <= matches.Count)
+            {
+                return matches[nth - 1].gameObject;
+            }
+            if (matches.Count == 1 && nth <= 1)
             {
                 return matches[0].gameObject;
             }
-            if (matches.Count == 0)
+            if (matches.Count == 0 || nth > 0)
             {
-                error = "no active object at '" + path + "'";
+                error = "no active object at '" + path + (nth > 0 ? "#" + nth : "") + "'";
             }
             else
             {
