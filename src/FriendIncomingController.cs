@@ -34,7 +34,7 @@ public class FriendIncomingController : Controller<FriendIncomingModel>
 	public void OnAcceptButton(int user_id)
 	{
 		UISceneManager.Instance.SetCheckpoint();
-		UISceneManager.Instance.Transition(UIScene.Id.PopupMessage, new PopupModel(PopupModel.TitleLabel.FriendConfirm, "このフレンドの申請を\n承認しますか？", " ", 
+		UISceneManager.Instance.Transition(UIScene.Id.PopupMessageQuestion, new PopupModel(PopupModel.TitleLabel.FriendConfirm, "このフレンドの申請を\n承認しますか？", " ", 
 			new Dictionary<PopupModel.ComponentLabel, Action<PopupController, PopupModel.Payload>>() {
 				{PopupModel.ComponentLabel.OkBt, delegate {
 						UISceneManager.Instance.StartConnect(0.5f);
@@ -51,7 +51,7 @@ public class FriendIncomingController : Controller<FriendIncomingModel>
 	public void OnDeclineButton(int user_id)
 	{
 		UISceneManager.Instance.SetCheckpoint();
-		UISceneManager.Instance.Transition(UIScene.Id.PopupMessage, new PopupModel(PopupModel.TitleLabel.FriendReject, "このフレンドの申請を\n却下しますか？", " ",
+		UISceneManager.Instance.Transition(UIScene.Id.PopupMessageQuestion, new PopupModel(PopupModel.TitleLabel.FriendReject, "このフレンドの申請を\n却下しますか？", " ",
 						new Dictionary<PopupModel.ComponentLabel, Action<PopupController, PopupModel.Payload>>() {
 			{PopupModel.ComponentLabel.OkBt, delegate {
 					UISceneManager.Instance.StartConnect(0.5f);

@@ -1,5 +1,5 @@
 // The player's friends, from the friend list answer (keys of AW_TableDefines.USER_FRIEND_LIST_DEFINE;
-// the request and receive lists use the same keys), as shown by FriendView.
+// the request and receive lists use the same keys), as shown by FriendView, and their release.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,7 +16,7 @@ public class FriendOverviewModel : Model
     {
         load_flg = false;
         APIManager.Instance.init();
-        int id = APIManager.Instance.CallStack(APIDefine.API_IDS.USER_FRIEND_LIST, PostCreate.PostUserCommon(UserLoginManager.Instance.UserId, UserLoginManager.Instance.UUid));
+        int id = APIManager.Instance.CallStack(ListApi, PostCreate.PostUserCommon(UserLoginManager.Instance.UserId, UserLoginManager.Instance.UUid));
         APIManager.Instance.CallRun();
         while (!APIManager.Instance.isFinish())
         {
@@ -34,9 +34,36 @@ public class FriendOverviewModel : Model
         }
     }
 
+    protected virtual APIDefine.API_IDS ListApi
+    {
+        get { return APIDefine.API_IDS.USER_FRIEND_LIST; }
+    }
+
+    protected virtual APIDefine.API_IDS CancelApi
+    {
+        get { return APIDefine.API_IDS.FRIEND_RELEASE; }
+    }
+
     public override void Clear()
     {
         List.Clear();
+    }
+
+    /// <summary>解除: ends the friendship with user_id (a sent request's cancel, on the sent requests).</summary>
+    public IEnumerator Cancel(int user_id, Action callback)
+    {
+        APIManager.Instance.init();
+        int id = APIManager.Instance.CallStack(CancelApi, PostCreate.PostTargetUser(UserLoginManager.Instance.UserId, UserLoginManager.Instance.UUid, user_id));
+        APIManager.Instance.CallRun();
+        while (!APIManager.Instance.isFinish())
+        {
+            yield return null;
+        }
+        err = APIManager.Instance.isErr(id);
+        if (callback != null)
+        {
+            callback();
+        }
     }
 
     /// <summary>The users of a friend, request or receive list answer.</summary>

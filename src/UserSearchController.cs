@@ -48,7 +48,7 @@ public class UserSearchController : Controller<UserSearchModel>
     public void OnRequestButton(int user_id)
     {
         UISceneManager.Instance.SetCheckpoint();
-        UISceneManager.Instance.Transition(UIScene.Id.PopupMessage, new PopupModel(PopupModel.TitleLabel.Normal, "このユーザーに\nフレンド申請を送りますか？", " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>{
+        UISceneManager.Instance.Transition(UIScene.Id.PopupMessageQuestion, new PopupModel(PopupModel.TitleLabel.Normal, "このユーザーに\nフレンド申請を送りますか？", " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>{
             {PopupModel.ComponentLabel.OkBt,  (PopupController controller, PopupModel.Payload payload) =>
             {
                 UISceneManager.Instance.StartConnect();

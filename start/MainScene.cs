@@ -54,6 +54,7 @@ namespace Start
             "LegionEventPlayerSelect = LegionEventBattlePlayerSelectScene",
             "RaidEventMissonConf = RaidEventMissionConfScene",
             "Menu = UIScene",
+            "FriendIncomingOverview = FriendIncomingScene + FriendIncomingController",
         };
 
         /// <summary>
@@ -69,6 +70,9 @@ namespace Start
             "Menu/Takeover: Button TakeoverButton",
             "Menu/TakeoverSetting: Button MenuNavigateTo",
             "News/Close: Button", "TakeoverSetting/Cancel: Button", "TakeOverSettingFinish/OK: Button", "TakeOverConf/OK: Button", "TakeOverConf/Cancel: Button",
+            "Menu/Friend: Button MenuNavigateTo", "Friend/List: Button", "Friend/Apply: Button", "Friend/Approval: Button", "Friend/Search: Button",
+            "FriendOverview/Friend: Button NavigateTo", "FriendOutgoingOverview/Friend: Button NavigateTo", "FriendIncomingOverview/Friend: Button NavigateTo",
+            "UserSearchResult/Friend: Button NavigateTo",
         };
 
         /// <summary>
@@ -83,6 +87,10 @@ namespace Start
             "Main: RectTransform", "Main/circular_text: RectTransform Text", "Main/giftCounter: Text", "Main/giftCounter/Counter: Image",
             "Main/infoCounter: Text", "Main/infoCounter/Counter: Image",
             "Top bar/expGauge: Scrollbar", "News/itemOrigin/label: Text",
+            "Friend/friendSearchPanelPrefab/mainObject/Search: Button", "Friend/friendSearchPanelPrefab/mainObject/Cancel: Button",
+            "Friend/friendSearchPanelPrefab/searchSelfIdErrorObject/Close: Button", "UserSearchResult/friendSearchPanelPrefab/mainObject/Search: Button",
+            "UserSearchResult/friendSearchPanelPrefab/mainObject/Cancel: Button", "UserSearchResult/friendSearchPanelPrefab/searchSelfIdErrorObject/Close: Button",
+            "UserSearchResult/errorDialog/Close: Button", "UserSearchResult/errorDialog/ReSearch: Button", "FriendIncomingOverview/view/friendCardPrefab/Decline: Button",
         };
 
         /// <summary>
@@ -130,6 +138,23 @@ namespace Start
             "TakeOverSettingFinish/OK: TakeoverSettingFinishController.OnClickOKButton",
             "TakeOverConf/OK: TakeoverConfController.OnClickOK",
             "TakeOverConf/Cancel: TakeoverConfController.OnClickCancel",
+            "Menu/Friend: MenuNavigateTo.OnClick",
+            "Friend/List: FriendScene.OnList", "Friend/Apply: FriendScene.OnApply", "Friend/Approval: FriendScene.OnApproval", "Friend/Search: FriendScene.OnSearch",
+            "FriendOverview/Friend: NavigateTo.Navigate", "FriendOutgoingOverview/Friend: NavigateTo.Navigate", "FriendIncomingOverview/Friend: NavigateTo.Navigate",
+            "UserSearchResult/Friend: NavigateTo.Navigate",
+            "Friend/friendSearchPanelPrefab/mainObject/Search: FriendSearchPanel.OnClickSearchButton",
+            "Friend/friendSearchPanelPrefab/mainObject/Cancel: FriendSearchPanel.OnClickCancelButton",
+            "Friend/friendSearchPanelPrefab/searchSelfIdErrorObject/Close: FriendSearchPanel.OnClickCloseButton",
+            "UserSearchResult/friendSearchPanelPrefab/mainObject/Search: FriendSearchPanel.OnClickSearchButton",
+            "UserSearchResult/friendSearchPanelPrefab/mainObject/Cancel: FriendSearchPanel.OnClickCancelButton",
+            "UserSearchResult/friendSearchPanelPrefab/searchSelfIdErrorObject/Close: FriendSearchPanel.OnClickCloseButton",
+            "UserSearchResult/errorDialog/Close: UserSearchController.OnClickCloseErrorDialog",
+            "UserSearchResult/errorDialog/ReSearch: UserSearchController.OnClickReSearchErrorDialog",
+            "FriendOverview/view/friendCardPrefab/buttonRequest: FriendCardView.CancelFriend",
+            "FriendOutgoingOverview/view/friendCardPrefab/buttonRequest: FriendCardView.CancelRequest",
+            "FriendIncomingOverview/view/friendCardPrefab/buttonRequest: FriendCardView.AcceptRequest",
+            "FriendIncomingOverview/view/friendCardPrefab/Decline: FriendCardView.DeclineRequest",
+            "UserSearchResult/view/friendCardPrefab/buttonRequest: FriendCardView.SendRequest",
         };
 
         /// <summary>Arrays of art that a class reads by index: "Class.field: count" blank placeholders.</summary>
@@ -142,6 +167,16 @@ namespace Start
         private static readonly string[] Texts =
         {
             "DownloadScene.Tips: tips", "DownloadTutorialScene.Tips: tips", "UISceneTutorialLoad.Tips: tips",
+        };
+
+        /// <summary>
+        /// Prefab assets that a class clones, "Class.field": the object filled in for the field is moved off the
+        /// screen onto the prefab shelf once the screen's clicks are wired, so that only its copies show.
+        /// </summary>
+        private static readonly string[] Assets =
+        {
+            "FriendScene.friendSearchPanelPrefab", "UserSearchController.friendSearchPanelPrefab", "FriendView.friendCardPrefab",
+            "FriendOutgoingView.friendCardPrefab", "FriendIncomingView.friendCardPrefab", "UserSearchView.friendCardPrefab",
         };
 
         /// <summary>The footer toggles, Button 1 to 5, and the screen each leads to.</summary>
@@ -304,10 +339,10 @@ namespace Start
                 InputField field = button.GetComponent<InputField>();
                 if (field != null)
                 {
-                    field.onValueChanged.AddListener(text => method.Invoke(target, null));
+                    field.onValueChanged.AddPersistentCall(target, method);
                     continue;
                 }
-                button.GetComponent<Button>().onClick.AddListener(() => method.Invoke(target, null));
+                button.GetComponent<Button>().onClick.AddPersistentCall(target, method);
             }
             foreach (string line in ArtArrays)
             {
@@ -330,6 +365,18 @@ namespace Start
                 foreach (Component owner in gameUi.GetComponentsInChildren(Game(words[0]), true))
                 {
                     Game(words[0]).GetField(words[1]).SetValue(owner, Resources.Load<TextAsset>(words[2]));
+                }
+            }
+            foreach (string[] words in Assets.Select(line => line.Split('.')))
+            {
+                foreach (Component owner in gameUi.GetComponentsInChildren(Game(words[0]), true))
+                {
+                    object value = Game(words[0]).GetField(words[1]).GetValue(owner);
+                    GameObject asset = value is Component ? ((Component)value).gameObject : value as GameObject;
+                    if (asset != null && asset.transform.IsChildOf(gameUi.transform))
+                    {
+                        asset.transform.SetParent(Prefabs.NewRoot(asset.name).transform, false);
+                    }
                 }
             }
             UISceneManager manager = managerObject.AddComponent<UISceneManager>();

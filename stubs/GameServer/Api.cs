@@ -105,7 +105,17 @@ namespace GameServer
             Add("card/get_detail.php", true, c => CardDetail(c.State, c.User, c.GetInt("user_cards_id"))); // USER_CARD_DETAIL
             Add("present/get_list.php", true, Presents);                              // USER_PRESENT_LIST
             Add("mission/get_schedule_list.php", true, c => Data("event_term_masters", new JArray())); // EV_LIST
-            Add("friend/get_receive_list.php", true, c => Data("user_info_list", new JArray())); // USER_FRIEND_RECEIVE_LIST
+
+            // Friends, presents, bonuses, items.
+            Add("friend/get_friend_list.php", true, c => FriendList(c, c.User.Friends));                // USER_FRIEND_LIST
+            Add("friend/get_request_list.php", true, c => FriendList(c, c.User.FriendRequests));        // USER_FRIEND_REQUEST_LIST
+            Add("friend/get_receive_list.php", true, c => FriendList(c, FriendRequestsTo(c.State, c.User))); // USER_FRIEND_RECEIVE_LIST
+            Add("friend/search.php", true, FriendSearch);                             // SEARCH_USER
+            Add("friend/request.php", true, FriendRequest);                           // FRIEND_REQUEST
+            Add("friend/request_cancel.php", true, FriendRequestCancel);              // FRIEND_REQUEST_CANCEL
+            Add("friend/request_approval.php", true, FriendApproval);                 // FRIEND_REQUEST_APPROVAL
+            Add("friend/request_reject.php", true, FriendReject);                     // FRIEND_REQUEST_REJECT
+            Add("friend/release.php", true, FriendRelease);                           // FRIEND_RELEASE
         }
 
         private static void Master(string path, string name)
@@ -456,14 +466,18 @@ namespace GameServer
                 detail[key] = status[key];
             }
             detail["friend_limit"] = status["friend_max_number"];
-            detail["friend_count"] = 0;
+            detail["friend_count"] = user.Friends.Count;
             data["user_detail_info"] = detail;
 
-            // The leader: slot 1 of the selected deck.
-            JToken deck = user.Decks.FirstOrDefault(d => (int)d["deck_no"] == (int)status["select_deck_no"]) ?? user.Decks.First();
-            int leaderId = (int)deck["cards"].First(s => (int)s["slot_number"] == 1)["user_cards_id"];
-            data["user_card_detail_info"] = CardDetail(c.State, user, leaderId);
+            data["user_card_detail_info"] = CardDetail(c.State, user, Leader(user));
             return data;
+        }
+
+        // The leader's user card id: slot 1 of the selected deck.
+        private static int Leader(User user)
+        {
+            JToken deck = user.Decks.FirstOrDefault(d => (int)d["deck_no"] == (int)user.Status["select_deck_no"]) ?? user.Decks.First();
+            return (int)deck["cards"].First(s => (int)s["slot_number"] == 1)["user_cards_id"];
         }
 
         // One of the user's cards with its master rows (USER_CARD_DETAIL, and the profile's leader).

@@ -56,6 +56,20 @@ namespace GameServer
             NewUser = Read(dataDir, "new_user.json");
             Login = Read(dataDir, "login.json");
             Shop = Read(dataDir, "shop.json");
+            // Other players, for friends: ids 1 and up, each a new user with the fields its seed names.
+            foreach (JToken seed in Read(dataDir, "users.json")["users"])
+            {
+                User other = MakeUser(Convert.ToString(seed["name"]), "seed");
+                other.Status["exp"] = seed["exp"];
+                other.Status["introduction_comment"] = seed["introduction_comment"];
+                other.Status["friend_max_number"] = seed["friend_max_number"] ?? other.Status["friend_max_number"];
+                other.Cards[0]["card_masters_id"] = seed["card_masters_id"];
+                other.LastLogin = other.LastLogin.AddHours(-(int)seed["hours_since_login"]);
+                foreach (int friend in Ids(seed["friends"]))
+                {
+                    MakeFriends(other, Users[friend]);
+                }
+            }
         }
 
         private static JObject Read(string dataDir, string name)
@@ -63,7 +77,37 @@ namespace GameServer
             return JObject.Parse(File.ReadAllText(Path.Combine(dataDir, name)));
         }
 
+        // A new player: its starting friends, and the seeded players' requests sent to it or from it.
         public User CreateUser(string name, string platformIdentifier)
+        {
+            User user = MakeUser(name, platformIdentifier);
+            foreach (int id in Ids(NewUser["friends"]))
+            {
+                MakeFriends(user, Users[id]);
+            }
+            user.FriendRequests.UnionWith(Ids(NewUser["friend_requests_sent"]));
+            foreach (int id in Ids(NewUser["friend_requests_received"]))
+            {
+                Users[id].FriendRequests.Add(user.Id);
+            }
+            return user;
+        }
+
+        // The ids of existing users in a seed's list.
+        private IEnumerable<int> Ids(JToken list)
+        {
+            return (list ?? new JArray()).Select(id => (int)id).Where(Users.ContainsKey).ToList();
+        }
+
+        public static void MakeFriends(User a, User b)
+        {
+            a.Friends.Add(b.Id);
+            b.Friends.Add(a.Id);
+            a.FriendRequests.Remove(b.Id);
+            b.FriendRequests.Remove(a.Id);
+        }
+
+        private User MakeUser(string name, string platformIdentifier)
         {
             User user = new User();
             user.Id = nextUserId++;
@@ -71,7 +115,8 @@ namespace GameServer
             user.Name = name;
             user.PlatformIdentifier = platformIdentifier;
             user.TakeoverId = NewTakeoverId();
-            user.RegisterDatetime = DateTime.UtcNow.AddHours(9).ToString("yyyy-MM-dd HH:mm:ss");
+            user.LastLogin = DateTime.UtcNow.AddHours(9);
+            user.RegisterDatetime = user.LastLogin.ToString("yyyy-MM-dd HH:mm:ss");
             user.Status = (JObject)NewUser["status"].DeepClone();
             user.Stone = (JObject)NewUser["stone"].DeepClone();
             user.Cards = (JArray)NewUser["cards"].DeepClone();
@@ -150,6 +195,10 @@ namespace GameServer
         public int LoginCount;
         public int ContinuityCount;
         public string LastLoginDay = string.Empty;
+        public DateTime LastLogin;
+        // Friends, and the players this one has asked to be friends (the asked see the request as received).
+        public readonly HashSet<int> Friends = new HashSet<int>();
+        public readonly HashSet<int> FriendRequests = new HashSet<int>();
         public JObject InterruptedMission;
         public JObject RaidTemporary;
         public JObject LegionTemporary;

@@ -52,7 +52,7 @@ namespace Game.Tests
             EngineLoop.Reset();
             UserLoginManager.Instance.Start_Up = false;
             Start.Boot.Run();
-            return Start.Boot.Server.State.Users.Values.Single();
+            return Start.Boot.Server.State.Users.Values.Single(u => u.PlatformIdentifier != "seed");
         }
 
         private void LogIn()

@@ -45,7 +45,7 @@ namespace Game.Tests
             Frames.Until(() => false, 1);
             Assert.Null(Touchscreen.Tap());
             Assert.True(Frames.Until(() => PlayerPrefs.GetInt("user_master_id") > 0));
-            var user = Start.Boot.Server.State.Users.Values.Single();
+            var user = Start.Boot.Server.State.Users.Values.Single(u => u.PlatformIdentifier != "seed");
             Assert.Equal(PlayerPrefs.GetInt("user_master_id"), user.Id);
             Assert.Equal(PlayerPrefs.GetString("uuid"), user.Uuid);
             Assert.True(Frames.Until(() => user.TutorialStep == 100));
