@@ -66,9 +66,22 @@ namespace Start
         {
             "Splash/overlay: Image BlackOverlay",
             "Maintenance/view/go: RectTransform ScrollRect",
-            "Main/Menu: Button NavigateTo",
+            "Main/Menu: Button NavigateTo", "Main/MainQuestSelection: Button NavigateTo",
+            "MainQuestSelection/MainQuestListView: RectTransform QuestListView TabPanel", "MainQuestSelection/CharQuestListView: RectTransform QuestListView TabPanel",
+            "MainQuestSelection/EventQuestListView: RectTransform QuestListView TabPanel ScrollRect", "MainQuestSelection/Tabs: ToggleGroup",
+            "MainQuestSelection/MainQuestTab: Toggle QuestToggleController", "MainQuestSelection/CharQuestTab: Toggle QuestToggleController",
+            "MainQuestSelection/EventQuestTab: Toggle QuestToggleController", "MainQuestSelection/button_image: Button", "MainQuestSelection/Back: Button",
+            "ChapterDetailsPopup/Close: Button", "FriendSelect/Back: Button", "QuestConfirmation/deck: DeckViewQuestConfirmation",
+            "QuestConfirmation/Left: Button", "QuestConfirmation/Right: Button", "QuestConfirmation/Back: Button",
             "Menu/Takeover: Button TakeoverButton",
             "Menu/TakeoverSetting: Button MenuNavigateTo",
+            "Menu/Album: Button NavigateTo", "Album/AlbumCardOverview: Button NavigateTo",
+            "AddArmor/Rows: RowsAnimator", "AddArmor/Make: Button", "AddArmor/Fusion: Button", "AddArmor/Overview: Button",
+            "AddArmor/PushLimits: Button", "AddArmor/Sell: Button", "AddArmorOverview/Sort: Button", "AddArmorSort/OK: Button",
+            "AddArmorSort/Cancel: Button", "AddArmorFusion/Materials: Button", "AddArmorFusion/PushLimits: Button",
+            "AddArmorFusionSelectMaterial/Sort: Button", "AddArmorFusionSelectMaterial/OK: Button", "AddArmorFusionSelectMaterial/CancelAll: Button",
+            "AddArmorFusionResult/OK: Button", "AddArmorPushLimits/Fusion: Button", "AddArmorPushLimitsSelectCard/Sort: Button",
+            "AddArmorSelectCardSell/Sort: Button", "AddArmorSelectCardSell/Back: Button", "AddArmorSelectCardSell/CancelAll: Button",
             "News/Close: Button", "TakeoverSetting/Cancel: Button", "TakeOverSettingFinish/OK: Button", "TakeOverConf/OK: Button", "TakeOverConf/Cancel: Button",
             "Menu/Friend: Button MenuNavigateTo", "Friend/List: Button", "Friend/Apply: Button", "Friend/Approval: Button", "Friend/Search: Button",
             "FriendOverview/Friend: Button NavigateTo", "FriendOutgoingOverview/Friend: Button NavigateTo", "FriendIncomingOverview/Friend: Button NavigateTo",
@@ -87,10 +100,10 @@ namespace Start
             "Main: RectTransform", "Main/circular_text: RectTransform Text", "Main/giftCounter: Text", "Main/giftCounter/Counter: Image",
             "Main/infoCounter: Text", "Main/infoCounter/Counter: Image",
             "Top bar/expGauge: Scrollbar", "News/itemOrigin/label: Text",
-            "Friend/friendSearchPanelPrefab/mainObject/Search: Button", "Friend/friendSearchPanelPrefab/mainObject/Cancel: Button",
-            "Friend/friendSearchPanelPrefab/searchSelfIdErrorObject/Close: Button", "UserSearchResult/friendSearchPanelPrefab/mainObject/Search: Button",
-            "UserSearchResult/friendSearchPanelPrefab/mainObject/Cancel: Button", "UserSearchResult/friendSearchPanelPrefab/searchSelfIdErrorObject/Close: Button",
-            "UserSearchResult/errorDialog/Close: Button", "UserSearchResult/errorDialog/ReSearch: Button", "FriendIncomingOverview/view/friendCardPrefab/Decline: Button",
+            "UserSearchResult/errorDialog/Close: Button", "UserSearchResult/errorDialog/ReSearch: Button",
+            "AddArmorSort/sort/Obtain: SystemSeSupporter", "AddArmorSort/sort/Rarity: SystemSeSupporter", "AddArmorSort/sort/Level: SystemSeSupporter",
+            "AddArmorSort/sort/PushLimits: SystemSeSupporter", "AddArmorSort/sort/Upper: SystemSeSupporter", "AddArmorSort/sort/Lower: SystemSeSupporter",
+            "AddArmorFusion/mainEnhancedView/mainCard: Button", "AddArmorPushLimits/BaseCard: Button", "AddArmorPushLimits/MaterialCard: Button",
         };
 
         /// <summary>
@@ -102,6 +115,8 @@ namespace Start
         {
             "login_bonus.LoginBounsCore.item_prefab: 7, .: Image, Check-bg: Image, Check-bg/Check: Image",
             "MainPanelController.Icons: 3",
+            "QuestConfirmationView.buttafly_images: 3", "QuestConfirmationView.chapter_attribute_icons: 7",
+            "AddArmorFusionView.fusionEnhanceds: 10, .: Image, .: CardView",
         };
 
         /// <summary>The buttons of each popup: "Id: labels" (PopupModel.ComponentLabel), in its view's buttons container.</summary>
@@ -111,6 +126,7 @@ namespace Start
             "PopupMessageQuestion: OkBt CancelBt", "PopupFirstPolicyConf: OkBt CancelBt",
             "PopupMessageClose: CloseBt", "Maintenance: CloseBt", "PopupUsePolicy: CloseBt",
             "Takeover: CancelBt",
+            "AddArmorDetails: CloseBt",
         };
 
         /// <summary>
@@ -128,9 +144,17 @@ namespace Start
             "Takeover/view/takeoverId: TakeoverController.OnChangedID",
             "Takeover/view/takeoverPassword: TakeoverController.OnChangedPassword",
             "News/Close: UISceneNews.OnClose",
-            "Main/Menu: NavigateTo.Navigate",
+            "Main/Menu: NavigateTo.Navigate", "Main/MainQuestSelection: NavigateTo.Navigate",
+            "MainQuestSelection/button_image: MainQuestSelectionController.OnButtonClick",
+            "MainQuestSelection/Back: MainQuestSelectionController.OnClickBackButton",
+            "ChapterDetailsPopup/Close: PopupUsePolicyButtonController.OnClickCloseButton", "FriendSelect/Back: PopupUsePolicyButtonController.OnClickCloseButton",
+            "QuestConfirmation/StartBattleButton: QuestConfirmationController.OnClickStartQuest",
+            "QuestConfirmation/AbilityButton: QuestConfirmationController.OnClickAbilityButton",
+            "QuestConfirmation/Left: QuestConfirmationController.OnClickLeftArrow", "QuestConfirmation/Right: QuestConfirmationController.OnClickRightArrow",
+            "QuestConfirmation/Back: QuestConfirmationController.OnClickBackButton",
             "Menu/Takeover: TakeoverButton.OnClick",
             "Menu/TakeoverSetting: MenuNavigateTo.OnClick",
+            "Menu/Album: NavigateTo.Navigate", "Album/AlbumCardOverview: NavigateTo.Navigate",
             "TakeoverSetting/view/okButton: TakeoverSettingController.OnClickOk",
             "TakeoverSetting/view/takeoverPassword: TakeoverSettingController.OnChangedPassword",
             "TakeoverSetting/view/confPassword: TakeoverSettingController.OnChangedPasswordConf",
@@ -142,19 +166,89 @@ namespace Start
             "Friend/List: FriendScene.OnList", "Friend/Apply: FriendScene.OnApply", "Friend/Approval: FriendScene.OnApproval", "Friend/Search: FriendScene.OnSearch",
             "FriendOverview/Friend: NavigateTo.Navigate", "FriendOutgoingOverview/Friend: NavigateTo.Navigate", "FriendIncomingOverview/Friend: NavigateTo.Navigate",
             "UserSearchResult/Friend: NavigateTo.Navigate",
-            "Friend/friendSearchPanelPrefab/mainObject/Search: FriendSearchPanel.OnClickSearchButton",
-            "Friend/friendSearchPanelPrefab/mainObject/Cancel: FriendSearchPanel.OnClickCancelButton",
-            "Friend/friendSearchPanelPrefab/searchSelfIdErrorObject/Close: FriendSearchPanel.OnClickCloseButton",
-            "UserSearchResult/friendSearchPanelPrefab/mainObject/Search: FriendSearchPanel.OnClickSearchButton",
-            "UserSearchResult/friendSearchPanelPrefab/mainObject/Cancel: FriendSearchPanel.OnClickCancelButton",
-            "UserSearchResult/friendSearchPanelPrefab/searchSelfIdErrorObject/Close: FriendSearchPanel.OnClickCloseButton",
             "UserSearchResult/errorDialog/Close: UserSearchController.OnClickCloseErrorDialog",
             "UserSearchResult/errorDialog/ReSearch: UserSearchController.OnClickReSearchErrorDialog",
-            "FriendOverview/view/friendCardPrefab/buttonRequest: FriendCardView.CancelFriend",
-            "FriendOutgoingOverview/view/friendCardPrefab/buttonRequest: FriendCardView.CancelRequest",
-            "FriendIncomingOverview/view/friendCardPrefab/buttonRequest: FriendCardView.AcceptRequest",
-            "FriendIncomingOverview/view/friendCardPrefab/Decline: FriendCardView.DeclineRequest",
-            "UserSearchResult/view/friendCardPrefab/buttonRequest: FriendCardView.SendRequest",
+            "AddArmor/Make: AddArmorScene.GoToAddArmorMake", "AddArmor/Fusion: AddArmorScene.GoToAddArmorFusion",
+            "AddArmor/Overview: AddArmorScene.GoToAddArmorOverview", "AddArmor/PushLimits: AddArmorScene.GoToAddArmorPushLimits",
+            "AddArmor/Sell: AddArmorScene.GoToAddArmorSell",
+            "AddArmorOverview/Sort: AddArmorOverviewController.OnClickSort",
+            "AddArmorSort/OK: UI.Panels.AddArmor.AddArmorSort.OnClickOkButton", "AddArmorSort/Cancel: UI.Panels.AddArmor.AddArmorSort.OnClickCancelButton",
+            "AddArmorMake/CraftButton: AddArmorMakeController.OnClickCraftButton",
+            "AddArmorMakePopup/okButton: AddArmorMakePopupController.OnClickNext", "AddArmorMakePopup/cancelButton: AddArmorMakePopupController.OnClickTop",
+            "AddArmorFusion/mainEnhancedView/mainCard: AddArmorFusionController.ToCardSelect", "AddArmorFusion/Materials: AddArmorFusionController.ToMaterialSelect",
+            "AddArmorFusion/fusion_view/startFusion: AddArmorFusionController.Apply", "AddArmorFusion/fusion_view/recommendButton: AddArmorFusionController.SelectRecommendCards",
+            "AddArmorFusion/PushLimits: AddArmorFusionController.GotoAddArmorPushlimits",
+            "AddArmorFusionSelectMaterial/Sort: AddArmorFusionSelectMaterialController.OnClickSort", "AddArmorFusionSelectMaterial/OK: AddArmorFusionSelectMaterialController.Apply",
+            "AddArmorFusionSelectMaterial/CancelAll: AddArmorFusionSelectMaterialController.CancelAddArmorMaterialSelectionAll",
+            "AddArmorFusionResult/OK: AddArmorFusionResultScene.OnClickOk",
+            "AddArmorPushLimits/BaseCard: CardView.PortraitTap", "AddArmorPushLimits/MaterialCard: CardView.PortraitTap",
+            "AddArmorPushLimits/pushLimitsEnabledButton: AddArmorPushLimitsController.PushLimits", "AddArmorPushLimits/Fusion: AddArmorPushLimitsController.GotoAddArmorFusion",
+            "AddArmorPushLimitsSelectCard/Sort: AddArmorPushLimitsSelectBaseController.OnClickSort",
+            "AddArmorSelectCardSell/controller/btnConfirm: AddArmorSelectCardSellController.Apply", "AddArmorSelectCardSell/Sort: AddArmorSelectCardSellController.OnClickSort",
+            "AddArmorSelectCardSell/Back: AddArmorSelectCardSellController.OnClickBack",
+            "AddArmorSelectCardSell/CancelAll: AddArmorSelectCardSellController.CancelAddArmorMaterialSelectionAll",
+        };
+
+        /// <summary>
+        /// Toggle groups of a prefab: "Id/path of a ToggleGroup: toggle name, ..." where each toggle is "field=Name": the
+        /// toggle that the group's sibling field made is named as in the prefab (the code reads the name) and joins the group.
+        /// </summary>
+        private static readonly string[] ToggleGroups =
+        {
+            "AddArmorSort/sort/group1: Obtain=ToggleObtainOrder Rarity=ToggleRarity PushLimits=TogglePushLimits Level=ToggleLevel",
+            "AddArmorSort/sort/group2: Upper=ToggleUpper Lower=ToggleLower",
+        };
+
+        /// <summary>The effect prefabs that a screen clones: "Class.field: effect" (Effects' builder), kept inactive in the screen.</summary>
+        private static readonly string[] EffectPrefabs =
+        {
+            "PushLimitsProductionScene.rebirth_scene: Rebirth", "FusionProductionScene.extend_scene: Extend",
+        };
+
+        /// <summary>
+        /// References that a screen's prefab sets by hand, set after the fill: "path Class.member: path ..." (a list or an
+        /// array takes each path given), paths as in Inside.
+        /// </summary>
+        private static readonly string[] Links =
+        {
+            "MainQuestSelection MainQuestSelectionController.questToggleList: MainQuestSelection/MainQuestTab MainQuestSelection/CharQuestTab MainQuestSelection/EventQuestTab",
+            "MainQuestSelection/MainQuestTab QuestToggleController.panel: MainQuestSelection/MainQuestListView",
+            "MainQuestSelection/CharQuestTab QuestToggleController.panel: MainQuestSelection/CharQuestListView",
+            "MainQuestSelection/EventQuestTab QuestToggleController.panel: MainQuestSelection/EventQuestListView",
+            "MainQuestSelection/MainQuestListView TabPanel.content: MainQuestSelection/MainQuestListView",
+            "MainQuestSelection/CharQuestListView TabPanel.content: MainQuestSelection/CharQuestListView",
+            "MainQuestSelection/EventQuestListView TabPanel.content: MainQuestSelection/EventQuestListView",
+            "MainQuestSelection/MainQuestTab Toggle.group: MainQuestSelection/Tabs", "MainQuestSelection/CharQuestTab Toggle.group: MainQuestSelection/Tabs",
+            "MainQuestSelection/EventQuestTab Toggle.group: MainQuestSelection/Tabs",
+        };
+
+        /// <summary>
+        /// Prefabs that a class's field holds (a list's row, a player to clone): "Owner.field ...: parts" (Owner the
+        /// class, or the name of the object holding it), parts as in Lists ("path: component classes", "." the root);
+        /// a "Class.Method" or "Class.Method(argument)" among the classes is the object's click, wired to that method
+        /// of the nearest such component as the prefab's saved event is.
+        /// </summary>
+        private static readonly string[] Templates =
+        {
+            "QuestListView.prefab: .: DropDown LayoutElement RectTransform, Title: Text, clear: Image, new: Image, Camp: Text, Subtitle: Text, "
+                + "Chapters: ChapterListView, Header: DropDown.ToggleExpansion",
+            "CharQuestListView.prefab: .: DropDown LayoutElement RectTransform, Title: Text, clear: Image, new: Image, Camp: Text, Subtitle: Text, "
+                + "Chapters: CharacterListView, Header: DropDown.ToggleExpansion",
+            "ChapterListView.prefab CharacterListView.prefab: .: ChapterElement ChapterElement.Navigate, Details: ChapterElement.ToChapterDetails, "
+                + "more_easy/Text: Text, easy/Text: Text, normal/Text: Text, hard/Text: Text, very_hard/Text: Text, extream/Text: Text",
+            "UISceneChapterDetailsPopup.itemTemplate: .: ChapterDetailsPopupView",
+            "FriendSelectView.friendCardPrefab: .: FriendSelectCardView FriendSelectCardView.GoToMainCharSelection, user_level: Text",
+            "DeckViewQuestConfirmation.CardInfoPrefab DeckViewQuestConfirmation.CardInfoPrefabMain DeckViewQuestConfirmation.CardInfoPrefabSub1 "
+                + "DeckViewQuestConfirmation.CardInfoPrefabSub2: .: CardStats",
+            "DeckViewQuestConfirmation.CardPrefab: .: DeckCardView, Portrait: DeckCardView.OnCardTap, Placeholder: DeckCardView.OnPlaceholderTap, "
+                + "button: DeckCardView.OnButtonTap",
+            "FriendScene.friendSearchPanelPrefab UserSearchController.friendSearchPanelPrefab: .: FriendSearchPanel, userInput: InputField, "
+                + "mainObject/Search: FriendSearchPanel.OnClickSearchButton, mainObject/Cancel: FriendSearchPanel.OnClickCancelButton, "
+                + "searchSelfIdErrorObject/Close: FriendSearchPanel.OnClickCloseButton",
+            "FriendView.friendCardPrefab: .: FriendCardView, buttonRequest: FriendCardView.CancelFriend",
+            "FriendOutgoingView.friendCardPrefab: .: FriendCardView, buttonRequest: FriendCardView.CancelRequest",
+            "FriendIncomingView.friendCardPrefab: .: FriendCardView, buttonRequest: FriendCardView.AcceptRequest, Decline: FriendCardView.DeclineRequest",
+            "UserSearchView.friendCardPrefab UserSearchView.friendIncomingPrefab: .: FriendCardView, buttonRequest: FriendCardView.SendRequest",
         };
 
         /// <summary>Arrays of art that a class reads by index: "Class.field: count" blank placeholders.</summary>
@@ -169,16 +263,6 @@ namespace Start
             "DownloadScene.Tips: tips", "DownloadTutorialScene.Tips: tips", "UISceneTutorialLoad.Tips: tips",
         };
 
-        /// <summary>
-        /// Prefab assets that a class clones, "Class.field": the object filled in for the field is moved off the
-        /// screen onto the prefab shelf once the screen's clicks are wired, so that only its copies show.
-        /// </summary>
-        private static readonly string[] Assets =
-        {
-            "FriendScene.friendSearchPanelPrefab", "UserSearchController.friendSearchPanelPrefab", "FriendView.friendCardPrefab",
-            "FriendOutgoingView.friendCardPrefab", "FriendIncomingView.friendCardPrefab", "UserSearchView.friendCardPrefab",
-        };
-
         /// <summary>The footer toggles, Button 1 to 5, and the screen each leads to.</summary>
         private static readonly UIScene.Id[] Footer =
         {
@@ -187,6 +271,14 @@ namespace Start
 
         public static void Build()
         {
+            foreach (string line in Templates)
+            {
+                int colon = line.IndexOf(':');
+                foreach (string key in line.Substring(0, colon).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    Prefabs.Register(key, () => Template(key, line.Substring(colon + 1)));
+                }
+            }
             GameObject gameUi = Scenes.NewRoot("_GAMEUI");
             GameObject canvas = Child(gameUi, "Canvas", typeof(Canvas), typeof(GraphicRaycaster));
             GameObject managerObject = Child(canvas, "UISceneManager");
@@ -212,7 +304,7 @@ namespace Start
                 Transform screenObject = managerObject.transform.Find("Panel - " + words[0]);
                 if (screenObject != null)
                 {
-                    GameObject child = Child(screenObject.gameObject, words[1], words.Skip(2).Select(n => typeof(Image).Assembly.GetType("UnityEngine.UI." + n) ?? Game(n)).ToArray());
+                    GameObject child = Child(screenObject.gameObject, words[1], words.Skip(2).Select(n => Engine(n) ?? Game(n)).ToArray());
                     foreach (NavigateTo navigate in child.GetComponents<NavigateTo>())
                     {
                         navigate.scene = (UIScene.Id)Enum.Parse(typeof(UIScene.Id), words[1]);
@@ -225,6 +317,8 @@ namespace Start
             {
                 GameObject button = Child(navigation, "Button " + (i + 1), typeof(Image), typeof(Toggle), typeof(NavigateTo), Game("FootterNavigateTo"));
                 button.GetComponent<NavigateTo>().scene = Footer[i];
+                FootterNavigateTo footer = button.GetComponent<FootterNavigateTo>();
+                button.GetComponent<Toggle>().onValueChanged.AddListener(on => footer.ToggleNavigate());
             }
             // Each screen and bar is its own prefab in the game: its references are filled within it first.
             foreach (Transform part in managerObject.transform)
@@ -254,6 +348,45 @@ namespace Start
                 if (target != null && words.Contains("full"))
                 {
                     Stretch(target);
+                }
+            }
+            foreach (string line in Links)
+            {
+                string[] sides = line.Split(':');
+                string[] left = sides[0].Split(' ');
+                int dot = left[1].LastIndexOf('.');
+                Type type = Engine(left[1].Substring(0, dot)) ?? Game(left[1].Substring(0, dot));
+                Component owner = At(managerObject.transform, left[0]).GetComponent(type);
+                string name = left[1].Substring(dot + 1);
+                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                PropertyInfo property = field == null ? type.GetProperty(name) : null;
+                Type memberType = field != null ? field.FieldType : property.PropertyType;
+                Type element = memberType.IsArray ? memberType.GetElementType() : memberType.IsGenericType ? memberType.GetGenericArguments()[0] : memberType;
+                var targets = new List<object>();
+                foreach (string path in sides[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    Transform target = At(managerObject.transform, path);
+                    targets.Add(element == typeof(GameObject) ? (object)target.gameObject : element == typeof(Transform) ? target : target.GetComponent(element));
+                }
+                object value = targets[0];
+                if (memberType.IsArray || memberType.IsGenericType)
+                {
+                    var list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
+                    targets.ForEach(t => list.Add(t));
+                    Array array = memberType.IsArray ? Array.CreateInstance(element, list.Count) : null;
+                    if (array != null)
+                    {
+                        list.CopyTo(array, 0);
+                    }
+                    value = array ?? list;
+                }
+                if (field != null)
+                {
+                    field.SetValue(owner, value);
+                }
+                else
+                {
+                    property.SetValue(owner, value, null);
                 }
             }
             foreach (string line in Lists)
@@ -339,10 +472,32 @@ namespace Start
                 InputField field = button.GetComponent<InputField>();
                 if (field != null)
                 {
-                    field.onValueChanged.AddPersistentCall(target, method);
+                    field.onValueChanged.AddListener(text => method.Invoke(target, null));
                     continue;
                 }
-                button.GetComponent<Button>().onClick.AddPersistentCall(target, method);
+                button.GetComponent<Button>().onClick.AddListener(() => method.Invoke(target, null));
+            }
+            foreach (string line in ToggleGroups)
+            {
+                string[] sides = line.Split(':');
+                Transform group = managerObject.transform.Find("Panel - " + sides[0]);
+                foreach (string[] pair in sides[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split('=')))
+                {
+                    Transform toggle = group.parent.Find(pair[0]);
+                    toggle.name = pair[1];
+                    toggle.GetComponent<Toggle>().group = group.GetComponent<ToggleGroup>();
+                }
+            }
+            foreach (string line in EffectPrefabs)
+            {
+                string[] words = line.Split(new[] { '.', ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                foreach (Component owner in gameUi.GetComponentsInChildren(Game(words[0]), true))
+                {
+                    GameObject prefabs = Child(owner.gameObject, "prefabs");
+                    prefabs.SetActive(false);
+                    object effect = typeof(Effects).GetMethod(words[2]).Invoke(null, new object[] { prefabs.transform });
+                    Game(words[0]).GetField(words[1]).SetValue(owner, effect);
+                }
             }
             foreach (string line in ArtArrays)
             {
@@ -367,27 +522,26 @@ namespace Start
                     Game(words[0]).GetField(words[1]).SetValue(owner, Resources.Load<TextAsset>(words[2]));
                 }
             }
-            foreach (string[] words in Assets.Select(line => line.Split('.')))
-            {
-                foreach (Component owner in gameUi.GetComponentsInChildren(Game(words[0]), true))
-                {
-                    object value = Game(words[0]).GetField(words[1]).GetValue(owner);
-                    GameObject asset = value is Component ? ((Component)value).gameObject : value as GameObject;
-                    if (asset != null && asset.transform.IsChildOf(gameUi.transform))
-                    {
-                        asset.transform.SetParent(Prefabs.NewRoot(asset.name).transform, false);
-                    }
-                }
-            }
             UISceneManager manager = managerObject.AddComponent<UISceneManager>();
             manager.StartingScene = UIScene.Id.Splash;
+            DebugOverlay.Build(canvas);
+
+            // The canvas over every screen: its filter, off until a confirmation or a request is pending, takes the touches.
+            GameObject topCanvas = Scenes.NewRoot("TopCanvas");
+            topCanvas.AddComponent<Canvas>().sortingOrder = 100;
+            Stretch(Child(topCanvas, "TopFilter", typeof(Image))).GetComponent<Image>().enabled = false;
 
             GameObject mainCamera = Scenes.NewRoot("Main Camera");
             mainCamera.tag = "MainCamera";
             mainCamera.AddComponent<Camera>();
+            // The UI's camera, which the production screens switch off while their effect plays.
+            GameObject uiCamera = Child(gameUi, "Camera", typeof(Camera));
+            uiCamera.tag = "MainCamera";
             Scenes.NewRoot("EventSystem").AddComponent(Game("SafeEventSystem") ?? typeof(EventSystem));
+            // Growthbeat's manager keeps its own object across loads, and a later copy destroys its own.
+            Scenes.NewRoot("GrowthbeatManager").AddComponent<GrowthbeatManager>();
             GameObject managers = Scenes.NewRoot("Managers");
-            foreach (string name in new[] { "Audio.SystemBgmAudioHandler", "Audio.SystemSeAudioHandler", "GrowthbeatManager", "TopFadeManager", "PopupArchive" })
+            foreach (string name in new[] { "Audio.SystemBgmAudioHandler", "Audio.SystemSeAudioHandler", "TopFadeManager", "PopupArchive", "CustomInput.InputManager" })
             {
                 Type type = Game(name);
                 if (type != null)
@@ -432,6 +586,63 @@ namespace Start
                 }
             }
             return table;
+        }
+
+        // An object of the first scene by its path under the screens ("Id/..." for a screen, else "Top bar/...").
+        private static Transform At(Transform screens, string path)
+        {
+            string[] names = path.Split('/');
+            Transform at = screens.Find(Enum.IsDefined(typeof(UIScene.Id), names[0]) ? "Panel - " + names[0] : names[0]);
+            for (int i = 1; i < names.Length && at != null; i++)
+            {
+                at = at.Find(names[i]);
+            }
+            return at;
+        }
+
+        // A prefab built from its parts (see Templates), on the prefabs' shelf.
+        private static GameObject Template(string key, string body)
+        {
+            // Named after the root's first class (the name the row shows up under), else after the field.
+            string[] rootClasses = body.Split(',')[0].Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            GameObject root = Prefabs.NewRoot(rootClasses[0] == "." ? rootClasses[1] : key.Substring(key.LastIndexOf('.') + 1));
+            var clicks = new List<KeyValuePair<Transform, string>>();
+            foreach (string[] part in body.Split(',').Select(p => p.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries)))
+            {
+                Transform at = root.transform;
+                foreach (string name in part[0].Split('/').Where(n => n != "."))
+                {
+                    at = at.Find(name) ?? Child(at.gameObject, name).transform;
+                }
+                foreach (string word in part.Skip(1))
+                {
+                    if (word.Contains('.'))
+                    {
+                        clicks.Add(new KeyValuePair<Transform, string>(at, word));
+                    }
+                    else if (at.GetComponent(Engine(word) ?? Game(word)) == null)
+                    {
+                        at.gameObject.AddComponent(Engine(word) ?? Game(word));
+                    }
+                }
+            }
+            foreach (var click in clicks)
+            {
+                string[] call = click.Value.Split('.', '(', ')');
+                Type type = Game(call[0]);
+                Component target = click.Key.GetComponentInParent(type) ?? root.GetComponentInChildren(type, true);
+                GameObject button = click.Key.gameObject;
+                if (button.GetComponent<Button>() == null)
+                {
+                    button.AddComponent<Image>();
+                    button.AddComponent<Button>();
+                }
+                PrefabClick wire = button.AddComponent<PrefabClick>();
+                wire.target = target;
+                wire.method = call[1];
+                wire.argument = call.Length > 2 ? call[2] : string.Empty;
+            }
+            return root;
         }
 
         private static Type Engine(string name)

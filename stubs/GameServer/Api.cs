@@ -106,6 +106,30 @@ namespace GameServer
             Add("present/get_list.php", true, Presents);                              // USER_PRESENT_LIST
             Add("mission/get_schedule_list.php", true, c => Data("event_term_masters", new JArray())); // EV_LIST
 
+            // Armaments, fusion, album
+            Add("equip/get_list.php", true, c => Data("equip_list", new JArray(c.User.EnhancedArmaments.Select(a => Armament(c.State, a))))); // USER_EA_LIST
+            Add("equip/create.php", true, ArmamentCreate);                           // EA_CREATE
+            Add("equip/combine.php", true, ArmamentCombine);                         // EA_COMBINE
+            Add("equip/overlap.php", true, ArmamentOverlap);                         // EA_OVERLAP
+            Add("equip/sell.php", true, ArmamentSell);                               // EA_SELL
+            Add("card/combine.php", true, CardCombine);                              // CARD_COMBINE
+            Add("card/combine_item.php", true, CardCombineItem);                     // CARD_COMBINE_ITEM
+            Add("card/overlap.php", true, CardOverlap);                              // CARD_OVERLAP
+            Add("card/sell.php", true, CardSell);                                    // CARD_SELL
+            Add("album/get_card_list.php", true, AlbumCards);                        // USER_ALBUM_CARD_LIST
+
+            // Cards
+            Add("card/get_list.php", true, CardList);                                 // USER_CARD_LIST
+            Add("user/get_item_list.php", true, ItemList);                            // USER_ITEM_LIST
+
+            // Quests (Api.Quests.cs): lists, progress, helpers, scenarios and their album.
+            Add("mission/get_list.php", true, MissionList);                          // MISSION_LIST
+            Add("mission/get_user_mission.php", true, UserMissions);                 // USER_MISSION_LIST
+            Add("mission/get_helper_list.php", true, HelperList);                    // MISSION_HELP_LIST
+            Add("album/get_scenario.php", true, ScenarioFile);                       // USER_ALBUM_ADV_NAME
+            Add("album/get_scenario_list.php", true, ScenarioList);                  // USER_ALBUM_ADV_LIST
+            Add("party/get_user_deck.php", true, DeckDetail);                        // USER_DECK_DETAIL
+
             // Friends, presents, bonuses, items.
             Add("friend/get_friend_list.php", true, c => FriendList(c, c.User.Friends));                // USER_FRIEND_LIST
             Add("friend/get_request_list.php", true, c => FriendList(c, c.User.FriendRequests));        // USER_FRIEND_REQUEST_LIST
@@ -395,9 +419,15 @@ namespace GameServer
 
         private static int Level(State state, int exp, out int needExp)
         {
+            return Level(state, "player_level_calculate_masters", exp, out needExp);
+        }
+
+        // The level that an amount of exp reaches in a table of MST_EXPERIENCE, and the exp the next level needs.
+        private static int Level(State state, string table, int exp, out int needExp)
+        {
             int level = 1;
             needExp = 0;
-            foreach (JToken row in state.Masters["MST_EXPERIENCE"]["player_level_calculate_masters"])
+            foreach (JToken row in state.Masters["MST_EXPERIENCE"][table])
             {
                 if ((int)row["need_exp"] <= exp)
                 {
@@ -473,11 +503,11 @@ namespace GameServer
             return data;
         }
 
-        // The leader's user card id: slot 1 of the selected deck.
+        // The leader's user card id: the main card of slot 1 of the selected deck.
         private static int Leader(User user)
         {
             JToken deck = user.Decks.FirstOrDefault(d => (int)d["deck_no"] == (int)user.Status["select_deck_no"]) ?? user.Decks.First();
-            return (int)deck["cards"].First(s => (int)s["slot_number"] == 1)["user_cards_id"];
+            return (int)deck["cards"].First(s => (int)s["slot_number"] == 1 && ((int?)s["slot_index"] ?? 0) == 0)["user_cards_id"];
         }
 
         // One of the user's cards with its master rows (USER_CARD_DETAIL, and the profile's leader).
@@ -511,10 +541,13 @@ namespace GameServer
                 foreach (JToken card in deck["cards"])
                 {
                     cards.Add(new JObject { ["deck_no"] = deck["deck_no"], ["slot_number"] = card["slot_number"],
-                                            ["slot_index"] = card["slot_index"] ?? 0, ["user_cards_id"] = card["user_cards_id"] });
+                                            ["slot_index"] = card["slot_index"], ["user_cards_id"] = card["user_cards_id"] });
                 }
-                armaments.Add(new JObject { ["deck_no"] = deck["deck_no"], ["slot_number"] = 1,
-                                            ["user_enhanced_armaments_id"] = deck["user_enhanced_armaments_id"] });
+                foreach (JToken armament in deck["armaments"])
+                {
+                    armaments.Add(new JObject { ["deck_no"] = deck["deck_no"], ["slot_number"] = armament["slot_number"],
+                                                ["user_enhanced_armaments_id"] = armament["user_enhanced_armaments_id"] });
+                }
             }
             return new JObject { ["user_decks"] = decks, ["user_deck_cards"] = cards, ["user_deck_enhanced_armaments"] = armaments };
         }

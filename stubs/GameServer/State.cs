@@ -36,6 +36,8 @@ namespace GameServer
         public readonly JObject NewUser;
         public readonly JObject Login;
         public readonly JObject Shop;
+        // The quests of each kind with their groups and periods, and the scenario masters (data/quests.json).
+        public readonly JObject Quests;
 
         private int nextUserId = 1;
         private readonly Random random = new Random();
@@ -56,18 +58,24 @@ namespace GameServer
             NewUser = Read(dataDir, "new_user.json");
             Login = Read(dataDir, "login.json");
             Shop = Read(dataDir, "shop.json");
-            // Other players, for friends: ids 1 and up, each a new user with the fields its seed names.
-            foreach (JToken seed in Read(dataDir, "users.json")["users"])
+            Quests = Read(dataDir, "quests.json");
+            // Other players (data/helpers.json), among Users with their own ids but no device (no uuid): helpers, friends.
+            foreach (JToken helper in Read(dataDir, "helpers.json")["helpers"])
             {
-                User other = MakeUser(Convert.ToString(seed["name"]), "seed");
-                other.Status["exp"] = seed["exp"];
-                other.Status["introduction_comment"] = seed["introduction_comment"];
-                other.Status["friend_max_number"] = seed["friend_max_number"] ?? other.Status["friend_max_number"];
-                other.Cards[0]["card_masters_id"] = seed["card_masters_id"];
-                other.LastLogin = other.LastLogin.AddHours(-(int)seed["hours_since_login"]);
-                foreach (int friend in Ids(seed["friends"]))
+                User user = new User { Id = (int)helper["id"], Name = (string)helper["name"] };
+                user.Status = (JObject)NewUser["status"].DeepClone();
+                user.Status["exp"] = helper["exp"];
+                user.Status["introduction_comment"] = helper["introduction_comment"];
+                user.Status["friend_max_number"] = helper["friend_max_number"] ?? user.Status["friend_max_number"];
+                user.Stone = (JObject)NewUser["stone"].DeepClone();
+                user.Cards = (JArray)helper["cards"];
+                user.Decks = (JArray)helper["decks"];
+                user.EnhancedArmaments = (JArray)helper["enhanced_armaments"];
+                user.LastLogin = DateTime.UtcNow.AddHours(9 - (int)helper["hours_since_login"]);
+                Users[user.Id] = user;
+                foreach (int friend in Ids(helper["friends"]))
                 {
-                    MakeFriends(other, Users[friend]);
+                    MakeFriends(user, Users[friend]);
                 }
             }
         }
@@ -77,10 +85,26 @@ namespace GameServer
             return JObject.Parse(File.ReadAllText(Path.Combine(dataDir, name)));
         }
 
-        // A new player: its starting friends, and the seeded players' requests sent to it or from it.
+        // A new player: a device's account, with the other players' friendships and requests its seed names.
         public User CreateUser(string name, string platformIdentifier)
         {
-            User user = MakeUser(name, platformIdentifier);
+            User user = new User();
+            user.Id = nextUserId++;
+            user.Uuid = Guid.NewGuid().ToString();
+            user.Name = name;
+            user.PlatformIdentifier = platformIdentifier;
+            user.TakeoverId = NewTakeoverId();
+            user.LastLogin = DateTime.UtcNow.AddHours(9);
+            user.RegisterDatetime = user.LastLogin.ToString("yyyy-MM-dd HH:mm:ss");
+            user.Status = (JObject)NewUser["status"].DeepClone();
+            user.Stone = (JObject)NewUser["stone"].DeepClone();
+            user.Cards = (JArray)NewUser["cards"].DeepClone();
+            user.Items = (JArray)NewUser["items"].DeepClone();
+            user.Decks = (JArray)NewUser["decks"].DeepClone();
+            user.EnhancedArmaments = (JArray)NewUser["enhanced_armaments"].DeepClone();
+            user.Missions = (JObject)NewUser["missions"].DeepClone();
+            Users[user.Id] = user;
+            ByUuid[user.Uuid] = user;
             foreach (int id in Ids(NewUser["friends"]))
             {
                 MakeFriends(user, Users[id]);
@@ -105,27 +129,6 @@ namespace GameServer
             b.Friends.Add(a.Id);
             a.FriendRequests.Remove(b.Id);
             b.FriendRequests.Remove(a.Id);
-        }
-
-        private User MakeUser(string name, string platformIdentifier)
-        {
-            User user = new User();
-            user.Id = nextUserId++;
-            user.Uuid = Guid.NewGuid().ToString();
-            user.Name = name;
-            user.PlatformIdentifier = platformIdentifier;
-            user.TakeoverId = NewTakeoverId();
-            user.LastLogin = DateTime.UtcNow.AddHours(9);
-            user.RegisterDatetime = user.LastLogin.ToString("yyyy-MM-dd HH:mm:ss");
-            user.Status = (JObject)NewUser["status"].DeepClone();
-            user.Stone = (JObject)NewUser["stone"].DeepClone();
-            user.Cards = (JArray)NewUser["cards"].DeepClone();
-            user.Items = (JArray)NewUser["items"].DeepClone();
-            user.Decks = (JArray)NewUser["decks"].DeepClone();
-            user.EnhancedArmaments = (JArray)NewUser["enhanced_armaments"].DeepClone();
-            Users[user.Id] = user;
-            ByUuid[user.Uuid] = user;
-            return user;
         }
 
         public User FindByTakeoverId(string takeoverId)
@@ -190,7 +193,13 @@ namespace GameServer
         public JArray Items;
         public JArray Decks;
         public JArray EnhancedArmaments;
+        // Cleared missions: mission id to its three mission marks ([1, 0, 1]); a battle's clear adds one.
+        public JObject Missions;
+        // Scenarios seen (album): "<scenario type>_<scenario id>" to 1 while new, 0 once replayed from the album.
+        public readonly JObject Album = new JObject();
         public readonly JArray Presents = new JArray();
+        // The card album: each card master the user has had, and whether its details are still unseen (new).
+        public readonly Dictionary<int, bool> AlbumCards = new Dictionary<int, bool>();
         // Login days: the count the login bonus reads, the last day (server date) and the streak.
         public int LoginCount;
         public int ContinuityCount;

@@ -20,7 +20,7 @@ namespace Game.Tests
 
         private static void Answer(string button)
         {
-            Assert.True(Frames.Until(() => Player.On(UIScene.Id.PopupMessageQuestion) || Player.On(UIScene.Id.PopupMessage)));
+            Assert.True(Frames.Until(() => Player.On(UIScene.Id.PopupMessageQuestion) || Player.On(UIScene.Id.PopupMessage)), Touchscreen.Screen());
             Assert.Null(Touchscreen.Tap(button));
         }
 
@@ -41,15 +41,15 @@ namespace Game.Tests
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.Friend) && Player.Shows("friendReceiveNum: 2")));
 
             Assert.Null(Touchscreen.Tap("List"));
-            Assert.True(Frames.Until(() => Player.On(UIScene.Id.FriendOverview) && Player.Shows("name: Aoi") && Player.Shows("name: Ren")));
-            Assert.Null(Touchscreen.Tap("buttonRequest#1"));
+            Assert.True(Frames.Until(() => Player.On(UIScene.Id.FriendOverview) && Player.Shows("FriendCardView#1/name: Aoi") && Player.Shows("FriendCardView#2/name: Ren")));
+            Assert.Null(Touchscreen.Tap("FriendCardView#1/buttonRequest"));
             Answer("CancelBt");
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.FriendOverview)));
-            Assert.Null(Touchscreen.Tap("buttonRequest#1"));
+            Assert.Null(Touchscreen.Tap("FriendCardView#1/buttonRequest"));
             Answer("OkBt");
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.FriendOverview) && !Player.Shows("name: Aoi") && Player.Shows("name: Ren")));
-            Assert.Equal(new[] { 2 }, user.Friends.ToArray());
-            Assert.DoesNotContain(user.Id, state.Users[1].Friends);
+            Assert.Equal(new[] { 9002 }, user.Friends.ToArray());
+            Assert.DoesNotContain(user.Id, state.Users[9001].Friends);
 
             Assert.Null(Touchscreen.Tap("Panel - FriendOverview/Friend"));
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.Friend)));
@@ -64,39 +64,39 @@ namespace Game.Tests
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.Friend)));
             Assert.Null(Touchscreen.Tap("Approval"));
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.FriendIncomingOverview) && Player.Shows("name: Sora") && Player.Shows("name: Yuna")));
-            Assert.Null(Touchscreen.Tap("buttonRequest#1"));
+            Assert.Null(Touchscreen.Tap("FriendCardView(Clone)#1/buttonRequest"));
             Answer("OkBt");
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.FriendIncomingOverview) && !Player.Shows("name: Sora")));
-            Assert.Contains(4, user.Friends);
+            Assert.Contains(9004, user.Friends);
             Assert.Null(Touchscreen.Tap("Decline"));
             Answer("OkBt");
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.FriendIncomingOverview) && !Player.Shows("name: Yuna")));
-            Assert.Empty(state.Users[5].FriendRequests);
-            Assert.DoesNotContain(5, user.Friends);
+            Assert.Empty(state.Users[9005].FriendRequests);
+            Assert.DoesNotContain(9005, user.Friends);
 
             // The search: the own id and an unknown id are refused, a request goes out, a full player refuses it.
             Assert.Null(Touchscreen.Tap("Panel - FriendIncomingOverview/Friend"));
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.Friend)));
             Assert.Null(Touchscreen.Tap("Panel - Friend/Search"));
             Search(user.Id);
-            Assert.NotNull(GameObject.Find("friendSearchPanelPrefab/searchSelfIdErrorObject"));
+            Assert.NotNull(GameObject.Find("FriendSearchPanel/searchSelfIdErrorObject"));
             Assert.Null(Touchscreen.Tap("searchSelfIdErrorObject/Close"));
             Search(99);
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.UserSearchResult) && GameObject.Find("Panel - UserSearchResult/errorDialog") != null));
             Assert.Null(Touchscreen.Tap("ReSearch"));
-            Search(6);
+            Search(9006);
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.UserSearchResult) && Player.Shows("name: Rin")));
             Assert.Null(Touchscreen.Tap("buttonRequest"));
             Answer("OkBt");
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.Friend)));
-            Assert.Equal(new[] { 6 }, user.FriendRequests.ToArray());
+            Assert.Equal(new[] { 9006 }, user.FriendRequests.ToArray());
             Assert.Null(Touchscreen.Tap("Panel - Friend/Search"));
-            Search(7);
+            Search(9007);
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.UserSearchResult) && Player.Shows("name: Kai")));
             Assert.Null(Touchscreen.Tap("buttonRequest"));
             Answer("OkBt");
             Assert.True(Frames.Until(() => Player.Shows("相手のフレンド数が最大のため、\\n申請できませんでした。")));
-            Assert.Equal(new[] { 6 }, user.FriendRequests.ToArray());
+            Assert.Equal(new[] { 9006 }, user.FriendRequests.ToArray());
             Answer("OkBt");
 
             // The player's own caps: friends and requests at the limit stop the search, friends at the limit an approval.
@@ -104,14 +104,14 @@ namespace Game.Tests
             Assert.Null(Touchscreen.Tap("Panel - UserSearchResult/Friend"));
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.Friend)));
             Assert.Null(Touchscreen.Tap("Panel - Friend/Search"));
-            Search(5);
+            Search(9005);
             Assert.True(Frames.Until(() => Player.Shows("申請数が最大のため、\\n検索できませんでした。")));
             Answer("OkBt");
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.Friend)));
             user.Status["friend_max_number"] = user.Friends.Count;
-            state.Users[5].FriendRequests.Add(user.Id);
+            state.Users[9005].FriendRequests.Add(user.Id);
             Assert.Null(Touchscreen.Tap("Panel - Friend/Search"));
-            Search(5);
+            Search(9005);
             Assert.True(Frames.Until(() => Player.Shows("フレンド数が最大のため、\\n検索できませんでした。")));
             Answer("OkBt");
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.Friend)));
@@ -120,7 +120,7 @@ namespace Game.Tests
             Assert.Null(Touchscreen.Tap("buttonRequest"));
             Answer("OkBt");
             Assert.True(Frames.Until(() => Player.Shows("フレンド数が最大のため、\\n承認できませんでした。")));
-            Assert.DoesNotContain(5, user.Friends);
+            Assert.DoesNotContain(9005, user.Friends);
         }
 
         // The server's refusals of a request, in the order it checks them (the client shows each code's text).
@@ -131,14 +131,14 @@ namespace Game.Tests
             User user = state.CreateUser("Player", "dev");
             Func<int, int> request = target => (int)Api.Call(state, "friend/request.php", new System.Collections.Generic.Dictionary<string, string>
                 { { "uuid", user.Uuid }, { "target_user_masters_id", target.ToString() } })["res"];
-            Assert.Equal(2001, request(1));
-            Assert.Equal(2002, request(4));
-            Assert.Equal(2003, request(3));
-            Assert.Equal(2004, request(7));
+            Assert.Equal(2001, request(9001));
+            Assert.Equal(2002, request(9004));
+            Assert.Equal(2003, request(9003));
+            Assert.Equal(2004, request(9007));
             user.Status["friend_max_number"] = user.Friends.Count + user.FriendRequests.Count;
-            Assert.Equal(2005, request(6));
+            Assert.Equal(2005, request(9006));
             user.Status["friend_max_number"] = user.Friends.Count + user.FriendRequests.Count + 1;
-            Assert.Equal(0, request(6));
+            Assert.Equal(0, request(9006));
             Assert.Equal(-3, request(user.Id));
         }
     }

@@ -176,10 +176,8 @@ namespace UnityEngine
             }
             if (value is UnityEventBase)
             {
-                // listeners added from code are not copied by Unity; persistent calls are, onto the copies
-                UnityEventBase events = (UnityEventBase)Activator.CreateInstance(type, true);
-                ((UnityEventBase)value).CopyPersistentCalls(events, target => { Object clone; return target != null && map.TryGetValue(target, out clone) ? clone : target; });
-                return events;
+                // listeners added from code are not copied by Unity
+                return Activator.CreateInstance(type, true);
             }
             if (type.IsSerializable && !(value is Delegate) && !(value is IDictionary))
             {

@@ -314,11 +314,9 @@ namespace UnityEngine
             return GetComponentsInChildren<T>(false);
         }
 
-        // As Unity documents it, the object itself is always searched; includeInactive decides which children are: those
-        // set active (so a screen's view finds its buttons while the screen itself is still inactive).
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
-            return ComponentsInChildren(typeof(T), includeInactive, true).Cast<T>().ToArray();
+            return ComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
         }
 
         public void GetComponentsInChildren<T>(List<T> results)
@@ -339,12 +337,14 @@ namespace UnityEngine
 
         public Component[] GetComponentsInChildren(Type type, bool includeInactive)
         {
-            return ComponentsInChildren(type, includeInactive, true).ToArray();
+            return ComponentsInChildren(type, includeInactive).ToArray();
         }
 
-        internal IEnumerable<Component> ComponentsInChildren(Type type, bool includeInactive, bool bySelf = false, bool root = true)
+        // The object itself is always searched, active or not, as Unity's docs say; below it, the children that are
+        // active themselves (those that are active once it is), unless includeInactive.
+        internal IEnumerable<Component> ComponentsInChildren(Type type, bool includeInactive, bool root = true)
         {
-            if (!includeInactive && (bySelf ? !root && !activeSelf : !activeInHierarchy))
+            if (!includeInactive && !root && !activeSelf)
             {
                 yield break;
             }
@@ -357,7 +357,7 @@ namespace UnityEngine
             }
             foreach (Transform child in transformComponent.Children.ToArray())
             {
-                foreach (Component c in child.gameObject.ComponentsInChildren(type, includeInactive, bySelf, false))
+                foreach (Component c in child.gameObject.ComponentsInChildren(type, includeInactive, false))
                 {
                     yield return c;
                 }

@@ -110,7 +110,7 @@ namespace UnityEngine.StandIn
         }
 
         // Text typed into the InputField at a path (then the edit ends, raising onEndEdit); on a Dropdown, the
-        // option with that text is chosen.
+        // option with that text is chosen; on a Slider, the number is its value (dragged there).
         public static string Type(string path, string text)
         {
             string error;
@@ -145,7 +145,14 @@ namespace UnityEngine.StandIn
                 dropdown.value = index;
                 return null;
             }
-            return "no InputField or Dropdown at '" + path + "'";
+            var slider = target.GetComponentInParent<Slider>();
+            float number;
+            if (slider != null && float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number))
+            {
+                slider.value = number;
+                return null;
+            }
+            return "no InputField, Dropdown or Slider (with a number) at '" + path + "'";
         }
 
         // Each active object's visible text with its hierarchy path, one a line, in hierarchy order (line breaks
@@ -387,18 +394,11 @@ namespace UnityEngine.StandIn
         }
 
         // The active object whose hierarchy path is the given one; else the one whose path ends with it (a
-        // name alone, or its last parts), when exactly one does. "PATH#N" picks the N-th of those (from 1, in
-        // hierarchy order), for the items of a list that share a name.
+        // name alone, or its last parts), when exactly one does.
         private static GameObject Find(string path, out string error)
         {
             error = null;
             path = (path ?? "").Trim().Trim('/');
-            int nth = 0;
-            int hash = path.LastIndexOf('#');
-            if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth) && nth > 0)
-            {
-                path = path.Substring(0, hash).Trim('/');
-            }
             if (path.Length == 0)
             {
                 error = "no path given";
@@ -410,17 +410,13 @@ namespace UnityEngine.StandIn
             {
                 matches = all.Where(t => PathOf(t).EndsWith("/" + path, StringComparison.Ordinal)).ToList();
             }
-            if (nth > 0 && nth <= matches.Count)
-            {
-                return matches[nth - 1].gameObject;
-            }
-            if (matches.Count == 1 && nth <= 1)
+            if (matches.Count == 1)
             {
                 return matches[0].gameObject;
             }
-            if (matches.Count == 0 || nth > 0)
+            if (matches.Count == 0)
             {
-                error = "no active object at '" + path + (nth > 0 ? "#" + nth : "") + "'";
+                error = "no active object at '" + path + "'";
             }
             else
             {
@@ -505,12 +501,16 @@ namespace UnityEngine.StandIn
             }
         }
 
+        // Objects of one name among the active children of their parent (a list's rows cloned from one
+        // prefab) are told apart by their place among them: "row#1", "row#2", ...
         private static string PathOf(Transform t)
         {
             var parts = new List<string>();
             for (; t != null; t = t.parent)
             {
-                parts.Add(t.name);
+                var twins = t.parent == null ? new List<Transform>()
+                    : t.parent.Children.Where(c => c.name == t.name && c.gameObject.activeInHierarchy).ToList();
+                parts.Add(twins.Count > 1 ? t.name + "#" + (twins.IndexOf(t) + 1) : t.name);
             }
             parts.Reverse();
             return string.Join("/", parts.ToArray());
