@@ -56,6 +56,7 @@ namespace Start
             "Menu = UIScene",
             "Settings = UIScene + SettingsController",
             "PopupInputQuestion = PopupScene",
+            "FriendIncomingOverview = FriendIncomingScene + FriendIncomingController",
         };
 
         /// <summary>
@@ -90,6 +91,9 @@ namespace Start
             "AddArmorFusionResult/OK: Button", "AddArmorPushLimits/Fusion: Button", "AddArmorPushLimitsSelectCard/Sort: Button",
             "AddArmorSelectCardSell/Sort: Button", "AddArmorSelectCardSell/Back: Button", "AddArmorSelectCardSell/CancelAll: Button",
             "News/Close: Button", "TakeoverSetting/Cancel: Button", "TakeOverSettingFinish/OK: Button", "TakeOverConf/OK: Button", "TakeOverConf/Cancel: Button",
+            "Menu/Friend: Button MenuNavigateTo", "Friend/List: Button", "Friend/Apply: Button", "Friend/Approval: Button", "Friend/Search: Button",
+            "FriendOverview/Friend: Button NavigateTo", "FriendOutgoingOverview/Friend: Button NavigateTo", "FriendIncomingOverview/Friend: Button NavigateTo",
+            "UserSearchResult/Friend: Button NavigateTo",
         };
 
         /// <summary>
@@ -106,6 +110,7 @@ namespace Start
             "Top bar/expGauge: Scrollbar", "News/itemOrigin/label: Text",
             "Main/banner/SlideshowElementPrefab: Image Button Canvas UIStyleBannerApplyer", "Main/eventButtonOrigin: Image Button EventButtonController",
             "Settings/view/autoGroup: ToggleGroup", "Settings/view/aeGroup: ToggleGroup", "Settings/view/beGroup: ToggleGroup", "Settings/view/eventGroup: ToggleGroup",
+            "UserSearchResult/errorDialog/Close: Button", "UserSearchResult/errorDialog/ReSearch: Button",
             "AddArmorSort/sort/Obtain: SystemSeSupporter", "AddArmorSort/sort/Rarity: SystemSeSupporter", "AddArmorSort/sort/Level: SystemSeSupporter",
             "AddArmorSort/sort/PushLimits: SystemSeSupporter", "AddArmorSort/sort/Upper: SystemSeSupporter", "AddArmorSort/sort/Lower: SystemSeSupporter",
             "AddArmorFusion/mainEnhancedView/mainCard: Button", "AddArmorPushLimits/BaseCard: Button", "AddArmorPushLimits/MaterialCard: Button",
@@ -181,6 +186,12 @@ namespace Start
             "TakeOverSettingFinish/OK: TakeoverSettingFinishController.OnClickOKButton",
             "TakeOverConf/OK: TakeoverConfController.OnClickOK",
             "TakeOverConf/Cancel: TakeoverConfController.OnClickCancel",
+            "Menu/Friend: MenuNavigateTo.OnClick",
+            "Friend/List: FriendScene.OnList", "Friend/Apply: FriendScene.OnApply", "Friend/Approval: FriendScene.OnApproval", "Friend/Search: FriendScene.OnSearch",
+            "FriendOverview/Friend: NavigateTo.Navigate", "FriendOutgoingOverview/Friend: NavigateTo.Navigate", "FriendIncomingOverview/Friend: NavigateTo.Navigate",
+            "UserSearchResult/Friend: NavigateTo.Navigate",
+            "UserSearchResult/errorDialog/Close: UserSearchController.OnClickCloseErrorDialog",
+            "UserSearchResult/errorDialog/ReSearch: UserSearchController.OnClickReSearchErrorDialog",
             "AddArmor/Make: AddArmorScene.GoToAddArmorMake", "AddArmor/Fusion: AddArmorScene.GoToAddArmorFusion",
             "AddArmor/Overview: AddArmorScene.GoToAddArmorOverview", "AddArmor/PushLimits: AddArmorScene.GoToAddArmorPushLimits",
             "AddArmor/Sell: AddArmorScene.GoToAddArmorSell",
@@ -257,6 +268,13 @@ namespace Start
                 + "DeckViewQuestConfirmation.CardInfoPrefabSub2: .: CardStats",
             "DeckViewQuestConfirmation.CardPrefab: .: DeckCardView, Portrait: DeckCardView.OnCardTap, Placeholder: DeckCardView.OnPlaceholderTap, "
                 + "button: DeckCardView.OnButtonTap",
+            "FriendScene.friendSearchPanelPrefab UserSearchController.friendSearchPanelPrefab: .: FriendSearchPanel, userInput: InputField, "
+                + "mainObject/Search: FriendSearchPanel.OnClickSearchButton, mainObject/Cancel: FriendSearchPanel.OnClickCancelButton, "
+                + "searchSelfIdErrorObject/Close: FriendSearchPanel.OnClickCloseButton",
+            "FriendView.friendCardPrefab: .: FriendCardView, buttonRequest: FriendCardView.CancelFriend",
+            "FriendOutgoingView.friendCardPrefab: .: FriendCardView, buttonRequest: FriendCardView.CancelRequest",
+            "FriendIncomingView.friendCardPrefab: .: FriendCardView, buttonRequest: FriendCardView.AcceptRequest, Decline: FriendCardView.DeclineRequest",
+            "UserSearchView.friendCardPrefab UserSearchView.friendIncomingPrefab: .: FriendCardView, buttonRequest: FriendCardView.SendRequest",
         };
 
         /// <summary>Arrays of art that a class reads by index: "Class.field: count" blank placeholders.</summary>

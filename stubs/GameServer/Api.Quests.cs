@@ -144,14 +144,14 @@ namespace GameServer
             return Data(Progresses[type], list);
         }
 
-        // MISSION_HELP_LIST: the helpers a quest can take, friends first: the stand-in's helpers and the other users,
+        // MISSION_HELP_LIST: the helpers a quest can take, the player's friends first, then the other users (guests),
         // each with the leader of its selected deck.
         private static JObject HelperList(Call c)
         {
-            IEnumerable<User> others = c.State.Helpers.Concat(c.State.Users.Values.Where(u => u != c.User));
+            IEnumerable<User> others = c.State.Users.Values.Where(u => u != c.User).OrderBy(u => u.Id).ToList();
             JObject data = new JObject();
-            data["friend_helpers"] = new JArray(others.Where(u => u.Friend).Select(u => Helper(c.State, u)));
-            data["guest_helpers"] = new JArray(others.Where(u => !u.Friend).Select(u => Helper(c.State, u)));
+            data["friend_helpers"] = new JArray(others.Where(u => c.User.Friends.Contains(u.Id)).Select(u => Helper(c.State, u)));
+            data["guest_helpers"] = new JArray(others.Where(u => !c.User.Friends.Contains(u.Id)).Select(u => Helper(c.State, u)));
             return data;
         }
 
@@ -182,8 +182,8 @@ namespace GameServer
         private static JObject DeckDetail(Call c)
         {
             int id = c.GetInt("target_user_masters_id");
-            User user = c.State.Helpers.FirstOrDefault(h => h.Id == id);
-            if (user == null && !c.State.Users.TryGetValue(id, out user))
+            User user;
+            if (!c.State.Users.TryGetValue(id, out user))
             {
                 throw new ApiError(-3, "no such user: " + id);
             }

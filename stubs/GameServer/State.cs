@@ -40,8 +40,6 @@ namespace GameServer
         public readonly JObject Schedule;
         // The quests of each kind with their groups and periods, and the scenario masters (data/quests.json).
         public readonly JObject Quests;
-        // Other players that the helper list offers (data/helpers.json); they are not among Users.
-        public readonly List<User> Helpers = new List<User>();
 
         private int nextUserId = 1;
         private readonly Random random = new Random();
@@ -64,16 +62,24 @@ namespace GameServer
             Shop = Read(dataDir, "shop.json");
             Schedule = Read(dataDir, "schedule.json");
             Quests = Read(dataDir, "quests.json");
+            // Other players (data/helpers.json), among Users with their own ids but no device (no uuid): helpers, friends.
             foreach (JToken helper in Read(dataDir, "helpers.json")["helpers"])
             {
-                User user = new User { Id = (int)helper["id"], Name = (string)helper["name"], Friend = (int)helper["friend"] == 1 };
+                User user = new User { Id = (int)helper["id"], Name = (string)helper["name"] };
                 user.Status = (JObject)NewUser["status"].DeepClone();
                 user.Status["exp"] = helper["exp"];
                 user.Status["introduction_comment"] = helper["introduction_comment"];
+                user.Status["friend_max_number"] = helper["friend_max_number"] ?? user.Status["friend_max_number"];
+                user.Stone = (JObject)NewUser["stone"].DeepClone();
                 user.Cards = (JArray)helper["cards"];
                 user.Decks = (JArray)helper["decks"];
                 user.EnhancedArmaments = (JArray)helper["enhanced_armaments"];
-                Helpers.Add(user);
+                user.LastLogin = DateTime.UtcNow.AddHours(9 - (int)helper["hours_since_login"]);
+                Users[user.Id] = user;
+                foreach (int friend in Ids(helper["friends"]))
+                {
+                    MakeFriends(user, Users[friend]);
+                }
             }
         }
 
@@ -82,6 +88,7 @@ namespace GameServer
             return JObject.Parse(File.ReadAllText(Path.Combine(dataDir, name)));
         }
 
+        // A new player: a device's account, with the other players' friendships and requests its seed names.
         public User CreateUser(string name, string platformIdentifier)
         {
             User user = new User();
@@ -90,7 +97,8 @@ namespace GameServer
             user.Name = name;
             user.PlatformIdentifier = platformIdentifier;
             user.TakeoverId = NewTakeoverId();
-            user.RegisterDatetime = DateTime.UtcNow.AddHours(9).ToString("yyyy-MM-dd HH:mm:ss");
+            user.LastLogin = DateTime.UtcNow.AddHours(9);
+            user.RegisterDatetime = user.LastLogin.ToString("yyyy-MM-dd HH:mm:ss");
             user.Status = (JObject)NewUser["status"].DeepClone();
             user.Stone = (JObject)NewUser["stone"].DeepClone();
             user.Cards = (JArray)NewUser["cards"].DeepClone();
@@ -100,7 +108,30 @@ namespace GameServer
             user.Missions = (JObject)NewUser["missions"].DeepClone();
             Users[user.Id] = user;
             ByUuid[user.Uuid] = user;
+            foreach (int id in Ids(NewUser["friends"]))
+            {
+                MakeFriends(user, Users[id]);
+            }
+            user.FriendRequests.UnionWith(Ids(NewUser["friend_requests_sent"]));
+            foreach (int id in Ids(NewUser["friend_requests_received"]))
+            {
+                Users[id].FriendRequests.Add(user.Id);
+            }
             return user;
+        }
+
+        // The ids of existing users in a seed's list.
+        private IEnumerable<int> Ids(JToken list)
+        {
+            return (list ?? new JArray()).Select(id => (int)id).Where(Users.ContainsKey).ToList();
+        }
+
+        public static void MakeFriends(User a, User b)
+        {
+            a.Friends.Add(b.Id);
+            b.Friends.Add(a.Id);
+            a.FriendRequests.Remove(b.Id);
+            b.FriendRequests.Remove(a.Id);
         }
 
         public User FindByTakeoverId(string takeoverId)
@@ -169,8 +200,6 @@ namespace GameServer
         public JObject Missions;
         // Scenarios seen (album): "<scenario type>_<scenario id>" to 1 while new, 0 once replayed from the album.
         public readonly JObject Album = new JObject();
-        // A helper offered as a friend (helpers only).
-        public bool Friend;
         public readonly JArray Presents = new JArray();
         // The card album: each card master the user has had, and whether its details are still unseen (new).
         public readonly Dictionary<int, bool> AlbumCards = new Dictionary<int, bool>();
@@ -178,6 +207,10 @@ namespace GameServer
         public int LoginCount;
         public int ContinuityCount;
         public string LastLoginDay = string.Empty;
+        public DateTime LastLogin;
+        // Friends, and the players this one has asked to be friends (the asked see the request as received).
+        public readonly HashSet<int> Friends = new HashSet<int>();
+        public readonly HashSet<int> FriendRequests = new HashSet<int>();
         public JObject InterruptedMission;
         public JObject RaidTemporary;
         public JObject LegionTemporary;
