@@ -69,7 +69,7 @@ namespace Start
             }
         }
 
-        /// <summary>Each active object's text with its path, then the screens on the scene stack, top first.</summary>
+        /// <summary>Each active object's text with its path, then the screens on the scene stack, top first, and any shown over them.</summary>
         public static string Screen()
         {
             var text = new StringBuilder(Touchscreen.Screen());
@@ -77,6 +77,13 @@ namespace Start
             if (manager != null && manager.currentScenes != null)
             {
                 text.AppendLine("screens: " + string.Join(", ", manager.currentScenes.Select(id => id.ToString()).ToArray()));
+                // A screen shown over the others without joining the stack (the connecting overlay).
+                string[] over = manager.GetComponentsInChildren<UIScene>().Where(s => s.transform.parent == manager.transform && !manager.currentScenes.Contains(s.id))
+                    .Select(s => s.id.ToString()).ToArray();
+                if (over.Length > 0)
+                {
+                    text.AppendLine("over them: " + string.Join(", ", over));
+                }
             }
             return text.ToString();
         }

@@ -61,8 +61,8 @@ namespace Start
 
         /// <summary>
         /// Objects of a screen that the game's code expects to hold more than the class of its field:
-        /// "Id/child: component classes" (a NavigateTo leads to the screen the child is named after); a deeper
-        /// path names an object that the filled references made.
+        /// "Id/child: component classes" (a NavigateTo leads to the screen the child is named after); "Id: classes"
+        /// are on the screen's own object; a deeper path names an object that the filled references made.
         /// </summary>
         private static readonly string[] Parts =
         {
@@ -83,7 +83,7 @@ namespace Start
             "Menu/Settings: Button MenuNavigateTo", "Shop/Rows: RowsAnimator",
             "Profile/Back: Button", "Profile/ChangeName: Button", "Profile/ChangeComment: Button",
             "Settings/OK: Button", "Settings/Cancel: Button", "Settings/Default: Button",
-            "PopupInputQuestion/view: PopupInputView",
+            "PopupInputQuestion: PopupInputView",
             "AddArmor/Rows: RowsAnimator", "AddArmor/Make: Button", "AddArmor/Fusion: Button", "AddArmor/Overview: Button",
             "AddArmor/PushLimits: Button", "AddArmor/Sell: Button", "AddArmorOverview/Sort: Button", "AddArmorSort/OK: Button",
             "AddArmorSort/Cancel: Button", "AddArmorFusion/Materials: Button", "AddArmorFusion/PushLimits: Button",
@@ -330,6 +330,15 @@ namespace Start
                     go.AddComponent<Image>();
                 }
                 go.SetActive(false);
+            }
+            foreach (string part in Parts.Where(p => p.Split(':')[0].Count(c => c == '/') == 0))
+            {
+                string[] words = part.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                GameObject screenObject = managerObject.transform.Find("Panel - " + words[0]).gameObject;
+                foreach (string name in words.Skip(1))
+                {
+                    screenObject.AddComponent(Engine(name) ?? Game(name));
+                }
             }
             foreach (string part in Parts.Where(p => p.Split(':')[0].Count(c => c == '/') == 1))
             {

@@ -156,7 +156,7 @@ namespace UnityEngine.StandIn
         }
 
         // Each active object's visible text with its hierarchy path, one a line, in hierarchy order (line breaks
-        // in a text shown as \n).
+        // in a text shown as \n); a slider's value and a toggle's state in brackets.
         public static string Screen()
         {
             var lines = new StringBuilder();
@@ -217,6 +217,17 @@ namespace UnityEngine.StandIn
             {
                 // a field with a label shows its text there
                 return field.isActiveAndEnabled && field.textComponent == null ? field.shownText : null;
+            }
+            // A slider shows where it stands and a toggle whether it is on.
+            var slider = component as Slider;
+            if (slider != null)
+            {
+                return slider.isActiveAndEnabled ? "[" + slider.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + "]" : null;
+            }
+            var toggle = component as Toggle;
+            if (toggle != null)
+            {
+                return toggle.isActiveAndEnabled ? (toggle.isOn ? "[on]" : "[off]") : null;
             }
             var mesh = component as TextMesh;
             if (mesh != null)
