@@ -455,7 +455,7 @@ public class GachaResult10Controller : Controller<GachaResultListModel>, IView<G
 				return true;
 			}
 		}else{
-			if (data.gacha_master.continue_user_item != null && data.gacha_master.continue_user_item.possession_number > data.gacha_master.continuity_item_spend_value) {
+			if (data.gacha_master.continue_user_item != null && data.gacha_master.continue_user_item.possession_number >= data.gacha_master.continuity_item_spend_value) {
 				return true;
 			}
 		}
@@ -622,7 +622,7 @@ public class GachaResult10Controller : Controller<GachaResultListModel>, IView<G
 				return true;
 			}
 		}else{
-			if (data.box_gacha_master.continue_user_item != null && data.box_gacha_master.continue_user_item.possession_number > data.box_gacha_master.continuity_item_spend_value) {
+			if (data.box_gacha_master.continue_user_item != null && data.box_gacha_master.continue_user_item.possession_number >= data.box_gacha_master.continuity_item_spend_value) {
 				return true;
 			}
 		}
@@ -784,7 +784,7 @@ public class GachaResult10Controller : Controller<GachaResultListModel>, IView<G
 					minus + "個";
 			}
 		}else{
-			if (temp_data.gacha_model.gacha_master.continue_user_item != null && temp_data.gacha_model.gacha_master.continue_user_item.possession_number > temp_data.gacha_model.gacha_master.continuity_item_spend_value) {
+			if (temp_data.gacha_model.gacha_master.continue_user_item != null && temp_data.gacha_model.gacha_master.continue_user_item.possession_number >= temp_data.gacha_model.gacha_master.continuity_item_spend_value) {
 				possession = temp_data.gacha_model.gacha_master.continue_user_item.possession_number;
 				minus = possession - temp_data.gacha_model.gacha_master.continuity_item_spend_value;
 				
@@ -934,7 +934,7 @@ public class GachaResult10Controller : Controller<GachaResultListModel>, IView<G
 				minus + "個";
 		}
 
-		if (temp_data.gacha_model.box_gacha_master.continue_user_item != null && temp_data.gacha_model.box_gacha_master.continue_user_item.possession_number > temp_data.gacha_model.box_gacha_master.continuity_item_spend_value) {
+		if (temp_data.gacha_model.box_gacha_master.continue_user_item != null && temp_data.gacha_model.box_gacha_master.continue_user_item.possession_number >= temp_data.gacha_model.box_gacha_master.continuity_item_spend_value) {
 			possession = temp_data.gacha_model.box_gacha_master.continue_user_item.possession_number;
 			minus = possession - temp_data.gacha_model.box_gacha_master.continuity_item_spend_value;
 			

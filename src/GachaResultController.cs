@@ -406,7 +406,7 @@ public class GachaResultController : Controller<GachaResultListModel>, IView<Gac
 		else
 		{
 			if (data.gacha_master.continue_user_item != null
-			&& data.gacha_master.continue_user_item.possession_number > data.gacha_master.continuity_item_spend_value)
+			&& data.gacha_master.continue_user_item.possession_number >= data.gacha_master.continuity_item_spend_value)
 			{
 				//ユーザーアイテムがあり
 				//数量が足りている
@@ -568,7 +568,7 @@ public class GachaResultController : Controller<GachaResultListModel>, IView<Gac
 		else
 		{
 			if (data.box_gacha_master.continue_user_item != null
-			&& data.box_gacha_master.continue_user_item.possession_number > data.box_gacha_master.continuity_item_spend_value)
+			&& data.box_gacha_master.continue_user_item.possession_number >= data.box_gacha_master.continuity_item_spend_value)
 			{
 				//ユーザーアイテムがあり
 				//数量が足りている
@@ -798,7 +798,7 @@ public class GachaResultController : Controller<GachaResultListModel>, IView<Gac
 		else
 		{
 			if (this.temp_data.gacha_model.gacha_master.continue_user_item != null
-			&& this.temp_data.gacha_model.gacha_master.continue_user_item.possession_number > this.temp_data.gacha_model.gacha_master.continuity_item_spend_value)
+			&& this.temp_data.gacha_model.gacha_master.continue_user_item.possession_number >= this.temp_data.gacha_model.gacha_master.continuity_item_spend_value)
 			{
 				resultprev = this.temp_data.gacha_model.gacha_master.continue_user_item.possession_number;
 

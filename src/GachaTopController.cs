@@ -248,6 +248,9 @@ public class GachaTopController : Controller<GachaTopListModel>, IView<GachaTopL
         RecommendChange_(false, true);
     }
     public void OnLongTapRecommend() {
+        if (currentGachaTopModel == null || currentGachaTopModel.recommand_data == null) {
+            return;
+        }
         int masterId = -1;
         if(currentGachaTopModel.recommand_data[currentGachaTopModel.recommendDataIndex].HasEvolution() == true && currentGachaTopModel.recommand_data[currentGachaTopModel.recommendDataIndex].isEvolutionVisible == true) {
             masterId = currentGachaTopModel.recommand_data[currentGachaTopModel.recommendDataIndex].evolutionCardMasters[0].card_masters_id;
@@ -590,7 +593,7 @@ public class GachaTopController : Controller<GachaTopListModel>, IView<GachaTopL
         }
         else
         {
-            if (currentGachaTopModel.gacha_master.continue_user_item != null && currentGachaTopModel.gacha_master.continue_user_item.possession_number > currentGachaTopModel.gacha_master.continuity_item_spend_value)
+            if (currentGachaTopModel.gacha_master.continue_user_item != null && currentGachaTopModel.gacha_master.continue_user_item.possession_number >= currentGachaTopModel.gacha_master.continuity_item_spend_value)
             {
                 before = currentGachaTopModel.gacha_master.continue_user_item.possession_number;
 
@@ -785,7 +788,7 @@ public class GachaTopController : Controller<GachaTopListModel>, IView<GachaTopL
         }
         else
         {
-            if (currentGachaTopModel.box_gacha_master.continue_user_item != null && currentGachaTopModel.box_gacha_master.continue_user_item.possession_number > currentGachaTopModel.box_gacha_master.continuity_item_spend_value)
+            if (currentGachaTopModel.box_gacha_master.continue_user_item != null && currentGachaTopModel.box_gacha_master.continue_user_item.possession_number >= currentGachaTopModel.box_gacha_master.continuity_item_spend_value)
             {
                 before = currentGachaTopModel.box_gacha_master.continue_user_item.possession_number;
 
@@ -996,7 +999,7 @@ public class GachaTopController : Controller<GachaTopListModel>, IView<GachaTopL
         }
         else
         {
-            if (data.gacha_master.continue_user_item != null && data.gacha_master.continue_user_item.possession_number > data.gacha_master.continuity_item_spend_value)
+            if (data.gacha_master.continue_user_item != null && data.gacha_master.continue_user_item.possession_number >= data.gacha_master.continuity_item_spend_value)
             {
                 return true;
             }
@@ -1161,7 +1164,7 @@ public class GachaTopController : Controller<GachaTopListModel>, IView<GachaTopL
         }
         else
         {
-            if (data.box_gacha_master.continue_user_item != null && data.box_gacha_master.continue_user_item.possession_number > data.box_gacha_master.continuity_item_spend_value)
+            if (data.box_gacha_master.continue_user_item != null && data.box_gacha_master.continue_user_item.possession_number >= data.box_gacha_master.continuity_item_spend_value)
             {
                 return true;
             }

@@ -114,6 +114,10 @@ public class GachaTopModel : Model
 	/// </summary>
 	public void AdvanceRecommendData()
 	{
+		if (recommand_data == null)
+		{ // おすすめデータが存在しないガチャ
+			return;
+		}
 		recommendDataIndex ++;
 		recommendDataIndex = recommendDataIndex % recommand_data.Count;
 	}
@@ -123,6 +127,10 @@ public class GachaTopModel : Model
 	/// </summary>
 	public void RetreatRecommendData()
 	{
+		if (recommand_data == null)
+		{
+			return;
+		}
 		recommendDataIndex --;
 		if(recommendDataIndex < 0)
 		{

@@ -220,7 +220,7 @@ public class GachaTopView : MonoBehaviour, IView<GachaTopModel> {
 		}
 
 		if (data.gacha_master.continue_user_item != null &&
-			data.gacha_master.continue_user_item.possession_number > data.gacha_master.continuity_item_spend_value) {
+			data.gacha_master.continue_user_item.possession_number >= data.gacha_master.continuity_item_spend_value) {
 			continuity_spend_value = data.gacha_master.continuity_item_spend_value.ToString();
 			__setSpendIcon(ContinueSpendIcon, data.gacha_master.continuity_item_spend__item_type_masters_id, data.gacha_master.continuity_item_spend__item_masters_id);
 			ContinueFirstIcon.gameObject.SetActive(false);
@@ -476,7 +476,7 @@ public class GachaTopView : MonoBehaviour, IView<GachaTopModel> {
 		}
 
 		if (data.box_gacha_master.continue_user_item != null &&
-			data.box_gacha_master.continue_user_item.possession_number > data.box_gacha_master.continuity_item_spend_value) {
+			data.box_gacha_master.continue_user_item.possession_number >= data.box_gacha_master.continuity_item_spend_value) {
 			continuity_spend_value = data.box_gacha_master.continuity_item_spend_value.ToString();
 			__setSpendIcon(BoxContinueSpendIcon, data.box_gacha_master.continuity_item_spend__item_type_masters_id, data.box_gacha_master.continuity_item_spend__item_masters_id);
 			BoxContinueFirstIcon.gameObject.SetActive(false);
@@ -651,7 +651,7 @@ public class GachaTopView : MonoBehaviour, IView<GachaTopModel> {
 
 		// dotの表示
 		DotDisplay_ (dotRoot, dotPrefab, data.recommendDataIndex
-			, data.recommand_data.Count, ref dotList_);
+			, data.recommand_data != null ? data.recommand_data.Count : 0, ref dotList_);
 	}
 
 	public void DisplayDotBanner(GachaTopListModel data,int index)
@@ -895,7 +895,7 @@ public class GachaTopView : MonoBehaviour, IView<GachaTopModel> {
 			}
 			// バナーのdot再表示
 			DotDisplay_ (dotRoot, dotPrefab, slideInData.recommendDataIndex
-				, slideInData.recommand_data.Count, ref dotList_);
+				, slideInData.recommand_data != null ? slideInData.recommand_data.Count : 0, ref dotList_);
 
 			slideInData.SlideEnd();
 

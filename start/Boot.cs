@@ -25,6 +25,7 @@ namespace Start
             }
             Scenes.Register(FirstScene, MainScene.Build);
             Samples.Register();
+            Prefabs.Register("GashaScene", GashaScene.Build);
             EngineLoop.RunInitializeOnLoadMethods(typeof(UIScene).Assembly);
             SceneManager.LoadScene(scene);
             EngineLoop.Frame();

@@ -85,6 +85,18 @@ namespace Start
         };
 
         /// <summary>
+        /// Objects that a prefab nests in another: "Id/path of the parent: names of its siblings that move into it"
+        /// ("A..B": the siblings from A to B in their order), after the fill.
+        /// </summary>
+        private static readonly string[] Within =
+        {
+            "Gacha/confirmDialog: confirmName..confirmPossession", "Gacha/view/NormalSet: SingleSpendIcon..ContinueFirstIcon",
+            "Gacha/view/StepUpSet: StepUpSpendIcon..StepMax", "Gacha/view/BoxSet: BoxSingleSpendIcon..BoxContinueFirstIcon",
+            "Gacha/view/Footer: NormalSet StepUpSet BoxSet",
+            "GachaResult/confirmDialog: confirmName..confirmPossession", "GachaResult10/confirmDialog: confirmName..confirmPossession",
+        };
+
+        /// <summary>
         /// Objects that the code finds by name inside a screen's or a bar's filled references: "Id/path: component
         /// classes" ("Top bar/path" for a bar; "full" makes the object cover the screen), made after the fill, each
         /// missing level of the path a new object.
@@ -99,6 +111,19 @@ namespace Start
             "AddArmorSort/sort/Obtain: SystemSeSupporter", "AddArmorSort/sort/Rarity: SystemSeSupporter", "AddArmorSort/sort/Level: SystemSeSupporter",
             "AddArmorSort/sort/PushLimits: SystemSeSupporter", "AddArmorSort/sort/Upper: SystemSeSupporter", "AddArmorSort/sort/Lower: SystemSeSupporter",
             "AddArmorFusion/mainEnhancedView/mainCard: Button", "AddArmorPushLimits/BaseCard: Button", "AddArmorPushLimits/MaterialCard: Button",
+            "Gacha/confirmDialog/OK: Button", "Gacha/confirmDialog/Cancel: Button", "Gacha/view/Bunner: Button", "Gacha/view/MainCard: Button",
+            "Gacha/view/leftArrow: Button", "Gacha/view/rightArrow: Button", "Gacha/view/leftBannerArrow: Button", "Gacha/view/rightBannerArrow: Button",
+            "Gacha/view/Rates: Button", "Gacha/view/Notice: Button", "Gacha/view/Footer/NormalSet/SingleGo: Button", "Gacha/view/Footer/NormalSet/ContinueGo: Button",
+            "Gacha/view/Footer/NormalSet/SingleLimit: Text", "Gacha/view/Footer/NormalSet/ContinueLimit: Text", "Gacha/view/Footer/StepUpSet/Draw: Button",
+            "Gacha/view/Footer/StepUpSet/StepUpFreeMassage/Text: Text", "Gacha/view/Footer/BoxSet/BoxSingleGo: Button", "Gacha/view/Footer/BoxSet/BoxContinueGo: Button",
+            "Gacha/view/Footer/BoxSet/BoxSingleLimit: Text", "Gacha/view/Footer/BoxSet/BoxContinueLimit: Text",
+            "GachaResult/view/icon: LongTap", "GachaResult/Limit: Text", "GachaResult/Close: Button", "GachaResult/confirmDialog/OK: Button",
+            "GachaResult/confirmDialog/Cancel: Button", "GachaResult10/Limit: Text", "GachaResult10/Close: Button", "GachaResult10/confirmDialog/OK: Button",
+            "GachaResult10/confirmDialog/Cancel: Button",
+            "GachaResult10/view/icons 0: LongTap", "GachaResult10/view/icons 1: LongTap", "GachaResult10/view/icons 2: LongTap", "GachaResult10/view/icons 3: LongTap",
+            "GachaResult10/view/icons 4: LongTap", "GachaResult10/view/icons 5: LongTap", "GachaResult10/view/icons 6: LongTap", "GachaResult10/view/icons 7: LongTap",
+            "GachaResult10/view/icons 8: LongTap", "GachaResult10/view/icons 9: LongTap",
+            "GachaOverview/ScrollView: ScrollRect", "GachaOverview/Close: Button",
         };
 
         /// <summary>
@@ -128,7 +153,7 @@ namespace Start
         /// The screens' buttons whose click (an input field's change) the game's prefabs wire to a method:
         /// "Id/path: Class.Method", the class found on the button or else on the screen, and added to the button
         /// when on neither;
-        /// "full" makes the button cover the screen (a tap anywhere).
+        /// "full" makes the button cover the screen (a tap anywhere); "hold" wires a long press (LongTap) instead.
         /// </summary>
         private static readonly string[] Clicks =
         {
@@ -176,6 +201,20 @@ namespace Start
             "AddArmorSelectCardSell/controller/btnConfirm: AddArmorSelectCardSellController.Apply", "AddArmorSelectCardSell/Sort: AddArmorSelectCardSellController.OnClickSort",
             "AddArmorSelectCardSell/Back: AddArmorSelectCardSellController.OnClickBack",
             "AddArmorSelectCardSell/CancelAll: AddArmorSelectCardSellController.CancelAddArmorMaterialSelectionAll",
+            "Gacha/view/leftBannerArrow: GachaTopController.OnClickLeftArrow", "Gacha/view/rightBannerArrow: GachaTopController.OnClickRightArrow",
+            "Gacha/view/leftArrow: GachaTopController.OnClickLeftArrowRecommend", "Gacha/view/rightArrow: GachaTopController.OnClickRightArrowRecommend",
+            "Gacha/view/Bunner: GachaTopController.OnClickBanner", "Gacha/view/MainCard: GachaTopController.OnTapRecommend",
+            "Gacha/view/MainCard: GachaTopController.OnLongTapRecommend hold", "Gacha/view/Rates: GachaTopController.OnClickGachaCardOverview",
+            "Gacha/view/Notice: GachaTopController.OnClickDisclamier", "Gacha/confirmDialog/OK: GachaTopController.OnClickConfirmOkButton",
+            "Gacha/confirmDialog/Cancel: GachaTopController.OnClickConfirmCancelButton",
+            "Gacha/view/Footer/NormalSet/SingleGo: GachaTopController.OnClickOneShotButton", "Gacha/view/Footer/NormalSet/ContinueGo: GachaTopController.OnClickContinuanceButton",
+            "Gacha/view/Footer/StepUpSet/Draw: GachaTopController.OnPlayStepUp",
+            "Gacha/view/Footer/BoxSet/BoxSingleGo: GachaTopController.OnClickOneShotButtonBox", "Gacha/view/Footer/BoxSet/BoxContinueGo: GachaTopController.OnClickContinuanceButtonBox",
+            "GachaResult/Continue: GachaResultController.OnClickOnceAgain", "GachaResult/confirmDialog/OK: GachaResultController.OnClickConfirmOkButton",
+            "GachaResult/confirmDialog/Cancel: GachaResultController.OnClickConfirmCancelButton", "GachaResult/Close: PopupUsePolicyButtonController.OnClickCloseButton",
+            "GachaResult10/Continue: GachaResult10Controller.OnClickOnceAgain", "GachaResult10/confirmDialog/OK: GachaResult10Controller.OnClickConfirmOkButton",
+            "GachaResult10/confirmDialog/Cancel: GachaResult10Controller.OnClickConfirmCancelButton", "GachaResult10/Close: PopupUsePolicyButtonController.OnClickCloseButton",
+            "GachaOverview/Close: PopupUsePolicyButtonController.OnClickCloseButton",
         };
 
         /// <summary>
@@ -236,7 +275,7 @@ namespace Start
         /// <summary>Arrays of art that a class reads by index: "Class.field: count" blank placeholders.</summary>
         private static readonly string[] ArtArrays =
         {
-            "SplashAnim.clip: 20",
+            "SplashAnim.clip: 20", "GachaTopView.rea_image: 8",
         };
 
         /// <summary>Text data that a class reads from a TextAsset field: "Class.field: Resources path".</summary>
@@ -311,6 +350,18 @@ namespace Start
             foreach (UIScene blank in managerObject.GetComponentsInChildren<UIScene>(true).Where(s => s.transform.parent != managerObject.transform))
             {
                 blank.id = UIScene.Id.None;
+            }
+            foreach (string line in Within)
+            {
+                string[] sides = line.Split(':');
+                Transform parent = managerObject.transform.Find("Panel - " + sides[0]);
+                List<Transform> siblings = parent.parent.Cast<Transform>().ToList();
+                foreach (string name in sides[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    string[] range = name.Split(new[] { ".." }, StringSplitOptions.None);
+                    int from = siblings.FindIndex(t => t.name == range[0]), to = siblings.FindIndex(t => t.name == range[range.Length - 1]);
+                    siblings.Skip(from).Take(to - from + 1).ToList().ForEach(t => t.SetParent(parent, false));
+                }
             }
             foreach (string line in Inside)
             {
@@ -441,7 +492,7 @@ namespace Start
                 {
                     continue;
                 }
-                if (words.Length > 2)
+                if (words.Length > 2 && words[2] == "full")
                 {
                     button = Stretch(button.gameObject);
                 }
@@ -455,6 +506,11 @@ namespace Start
                 if (field != null)
                 {
                     field.onValueChanged.AddListener(text => method.Invoke(target, null));
+                    continue;
+                }
+                if (words.Length > 2 && words[2] == "hold")
+                {
+                    (button.GetComponent<LongTap>() ?? button.gameObject.AddComponent<LongTap>()).OnLongTap.AddListener(() => method.Invoke(target, null));
                     continue;
                 }
                 button.GetComponent<Button>().onClick.AddListener(() => method.Invoke(target, null));
@@ -513,7 +569,8 @@ namespace Start
             topCanvas.AddComponent<Canvas>().sortingOrder = 100;
             Stretch(Child(topCanvas, "TopFilter", typeof(Image))).GetComponent<Image>().enabled = false;
 
-            GameObject mainCamera = Scenes.NewRoot("Main Camera");
+            // The scene's camera: the production screens find it by its tag and its name, "Camera", and turn it off while they play.
+            GameObject mainCamera = Scenes.NewRoot("Camera");
             mainCamera.tag = "MainCamera";
             mainCamera.AddComponent<Camera>();
             // The UI's camera, which the production screens switch off while their effect plays.

@@ -130,6 +130,11 @@ namespace GameServer
             Add("album/get_scenario.php", true, ScenarioFile);                       // USER_ALBUM_ADV_NAME
             Add("album/get_scenario_list.php", true, ScenarioList);                  // USER_ALBUM_ADV_LIST
             Add("party/get_user_deck.php", true, DeckDetail);                        // USER_DECK_DETAIL
+
+            // Gacha, market, shop.
+            Add("gacha/get_list.php", true, GachaList);                               // GASHA_LIST
+            Add("gacha/get_detail.php", true, GachaDetail);                           // GASHA_GET_CARS_LIST
+            Add("gacha/get_prize.php", true, GachaDraw);                              // GASHA_EXE
         }
 
         private static void Master(string path, string name)

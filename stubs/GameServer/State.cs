@@ -40,6 +40,8 @@ namespace GameServer
         public readonly JObject Quests;
         // Other players that the helper list offers (data/helpers.json); they are not among Users.
         public readonly List<User> Helpers = new List<User>();
+        // The gachas, their step-up steps and recommended cards (data/gacha.json).
+        public readonly JObject Gacha;
 
         private int nextUserId = 1;
         private readonly Random random = new Random();
@@ -72,6 +74,7 @@ namespace GameServer
                 user.EnhancedArmaments = (JArray)helper["enhanced_armaments"];
                 Helpers.Add(user);
             }
+            Gacha = Read(dataDir, "gacha.json");
         }
 
         private static JObject Read(string dataDir, string name)
@@ -171,6 +174,8 @@ namespace GameServer
         public readonly JArray Presents = new JArray();
         // The card album: each card master the user has had, and whether its details are still unseen (new).
         public readonly Dictionary<int, bool> AlbumCards = new Dictionary<int, bool>();
+        // Each gacha's counts by gacha id, as user_gacha_restriction_managers holds them (and a box gacha's drawn prizes).
+        public readonly Dictionary<int, JObject> GachaPlays = new Dictionary<int, JObject>();
         // Login days: the count the login bonus reads, the last day (server date) and the streak.
         public int LoginCount;
         public int ContinuityCount;
