@@ -100,12 +100,13 @@ namespace GameServer
             Add("legion/get_temporary.php", true, c => c.User.LegionTemporary != null ? (JObject)c.User.LegionTemporary.DeepClone() : Data("event_team_masters_id", 0));
             Add("legion/cancel_temporary.php", true, c => { c.User.LegionTemporary = null; return new JObject(); });
 
-            // The home screen.
+            // Home.
             Add("party/get_deck.php", true, Deck);                                    // USER_DECK
             Add("card/get_detail.php", true, c => CardDetail(c.State, c.User, c.GetInt("user_cards_id"))); // USER_CARD_DETAIL
             Add("present/get_list.php", true, Presents);                              // USER_PRESENT_LIST
-            Add("mission/get_schedule_list.php", true, c => Data("event_term_masters", new JArray())); // EV_LIST
-            Add("friend/get_receive_list.php", true, c => Data("user_info_list", new JArray())); // USER_FRIEND_RECEIVE_LIST
+            Add("mission/get_schedule_list.php", true, Schedule);                     // EV_LIST
+            Add("info/get_news_list.php", true, NewsList);                            // NEWS_LIST
+            Add("user/set_profile.php", true, SetProfile);                            // PROFILE_CHANGE
 
             // Armaments, fusion, album
             Add("equip/get_list.php", true, c => Data("equip_list", new JArray(c.User.EnhancedArmaments.Select(a => Armament(c.State, a))))); // USER_EA_LIST
@@ -130,6 +131,17 @@ namespace GameServer
             Add("album/get_scenario.php", true, ScenarioFile);                       // USER_ALBUM_ADV_NAME
             Add("album/get_scenario_list.php", true, ScenarioList);                  // USER_ALBUM_ADV_LIST
             Add("party/get_user_deck.php", true, DeckDetail);                        // USER_DECK_DETAIL
+
+            // Friends, presents, bonuses, items.
+            Add("friend/get_friend_list.php", true, c => FriendList(c, c.User.Friends));                // USER_FRIEND_LIST
+            Add("friend/get_request_list.php", true, c => FriendList(c, c.User.FriendRequests));        // USER_FRIEND_REQUEST_LIST
+            Add("friend/get_receive_list.php", true, c => FriendList(c, FriendRequestsTo(c.State, c.User))); // USER_FRIEND_RECEIVE_LIST
+            Add("friend/search.php", true, FriendSearch);                             // SEARCH_USER
+            Add("friend/request.php", true, FriendRequest);                           // FRIEND_REQUEST
+            Add("friend/request_cancel.php", true, FriendRequestCancel);              // FRIEND_REQUEST_CANCEL
+            Add("friend/request_approval.php", true, FriendApproval);                 // FRIEND_REQUEST_APPROVAL
+            Add("friend/request_reject.php", true, FriendReject);                     // FRIEND_REQUEST_REJECT
+            Add("friend/release.php", true, FriendRelease);                           // FRIEND_RELEASE
 
             // Gacha, market, shop.
             Add("gacha/get_list.php", true, GachaList);                               // GASHA_LIST
@@ -439,14 +451,12 @@ namespace GameServer
 
         public static JObject UserStatus(State state, User user)
         {
+            user.Recover(DateTimeOffset.UtcNow.ToUnixTimeSeconds());
             JObject status = (JObject)user.Status.DeepClone();
             int needExp;
             status["level"] = Level(state, (int)status["exp"], out needExp);
-            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             status["user_masters_id"] = user.Id;
             status["name"] = user.Name;
-            status["previous_recovery_time"] = now;
-            status["previous_recovery_time_battle_stamina"] = now;
             status["last_action_datetime"] = DateTime.UtcNow.AddHours(9).ToString("yyyy-MM-dd HH:mm:ss");
             status["asset_bundle_version_masters_id"] = user.AssetVersion;
             status["client_version_masters_id"] = user.ClientVersion;
@@ -469,6 +479,7 @@ namespace GameServer
             {
                 user = target;
             }
+            user.Recover(DateTimeOffset.UtcNow.ToUnixTimeSeconds());
             JObject status = user.Status;
             JObject data = new JObject();
 
@@ -491,14 +502,18 @@ namespace GameServer
                 detail[key] = status[key];
             }
             detail["friend_limit"] = status["friend_max_number"];
-            detail["friend_count"] = 0;
+            detail["friend_count"] = user.Friends.Count;
             data["user_detail_info"] = detail;
 
-            // The leader: slot 1 of the selected deck.
-            JToken deck = user.Decks.FirstOrDefault(d => (int)d["deck_no"] == (int)status["select_deck_no"]) ?? user.Decks.First();
-            int leaderId = (int)deck["cards"].First(s => (int)s["slot_number"] == 1 && (int)s["slot_index"] == 0)["user_cards_id"];
-            data["user_card_detail_info"] = CardDetail(c.State, user, leaderId);
+            data["user_card_detail_info"] = CardDetail(c.State, user, Leader(user));
             return data;
+        }
+
+        // The leader's user card id: the main card of slot 1 of the selected deck.
+        private static int Leader(User user)
+        {
+            JToken deck = user.Decks.FirstOrDefault(d => (int)d["deck_no"] == (int)user.Status["select_deck_no"]) ?? user.Decks.First();
+            return (int)deck["cards"].First(s => (int)s["slot_number"] == 1 && ((int?)s["slot_index"] ?? 0) == 0)["user_cards_id"];
         }
 
         // One of the user's cards with its master rows (USER_CARD_DETAIL, and the profile's leader).
