@@ -69,6 +69,10 @@ namespace Start
             "Menu/Takeover: Button TakeoverButton",
             "Menu/TakeoverSetting: Button MenuNavigateTo",
             "Menu/Album: Button NavigateTo", "Album/AlbumCardOverview: Button NavigateTo",
+            "PartyFormation/Fusion: Button", "PartyFormation/PushLimits: Button", "PartyFormation/PartySell: Button",
+            "Fusion/Materials: Button", "Fusion/PushLimits: Button", "Fusion/Upgrade: Button", "FusionSelectBase/Sort: Button",
+            "FusionSelectMaterial/Sort: Button", "FusionSelectMaterial/CancelAll: Button", "FusionSelectMaterialItem/OK: Button",
+            "FusionSelectMaterialItem/CancelAll: Button", "PushLimits/Fusion: Button", "PushLimits/Upgrade: Button",
             "AddArmor/Rows: RowsAnimator", "AddArmor/Make: Button", "AddArmor/Fusion: Button", "AddArmor/Overview: Button",
             "AddArmor/PushLimits: Button", "AddArmor/Sell: Button", "AddArmorOverview/Sort: Button", "AddArmorSort/OK: Button",
             "AddArmorSort/Cancel: Button", "AddArmorFusion/Materials: Button", "AddArmorFusion/PushLimits: Button",
@@ -92,6 +96,7 @@ namespace Start
             "Top bar/expGauge: Scrollbar", "News/itemOrigin/label: Text",
             "AddArmorSort/sort/Obtain: SystemSeSupporter", "AddArmorSort/sort/Rarity: SystemSeSupporter", "AddArmorSort/sort/Level: SystemSeSupporter",
             "AddArmorSort/sort/PushLimits: SystemSeSupporter", "AddArmorSort/sort/Upper: SystemSeSupporter", "AddArmorSort/sort/Lower: SystemSeSupporter",
+            "PushLimits/pushLimitCardParam/BaseCard: Button", "Fusion/mainCardView/userCard: Button", "Fusion/mainCardView: ToFusionSelectBase",
             "AddArmorFusion/mainEnhancedView/mainCard: Button", "AddArmorPushLimits/BaseCard: Button", "AddArmorPushLimits/MaterialCard: Button",
         };
 
@@ -104,7 +109,14 @@ namespace Start
         {
             "login_bonus.LoginBounsCore.item_prefab: 7, .: Image, Check-bg: Image, Check-bg/Check: Image",
             "MainPanelController.Icons: 3",
-            "AddArmorFusionView.fusionEnhanceds: 10, .: Image, .: CardView",
+            "AddArmorFusionView.fusionEnhanceds: 10, .: Image, .: CardView", "FusionView.fusionCards: 10, .: Image, .: CardView",
+            "PushLimitsController.MaterialCards: 1, .: Image, .: Button",
+        };
+
+        /// <summary>The objects that a class's field made, wherever the class is, and what they hold: "Class.field: component classes".</summary>
+        private static readonly string[] FieldParts =
+        {
+            "GridCard.Main: Image", "GridCard.Sub: Image",
         };
 
         /// <summary>The buttons of each popup: "Id: labels" (PopupModel.ComponentLabel), in its view's buttons container.</summary>
@@ -136,6 +148,20 @@ namespace Start
             "Menu/Takeover: TakeoverButton.OnClick",
             "Menu/TakeoverSetting: MenuNavigateTo.OnClick",
             "Menu/Album: NavigateTo.Navigate", "Album/AlbumCardOverview: NavigateTo.Navigate",
+            "PartyFormation/Fusion: PartyFormationScene.GoToFusion", "PartyFormation/PushLimits: PartyFormationScene.GoToPushLimits",
+            "PartyFormation/PartySell: PartyFormationScene.GoToPartySell",
+            "PushLimits/pushLimitCardParam/BaseCard: CardView.PortraitTap", "PushLimits/MaterialCards 0: CardView.PortraitTap",
+            "PushLimits/pushLimitsEnabledButton: PushLimitsController.PushLimits", "PushLimits/Fusion: PushLimitsController.GotoFusion",
+            "PushLimits/Upgrade: PushLimitsController.GotoUpgrade",
+            "Fusion/mainCardView/userCard: FusionController.GoToSelectBase", "Fusion/Materials: FusionController.GoToSelectMaterial",
+            "Fusion/BtnSelectCard: FusionController.ChangeFusionCard", "Fusion/BtnSelectItem: FusionController.ChangeFusionItem",
+            "Fusion/fusionView/startFusion: FusionController.ExecuteFusion", "Fusion/fusionView/recommendButton: FusionController.SelectRecommend",
+            "Fusion/PushLimits: FusionController.GotoPushlimits", "Fusion/Upgrade: FusionController.GotoUpgrade",
+            "FusionSelectBase/Sort: UISceneFusionSelectBase.SortButton", "FusionSelectMaterial/Sort: UISceneFusionSelectMaterial.SortButton",
+            "FusionSelectMaterial/confirmButton: FusionSelectMaterialController.ConfirmButton",
+            "FusionSelectMaterial/CancelAll: FusionSelectMaterialController.CancelMaterialCardSelectionAll",
+            "FusionSelectMaterialItem/OK: FusionSelectMaterialItemController.ConfirmButton",
+            "FusionSelectMaterialItem/CancelAll: FusionSelectMaterialItemController.CancelMaterialItemSelectionAll",
             "TakeoverSetting/view/okButton: TakeoverSettingController.OnClickOk",
             "TakeoverSetting/view/takeoverPassword: TakeoverSettingController.OnChangedPassword",
             "TakeoverSetting/view/confPassword: TakeoverSettingController.OnChangedPasswordConf",
@@ -180,6 +206,12 @@ namespace Start
             "PushLimitsProductionScene.rebirth_scene: Rebirth", "FusionProductionScene.extend_scene: Extend",
         };
 
+        /// <summary>Buttons that the prefab holds switched off: "Id/path" (a tab that is chosen at first).</summary>
+        private static readonly string[] Unpressable =
+        {
+            "Fusion/BtnSelectCard",
+        };
+
         /// <summary>Arrays of art that a class reads by index: "Class.field: count" blank placeholders.</summary>
         private static readonly string[] ArtArrays =
         {
@@ -201,7 +233,7 @@ namespace Start
         public static void Build()
         {
             GameObject gameUi = Scenes.NewRoot("_GAMEUI");
-            GameObject canvas = Child(gameUi, "Canvas", typeof(Canvas), typeof(GraphicRaycaster));
+            GameObject canvas = Child(gameUi, "Canvas", typeof(Canvas), typeof(GraphicRaycaster), typeof(CanvasGroup), typeof(FusionAnimationManager));
             GameObject managerObject = Child(canvas, "UISceneManager");
             foreach (var screen in ScreenTable())
             {
@@ -304,6 +336,19 @@ namespace Start
                     field.SetValue(owner, array ?? list);
                 }
             }
+            foreach (string line in FieldParts)
+            {
+                string[] words = line.Split(new[] { '.', ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                foreach (Component owner in gameUi.GetComponentsInChildren(Game(words[0]), true))
+                {
+                    object made = Game(words[0]).GetField(words[1]).GetValue(owner);
+                    GameObject at = made as GameObject ?? ((Component)made).gameObject;
+                    foreach (Type type in words.Skip(2).Select(n => Engine(n) ?? Game(n)).Where(t => at.GetComponent(t) == null))
+                    {
+                        at.AddComponent(type);
+                    }
+                }
+            }
             foreach (string part in Parts.Where(p => p.Split(':')[0].Count(c => c == '/') > 1))
             {
                 string[] sides = part.Split(':');
@@ -333,7 +378,8 @@ namespace Start
             }
             foreach (string line in Clicks)
             {
-                string[] words = line.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                // The path may hold spaces (a list's items): it ends at the colon.
+                string[] words = new[] { line.Substring(0, line.IndexOf(':')) }.Concat(line.Substring(line.IndexOf(':') + 1).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)).ToArray();
                 Transform button = managerObject.transform.Find("Panel - " + words[0]);
                 int dot = words[1].LastIndexOf('.');
                 Type type = Game(words[1].Substring(0, dot));
@@ -369,6 +415,10 @@ namespace Start
                     toggle.name = pair[1];
                     toggle.GetComponent<Toggle>().group = group.GetComponent<ToggleGroup>();
                 }
+            }
+            foreach (string path in Unpressable)
+            {
+                managerObject.transform.Find("Panel - " + path).GetComponent<Button>().interactable = false;
             }
             foreach (string line in EffectPrefabs)
             {
