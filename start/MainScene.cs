@@ -118,12 +118,7 @@ namespace Start
             "QuestConfirmationView.buttafly_images: 3", "QuestConfirmationView.chapter_attribute_icons: 7",
             "AddArmorFusionView.fusionEnhanceds: 10, .: Image, .: CardView", "FusionView.fusionCards: 10, .: Image, .: CardView",
             "PushLimitsController.MaterialCards: 1, .: Image, .: Button",
-        };
-
-        /// <summary>The objects that a class's field made, wherever the class is, and what they hold: "Class.field: component classes".</summary>
-        private static readonly string[] FieldParts =
-        {
-            "GridCard.Main: Image", "GridCard.Sub: Image",
+            "AddArmorMakeDetailsView.arrayTexts: 5", "AddArmorMakePopupView.arrayTexts: 5",
         };
 
         /// <summary>The buttons of each popup: "Id: labels" (PopupModel.ComponentLabel), in its view's buttons container.</summary>
@@ -263,12 +258,17 @@ namespace Start
                 + "DeckViewQuestConfirmation.CardInfoPrefabSub2: .: CardStats",
             "DeckViewQuestConfirmation.CardPrefab: .: DeckCardView, Portrait: DeckCardView.OnCardTap, Placeholder: DeckCardView.OnPlaceholderTap, "
                 + "button: DeckCardView.OnButtonTap",
+            "AddArmorGridView.CardTemplate AddArmorSelectGridView.CardTemplate AddArmorSelectCardSellView.CardTemplate: .: AddArmorGridCard AddArmorGridCard.Tap",
+            "CardsGrid.cardTemplate FusionSelectMaterialCardsGrid.cardTemplate FusionSelectMaterialItemGrid.cardTemplate PartySellCardsGrid.cardTemplate "
+                + "PushLimitsCardsGrid.cardTemplate: .: GridCard GridCard.Tap, Main: Image, Sub: Image",
+            "AlbumCardOverviewGridView.cardPrefab: .: AlbumCardView AlbumCardView.Tap",
+            "AddArmorMakeController.template: .: EnhancedArmamentView EnhancedArmamentView.InvokeSelect",
         };
 
-        /// <summary>Arrays of art that a class reads by index: "Class.field: count" blank placeholders.</summary>
+        /// <summary>Arrays (or lists) of art that a class reads by index: "Class.field: count" blank placeholders.</summary>
         private static readonly string[] ArtArrays =
         {
-            "SplashAnim.clip: 20",
+            "SplashAnim.clip: 20", "SpendConfirmPanel.titleSpriteList: 6",
         };
 
         /// <summary>Text data that a class reads from a TextAsset field: "Class.field: Resources path".</summary>
@@ -436,19 +436,6 @@ namespace Start
                     field.SetValue(owner, array ?? list);
                 }
             }
-            foreach (string line in FieldParts)
-            {
-                string[] words = line.Split(new[] { '.', ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                foreach (Component owner in gameUi.GetComponentsInChildren(Game(words[0]), true))
-                {
-                    object made = Game(words[0]).GetField(words[1]).GetValue(owner);
-                    GameObject at = made as GameObject ?? ((Component)made).gameObject;
-                    foreach (Type type in words.Skip(2).Select(n => Engine(n) ?? Game(n)).Where(t => at.GetComponent(t) == null))
-                    {
-                        at.AddComponent(type);
-                    }
-                }
-            }
             foreach (string part in Parts.Where(p => p.Split(':')[0].Count(c => c == '/') > 1))
             {
                 string[] sides = part.Split(':');
@@ -496,14 +483,15 @@ namespace Start
                     button.gameObject.AddComponent<Image>();
                 }
                 Component target = button.GetComponent(type) ?? managerObject.transform.Find("Panel - " + words[0].Split('/')[0]).GetComponentInChildren(type, true) ?? button.gameObject.AddComponent(type);
-                var method = type.GetMethod(words[1].Substring(dot + 1), Type.EmptyTypes);
+                // A delegate, so that what the method throws reaches the event system as it is.
+                var method = (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), target, type.GetMethod(words[1].Substring(dot + 1), Type.EmptyTypes));
                 InputField field = button.GetComponent<InputField>();
                 if (field != null)
                 {
-                    field.onValueChanged.AddListener(text => method.Invoke(target, null));
+                    field.onValueChanged.AddListener(text => method());
                     continue;
                 }
-                button.GetComponent<Button>().onClick.AddListener(() => method.Invoke(target, null));
+                button.GetComponent<Button>().onClick.AddListener(method);
             }
             foreach (string line in ToggleGroups)
             {
@@ -537,13 +525,13 @@ namespace Start
                 var field = Game(words[0]).GetField(words[1]);
                 foreach (Component owner in gameUi.GetComponentsInChildren(Game(words[0]), true))
                 {
-                    Type art = field.FieldType.GetElementType();
+                    Type art = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
                     Array items = Array.CreateInstance(art, int.Parse(words[2]));
                     for (int i = 0; i < items.Length; i++)
                     {
                         items.SetValue(Resources.Load(words[0] + "/" + words[1] + i, art), i);
                     }
-                    field.SetValue(owner, items);
+                    field.SetValue(owner, field.FieldType.IsArray ? items : Activator.CreateInstance(field.FieldType, items));
                 }
             }
             foreach (string line in Texts)
