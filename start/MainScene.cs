@@ -54,6 +54,9 @@ namespace Start
             "LegionEventPlayerSelect = LegionEventBattlePlayerSelectScene",
             "RaidEventMissonConf = RaidEventMissionConfScene",
             "Menu = UIScene",
+            "Settings = UIScene + SettingsController",
+            "PopupInputQuestion = PopupScene",
+            "FriendIncomingOverview = FriendIncomingScene + FriendIncomingController",
         };
 
         /// <summary>
@@ -75,6 +78,12 @@ namespace Start
             "Menu/Takeover: Button TakeoverButton",
             "Menu/TakeoverSetting: Button MenuNavigateTo",
             "Menu/Album: Button NavigateTo", "Album/AlbumCardOverview: Button NavigateTo",
+            "Main/News: Button NavigateTo", "Main/PresentBox: Button NavigateTo", "Menu/News: Button NewsButton",
+            "Menu/Profile: Button MenuNavigateTo", "Menu/PresentBox: Button MenuNavigateTo", "Menu/ItemTop: Button MenuNavigateTo",
+            "Menu/Settings: Button MenuNavigateTo", "Shop/Rows: RowsAnimator",
+            "Profile/Back: Button", "Profile/ChangeName: Button", "Profile/ChangeComment: Button",
+            "Settings/OK: Button", "Settings/Cancel: Button", "Settings/Default: Button",
+            "PopupInputQuestion/view: PopupInputView",
             "PartyFormation/Fusion: Button", "PartyFormation/PushLimits: Button", "PartyFormation/PartySell: Button",
             "Fusion/Materials: Button", "Fusion/PushLimits: Button", "Fusion/Upgrade: Button", "FusionSelectBase/Sort: Button",
             "FusionSelectMaterial/Sort: Button", "FusionSelectMaterial/CancelAll: Button", "FusionSelectMaterialItem/OK: Button",
@@ -86,12 +95,15 @@ namespace Start
             "AddArmorFusionResult/OK: Button", "AddArmorPushLimits/Fusion: Button", "AddArmorPushLimitsSelectCard/Sort: Button",
             "AddArmorSelectCardSell/Sort: Button", "AddArmorSelectCardSell/Back: Button", "AddArmorSelectCardSell/CancelAll: Button",
             "News/Close: Button", "TakeoverSetting/Cancel: Button", "TakeOverSettingFinish/OK: Button", "TakeOverConf/OK: Button", "TakeOverConf/Cancel: Button",
+            "Menu/Friend: Button MenuNavigateTo", "Friend/List: Button", "Friend/Apply: Button", "Friend/Approval: Button", "Friend/Search: Button",
+            "FriendOverview/Friend: Button NavigateTo", "FriendOutgoingOverview/Friend: Button NavigateTo", "FriendIncomingOverview/Friend: Button NavigateTo",
+            "UserSearchResult/Friend: Button NavigateTo",
         };
 
         /// <summary>
         /// Objects that the code finds by name inside a screen's or a bar's filled references: "Id/path: component
         /// classes" ("Top bar/path" for a bar; "full" makes the object cover the screen), made after the fill, each
-        /// missing level of the path a new object.
+        /// missing level of the path a new object; the references of the components added are filled blank.
         /// </summary>
         private static readonly string[] Inside =
         {
@@ -100,6 +112,9 @@ namespace Start
             "Main: RectTransform", "Main/circular_text: RectTransform Text", "Main/giftCounter: Text", "Main/giftCounter/Counter: Image",
             "Main/infoCounter: Text", "Main/infoCounter/Counter: Image",
             "Top bar/expGauge: Scrollbar", "News/itemOrigin/label: Text",
+            "Main/banner/SlideshowElementPrefab: Image Button Canvas UIStyleBannerApplyer", "Main/eventButtonOrigin: Image Button EventButtonController",
+            "Settings/view/autoGroup: ToggleGroup", "Settings/view/aeGroup: ToggleGroup", "Settings/view/beGroup: ToggleGroup", "Settings/view/eventGroup: ToggleGroup",
+            "UserSearchResult/errorDialog/Close: Button", "UserSearchResult/errorDialog/ReSearch: Button",
             "AddArmorSort/sort/Obtain: SystemSeSupporter", "AddArmorSort/sort/Rarity: SystemSeSupporter", "AddArmorSort/sort/Level: SystemSeSupporter",
             "AddArmorSort/sort/PushLimits: SystemSeSupporter", "AddArmorSort/sort/Upper: SystemSeSupporter", "AddArmorSort/sort/Lower: SystemSeSupporter",
             "PushLimits/pushLimitCardParam/BaseCard: Button", "Fusion/mainCardView/userCard: Button", "Fusion/mainCardView: ToFusionSelectBase",
@@ -125,7 +140,7 @@ namespace Start
         private static readonly string[] PopupButtons =
         {
             "PopupMessage: OkBt", "GenericPopup: OkBt", "PopupAlertMessage: OkBt", "PopupFirstAttention: OkBt",
-            "PopupMessageQuestion: OkBt CancelBt", "PopupFirstPolicyConf: OkBt CancelBt",
+            "PopupMessageQuestion: OkBt CancelBt", "PopupFirstPolicyConf: OkBt CancelBt", "PopupInputQuestion: OkBt CancelBt",
             "PopupMessageClose: CloseBt", "Maintenance: CloseBt", "PopupUsePolicy: CloseBt",
             "Takeover: CancelBt",
             "AddArmorDetails: CloseBt",
@@ -135,7 +150,9 @@ namespace Start
         /// The screens' buttons whose click (an input field's change) the game's prefabs wire to a method:
         /// "Id/path: Class.Method", the class found on the button or else on the screen, and added to the button
         /// when on neither;
-        /// "full" makes the button cover the screen (a tap anywhere).
+        /// "full" makes the button cover the screen (a tap anywhere); other words after the method are its
+        /// arguments, and a parameter of a component type gets that component of the button (a slider's or a
+        /// toggle's change calls the method, as an input field's does).
         /// </summary>
         private static readonly string[] Clicks =
         {
@@ -157,6 +174,18 @@ namespace Start
             "Menu/Takeover: TakeoverButton.OnClick",
             "Menu/TakeoverSetting: MenuNavigateTo.OnClick",
             "Menu/Album: NavigateTo.Navigate", "Album/AlbumCardOverview: NavigateTo.Navigate",
+            "Main/News: NavigateTo.Navigate", "Main/PresentBox: NavigateTo.Navigate", "Menu/News: NewsButton.OnClick",
+            "Menu/Profile: MenuNavigateTo.OnClick", "Menu/PresentBox: MenuNavigateTo.OnClick", "Menu/ItemTop: MenuNavigateTo.OnClick",
+            "Menu/Settings: MenuNavigateTo.OnClick",
+            "NewsDetails/BackBtn: UISceneNewsDetails.OnBack",
+            "Profile/Back: ProfileController.OnClickBackButton",
+            "Profile/ChangeName: ProfileController.OnClickProfileChangeButton true",
+            "Profile/ChangeComment: ProfileController.OnClickProfileChangeButton false",
+            "Settings/OK: SettingsController.OnOkAction", "Settings/Cancel: SettingsController.OnClickCancelButton",
+            "Settings/Default: SettingsController.OnDefaultAction",
+            "Settings/view/bgm_slider: SettingsView.OnBgmValueChanged", "Settings/view/se_slider: SettingsView.OnSeValueChanged",
+            "Settings/view/voice_slider: SettingsView.OnVoiceValueChanged", "Settings/view/bgm_mute: SettingsView.OnBgmMute",
+            "Settings/view/se_mute: SettingsView.OnSeMute", "Settings/view/voice_mute: SettingsView.OnVoiceMute",
             "PartyFormation/Fusion: PartyFormationScene.GoToFusion", "PartyFormation/PushLimits: PartyFormationScene.GoToPushLimits",
             "PartyFormation/PartySell: PartyFormationScene.GoToPartySell",
             "PushLimits/pushLimitCardParam/BaseCard: CardView.PortraitTap", "PushLimits/MaterialCards 0: CardView.PortraitTap",
@@ -178,6 +207,12 @@ namespace Start
             "TakeOverSettingFinish/OK: TakeoverSettingFinishController.OnClickOKButton",
             "TakeOverConf/OK: TakeoverConfController.OnClickOK",
             "TakeOverConf/Cancel: TakeoverConfController.OnClickCancel",
+            "Menu/Friend: MenuNavigateTo.OnClick",
+            "Friend/List: FriendScene.OnList", "Friend/Apply: FriendScene.OnApply", "Friend/Approval: FriendScene.OnApproval", "Friend/Search: FriendScene.OnSearch",
+            "FriendOverview/Friend: NavigateTo.Navigate", "FriendOutgoingOverview/Friend: NavigateTo.Navigate", "FriendIncomingOverview/Friend: NavigateTo.Navigate",
+            "UserSearchResult/Friend: NavigateTo.Navigate",
+            "UserSearchResult/errorDialog/Close: UserSearchController.OnClickCloseErrorDialog",
+            "UserSearchResult/errorDialog/ReSearch: UserSearchController.OnClickReSearchErrorDialog",
             "AddArmor/Make: AddArmorScene.GoToAddArmorMake", "AddArmor/Fusion: AddArmorScene.GoToAddArmorFusion",
             "AddArmor/Overview: AddArmorScene.GoToAddArmorOverview", "AddArmor/PushLimits: AddArmorScene.GoToAddArmorPushLimits",
             "AddArmor/Sell: AddArmorScene.GoToAddArmorSell",
@@ -200,13 +235,15 @@ namespace Start
         };
 
         /// <summary>
-        /// Toggle groups of a prefab: "Id/path of a ToggleGroup: toggle name, ..." where each toggle is "field=Name": the
+        /// Toggle groups of a prefab: "Id/path of a ToggleGroup: toggle name, ..." where each toggle is "field=Name" or "field": the
         /// toggle that the group's sibling field made is named as in the prefab (the code reads the name) and joins the group.
         /// </summary>
         private static readonly string[] ToggleGroups =
         {
             "AddArmorSort/sort/group1: Obtain=ToggleObtainOrder Rarity=ToggleRarity PushLimits=TogglePushLimits Level=ToggleLevel",
             "AddArmorSort/sort/group2: Upper=ToggleUpper Lower=ToggleLower",
+            "Settings/view/autoGroup: buttle_auto_toggle_on buttle_auto_toggle_off", "Settings/view/aeGroup: ae_toggle_on ae_toggle_off",
+            "Settings/view/beGroup: be_toggle_on be_toggle_off", "Settings/view/eventGroup: event_toggle_on event_toggle_off",
         };
 
         /// <summary>The effect prefabs that a screen clones: "Class.field: effect" (Effects' builder), kept inactive in the screen.</summary>
@@ -258,6 +295,13 @@ namespace Start
                 + "DeckViewQuestConfirmation.CardInfoPrefabSub2: .: CardStats",
             "DeckViewQuestConfirmation.CardPrefab: .: DeckCardView, Portrait: DeckCardView.OnCardTap, Placeholder: DeckCardView.OnPlaceholderTap, "
                 + "button: DeckCardView.OnButtonTap",
+            "FriendScene.friendSearchPanelPrefab UserSearchController.friendSearchPanelPrefab: .: FriendSearchPanel, userInput: InputField, "
+                + "mainObject/Search: FriendSearchPanel.OnClickSearchButton, mainObject/Cancel: FriendSearchPanel.OnClickCancelButton, "
+                + "searchSelfIdErrorObject/Close: FriendSearchPanel.OnClickCloseButton",
+            "FriendView.friendCardPrefab: .: FriendCardView, buttonRequest: FriendCardView.CancelFriend",
+            "FriendOutgoingView.friendCardPrefab: .: FriendCardView, buttonRequest: FriendCardView.CancelRequest",
+            "FriendIncomingView.friendCardPrefab: .: FriendCardView, buttonRequest: FriendCardView.AcceptRequest, Decline: FriendCardView.DeclineRequest",
+            "UserSearchView.friendCardPrefab UserSearchView.friendIncomingPrefab: .: FriendCardView, buttonRequest: FriendCardView.SendRequest",
             "AddArmorGridView.CardTemplate AddArmorSelectGridView.CardTemplate AddArmorSelectCardSellView.CardTemplate: .: AddArmorGridCard AddArmorGridCard.Tap",
             "CardsGrid.cardTemplate FusionSelectMaterialCardsGrid.cardTemplate FusionSelectMaterialItemGrid.cardTemplate PartySellCardsGrid.cardTemplate "
                 + "PushLimitsCardsGrid.cardTemplate: .: GridCard GridCard.Tap, Main: Image, Sub: Image",
@@ -268,7 +312,14 @@ namespace Start
         /// <summary>Arrays (or lists) of art that a class reads by index: "Class.field: count" blank placeholders.</summary>
         private static readonly string[] ArtArrays =
         {
-            "SplashAnim.clip: 20", "SpendConfirmPanel.titleSpriteList: 6",
+            "SplashAnim.clip: 20", "MainPanelController.eventButtonImages: 4", "SpendConfirmPanel.titleSpriteList: 6",
+        };
+
+        /// <summary>The range of sliders: "Id/path: min max".</summary>
+        private static readonly string[] Sliders =
+        {
+            "Settings/view/bgm_slider: 0 100", "Settings/view/se_slider: 0 100", "Settings/view/voice_slider: 0 100",
+            "Settings/view/graphics_slider: 0 2",
         };
 
         /// <summary>Text data that a class reads from a TextAsset field: "Class.field: Resources path".</summary>
@@ -327,12 +378,16 @@ namespace Start
             }
             Child(managerObject, "Top bar", Game("TopBarView"), Game("TopBarController"));
             GameObject navigation = Child(Child(managerObject, "Navigation bar", Game("NavigationBarView")), "GameObject", Game("FootterNavigateSwitcher"));
+            ToggleGroup footerGroup = navigation.AddComponent<ToggleGroup>();
             for (int i = 0; i < Footer.Length; i++)
             {
                 GameObject button = Child(navigation, "Button " + (i + 1), typeof(Image), typeof(Toggle), typeof(NavigateTo), Game("FootterNavigateTo"));
                 button.GetComponent<NavigateTo>().scene = Footer[i];
+                Toggle toggle = button.GetComponent<Toggle>();
+                toggle.isOn = i == 0;
+                toggle.group = footerGroup;
                 FootterNavigateTo footer = button.GetComponent<FootterNavigateTo>();
-                button.GetComponent<Toggle>().onValueChanged.AddListener(on => footer.ToggleNavigate());
+                toggle.onValueChanged.AddListener(on => footer.ToggleNavigate());
             }
             // Each screen and bar is its own prefab in the game: its references are filled within it first.
             foreach (Transform part in managerObject.transform)
@@ -358,6 +413,7 @@ namespace Start
                 foreach (Type type in words.Where(n => n != "full").Select(n => Engine(n) ?? Game(n)).Where(t => target != null && target.GetComponent(t) == null))
                 {
                     target.AddComponent(type);
+                    Prefabs.FillBlankReferences(target);
                 }
                 if (target != null && words.Contains("full"))
                 {
@@ -474,24 +530,38 @@ namespace Start
                 {
                     continue;
                 }
-                if (words.Length > 2)
+                if (words.Contains("full"))
                 {
                     button = Stretch(button.gameObject);
                 }
+                string[] args = words.Skip(2).Where(w => w != "full").ToArray();
                 if (button.GetComponent<Image>() == null)
                 {
                     button.gameObject.AddComponent<Image>();
                 }
                 Component target = button.GetComponent(type) ?? managerObject.transform.Find("Panel - " + words[0].Split('/')[0]).GetComponentInChildren(type, true) ?? button.gameObject.AddComponent(type);
-                // A delegate, so that what the method throws reaches the event system as it is.
-                var method = (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), target, type.GetMethod(words[1].Substring(dot + 1), Type.EmptyTypes));
+                var method = type.GetMethods().First(m => m.Name == words[1].Substring(dot + 1) && m.GetParameters().Length == Math.Max(args.Length, m.GetParameters().Length == 1 ? 1 : 0));
+                Transform at = button;
+                object[] values = method.GetParameters().Select((p, i) => typeof(Component).IsAssignableFrom(p.ParameterType) ? at.GetComponent(p.ParameterType) : Convert.ChangeType(args[i], p.ParameterType)).ToArray();
                 InputField field = button.GetComponent<InputField>();
+                Slider slider = button.GetComponent<Slider>();
+                Toggle toggle = button.GetComponent<Toggle>();
                 if (field != null)
                 {
-                    field.onValueChanged.AddListener(text => method());
-                    continue;
+                    field.onValueChanged.AddListener(text => Call(method, target, values));
                 }
-                button.GetComponent<Button>().onClick.AddListener(method);
+                else if (slider != null)
+                {
+                    slider.onValueChanged.AddListener(value => Call(method, target, values));
+                }
+                else if (toggle != null)
+                {
+                    toggle.onValueChanged.AddListener(on => Call(method, target, values));
+                }
+                else
+                {
+                    button.GetComponent<Button>().onClick.AddListener(() => Call(method, target, values));
+                }
             }
             foreach (string line in ToggleGroups)
             {
@@ -500,7 +570,7 @@ namespace Start
                 foreach (string[] pair in sides[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split('=')))
                 {
                     Transform toggle = group.parent.Find(pair[0]);
-                    toggle.name = pair[1];
+                    toggle.name = pair[pair.Length - 1];
                     toggle.GetComponent<Toggle>().group = group.GetComponent<ToggleGroup>();
                 }
             }
@@ -534,6 +604,13 @@ namespace Start
                     field.SetValue(owner, field.FieldType.IsArray ? items : Activator.CreateInstance(field.FieldType, items));
                 }
             }
+            foreach (string line in Sliders)
+            {
+                string[] words = line.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                Slider slider = managerObject.transform.Find("Panel - " + words[0]).GetComponent<Slider>();
+                slider.minValue = float.Parse(words[1]);
+                slider.maxValue = float.Parse(words[2]);
+            }
             foreach (string line in Texts)
             {
                 string[] words = line.Split(new[] { '.', ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
@@ -541,6 +618,14 @@ namespace Start
                 {
                     Game(words[0]).GetField(words[1]).SetValue(owner, Resources.Load<TextAsset>(words[2]));
                 }
+            }
+            // An input popup's SurrogateToSquare sits on its text field and trims the text as it changes.
+            foreach (PopupInputView input in managerObject.GetComponentsInChildren<PopupInputView>(true))
+            {
+                var square = input.textField.gameObject.AddComponent<AssetBundles.SurrogateToSquare>();
+                square.text = input.textField;
+                input.surrogateField = square;
+                input.textField.onValueChanged.AddListener(text => square.ValueChangeSquare());
             }
             UISceneManager manager = managerObject.AddComponent<UISceneManager>();
             manager.StartingScene = UIScene.Id.Splash;
@@ -569,6 +654,9 @@ namespace Start
                     managers.AddComponent(type);
                 }
             }
+            // The popups' title art, one blank sprite a title.
+            managers.GetComponent<PopupArchive>().titles = Enum.GetValues(typeof(PopupModel.TitleLabel)).Cast<PopupModel.TitleLabel>().Distinct()
+                .Select(title => new PopupArchive.Title { label = title, titleSprite = Resources.Load<Sprite>("PopupArchive/" + title) }).ToArray();
         }
 
         /// <summary>Each screen id with its scene and controller classes, of the screens in the build.</summary>
@@ -663,6 +751,19 @@ namespace Start
                 wire.argument = call.Length > 2 ? call[2] : string.Empty;
             }
             return root;
+        }
+
+        // Calls a handler so that what it throws reaches the event system as it is (not wrapped by reflection).
+        private static void Call(MethodInfo method, object target, object[] values)
+        {
+            try
+            {
+                method.Invoke(target, values);
+            }
+            catch (TargetInvocationException e)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+            }
         }
 
         private static Type Engine(string name)
