@@ -1,5 +1,6 @@
 // The game server stand-in's card screens: the user's cards and items as the client's lists read them, and the
-// plain effect of each card action on the user's state (fusion with cards or items, limit break, sale).
+// plain effect of each card action on the user's state (decks, lock, awakening, fusion with cards or items, limit
+// break, sale).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -196,5 +197,113 @@ namespace GameServer
             sold.ForEach(x => c.User.Cards.Remove(x));
             return new JObject { ["before_money"] = before, ["after_money"] = c.User.Status["money"] };
         }
+
+        private static JToken OwnedDeck(Call c)
+        {
+            JToken deck = c.User.Decks.FirstOrDefault(d => (int)d["deck_no"] == c.GetInt("deck_num"));
+            if (deck == null)
+            {
+                throw new ApiError(-1, "no such deck: " + c.Get("deck_num"));
+            }
+            return deck;
+        }
+
+        // DECK_SET_MAIN: the deck becomes the one the user plays with; it needs its first slot's main card.
+        private static JObject DeckSetMain(Call c)
+        {
+            JToken deck = OwnedDeck(c);
+            if (!deck["cards"].Any(x => (int)x["slot_number"] == 1 && (int)x["slot_index"] == 0))
+            {
+                throw new ApiError(-1, "the deck has no main card");
+            }
+            c.User.Status["select_deck_no"] = deck["deck_no"];
+            return new JObject();
+        }
+
+        // DECK_CHANGE_NAME: an empty name is refused.
+        private static JObject DeckName(Call c)
+        {
+            JToken deck = OwnedDeck(c);
+            if (c.Get("deck_name").Trim().Length == 0)
+            {
+                throw new ApiError(-1, "empty deck name");
+            }
+            deck["name"] = c.Get("deck_name");
+            return new JObject();
+        }
+
+        // DECK_SET: one slot of a deck takes its main card and sub cards ("main,sub1,..,sub4", 0 for none; no main
+        // empties the slot) and its armament (none when not sent), each the user's own and used once in the deck.
+        private static JObject DeckSet(Call c)
+        {
+            JToken deck = OwnedDeck(c);
+            int slot = c.GetInt("slot_number");
+            List<int> ids = Ids(c, "user_cards_id_csv");
+            if (slot < 1 || slot > 3 || ids.Count == 0 || ids.Count > 5)
+            {
+                throw new ApiError(-1, "wrong slot");
+            }
+            List<JToken> others = deck["cards"].Where(x => (int)x["slot_number"] != slot).ToList();
+            JArray cards = new JArray(others);
+            for (int index = 0; index < ids.Count && ids[0] > 0; index++)
+            {
+                if (ids[index] <= 0)
+                {
+                    continue;
+                }
+                OwnedCard(c, ids[index], false);
+                if (cards.Any(x => (int)x["user_cards_id"] == ids[index]))
+                {
+                    throw new ApiError(-1, "the card is twice in the deck: " + ids[index]);
+                }
+                cards.Add(new JObject { ["slot_number"] = slot, ["slot_index"] = index, ["user_cards_id"] = ids[index] });
+            }
+            JArray armaments = new JArray(deck["armaments"].Where(a => (int)a["slot_number"] != slot));
+            int armament = c.GetInt("user_enhanced_armaments_id");
+            if (armament > 0 && ids[0] > 0)
+            {
+                OwnedArmament(c, armament, true);
+                armaments.Add(new JObject { ["slot_number"] = slot, ["user_enhanced_armaments_id"] = armament });
+            }
+            deck["cards"] = cards;
+            deck["armaments"] = armaments;
+            return new JObject();
+        }
+
+        // CARD_LOCK: a locked card can be neither sold nor spent as a material.
+        private static JObject CardLock(Call c)
+        {
+            OwnedCard(c, c.GetInt("user_cards_id"), false)["protection_flag"] = c.GetInt("lock_flag") != 0 ? 1 : 0;
+            return new JObject();
+        }
+
+        // CARD_EVOLUTION: the card becomes its awakened master, spending the awakening's items and the money of the
+        // base's rarity (the client's CardUpgradeController: the awakened card's rarity less one).
+        private static JObject CardEvolution(Call c)
+        {
+            AlbumTakeIn(c.User);
+            JToken card = OwnedCard(c, c.GetInt("user_card_id"), false);
+            JToken evolution = c.State.Masters["MST_ITEM_LIST"]["evolution_masters"].FirstOrDefault(
+                e => (int)e["id"] == c.GetInt("evolution_id") && (int)e["group_id"] == (int)CardMasterRow(c.State, card)["evolution_masters_group_id"]);
+            if (evolution == null)
+            {
+                throw new ApiError(-1, "the card has no such awakening");
+            }
+            var needs = c.State.Masters["MST_ITEM_LIST"]["evolution_material_masters"].Where(m => (int)m["group_id"] == (int)evolution["evolution_material_group_masters_id"])
+                .Select(m => new { Item = c.User.Items.FirstOrDefault(i => (int)i["item_type_masters_id"] == EvolutionItemType && (int)i["masters_id"] == (int)m["evolution_item_masters_id"]), Count = (int)m["quantity"] })
+                .ToList();
+            if (needs.Any(n => n.Item == null || (int)n.Item["possession_number"] < n.Count))
+            {
+                throw new ApiError(-1, "not enough awakening items");
+            }
+            int rarity = (int)Row(c.State, "MST_CARD", "card_masters", (int)evolution["card_masters_id"])["rarity_type_masters_id"];
+            Spend(c, (int)RarityConstant(c.State, rarity - 1)["evolution_spend_money"]);
+            needs.ForEach(n => n.Item["possession_number"] = (int)n.Item["possession_number"] - n.Count);
+            card["card_masters_id"] = evolution["card_masters_id"];
+            return Data("card_info", CardInfo(c.State, c.User, card));
+        }
+
+        // The item type of the awakening items (GameDefine.itemType.EvolutionItem).
+        private const int EvolutionItemType = 8;
     }
 }

@@ -122,6 +122,11 @@ namespace GameServer
             // Cards
             Add("card/get_list.php", true, CardList);                                 // USER_CARD_LIST
             Add("user/get_item_list.php", true, ItemList);                            // USER_ITEM_LIST
+            Add("party/set_main.php", true, DeckSetMain);                             // DECK_SET_MAIN
+            Add("user/set_deck_name.php", true, DeckName);                            // DECK_CHANGE_NAME
+            Add("party/set_deck.php", true, DeckSet);                                 // DECK_SET
+            Add("card/lock.php", true, CardLock);                                     // CARD_LOCK
+            Add("card/evolution.php", true, CardEvolution);                           // CARD_EVOLUTION
         }
 
         private static void Master(string path, string name)
@@ -498,11 +503,15 @@ namespace GameServer
             }
             JObject card = (JObject)owned.DeepClone();
             card["id"] = card["user_cards_id"];
+            card["card_skill_exp"] = card["skill_exp"];
+            card["lock_flag"] = card["protection_flag"];
             JObject cardMaster = Row(state, "MST_CARD", "card_masters", (int)card["card_masters_id"]);
             JObject detail = new JObject();
             detail["user_card"] = card;
             detail["card_master"] = cardMaster;
+            // The profile reads the skill under "card_kill_master", the card's details under "card_skill_master".
             detail["card_kill_master"] = Row(state, "MST_CARD", "card_skill_masters", (int)cardMaster["card_skill_masters_id"]);
+            detail["card_skill_master"] = detail["card_kill_master"].DeepClone();
             detail["card_ability_master"] = Row(state, "MST_CARD", "card_ability_masters", (int)cardMaster["card_ability_masters_id"]);
             detail["card_level"] = card["level"];
             detail["skill_level"] = card["skill_level"];
