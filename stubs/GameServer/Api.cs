@@ -127,6 +127,14 @@ namespace GameServer
             Add("party/set_deck.php", true, DeckSet);                                 // DECK_SET
             Add("card/lock.php", true, CardLock);                                     // CARD_LOCK
             Add("card/evolution.php", true, CardEvolution);                           // CARD_EVOLUTION
+
+            // Quests (Api.Quests.cs): lists, progress, helpers, scenarios and their album.
+            Add("mission/get_list.php", true, MissionList);                          // MISSION_LIST
+            Add("mission/get_user_mission.php", true, UserMissions);                 // USER_MISSION_LIST
+            Add("mission/get_helper_list.php", true, HelperList);                    // MISSION_HELP_LIST
+            Add("album/get_scenario.php", true, ScenarioFile);                       // USER_ALBUM_ADV_NAME
+            Add("album/get_scenario_list.php", true, ScenarioList);                  // USER_ALBUM_ADV_LIST
+            Add("party/get_user_deck.php", true, DeckDetail);                        // USER_DECK_DETAIL
         }
 
         private static void Master(string path, string name)
