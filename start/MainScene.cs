@@ -56,6 +56,12 @@ namespace Start
             "Menu = UIScene",
         };
 
+        /// <summary>Screens that open over the one below as popups do, though neither named nor made as popups.</summary>
+        private static readonly UIScene.Id[] Overlays =
+        {
+            UIScene.Id.PartyFormationRecommended,
+        };
+
         /// <summary>
         /// Objects of a screen that the game's code expects to hold more than the class of its field:
         /// "Id/child: component classes" (a NavigateTo leads to the screen the child is named after); a deeper
@@ -81,6 +87,16 @@ namespace Start
             "AddArmorFusionSelectMaterial/Sort: Button", "AddArmorFusionSelectMaterial/OK: Button", "AddArmorFusionSelectMaterial/CancelAll: Button",
             "AddArmorFusionResult/OK: Button", "AddArmorPushLimits/Fusion: Button", "AddArmorPushLimitsSelectCard/Sort: Button",
             "AddArmorSelectCardSell/Sort: Button", "AddArmorSelectCardSell/Back: Button", "AddArmorSelectCardSell/CancelAll: Button",
+            "PartyFormation/Rows: RowsAnimator", "PartyFormation/PartyFormationMain: Button", "PartyFormation/CardOverview: Button",
+            "PartyFormation/CardUpgrade: Button", "PartyFormation/Fusion: Button", "PartyFormation/PushLimits: Button", "PartyFormation/PartySell: Button",
+            "PartyFormation/AddArmor: Button", "PartyFormationMain/Previous: Button", "PartyFormationMain/Next: Button", "PartyFormationMain/Recommend: Button",
+            "PartyFormationMain/Back: Button",
+            "PartyFormationRecommended/OK: Button", "PartyFormationRecommended/Cancel: Button",
+            "PartyFormationRecommended/statusHp: Image Toggle UIStyleBannerApplyer", "PartyFormationRecommended/statusAttack: Image Toggle UIStyleBannerApplyer",
+            "PartyFormationRecommended/statusDefence: Image Toggle UIStyleBannerApplyer", "PartyFormationRecommended/statusAgirity: Image Toggle UIStyleBannerApplyer",
+            "PartyFormationRecommended/attributeBalance: Image Toggle UIStyleBannerApplyer", "PartyFormationRecommended/attributeAttack: Image Toggle UIStyleBannerApplyer",
+            "PartyFormationRecommended/attributeDefence: Image Toggle UIStyleBannerApplyer", "PartyFormationRecommended/attributeTechnical: Image Toggle UIStyleBannerApplyer",
+            "PartyFormationRecommended/attributeSupport: Image Toggle UIStyleBannerApplyer", "PartyFormationRecommended/attributeJamming: Image Toggle UIStyleBannerApplyer",
             "News/Close: Button", "TakeoverSetting/Cancel: Button", "TakeOverSettingFinish/OK: Button", "TakeOverConf/OK: Button", "TakeOverConf/Cancel: Button",
         };
 
@@ -112,12 +128,13 @@ namespace Start
             "MainPanelController.Icons: 3",
             "QuestConfirmationView.buttafly_images: 3", "QuestConfirmationView.chapter_attribute_icons: 7",
             "AddArmorFusionView.fusionEnhanceds: 10, .: Image, .: CardView",
+            "PartyFormationMainController.dotList: 5, On: Image",
         };
 
         /// <summary>The buttons of each popup: "Id: labels" (PopupModel.ComponentLabel), in its view's buttons container.</summary>
         private static readonly string[] PopupButtons =
         {
-            "PopupMessage: OkBt", "GenericPopup: OkBt", "PopupAlertMessage: OkBt", "PopupFirstAttention: OkBt",
+            "PopupMessage: OkBt CloseBt", "GenericPopup: OkBt", "PopupAlertMessage: OkBt", "PopupFirstAttention: OkBt",
             "PopupMessageQuestion: OkBt CancelBt", "PopupFirstPolicyConf: OkBt CancelBt",
             "PopupMessageClose: CloseBt", "Maintenance: CloseBt", "PopupUsePolicy: CloseBt",
             "Takeover: CancelBt",
@@ -126,8 +143,8 @@ namespace Start
 
         /// <summary>
         /// The screens' buttons whose click (an input field's change) the game's prefabs wire to a method:
-        /// "Id/path: Class.Method", the class found on the button or else on the screen, and added to the button
-        /// when on neither;
+        /// "Id/path: Class.Method", the class found on the button or the nearest object holding it, else on the screen,
+        /// and added to the button when on neither (a toggle's change hands the method its value when it takes one);
         /// "full" makes the button cover the screen (a tap anywhere).
         /// </summary>
         private static readonly string[] Clicks =
@@ -176,6 +193,21 @@ namespace Start
             "AddArmorSelectCardSell/controller/btnConfirm: AddArmorSelectCardSellController.Apply", "AddArmorSelectCardSell/Sort: AddArmorSelectCardSellController.OnClickSort",
             "AddArmorSelectCardSell/Back: AddArmorSelectCardSellController.OnClickBack",
             "AddArmorSelectCardSell/CancelAll: AddArmorSelectCardSellController.CancelAddArmorMaterialSelectionAll",
+            "PartyFormation/PartyFormationMain: PartyFormationScene.GoToPartyFormationMain", "PartyFormation/CardOverview: PartyFormationScene.GoToCardOverview",
+            "PartyFormation/CardUpgrade: PartyFormationScene.GoToCardUpgrade", "PartyFormation/Fusion: PartyFormationScene.GoToFusion",
+            "PartyFormation/PushLimits: PartyFormationScene.GoToPushLimits", "PartyFormation/PartySell: PartyFormationScene.GoToPartySell",
+            "PartyFormation/AddArmor: PartyFormationScene.GoToAddArmor",
+            "PartyFormationMain/Previous: PartyFormationMainController.PreviousDeck", "PartyFormationMain/Next: PartyFormationMainController.NextDeck",
+            "PartyFormationMain/SetDeckButton: PartyFormationMainController.SelectCurrentDeck", "PartyFormationMain/Recommend: PartyFormationMainController.OnRecommend",
+            "PartyFormationMain/DeckChengeButton: PartyFormationMainController.OpenSetNamePopup", "PartyFormationMain/Back: PartyFormationMainController.OnClickBackButton",
+            "PartyFormationMain/changeDeckNameChangeButton: PartyFormationMainController.OnClickOkChangeDeckName",
+            "PartyFormationMain/changeDeckNameCancelButton: PartyFormationMainController.OnClickCancelChangeDeckName",
+            "PartyFormationRecommended/OK: PatyRcommendController.OnOk", "PartyFormationRecommended/Cancel: PatyRcommendController.OnCancel",
+            "PartyFormationRecommended/statusHp: UIStyleBannerApplyer.set_Hilite", "PartyFormationRecommended/statusAttack: UIStyleBannerApplyer.set_Hilite",
+            "PartyFormationRecommended/statusDefence: UIStyleBannerApplyer.set_Hilite", "PartyFormationRecommended/statusAgirity: UIStyleBannerApplyer.set_Hilite",
+            "PartyFormationRecommended/attributeBalance: UIStyleBannerApplyer.set_Hilite", "PartyFormationRecommended/attributeAttack: UIStyleBannerApplyer.set_Hilite",
+            "PartyFormationRecommended/attributeDefence: UIStyleBannerApplyer.set_Hilite", "PartyFormationRecommended/attributeTechnical: UIStyleBannerApplyer.set_Hilite",
+            "PartyFormationRecommended/attributeSupport: UIStyleBannerApplyer.set_Hilite", "PartyFormationRecommended/attributeJamming: UIStyleBannerApplyer.set_Hilite",
         };
 
         /// <summary>
@@ -214,8 +246,8 @@ namespace Start
         /// <summary>
         /// Prefabs that a class's field holds (a list's row, a player to clone): "Owner.field ...: parts" (Owner the
         /// class, or the name of the object holding it), parts as in Lists ("path: component classes", "." the root);
-        /// a "Class.Method" or "Class.Method(argument)" among the classes is the object's click, wired to that method
-        /// of the nearest such component as the prefab's saved event is.
+        /// a "Class.Method" or "Class.Method(argument)" among the classes is the object's click ("hold=Class.Method" its
+        /// long tap), wired to that method of the nearest such component as the prefab's saved event is.
         /// </summary>
         private static readonly string[] Templates =
         {
@@ -228,9 +260,10 @@ namespace Start
             "UISceneChapterDetailsPopup.itemTemplate: .: ChapterDetailsPopupView",
             "FriendSelectView.friendCardPrefab: .: FriendSelectCardView FriendSelectCardView.GoToMainCharSelection, user_level: Text",
             "DeckViewQuestConfirmation.CardInfoPrefab DeckViewQuestConfirmation.CardInfoPrefabMain DeckViewQuestConfirmation.CardInfoPrefabSub1 "
-                + "DeckViewQuestConfirmation.CardInfoPrefabSub2: .: CardStats",
-            "DeckViewQuestConfirmation.CardPrefab: .: DeckCardView, Portrait: DeckCardView.OnCardTap, Placeholder: DeckCardView.OnPlaceholderTap, "
-                + "button: DeckCardView.OnButtonTap",
+                + "DeckViewQuestConfirmation.CardInfoPrefabSub2 DeckView.CardInfoPrefab DeckView.CardInfoPrefabMain DeckView.CardInfoPrefabSub1 "
+                + "DeckView.CardInfoPrefabSub2: .: CardStats",
+            "DeckViewQuestConfirmation.CardPrefab DeckView.CardPrefab: .: DeckCardView, Portrait: DeckCardView.OnCardTap hold=DeckCardView.OnCardLongTap, "
+                + "Placeholder: DeckCardView.OnPlaceholderTap, button: DeckCardView.OnButtonTap",
         };
 
         /// <summary>Arrays of art that a class reads by index: "Class.field: count" blank placeholders.</summary>
@@ -269,7 +302,7 @@ namespace Start
                 GameObject go = Child(managerObject, "Panel - " + screen.Key, screen.Value.Item1, screen.Value.Item2);
                 UIScene scene = go.GetComponent<UIScene>();
                 scene.id = screen.Key;
-                scene.Overlay = screen.Key.ToString().Contains("Popup") || scene is PopupScene;
+                scene.Overlay = screen.Key.ToString().Contains("Popup") || scene is PopupScene || Overlays.Contains(screen.Key);
                 if (scene.Overlay)
                 {
                     // A popup's backdrop covers the screen below it and takes the taps meant for it.
@@ -449,15 +482,21 @@ namespace Start
                 {
                     button.gameObject.AddComponent<Image>();
                 }
-                Component target = button.GetComponent(type) ?? managerObject.transform.Find("Panel - " + words[0].Split('/')[0]).GetComponentInChildren(type, true) ?? button.gameObject.AddComponent(type);
-                var method = type.GetMethod(words[1].Substring(dot + 1), Type.EmptyTypes);
+                Component target = button.gameObject.GetComponentsInParent(type, true).FirstOrDefault() ?? managerObject.transform.Find("Panel - " + words[0].Split('/')[0]).GetComponentInChildren(type, true) ?? button.gameObject.AddComponent(type);
+                var method = type.GetMethod(words[1].Substring(dot + 1), Type.EmptyTypes) ?? type.GetMethod(words[1].Substring(dot + 1), new[] { typeof(bool) });
                 InputField field = button.GetComponent<InputField>();
                 if (field != null)
                 {
-                    field.onValueChanged.AddListener(text => method.Invoke(target, null));
+                    field.onValueChanged.AddListener(text => PrefabClick.Call(method, target, null));
                     continue;
                 }
-                button.GetComponent<Button>().onClick.AddListener(() => method.Invoke(target, null));
+                Toggle toggle = button.GetComponent<Toggle>();
+                if (toggle != null)
+                {
+                    toggle.onValueChanged.AddListener(on => PrefabClick.Call(method, target, method.GetParameters().Length == 1 ? new object[] { on } : null));
+                    continue;
+                }
+                button.GetComponent<Button>().onClick.AddListener(() => PrefabClick.Call(method, target, null));
             }
             foreach (string line in ToggleGroups)
             {
@@ -610,7 +649,8 @@ namespace Start
             }
             foreach (var click in clicks)
             {
-                string[] call = click.Value.Split('.', '(', ')');
+                bool hold = click.Value.StartsWith("hold=");
+                string[] call = click.Value.Substring(hold ? 5 : 0).Split('.', '(', ')');
                 Type type = Game(call[0]);
                 Component target = click.Key.GetComponentInParent(type) ?? root.GetComponentInChildren(type, true);
                 GameObject button = click.Key.gameObject;
@@ -619,10 +659,15 @@ namespace Start
                     button.AddComponent<Image>();
                     button.AddComponent<Button>();
                 }
+                if (hold && button.GetComponent<LongTap>() == null)
+                {
+                    button.AddComponent<LongTap>();
+                }
                 PrefabClick wire = button.AddComponent<PrefabClick>();
                 wire.target = target;
                 wire.method = call[1];
                 wire.argument = call.Length > 2 ? call[2] : string.Empty;
+                wire.hold = hold;
             }
             return root;
         }
