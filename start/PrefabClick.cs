@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -26,23 +25,10 @@ namespace Start
             object[] args = argument.Length == 0 ? null : new[] { Convert.ChangeType(argument, call.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
             if (hold)
             {
-                GetComponent<LongTap>().OnLongTap.AddListener(() => Call(call, target, args));
+                GetComponent<LongTap>().OnLongTap.AddListener(() => MainScene.Call(call, target, args));
                 return;
             }
-            GetComponent<Button>().onClick.AddListener(() => Call(call, target, args));
-        }
-
-        // A saved event calls the method itself: what it throws is the game's own exception, not reflection's wrapper.
-        public static void Call(MethodInfo method, object target, object[] args)
-        {
-            try
-            {
-                method.Invoke(target, args);
-            }
-            catch (TargetInvocationException e)
-            {
-                ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-            }
+            GetComponent<Button>().onClick.AddListener(() => MainScene.Call(call, target, args));
         }
     }
 }
