@@ -344,7 +344,7 @@ public class PresentListController : Controller<PresentListModel>, IView<Present
 	public void OnAbstraction()
 	{
 		UISceneManager.Instance.SetCheckpoint();
-		UISceneManager.Instance.LocalTransition(UIScene.Id.PopupMessage, new PopupModel(_AbsType, new Dictionary<PopupModel.ComponentLabel, System.Action<PopupModel.Payload>>(){
+		UISceneManager.Instance.LocalTransition(UIScene.Id.PresentBoxPopup, new PopupModel(_AbsType, new Dictionary<PopupModel.ComponentLabel, System.Action<PopupModel.Payload>>(){
 			{PopupModel.ComponentLabel.OkBt, (PopupModel.Payload payload) =>
 				{
 					__AbstructionTask(payload.group1);

@@ -57,6 +57,7 @@ namespace Start
             "Settings = UIScene + SettingsController",
             "PopupInputQuestion = PopupScene",
             "FriendIncomingOverview = FriendIncomingScene + FriendIncomingController",
+            "PresentBox = PresentListScene + PresentListController", "PresentBoxPopup = PresentSortScene + PresentSortController",
         };
 
         /// <summary>
@@ -94,6 +95,7 @@ namespace Start
             "Menu/Friend: Button MenuNavigateTo", "Friend/List: Button", "Friend/Apply: Button", "Friend/Approval: Button", "Friend/Search: Button",
             "FriendOverview/Friend: Button NavigateTo", "FriendOutgoingOverview/Friend: Button NavigateTo", "FriendIncomingOverview/Friend: Button NavigateTo",
             "UserSearchResult/Friend: Button NavigateTo",
+            "PresentBox/Tabs: ToggleGroup", "PresentBox/Filter: Button", "PresentBox/ReceiveAll: Button", "PresentBoxPopup/OK: Button", "PresentBoxPopup/Cancel: Button",
         };
 
         /// <summary>
@@ -111,6 +113,7 @@ namespace Start
             "Main/banner/SlideshowElementPrefab: Image Button Canvas UIStyleBannerApplyer", "Main/eventButtonOrigin: Image Button EventButtonController",
             "Settings/view/autoGroup: ToggleGroup", "Settings/view/aeGroup: ToggleGroup", "Settings/view/beGroup: ToggleGroup", "Settings/view/eventGroup: ToggleGroup",
             "UserSearchResult/errorDialog/Close: Button", "UserSearchResult/errorDialog/ReSearch: Button",
+            "PresentBox/limitedBatch/count: Text", "PresentBox/unlimitedBatch/count: Text",
             "AddArmorSort/sort/Obtain: SystemSeSupporter", "AddArmorSort/sort/Rarity: SystemSeSupporter", "AddArmorSort/sort/Level: SystemSeSupporter",
             "AddArmorSort/sort/PushLimits: SystemSeSupporter", "AddArmorSort/sort/Upper: SystemSeSupporter", "AddArmorSort/sort/Lower: SystemSeSupporter",
             "AddArmorFusion/mainEnhancedView/mainCard: Button", "AddArmorPushLimits/BaseCard: Button", "AddArmorPushLimits/MaterialCard: Button",
@@ -192,6 +195,9 @@ namespace Start
             "UserSearchResult/Friend: NavigateTo.Navigate",
             "UserSearchResult/errorDialog/Close: UserSearchController.OnClickCloseErrorDialog",
             "UserSearchResult/errorDialog/ReSearch: UserSearchController.OnClickReSearchErrorDialog",
+            "PresentBox/limitedToggle: PresentListController.DisplayLimiteds", "PresentBox/unlimitedToggle: PresentListController.DisplayUnlimiteds",
+            "PresentBox/Filter: PresentListController.OnAbstraction", "PresentBox/ReceiveAll: PresentListController.OnReceiveClick",
+            "PresentBoxPopup/OK: PresentSortController.OnOk", "PresentBoxPopup/Cancel: PresentSortController.OnCancel",
             "AddArmor/Make: AddArmorScene.GoToAddArmorMake", "AddArmor/Fusion: AddArmorScene.GoToAddArmorFusion",
             "AddArmor/Overview: AddArmorScene.GoToAddArmorOverview", "AddArmor/PushLimits: AddArmorScene.GoToAddArmorPushLimits",
             "AddArmor/Sell: AddArmorScene.GoToAddArmorSell",
@@ -223,6 +229,8 @@ namespace Start
             "AddArmorSort/sort/group2: Upper=ToggleUpper Lower=ToggleLower",
             "Settings/view/autoGroup: buttle_auto_toggle_on buttle_auto_toggle_off", "Settings/view/aeGroup: ae_toggle_on ae_toggle_off",
             "Settings/view/beGroup: be_toggle_on be_toggle_off", "Settings/view/eventGroup: event_toggle_on event_toggle_off",
+            "PresentBox/Tabs: limitedToggle unlimitedToggle",
+            "PresentBoxPopup/group: all=ToggleAll card=ToggleCard item=ToggleItem coin=ToggleLinkCoin friendpoint=ToggleFriendPoints stone=TogglePaidCoin",
         };
 
         /// <summary>The effect prefabs that a screen clones: "Class.field: effect" (Effects' builder), kept inactive in the screen.</summary>
@@ -275,6 +283,7 @@ namespace Start
             "FriendOutgoingView.friendCardPrefab: .: FriendCardView, buttonRequest: FriendCardView.CancelRequest",
             "FriendIncomingView.friendCardPrefab: .: FriendCardView, buttonRequest: FriendCardView.AcceptRequest, Decline: FriendCardView.DeclineRequest",
             "UserSearchView.friendCardPrefab UserSearchView.friendIncomingPrefab: .: FriendCardView, buttonRequest: FriendCardView.SendRequest",
+            "PresentListController.presentTemplate: .: PresentView, messageText: Text, quantityText: Text, limitText: Text, receiveBt: Button",
         };
 
         /// <summary>Arrays of art that a class reads by index: "Class.field: count" blank placeholders.</summary>
@@ -509,7 +518,7 @@ namespace Start
                 Component target = button.GetComponent(type) ?? managerObject.transform.Find("Panel - " + words[0].Split('/')[0]).GetComponentInChildren(type, true) ?? button.gameObject.AddComponent(type);
                 var method = type.GetMethods().First(m => m.Name == words[1].Substring(dot + 1) && m.GetParameters().Length == Math.Max(args.Length, m.GetParameters().Length == 1 ? 1 : 0));
                 Transform at = button;
-                object[] values = method.GetParameters().Select((p, i) => typeof(Component).IsAssignableFrom(p.ParameterType) ? at.GetComponent(p.ParameterType) : Convert.ChangeType(args[i], p.ParameterType)).ToArray();
+                object[] values = method.GetParameters().Select((p, i) => typeof(Component).IsAssignableFrom(p.ParameterType) ? at.GetComponent(p.ParameterType) : i < args.Length ? Convert.ChangeType(args[i], p.ParameterType) : null).ToArray();
                 InputField field = button.GetComponent<InputField>();
                 Slider slider = button.GetComponent<Slider>();
                 Toggle toggle = button.GetComponent<Toggle>();
@@ -523,7 +532,8 @@ namespace Start
                 }
                 else if (toggle != null)
                 {
-                    toggle.onValueChanged.AddListener(on => method.Invoke(target, values));
+                    // A bool the line does not give is the toggle's own state, as a dynamic bool event passes it.
+                    toggle.onValueChanged.AddListener(on => method.Invoke(target, values.Length == 1 && values[0] == null ? new object[] { on } : values));
                 }
                 else
                 {

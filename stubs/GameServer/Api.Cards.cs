@@ -184,14 +184,9 @@ namespace GameServer
             int before = (int)c.User.Status["money"];
             c.User.Status["money"] = Math.Min(999999999, before + sold.Sum(x => (int)CardMasterRow(c.State, x)["disposal_value"]));
             int medals = sold.Sum(x => (int)RarityConstant(c.State, (int)CardMasterRow(c.State, x)["rarity_type_masters_id"])["card_disposal_grant_item_value"]);
-            JToken exchange = c.User.Items.FirstOrDefault(i => (int)i["item_type_masters_id"] == ExchangeItemType && (int)i["masters_id"] == 1);
-            if (exchange == null && medals > 0)
+            if (medals > 0)
             {
-                c.User.Items.Add(exchange = new JObject { ["id"] = c.User.Items.Max(i => (int?)i["id"] ?? 0) + 1, ["item_type_masters_id"] = ExchangeItemType, ["masters_id"] = 1, ["possession_number"] = 0 });
-            }
-            if (exchange != null)
-            {
-                exchange["possession_number"] = (int)exchange["possession_number"] + medals;
+                GiveItem(c.User, ExchangeItemType, 1, medals);
             }
             sold.ForEach(x => c.User.Cards.Remove(x));
             return new JObject { ["before_money"] = before, ["after_money"] = c.User.Status["money"] };

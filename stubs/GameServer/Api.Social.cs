@@ -1,5 +1,6 @@
 // The game server stand-in's friends, presents, bonuses and items: the handlers of the routes under
 // "Friends, presents, bonuses, items" in Api.cs.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -133,6 +134,108 @@ namespace GameServer
                 throw new ApiError(-3, "not friends");
             }
             target.Friends.Remove(c.User.Id);
+            return new JObject();
+        }
+
+        // ---- presents ----
+
+        // The presents of the limited box (with a closing time, not passed) or of the unlimited one, not yet received.
+        private static IEnumerable<JToken> PresentBox(User user, bool limited)
+        {
+            string now = DateTime.UtcNow.AddHours(9).ToString("yyyy-MM-dd HH:mm:ss");
+            return user.Presents.Where(p => (int)p["receipt_flag"] == 0 && (p["close_datetime"] != null) == limited
+                                            && (!limited || string.CompareOrdinal((string)p["close_datetime"], now) > 0)).ToList();
+        }
+
+        // What the player may hold of each kind of present (as PresentListController.__checkLimit counts it), and
+        // how much of it the player holds.
+        private static bool PresentFits(User user, JToken present)
+        {
+            int type = (int)present["item_type_masters_id"], held, max;
+            switch (type)
+            {
+                case 1: held = (int)user.Status["money"]; max = 999999999; break;
+                case 2: held = (int)user.Stone["possession_value_free"]; max = 100000; break;
+                case 3: held = (int)user.Status["gacha_point"]; max = 100000; break;
+                case 4: held = user.Cards.Count; max = (int)user.Status["card_max_number"]; break;
+                case 5: held = user.EnhancedArmaments.Count; max = (int)user.Status["enhanced_armament_max_number"]; break;
+                case 12: held = 0; max = 99999; break;
+                default: held = ItemCount(user, type, (int)present["masters_id"]); max = type >= 7 && type <= 9 ? 9999 : 99999; break;
+            }
+            return held + (int)present["quantity"] <= max;
+        }
+
+        private static int ItemCount(User user, int type, int mastersId)
+        {
+            JToken item = user.Items.FirstOrDefault(i => (int)i["item_type_masters_id"] == type && (int)i["masters_id"] == mastersId);
+            return item != null ? (int)item["possession_number"] : 0;
+        }
+
+        // Adds count of an item to the player's items, a new row for an item not held before.
+        private static void GiveItem(User user, int type, int mastersId, int count)
+        {
+            JToken item = user.Items.FirstOrDefault(i => (int)i["item_type_masters_id"] == type && (int)i["masters_id"] == mastersId);
+            if (item == null)
+            {
+                user.Items.Add(item = new JObject { ["id"] = user.Items.Select(i => (int?)i["id"] ?? 0).DefaultIfEmpty(0).Max() + 1,
+                                                    ["item_type_masters_id"] = type, ["masters_id"] = mastersId, ["possession_number"] = 0 });
+            }
+            item["possession_number"] = (int)item["possession_number"] + count;
+        }
+
+        // A present's content goes to the player: money, free stones, gacha points, cards, armaments or items.
+        private static void Give(User user, JToken present)
+        {
+            int type = (int)present["item_type_masters_id"], mastersId = (int)present["masters_id"], quantity = (int)present["quantity"];
+            switch (type)
+            {
+                case 1: user.Status["money"] = (int)user.Status["money"] + quantity; break;
+                case 2: user.Stone["possession_value_free"] = (int)user.Stone["possession_value_free"] + quantity; break;
+                case 3: user.Status["gacha_point"] = (int)user.Status["gacha_point"] + quantity; break;
+                case 4:
+                    for (int i = 0; i < quantity; i++)
+                    {
+                        user.Cards.Add(new JObject { ["user_cards_id"] = user.Cards.Select(x => (int)x["user_cards_id"]).DefaultIfEmpty(0).Max() + 1,
+                            ["card_masters_id"] = mastersId, ["level"] = Math.Max(1, (int?)present["card_level"] ?? 1), ["exp"] = 0,
+                            ["skill_level"] = Math.Max(1, (int?)present["card_skill_level"] ?? 1), ["skill_exp"] = 0, ["friendship_point"] = 0,
+                            ["overlap_count"] = 0, ["protection_flag"] = 0 });
+                    }
+                    break;
+                case 5:
+                    for (int i = 0; i < quantity; i++)
+                    {
+                        user.EnhancedArmaments.Add(new JObject { ["user_equip_id"] = user.EnhancedArmaments.Select(x => (int)x["user_equip_id"]).DefaultIfEmpty(0).Max() + 1,
+                            ["equip_masters_id"] = mastersId, ["level"] = 1, ["exp"] = 0, ["overlap_count"] = 0 });
+                    }
+                    break;
+                default: GiveItem(user, type, mastersId, quantity); break;
+            }
+            present["receipt_flag"] = 1;
+        }
+
+        // PRESENT_RECEIVE: the present user_present_id of the limited (limited_flag 1) or the unlimited box, refused
+        // past what the player may hold; with id 0, each present of that box that still fits, in turn.
+        private static JObject PresentReceive(Call c)
+        {
+            List<JToken> box = PresentBox(c.User, c.GetInt("limited_flag") == 1).ToList();
+            int id = c.GetInt("user_present_id");
+            if (id != 0)
+            {
+                JToken present = box.FirstOrDefault(p => (int)p["id"] == id);
+                if (present == null)
+                {
+                    throw new ApiError(-3, "no such present: " + id);
+                }
+                if (!PresentFits(c.User, present))
+                {
+                    throw new ApiError(-1, "the present goes past what the player may hold");
+                }
+                box = new List<JToken> { present };
+            }
+            foreach (JToken present in box.Where(p => PresentFits(c.User, p)))
+            {
+                Give(c.User, present);
+            }
             return new JObject();
         }
     }

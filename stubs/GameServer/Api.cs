@@ -142,6 +142,7 @@ namespace GameServer
             Add("friend/request_approval.php", true, FriendApproval);                 // FRIEND_REQUEST_APPROVAL
             Add("friend/request_reject.php", true, FriendReject);                     // FRIEND_REQUEST_REJECT
             Add("friend/release.php", true, FriendRelease);                           // FRIEND_RELEASE
+            Add("present/receive.php", true, PresentReceive);                        // PRESENT_RECEIVE
         }
 
         private static void Master(string path, string name)
@@ -553,13 +554,12 @@ namespace GameServer
             return new JObject { ["user_decks"] = decks, ["user_deck_cards"] = cards, ["user_deck_enhanced_armaments"] = armaments };
         }
 
-        // The present box: the login bonus rewards not yet received, with no time limit.
+        // The present box: the presents not yet received, those with a closing time (not passed) in the limited box.
         private static JObject Presents(Call c)
         {
-            JObject message = new JObject { ["id"] = 1, ["reason_type"] = 1, ["name"] = "Login bonus", ["description_text"] = "Login bonus" };
-            return new JObject { ["user_limited_present_list"] = new JArray(),
-                                 ["user_unlimited_present_list"] = new JArray(c.User.Presents.Where(p => (int)p["receipt_flag"] == 0)),
-                                 ["present_message_masters"] = new JArray(message) };
+            return new JObject { ["user_limited_present_list"] = new JArray(PresentBox(c.User, true)),
+                                 ["user_unlimited_present_list"] = new JArray(PresentBox(c.User, false)),
+                                 ["present_message_masters"] = c.State.PresentMasters["present_message_masters"].DeepClone() };
         }
     }
 }

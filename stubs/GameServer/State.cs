@@ -36,6 +36,8 @@ namespace GameServer
         public readonly JObject NewUser;
         public readonly JObject Login;
         public readonly JObject Shop;
+        // The present box's message masters (data/presents.json).
+        public readonly JObject PresentMasters;
         // The events' terms (EV_LIST).
         public readonly JObject Schedule;
         // The quests of each kind with their groups and periods, and the scenario masters (data/quests.json).
@@ -60,6 +62,7 @@ namespace GameServer
             NewUser = Read(dataDir, "new_user.json");
             Login = Read(dataDir, "login.json");
             Shop = Read(dataDir, "shop.json");
+            PresentMasters = Read(dataDir, "presents.json");
             Schedule = Read(dataDir, "schedule.json");
             Quests = Read(dataDir, "quests.json");
             // Other players (data/helpers.json), among Users with their own ids but no device (no uuid): helpers, friends.
@@ -111,6 +114,14 @@ namespace GameServer
             foreach (int id in Ids(NewUser["friends"]))
             {
                 MakeFriends(user, Users[id]);
+            }
+            foreach (JToken seed in NewUser["presents"])
+            {
+                JObject present = (JObject)seed.DeepClone();
+                present["user_masters_id"] = user.Id;
+                present["send_datetime"] = user.RegisterDatetime;
+                present["receipt_flag"] = 0;
+                user.Presents.Add(present);
             }
             user.FriendRequests.UnionWith(Ids(NewUser["friend_requests_sent"]));
             foreach (int id in Ids(NewUser["friend_requests_received"]))

@@ -27,12 +27,13 @@ namespace Game.Tests
         public void HomeShowsTheServersDataAndABannerLeadsToTheNewsAndItsPages()
         {
             Player.AtHome();
-            // The leader and the subs of the main deck, the open news in the ticker, the present counter.
+            // The leader and the subs of the main deck, the open news in the ticker, the present counter (six welcome gifts
+            // and the day's login bonus).
             var icons = Home.GetComponent<MainPanelController>().Icons;
             Assert.Equal(new[] { 1, 3, 4 }, icons.Select(i => i.SetCardId).OrderBy(i => i).ToArray());
             Assert.True(Frames.Until(() => Player.Shows("circular_text: A raid boss has appeared")));
             Assert.DoesNotContain("An ended notice", Touchscreen.Screen());
-            Assert.Contains("Panel - Main/giftCounter: 1", Touchscreen.Screen());
+            Assert.Contains("Panel - Main/giftCounter: 7", Touchscreen.Screen());
             // The raid and point events are announced, the drop event's announcement is over.
             Assert.Equal(new[] { 1, 3 }, Home.transform.Find("eventButtonParent").GetComponentsInChildren<EventButtonController>()
                 .Select(b => (int)typeof(EventButtonController).GetField("eventTypeMastersId_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(b))

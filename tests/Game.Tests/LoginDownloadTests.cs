@@ -91,13 +91,14 @@ namespace Game.Tests
             Assert.True(AW_MasterManager.MasterManager.Instanse.loadLocal(AW_SaveLoadManager.SaveLoadManager.saveList.MST_CARD));
             Assert.Contains("Panel - LoginBonus/core/days/number: 1", Touchscreen.Screen());
             // The login bonus goes on to home (party, status, presents, events, friends, the main cards) and the
-            // news, whose entries count as read; closed, home shows the news ticker and the day's bonus as a present.
+            // news, whose entries count as read; closed, home shows the news ticker and the day's bonus as a present (beside
+            // the six welcome gifts).
             Assert.True(Frames.Until(() => Touchscreen.Tap() == null && Frames.Until(() => On(UIScene.Id.News), 1)));
             Assert.Contains("Panel - News/listParent/info 1/label: Server stand-in notes", Touchscreen.Screen());
             Assert.Equal(0, AW_GameInfoManager.GameInfoManager.Instance.getInfomationNewCount());
             Assert.Null(Touchscreen.Tap("Close"));
             Assert.True(Frames.Until(() => On(UIScene.Id.Main) && Touchscreen.Screen().Contains("Panel - Main/circular_text: Welcome")));
-            Assert.Contains("Panel - Main/giftCounter: 1", Touchscreen.Screen());
+            Assert.Contains("Panel - Main/giftCounter: 7", Touchscreen.Screen());
             Assert.Equal(new[] { 1, 3, 4 }, GameObject.Find("Panel - Main").GetComponent<MainPanelController>().Icons.Select(i => i.SetCardId).OrderBy(id => id));
         }
     }
