@@ -85,6 +85,10 @@ namespace Start
             "Profile/Back: Button", "Profile/ChangeName: Button", "Profile/ChangeComment: Button",
             "Settings/OK: Button", "Settings/Cancel: Button", "Settings/Default: Button",
             "PopupInputQuestion/view: PopupInputView",
+            "PartyFormation/Fusion: Button", "PartyFormation/PushLimits: Button", "PartyFormation/PartySell: Button",
+            "Fusion/Materials: Button", "Fusion/PushLimits: Button", "Fusion/Upgrade: Button", "FusionSelectBase/Sort: Button",
+            "FusionSelectMaterial/Sort: Button", "FusionSelectMaterial/CancelAll: Button", "FusionSelectMaterialItem/OK: Button",
+            "FusionSelectMaterialItem/CancelAll: Button", "PushLimits/Fusion: Button", "PushLimits/Upgrade: Button",
             "AddArmor/Rows: RowsAnimator", "AddArmor/Make: Button", "AddArmor/Fusion: Button", "AddArmor/Overview: Button",
             "AddArmor/PushLimits: Button", "AddArmor/Sell: Button", "AddArmorOverview/Sort: Button", "AddArmorSort/OK: Button",
             "AddArmorSort/Cancel: Button", "AddArmorFusion/Materials: Button", "AddArmorFusion/PushLimits: Button",
@@ -116,6 +120,7 @@ namespace Start
             "PresentBox/limitedBatch/count: Text", "PresentBox/unlimitedBatch/count: Text",
             "AddArmorSort/sort/Obtain: SystemSeSupporter", "AddArmorSort/sort/Rarity: SystemSeSupporter", "AddArmorSort/sort/Level: SystemSeSupporter",
             "AddArmorSort/sort/PushLimits: SystemSeSupporter", "AddArmorSort/sort/Upper: SystemSeSupporter", "AddArmorSort/sort/Lower: SystemSeSupporter",
+            "PushLimits/pushLimitCardParam/BaseCard: Button", "Fusion/mainCardView/userCard: Button", "Fusion/mainCardView: ToFusionSelectBase",
             "AddArmorFusion/mainEnhancedView/mainCard: Button", "AddArmorPushLimits/BaseCard: Button", "AddArmorPushLimits/MaterialCard: Button",
         };
 
@@ -129,7 +134,9 @@ namespace Start
             "login_bonus.LoginBounsCore.item_prefab: 7, .: Image, Check-bg: Image, Check-bg/Check: Image",
             "MainPanelController.Icons: 3",
             "QuestConfirmationView.buttafly_images: 3", "QuestConfirmationView.chapter_attribute_icons: 7",
-            "AddArmorFusionView.fusionEnhanceds: 10, .: Image, .: CardView",
+            "AddArmorFusionView.fusionEnhanceds: 10, .: Image, .: CardView", "FusionView.fusionCards: 10, .: Image, .: CardView",
+            "PushLimitsController.MaterialCards: 1, .: Image, .: Button",
+            "AddArmorMakeDetailsView.arrayTexts: 5", "AddArmorMakePopupView.arrayTexts: 5",
         };
 
         /// <summary>The buttons of each popup: "Id: labels" (PopupModel.ComponentLabel), in its view's buttons container.</summary>
@@ -182,6 +189,20 @@ namespace Start
             "Settings/view/bgm_slider: SettingsView.OnBgmValueChanged", "Settings/view/se_slider: SettingsView.OnSeValueChanged",
             "Settings/view/voice_slider: SettingsView.OnVoiceValueChanged", "Settings/view/bgm_mute: SettingsView.OnBgmMute",
             "Settings/view/se_mute: SettingsView.OnSeMute", "Settings/view/voice_mute: SettingsView.OnVoiceMute",
+            "PartyFormation/Fusion: PartyFormationScene.GoToFusion", "PartyFormation/PushLimits: PartyFormationScene.GoToPushLimits",
+            "PartyFormation/PartySell: PartyFormationScene.GoToPartySell",
+            "PushLimits/pushLimitCardParam/BaseCard: CardView.PortraitTap", "PushLimits/MaterialCards 0: CardView.PortraitTap",
+            "PushLimits/pushLimitsEnabledButton: PushLimitsController.PushLimits", "PushLimits/Fusion: PushLimitsController.GotoFusion",
+            "PushLimits/Upgrade: PushLimitsController.GotoUpgrade",
+            "Fusion/mainCardView/userCard: FusionController.GoToSelectBase", "Fusion/Materials: FusionController.GoToSelectMaterial",
+            "Fusion/BtnSelectCard: FusionController.ChangeFusionCard", "Fusion/BtnSelectItem: FusionController.ChangeFusionItem",
+            "Fusion/fusionView/startFusion: FusionController.ExecuteFusion", "Fusion/fusionView/recommendButton: FusionController.SelectRecommend",
+            "Fusion/PushLimits: FusionController.GotoPushlimits", "Fusion/Upgrade: FusionController.GotoUpgrade",
+            "FusionSelectBase/Sort: UISceneFusionSelectBase.SortButton", "FusionSelectMaterial/Sort: UISceneFusionSelectMaterial.SortButton",
+            "FusionSelectMaterial/confirmButton: FusionSelectMaterialController.ConfirmButton",
+            "FusionSelectMaterial/CancelAll: FusionSelectMaterialController.CancelMaterialCardSelectionAll",
+            "FusionSelectMaterialItem/OK: FusionSelectMaterialItemController.ConfirmButton",
+            "FusionSelectMaterialItem/CancelAll: FusionSelectMaterialItemController.CancelMaterialItemSelectionAll",
             "TakeoverSetting/view/okButton: TakeoverSettingController.OnClickOk",
             "TakeoverSetting/view/takeoverPassword: TakeoverSettingController.OnChangedPassword",
             "TakeoverSetting/view/confPassword: TakeoverSettingController.OnChangedPasswordConf",
@@ -239,6 +260,12 @@ namespace Start
             "PushLimitsProductionScene.rebirth_scene: Rebirth", "FusionProductionScene.extend_scene: Extend",
         };
 
+        /// <summary>Buttons that the prefab holds switched off: "Id/path" (a tab that is chosen at first).</summary>
+        private static readonly string[] Unpressable =
+        {
+            "Fusion/BtnSelectCard",
+        };
+
         /// <summary>
         /// References that a screen's prefab sets by hand, set after the fill: "path Class.member: path ..." (a list or an
         /// array takes each path given), paths as in Inside.
@@ -284,12 +311,17 @@ namespace Start
             "FriendIncomingView.friendCardPrefab: .: FriendCardView, buttonRequest: FriendCardView.AcceptRequest, Decline: FriendCardView.DeclineRequest",
             "UserSearchView.friendCardPrefab UserSearchView.friendIncomingPrefab: .: FriendCardView, buttonRequest: FriendCardView.SendRequest",
             "PresentListController.presentTemplate: .: PresentView, messageText: Text, quantityText: Text, limitText: Text, receiveBt: Button",
+            "AddArmorGridView.CardTemplate AddArmorSelectGridView.CardTemplate AddArmorSelectCardSellView.CardTemplate: .: AddArmorGridCard AddArmorGridCard.Tap",
+            "CardsGrid.cardTemplate FusionSelectMaterialCardsGrid.cardTemplate FusionSelectMaterialItemGrid.cardTemplate PartySellCardsGrid.cardTemplate "
+                + "PushLimitsCardsGrid.cardTemplate: .: GridCard GridCard.Tap, Main: Image, Sub: Image",
+            "AlbumCardOverviewGridView.cardPrefab: .: AlbumCardView AlbumCardView.Tap",
+            "AddArmorMakeController.template: .: EnhancedArmamentView EnhancedArmamentView.InvokeSelect",
         };
 
-        /// <summary>Arrays of art that a class reads by index: "Class.field: count" blank placeholders.</summary>
+        /// <summary>Arrays (or lists) of art that a class reads by index: "Class.field: count" blank placeholders.</summary>
         private static readonly string[] ArtArrays =
         {
-            "SplashAnim.clip: 20", "MainPanelController.eventButtonImages: 4",
+            "SplashAnim.clip: 20", "MainPanelController.eventButtonImages: 4", "SpendConfirmPanel.titleSpriteList: 6",
         };
 
         /// <summary>The range of sliders: "Id/path: min max".</summary>
@@ -322,7 +354,7 @@ namespace Start
                 }
             }
             GameObject gameUi = Scenes.NewRoot("_GAMEUI");
-            GameObject canvas = Child(gameUi, "Canvas", typeof(Canvas), typeof(GraphicRaycaster));
+            GameObject canvas = Child(gameUi, "Canvas", typeof(Canvas), typeof(GraphicRaycaster), typeof(CanvasGroup), typeof(FusionAnimationManager));
             GameObject managerObject = Child(canvas, "UISceneManager");
             foreach (var screen in ScreenTable())
             {
@@ -498,7 +530,8 @@ namespace Start
             }
             foreach (string line in Clicks)
             {
-                string[] words = line.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                // The path may hold spaces (a list's items): it ends at the colon.
+                string[] words = new[] { line.Substring(0, line.IndexOf(':')) }.Concat(line.Substring(line.IndexOf(':') + 1).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)).ToArray();
                 Transform button = managerObject.transform.Find("Panel - " + words[0]);
                 int dot = words[1].LastIndexOf('.');
                 Type type = Game(words[1].Substring(0, dot));
@@ -524,20 +557,20 @@ namespace Start
                 Toggle toggle = button.GetComponent<Toggle>();
                 if (field != null)
                 {
-                    field.onValueChanged.AddListener(text => method.Invoke(target, values));
+                    field.onValueChanged.AddListener(text => Call(method, target, values));
                 }
                 else if (slider != null)
                 {
-                    slider.onValueChanged.AddListener(value => method.Invoke(target, values));
+                    slider.onValueChanged.AddListener(value => Call(method, target, values));
                 }
                 else if (toggle != null)
                 {
                     // A bool the line does not give is the toggle's own state, as a dynamic bool event passes it.
-                    toggle.onValueChanged.AddListener(on => method.Invoke(target, values.Length == 1 && values[0] == null ? new object[] { on } : values));
+                    toggle.onValueChanged.AddListener(on => Call(method, target, values.Length == 1 && values[0] == null ? new object[] { on } : values));
                 }
                 else
                 {
-                    button.GetComponent<Button>().onClick.AddListener(() => method.Invoke(target, values));
+                    button.GetComponent<Button>().onClick.AddListener(() => Call(method, target, values));
                 }
             }
             foreach (string line in ToggleGroups)
@@ -550,6 +583,10 @@ namespace Start
                     toggle.name = pair[pair.Length - 1];
                     toggle.GetComponent<Toggle>().group = group.GetComponent<ToggleGroup>();
                 }
+            }
+            foreach (string path in Unpressable)
+            {
+                managerObject.transform.Find("Panel - " + path).GetComponent<Button>().interactable = false;
             }
             foreach (string line in EffectPrefabs)
             {
@@ -724,6 +761,19 @@ namespace Start
                 wire.argument = call.Length > 2 ? call[2] : string.Empty;
             }
             return root;
+        }
+
+        // Calls a handler so that what it throws reaches the event system as it is (not wrapped by reflection).
+        private static void Call(MethodInfo method, object target, object[] values)
+        {
+            try
+            {
+                method.Invoke(target, values);
+            }
+            catch (TargetInvocationException e)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+            }
         }
 
         private static Type Engine(string name)
