@@ -57,6 +57,7 @@ namespace Start
             "Settings = UIScene + SettingsController",
             "PopupInputQuestion = PopupScene",
             "FriendIncomingOverview = FriendIncomingScene + FriendIncomingController",
+            "PresentBox = PresentListScene + PresentListController", "PresentBoxPopup = PresentSortScene + PresentSortController",
         };
 
         /// <summary>Screens that open over the one below as popups do, though neither named nor made as popups.</summary>
@@ -114,6 +115,7 @@ namespace Start
             "Menu/Friend: Button MenuNavigateTo", "Friend/List: Button", "Friend/Apply: Button", "Friend/Approval: Button", "Friend/Search: Button",
             "FriendOverview/Friend: Button NavigateTo", "FriendOutgoingOverview/Friend: Button NavigateTo", "FriendIncomingOverview/Friend: Button NavigateTo",
             "UserSearchResult/Friend: Button NavigateTo",
+            "PresentBox/Tabs: ToggleGroup", "PresentBox/Filter: Button", "PresentBox/ReceiveAll: Button", "PresentBoxPopup/OK: Button", "PresentBoxPopup/Cancel: Button",
         };
 
         /// <summary>
@@ -143,6 +145,7 @@ namespace Start
             "Main/banner/SlideshowElementPrefab: Image Button Canvas UIStyleBannerApplyer", "Main/eventButtonOrigin: Image Button EventButtonController",
             "Settings/view/autoGroup: ToggleGroup", "Settings/view/aeGroup: ToggleGroup", "Settings/view/beGroup: ToggleGroup", "Settings/view/eventGroup: ToggleGroup",
             "UserSearchResult/errorDialog/Close: Button", "UserSearchResult/errorDialog/ReSearch: Button",
+            "PresentBox/limitedBatch/count: Text", "PresentBox/unlimitedBatch/count: Text",
             "AddArmorSort/sort/Obtain: SystemSeSupporter", "AddArmorSort/sort/Rarity: SystemSeSupporter", "AddArmorSort/sort/Level: SystemSeSupporter",
             "AddArmorSort/sort/PushLimits: SystemSeSupporter", "AddArmorSort/sort/Upper: SystemSeSupporter", "AddArmorSort/sort/Lower: SystemSeSupporter",
             "PushLimits/pushLimitCardParam/BaseCard: Button", "Fusion/mainCardView/userCard: Button", "Fusion/mainCardView: ToFusionSelectBase",
@@ -257,6 +260,9 @@ namespace Start
             "UserSearchResult/Friend: NavigateTo.Navigate",
             "UserSearchResult/errorDialog/Close: UserSearchController.OnClickCloseErrorDialog",
             "UserSearchResult/errorDialog/ReSearch: UserSearchController.OnClickReSearchErrorDialog",
+            "PresentBox/limitedToggle: PresentListController.DisplayLimiteds", "PresentBox/unlimitedToggle: PresentListController.DisplayUnlimiteds",
+            "PresentBox/Filter: PresentListController.OnAbstraction", "PresentBox/ReceiveAll: PresentListController.OnReceiveClick",
+            "PresentBoxPopup/OK: PresentSortController.OnOk", "PresentBoxPopup/Cancel: PresentSortController.OnCancel",
             "AddArmor/Make: AddArmorScene.GoToAddArmorMake", "AddArmor/Fusion: AddArmorScene.GoToAddArmorFusion",
             "AddArmor/Overview: AddArmorScene.GoToAddArmorOverview", "AddArmor/PushLimits: AddArmorScene.GoToAddArmorPushLimits",
             "AddArmor/Sell: AddArmorScene.GoToAddArmorSell",
@@ -317,6 +323,8 @@ namespace Start
             "AddArmorSort/sort/group2: Upper=ToggleUpper Lower=ToggleLower",
             "Settings/view/autoGroup: buttle_auto_toggle_on buttle_auto_toggle_off", "Settings/view/aeGroup: ae_toggle_on ae_toggle_off",
             "Settings/view/beGroup: be_toggle_on be_toggle_off", "Settings/view/eventGroup: event_toggle_on event_toggle_off",
+            "PresentBox/Tabs: limitedToggle unlimitedToggle",
+            "PresentBoxPopup/group: all=ToggleAll card=ToggleCard item=ToggleItem coin=ToggleLinkCoin friendpoint=ToggleFriendPoints stone=TogglePaidCoin",
         };
 
         /// <summary>The effect prefabs that a screen clones: "Class.field: effect" (Effects' builder), kept inactive in the screen.</summary>
@@ -376,6 +384,7 @@ namespace Start
             "FriendOutgoingView.friendCardPrefab: .: FriendCardView, buttonRequest: FriendCardView.CancelRequest",
             "FriendIncomingView.friendCardPrefab: .: FriendCardView, buttonRequest: FriendCardView.AcceptRequest, Decline: FriendCardView.DeclineRequest",
             "UserSearchView.friendCardPrefab UserSearchView.friendIncomingPrefab: .: FriendCardView, buttonRequest: FriendCardView.SendRequest",
+            "PresentListController.presentTemplate: .: PresentView, messageText: Text, quantityText: Text, limitText: Text, receiveBt: Button",
             "AddArmorGridView.CardTemplate AddArmorSelectGridView.CardTemplate AddArmorSelectCardSellView.CardTemplate: .: AddArmorGridCard AddArmorGridCard.Tap",
             "CardsGrid.cardTemplate FusionSelectMaterialCardsGrid.cardTemplate FusionSelectMaterialItemGrid.cardTemplate PartySellCardsGrid.cardTemplate "
                 + "PushLimitsCardsGrid.cardTemplate: .: GridCard GridCard.Tap, Main: Image, Sub: Image",

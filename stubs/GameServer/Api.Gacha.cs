@@ -14,6 +14,8 @@ namespace GameServer
         // Item types (the client's GameDefine.itemType): the currencies, cards and the gacha tickets.
         private const int MoneyType = 1, StoneType = 2, GachaPointType = 3, CardType = 4, EventPointType = 12, SingleTicketType = 13, ContinueTicketType = 14;
         private const int NormalGacha = 1, StepUpGacha = 2, BoxGacha = 3;
+        // The present messages (data/presents.json) of a card drawn past the card box's size and of an exchanged item.
+        private const int GachaPresentMessage = 4, ExchangePresentMessage = 5;
         private static readonly Random Lottery = new Random();
 
         private static JToken Gacha(State state, int id)
@@ -346,7 +348,7 @@ namespace GameServer
             }
             else
             {
-                AddPresent(user, CardType, cardId, 1, 1);
+                AddPresent(user, CardType, cardId, 1, GachaPresentMessage);
             }
             return new JObject { ["card_masters_id"] = cardId, ["card_name"] = (string)master["name_01"] + " " + (string)master["name_02"],
                 ["new_flag"] = isNew ? 1 : 0, ["user_cards_id"] = id };
@@ -355,7 +357,7 @@ namespace GameServer
         // A present in the user's present box, with no time limit.
         private static void AddPresent(User user, int type, int mastersId, int quantity, int messageId)
         {
-            user.Presents.Add(new JObject { ["id"] = user.Presents.Count + 1, ["user_masters_id"] = user.Id, ["present_message_masters_id"] = messageId,
+            user.Presents.Add(new JObject { ["id"] = user.Presents.Select(p => (int)p["id"]).DefaultIfEmpty(0).Max() + 1, ["user_masters_id"] = user.Id, ["present_message_masters_id"] = messageId,
                 ["item_type_masters_id"] = type, ["masters_id"] = mastersId, ["quantity"] = quantity, ["card_level"] = 1, ["card_skill_level"] = 1,
                 ["send_datetime"] = DateTime.UtcNow.AddHours(9).ToString("yyyy-MM-dd HH:mm:ss"), ["receipt_flag"] = 0 });
         }
