@@ -123,6 +123,11 @@ namespace GameServer
             // Cards
             Add("card/get_list.php", true, CardList);                                 // USER_CARD_LIST
             Add("user/get_item_list.php", true, ItemList);                            // USER_ITEM_LIST
+            Add("party/set_main.php", true, DeckSetMain);                             // DECK_SET_MAIN
+            Add("user/set_deck_name.php", true, DeckName);                            // DECK_CHANGE_NAME
+            Add("party/set_deck.php", true, DeckSet);                                 // DECK_SET
+            Add("card/lock.php", true, CardLock);                                     // CARD_LOCK
+            Add("card/evolution.php", true, CardEvolution);                           // CARD_EVOLUTION
 
             // Quests (Api.Quests.cs): lists, progress, helpers, scenarios and their album.
             Add("mission/get_list.php", true, MissionList);                          // MISSION_LIST
@@ -142,6 +147,12 @@ namespace GameServer
             Add("friend/request_approval.php", true, FriendApproval);                 // FRIEND_REQUEST_APPROVAL
             Add("friend/request_reject.php", true, FriendReject);                     // FRIEND_REQUEST_REJECT
             Add("friend/release.php", true, FriendRelease);                           // FRIEND_RELEASE
+            Add("present/receive.php", true, PresentReceive);                        // PRESENT_RECEIVE
+
+            // Gacha, market, shop.
+            Add("gacha/get_list.php", true, GachaList);                               // GASHA_LIST
+            Add("gacha/get_detail.php", true, GachaDetail);                           // GASHA_GET_CARS_LIST
+            Add("gacha/get_prize.php", true, GachaDraw);                              // GASHA_EXE
         }
 
         private static void Master(string path, string name)
@@ -521,11 +532,15 @@ namespace GameServer
             }
             JObject card = (JObject)owned.DeepClone();
             card["id"] = card["user_cards_id"];
+            card["card_skill_exp"] = card["skill_exp"];
+            card["lock_flag"] = card["protection_flag"];
             JObject cardMaster = Row(state, "MST_CARD", "card_masters", (int)card["card_masters_id"]);
             JObject detail = new JObject();
             detail["user_card"] = card;
             detail["card_master"] = cardMaster;
+            // The profile reads the skill under "card_kill_master", the card's details under "card_skill_master".
             detail["card_kill_master"] = Row(state, "MST_CARD", "card_skill_masters", (int)cardMaster["card_skill_masters_id"]);
+            detail["card_skill_master"] = detail["card_kill_master"].DeepClone();
             detail["card_ability_master"] = Row(state, "MST_CARD", "card_ability_masters", (int)cardMaster["card_ability_masters_id"]);
             detail["card_level"] = card["level"];
             detail["skill_level"] = card["skill_level"];
@@ -553,13 +568,12 @@ namespace GameServer
             return new JObject { ["user_decks"] = decks, ["user_deck_cards"] = cards, ["user_deck_enhanced_armaments"] = armaments };
         }
 
-        // The present box: the login bonus rewards not yet received, with no time limit.
+        // The present box: the presents not yet received, those with a closing time (not passed) in the limited box.
         private static JObject Presents(Call c)
         {
-            JObject message = new JObject { ["id"] = 1, ["reason_type"] = 1, ["name"] = "Login bonus", ["description_text"] = "Login bonus" };
-            return new JObject { ["user_limited_present_list"] = new JArray(),
-                                 ["user_unlimited_present_list"] = new JArray(c.User.Presents.Where(p => (int)p["receipt_flag"] == 0)),
-                                 ["present_message_masters"] = new JArray(message) };
+            return new JObject { ["user_limited_present_list"] = new JArray(PresentBox(c.User, true)),
+                                 ["user_unlimited_present_list"] = new JArray(PresentBox(c.User, false)),
+                                 ["present_message_masters"] = c.State.PresentMasters["present_message_masters"].DeepClone() };
         }
     }
 }

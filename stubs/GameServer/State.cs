@@ -36,10 +36,14 @@ namespace GameServer
         public readonly JObject NewUser;
         public readonly JObject Login;
         public readonly JObject Shop;
+        // The present box's message masters (data/presents.json).
+        public readonly JObject PresentMasters;
         // The events' terms (EV_LIST).
         public readonly JObject Schedule;
         // The quests of each kind with their groups and periods, and the scenario masters (data/quests.json).
         public readonly JObject Quests;
+        // The gachas, their step-up steps and recommended cards (data/gacha.json).
+        public readonly JObject Gacha;
 
         private int nextUserId = 1;
         private readonly Random random = new Random();
@@ -60,6 +64,7 @@ namespace GameServer
             NewUser = Read(dataDir, "new_user.json");
             Login = Read(dataDir, "login.json");
             Shop = Read(dataDir, "shop.json");
+            PresentMasters = Read(dataDir, "presents.json");
             Schedule = Read(dataDir, "schedule.json");
             Quests = Read(dataDir, "quests.json");
             // Other players (data/helpers.json), among Users with their own ids but no device (no uuid): helpers, friends.
@@ -81,6 +86,7 @@ namespace GameServer
                     MakeFriends(user, Users[friend]);
                 }
             }
+            Gacha = Read(dataDir, "gacha.json");
         }
 
         private static JObject Read(string dataDir, string name)
@@ -111,6 +117,14 @@ namespace GameServer
             foreach (int id in Ids(NewUser["friends"]))
             {
                 MakeFriends(user, Users[id]);
+            }
+            foreach (JToken seed in NewUser["presents"])
+            {
+                JObject present = (JObject)seed.DeepClone();
+                present["user_masters_id"] = user.Id;
+                present["send_datetime"] = user.RegisterDatetime;
+                present["receipt_flag"] = 0;
+                user.Presents.Add(present);
             }
             user.FriendRequests.UnionWith(Ids(NewUser["friend_requests_sent"]));
             foreach (int id in Ids(NewUser["friend_requests_received"]))
@@ -203,6 +217,8 @@ namespace GameServer
         public readonly JArray Presents = new JArray();
         // The card album: each card master the user has had, and whether its details are still unseen (new).
         public readonly Dictionary<int, bool> AlbumCards = new Dictionary<int, bool>();
+        // Each gacha's counts by gacha id, as user_gacha_restriction_managers holds them (and a box gacha's drawn prizes).
+        public readonly Dictionary<int, JObject> GachaPlays = new Dictionary<int, JObject>();
         // Login days: the count the login bonus reads, the last day (server date) and the streak.
         public int LoginCount;
         public int ContinuityCount;
