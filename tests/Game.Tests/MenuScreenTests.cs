@@ -15,8 +15,15 @@ namespace Game.Tests
         private const string InputPopup = "Panel - PopupInputQuestion/buttonsContainer/";
         private const string MessageOk = "Panel - PopupMessage/view/buttonsContainer/OkBt";
 
+        // The quality level is the engine's, kept across tests: a test that changes it puts it back.
+        private int quality = -1;
+
         public void Dispose()
         {
+            if (quality >= 0)
+            {
+                QualitySettings.SetQualityLevel(quality, true);
+            }
             Start.Boot.Stop();
         }
 
@@ -60,6 +67,7 @@ namespace Game.Tests
         public void SettingsAreSavedAndReadBackAfterARestartAndACancelOrTheDefaultsAskFirst()
         {
             Player.AtHome();
+            quality = QualitySettings.GetQualityLevel();
             OpenFromMenu(UIScene.Id.Settings);
             Assert.Contains("Settings/view/bgm_slider: [70]", Touchscreen.Screen());
             Assert.Null(Touchscreen.Type("bgm_slider", "40"));
