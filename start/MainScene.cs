@@ -134,6 +134,7 @@ namespace Start
             "Settings/view/autoGroup: ToggleGroup", "Settings/view/aeGroup: ToggleGroup", "Settings/view/beGroup: ToggleGroup", "Settings/view/eventGroup: ToggleGroup",
             "UserSearchResult/errorDialog/Close: Button", "UserSearchResult/errorDialog/ReSearch: Button",
             "PresentBox/limitedBatch/count: Text", "PresentBox/unlimitedBatch/count: Text",
+            "ComebackBonus/core/tap_button: Image Button full",
             "AddArmorSort/sort/Obtain: SystemSeSupporter", "AddArmorSort/sort/Rarity: SystemSeSupporter", "AddArmorSort/sort/Level: SystemSeSupporter",
             "AddArmorSort/sort/PushLimits: SystemSeSupporter", "AddArmorSort/sort/Upper: SystemSeSupporter", "AddArmorSort/sort/Lower: SystemSeSupporter",
             "PushLimits/pushLimitCardParam/BaseCard: Button", "Fusion/mainCardView/userCard: Button", "Fusion/mainCardView: ToFusionSelectBase",
@@ -237,6 +238,7 @@ namespace Start
             "PresentBox/limitedToggle: PresentListController.DisplayLimiteds", "PresentBox/unlimitedToggle: PresentListController.DisplayUnlimiteds",
             "PresentBox/Filter: PresentListController.OnAbstraction", "PresentBox/ReceiveAll: PresentListController.OnReceiveClick",
             "PresentBoxPopup/OK: PresentSortController.OnOk", "PresentBoxPopup/Cancel: PresentSortController.OnCancel",
+            "ComebackBonus/core/tap_button: ComebackCore.onTap",
             "AddArmor/Make: AddArmorScene.GoToAddArmorMake", "AddArmor/Fusion: AddArmorScene.GoToAddArmorFusion",
             "AddArmor/Overview: AddArmorScene.GoToAddArmorOverview", "AddArmor/PushLimits: AddArmorScene.GoToAddArmorPushLimits",
             "AddArmor/Sell: AddArmorScene.GoToAddArmorSell",
@@ -345,6 +347,7 @@ namespace Start
             "FriendIncomingView.friendCardPrefab: .: FriendCardView, buttonRequest: FriendCardView.AcceptRequest, Decline: FriendCardView.DeclineRequest",
             "UserSearchView.friendCardPrefab UserSearchView.friendIncomingPrefab: .: FriendCardView, buttonRequest: FriendCardView.SendRequest",
             "PresentListController.presentTemplate: .: PresentView, messageText: Text, quantityText: Text, limitText: Text, receiveBt: Button",
+            "ComebackCore.item_template: Card: Image, Text: Text",
             "AddArmorGridView.CardTemplate AddArmorSelectGridView.CardTemplate AddArmorSelectCardSellView.CardTemplate: .: AddArmorGridCard AddArmorGridCard.Tap",
             "CardsGrid.cardTemplate FusionSelectMaterialCardsGrid.cardTemplate FusionSelectMaterialItemGrid.cardTemplate PartySellCardsGrid.cardTemplate "
                 + "PushLimitsCardsGrid.cardTemplate: .: GridCard GridCard.Tap, Main: Image, Sub: Image",

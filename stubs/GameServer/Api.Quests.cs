@@ -19,11 +19,6 @@ namespace GameServer
         private static readonly string[] Progresses = { null, "user_main_mission_progresses", "user_character_mission_progresses", "user_weekday_mission_progresses",
                                                         "user_time_limited_mission_progresses", "user_event_drop_mission_progresses", "user_event_point_mission_progresses" };
 
-        private static DateTime Now
-        {
-            get { return DateTime.UtcNow.AddHours(9); }
-        }
-
         // MISSION_LIST: mission_list_type 1 main, 2 character, 3 the event tab's weekday, time-limited and event groups.
         private static JObject MissionList(Call c)
         {
@@ -66,7 +61,7 @@ namespace GameServer
                 }
                 if (type >= 3)
                 {
-                    DateTime today = Now.Date;
+                    DateTime today = c.State.Now.Date;
                     entry["open_datetime"] = group["open_datetime"] ?? today.ToString("yyyy-MM-dd HH:mm:ss");
                     entry["close_datetime"] = group["close_datetime"] ?? today.AddDays(1).AddSeconds(-1).ToString("yyyy-MM-dd HH:mm:ss");
                 }
@@ -100,11 +95,11 @@ namespace GameServer
             }
             if (type == 3)
             {
-                return group["weekdays"].Any(d => (int)d == (int)Now.DayOfWeek);
+                return group["weekdays"].Any(d => (int)d == (int)c.State.Now.DayOfWeek);
             }
             if (type >= 4)
             {
-                string now = Now.ToString("yyyy-MM-dd HH:mm:ss");
+                string now = c.State.Now.ToString("yyyy-MM-dd HH:mm:ss");
                 return string.CompareOrdinal((string)group["open_datetime"], now) <= 0 && string.CompareOrdinal(now, (string)group["close_datetime"]) <= 0;
             }
             return true;

@@ -140,9 +140,9 @@ namespace GameServer
         // ---- presents ----
 
         // The presents of the limited box (with a closing time, not passed) or of the unlimited one, not yet received.
-        private static IEnumerable<JToken> PresentBox(User user, bool limited)
+        private static IEnumerable<JToken> PresentBox(State state, User user, bool limited)
         {
-            string now = DateTime.UtcNow.AddHours(9).ToString("yyyy-MM-dd HH:mm:ss");
+            string now = state.Now.ToString("yyyy-MM-dd HH:mm:ss");
             return user.Presents.Where(p => (int)p["receipt_flag"] == 0 && (p["close_datetime"] != null) == limited
                                             && (!limited || string.CompareOrdinal((string)p["close_datetime"], now) > 0)).ToList();
         }
@@ -217,7 +217,7 @@ namespace GameServer
         // past what the player may hold; with id 0, each present of that box that still fits, in turn.
         private static JObject PresentReceive(Call c)
         {
-            List<JToken> box = PresentBox(c.User, c.GetInt("limited_flag") == 1).ToList();
+            List<JToken> box = PresentBox(c.State, c.User, c.GetInt("limited_flag") == 1).ToList();
             int id = c.GetInt("user_present_id");
             if (id != 0)
             {

@@ -162,11 +162,11 @@ namespace GameServer
             if (!Routes.TryGetValue(path, out route))
             {
                 Console.WriteLine("[server] unknown API POST /" + path);
-                return Envelope(-3, "unknown API: /" + path, null);
+                return Envelope(state, -3, "unknown API: /" + path, null);
             }
             if (state.Maintenance)
             {
-                return Envelope(-4, state.MaintenanceMessage, null);
+                return Envelope(state, -4, state.MaintenanceMessage, null);
             }
             Call call = new Call { State = state, Form = form };
             string uuid;
@@ -176,29 +176,29 @@ namespace GameServer
             }
             if (call.User == null && route.NeedsUser)
             {
-                return Envelope(-3, "unknown user", null);
+                return Envelope(state, -3, "unknown user", null);
             }
             if (call.User != null && (state.Ban || call.User.Banned))
             {
-                return Envelope(-7, state.BanMessage, null);
+                return Envelope(state, -7, state.BanMessage, null);
             }
             try
             {
-                return Envelope(0, string.Empty, route.Handler(call));
+                return Envelope(state, 0, string.Empty, route.Handler(call));
             }
             catch (ApiError e)
             {
                 Console.WriteLine("[server] /" + path + " answers " + e.Res + ": " + e.Message);
-                return Envelope(e.Res, e.Message, null);
+                return Envelope(state, e.Res, e.Message, null);
             }
         }
 
-        private static JObject Envelope(int res, string msg, JObject data)
+        private static JObject Envelope(State state, int res, string msg, JObject data)
         {
             JObject answer = new JObject();
             answer["res"] = res;
             answer["msg"] = msg;
-            answer["server_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            answer["server_time"] = state.UnixNow;
             if (data != null)
             {
                 foreach (KeyValuePair<string, JToken> pair in data)
@@ -365,25 +365,55 @@ namespace GameServer
 
         // ---- login ----
 
+        // The game day turns at 04:00, as the client's GameTimeManager.CHANGE_HOUR has it.
+        private const int GameDayHour = 4;
+
+        // The login: on a game day's first login the counts move on and the day's rewards of each login bonus go to the
+        // present box (present message 1, a looping bonus starting over after its period); a player back after the
+        // comeback master's absence_date_count days away gets the comeback bonus (message 3) for its
+        // validity_period_date_count days, which the answer offers only then.
         private static JObject Login(Call c)
         {
             User user = c.User;
-            DateTime now = DateTime.UtcNow.AddHours(9);
-            string today = now.ToString("yyyy-MM-dd");
+            DateTime now = c.State.Now;
+            DateTime day = now.AddHours(-GameDayHour).Date;
+            string today = day.ToString("yyyy-MM-dd");
             JObject data = (JObject)c.State.Login.DeepClone();
-            if (user.LastLoginDay != today)
+            JObject comeback = (JObject)data["comeback_bonus_master"];
+            bool firstToday = user.LastLoginDay != today;
+            if (firstToday)
             {
-                user.ContinuityCount = user.LastLoginDay == now.AddDays(-1).ToString("yyyy-MM-dd") ? user.ContinuityCount + 1 : 1;
+                DateTime last;
+                bool before = DateTime.TryParse(user.LastLoginDay, out last);
+                user.ContinuityCount = before && (day - last).Days == 1 ? user.ContinuityCount + 1 : 1;
+                if (before && (day - last).Days >= (int)comeback["absence_date_count"])
+                {
+                    user.ComebackDay = today;
+                }
                 user.LoginCount++;
                 user.LastLoginDay = today;
-                // The day's login bonus rewards go to the present box (present message 1).
+                user.LastLogin = now;
+            }
+            DateTime since;
+            int comebackCount = DateTime.TryParse(user.ComebackDay, out since) ? (day - since).Days + 1 : 0;
+            bool comingBack = comebackCount >= 1 && comebackCount <= (int)comeback["validity_period_date_count"];
+            JArray periods = new JArray();
+            foreach (JToken bonus in data["login_bonus_masters"].ToList())
+            {
+                bool isComeback = (int)bonus["id"] == (int)comeback["login_bonus_masters_id"];
+                if (isComeback && !comingBack)
+                {
+                    bonus.Remove();
+                    continue;
+                }
+                int count = isComeback ? comebackCount : (int)bonus["loop_flag"] == 1 ? (user.LoginCount - 1) % (int)bonus["period_count"] + 1 : user.LoginCount;
                 foreach (JToken reward in data["login_bonus_reward_masters_list"].SelectMany(l => l["login_bonus_reward_masters"])
-                                              .Where(r => (int)r["login_count"] == user.LoginCount))
+                                              .Where(r => firstToday && (int)r["group_id"] == (int)bonus["login_bonus_reward_masters_group_id"] && (int)r["login_count"] == count))
                 {
                     JObject present = new JObject();
                     present["id"] = user.Presents.Count + 1;
                     present["user_masters_id"] = user.Id;
-                    present["present_message_masters_id"] = 1;
+                    present["present_message_masters_id"] = isComeback ? 3 : 1;
                     foreach (string key in new[] { "item_type_masters_id", "masters_id", "quantity", "card_level", "card_skill_level" })
                     {
                         present[key] = reward[key];
@@ -392,15 +422,16 @@ namespace GameServer
                     present["receipt_flag"] = 0;
                     user.Presents.Add(present);
                 }
-            }
-            JArray periods = new JArray();
-            foreach (JToken bonus in data["login_bonus_masters"])
-            {
                 JObject period = new JObject();
                 period["login_bonus_masters_id"] = bonus["id"];
-                period["login_count"] = user.LoginCount;
+                period["login_count"] = count;
                 period["login_datetime"] = now.ToString("yyyy-MM-dd HH:mm:ss");
                 periods.Add(period);
+            }
+            data["is_comeback"] = comingBack ? 1 : 0;
+            if (!comingBack)
+            {
+                data["comeback_bonus_master"] = new JObject();
             }
             data["user_period_login_managers"] = periods;
             data["received_login_bonus_reward_masters_group_ids"] = new JArray();
@@ -452,13 +483,13 @@ namespace GameServer
 
         public static JObject UserStatus(State state, User user)
         {
-            user.Recover(DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+            user.Recover(state.UnixNow);
             JObject status = (JObject)user.Status.DeepClone();
             int needExp;
             status["level"] = Level(state, (int)status["exp"], out needExp);
             status["user_masters_id"] = user.Id;
             status["name"] = user.Name;
-            status["last_action_datetime"] = DateTime.UtcNow.AddHours(9).ToString("yyyy-MM-dd HH:mm:ss");
+            status["last_action_datetime"] = state.Now.ToString("yyyy-MM-dd HH:mm:ss");
             status["asset_bundle_version_masters_id"] = user.AssetVersion;
             status["client_version_masters_id"] = user.ClientVersion;
             status["database_version_masters_id"] = user.DatabaseVersion;
@@ -480,7 +511,7 @@ namespace GameServer
             {
                 user = target;
             }
-            user.Recover(DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+            user.Recover(c.State.UnixNow);
             JObject status = user.Status;
             JObject data = new JObject();
 
@@ -566,8 +597,8 @@ namespace GameServer
         // The present box: the presents not yet received, those with a closing time (not passed) in the limited box.
         private static JObject Presents(Call c)
         {
-            return new JObject { ["user_limited_present_list"] = new JArray(PresentBox(c.User, true)),
-                                 ["user_unlimited_present_list"] = new JArray(PresentBox(c.User, false)),
+            return new JObject { ["user_limited_present_list"] = new JArray(PresentBox(c.State, c.User, true)),
+                                 ["user_unlimited_present_list"] = new JArray(PresentBox(c.State, c.User, false)),
                                  ["present_message_masters"] = c.State.PresentMasters["present_message_masters"].DeepClone() };
         }
     }

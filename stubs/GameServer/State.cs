@@ -26,6 +26,19 @@ namespace GameServer
         public int AssetVersion;
         // USER_TAKEOVER_INFO answers another takeover id than the device keeps: the data was moved away.
         public bool TakeoverAway;
+        // The stand-in's clock is Japan's time moved on by Day days (the switch day=N): every answer's server_time, the
+        // login's day and the stamina recovery go by it.
+        public int Day;
+
+        public DateTime Now
+        {
+            get { return DateTime.UtcNow.AddHours(9).AddDays(Day); }
+        }
+
+        public long UnixNow
+        {
+            get { return DateTimeOffset.UtcNow.AddDays(Day).ToUnixTimeSeconds(); }
+        }
 
         public readonly Dictionary<int, User> Users = new Dictionary<int, User>();
         // uuid to user, including the uuids a takeover left behind.
@@ -77,7 +90,7 @@ namespace GameServer
                 user.Cards = (JArray)helper["cards"];
                 user.Decks = (JArray)helper["decks"];
                 user.EnhancedArmaments = (JArray)helper["enhanced_armaments"];
-                user.LastLogin = DateTime.UtcNow.AddHours(9 - (int)helper["hours_since_login"]);
+                user.LastLogin = Now.AddHours(-(int)helper["hours_since_login"]);
                 Users[user.Id] = user;
                 foreach (int friend in Ids(helper["friends"]))
                 {
@@ -100,7 +113,7 @@ namespace GameServer
             user.Name = name;
             user.PlatformIdentifier = platformIdentifier;
             user.TakeoverId = NewTakeoverId();
-            user.LastLogin = DateTime.UtcNow.AddHours(9);
+            user.LastLogin = Now;
             user.RegisterDatetime = user.LastLogin.ToString("yyyy-MM-dd HH:mm:ss");
             user.Status = (JObject)NewUser["status"].DeepClone();
             user.Stone = (JObject)NewUser["stone"].DeepClone();
@@ -218,6 +231,8 @@ namespace GameServer
         public int LoginCount;
         public int ContinuityCount;
         public string LastLoginDay = string.Empty;
+        // The game day a comeback began (after an absence), whose comeback bonus runs on for its validity period.
+        public string ComebackDay = string.Empty;
         public DateTime LastLogin;
         // Friends, and the players this one has asked to be friends (the asked see the request as received).
         public readonly HashSet<int> Friends = new HashSet<int>();

@@ -1,6 +1,6 @@
 // The game server stand-in's switches, flipped from outside while the game runs (the start's runs use it; tests set
-// State directly): POST /standin/state with any of maintenance, ban, takeover_away (1 on, 0 off) and
-// client_version sets them on State; the answer shows all four. A few more set the users' data for a run.
+// State directly): POST /standin/state with any of maintenance, ban, takeover_away (1 on, 0 off), client_version and
+// day (the days the stand-in's clock is moved on) sets them on State; the answer shows them. A few more set the users' data for a run.
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -30,6 +30,10 @@ namespace GameServer
             {
                 state.ClientVersion = value;
             }
+            if (form.TryGetValue("day", out value))
+            {
+                state.Day = int.Parse(value);
+            }
             // interrupted_mission: a battle of that mission cut off at its first wave for every user (0 clears it).
             if (form.TryGetValue("interrupted_mission", out value))
             {
@@ -48,7 +52,7 @@ namespace GameServer
             // stamina / battle_stamina: every user's stamina or battle stamina set to that value now, recovering from here.
             foreach (string key in new[] { "stamina", "battle_stamina" }.Where(k => form.ContainsKey(k)))
             {
-                long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                long now = state.UnixNow;
                 foreach (User user in state.Users.Values)
                 {
                     user.Recover(now);
@@ -60,6 +64,7 @@ namespace GameServer
             answer["ban"] = state.Ban ? 1 : 0;
             answer["takeover_away"] = state.TakeoverAway ? 1 : 0;
             answer["client_version"] = state.ClientVersion;
+            answer["day"] = state.Day;
             return answer;
         }
     }
