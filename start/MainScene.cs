@@ -119,6 +119,18 @@ namespace Start
         };
 
         /// <summary>
+        /// Objects that a prefab nests in another: "Id/path of the parent: names of its siblings that move into it"
+        /// ("A..B": the siblings from A to B in their order), after the fill.
+        /// </summary>
+        private static readonly string[] Within =
+        {
+            "Gacha/confirmDialog: confirmName..confirmPossession", "Gacha/view/NormalSet: SingleSpendIcon..ContinueFirstIcon",
+            "Gacha/view/StepUpSet: StepUpSpendIcon..StepMax", "Gacha/view/BoxSet: BoxSingleSpendIcon..BoxContinueFirstIcon",
+            "Gacha/view/Footer: NormalSet StepUpSet BoxSet",
+            "GachaResult/confirmDialog: confirmName..confirmPossession", "GachaResult10/confirmDialog: confirmName..confirmPossession",
+        };
+
+        /// <summary>
         /// Objects that the code finds by name inside a screen's or a bar's filled references: "Id/path: component
         /// classes" ("Top bar/path" for a bar; "full" makes the object cover the screen), made after the fill, each
         /// missing level of the path a new object; the references of the components added are filled blank.
@@ -139,6 +151,19 @@ namespace Start
             "AddArmorSort/sort/PushLimits: SystemSeSupporter", "AddArmorSort/sort/Upper: SystemSeSupporter", "AddArmorSort/sort/Lower: SystemSeSupporter",
             "PushLimits/pushLimitCardParam/BaseCard: Button", "Fusion/mainCardView/userCard: Button", "Fusion/mainCardView: ToFusionSelectBase",
             "AddArmorFusion/mainEnhancedView/mainCard: Button", "AddArmorPushLimits/BaseCard: Button", "AddArmorPushLimits/MaterialCard: Button",
+            "Gacha/confirmDialog/OK: Button", "Gacha/confirmDialog/Cancel: Button", "Gacha/view/Bunner: Button", "Gacha/view/MainCard: Button",
+            "Gacha/view/leftArrow: Button", "Gacha/view/rightArrow: Button", "Gacha/view/leftBannerArrow: Button", "Gacha/view/rightBannerArrow: Button",
+            "Gacha/view/Rates: Button", "Gacha/view/Notice: Button", "Gacha/view/Footer/NormalSet/SingleGo: Button", "Gacha/view/Footer/NormalSet/ContinueGo: Button",
+            "Gacha/view/Footer/NormalSet/SingleLimit: Text", "Gacha/view/Footer/NormalSet/ContinueLimit: Text", "Gacha/view/Footer/StepUpSet/Draw: Button",
+            "Gacha/view/Footer/StepUpSet/StepUpFreeMassage/Text: Text", "Gacha/view/Footer/BoxSet/BoxSingleGo: Button", "Gacha/view/Footer/BoxSet/BoxContinueGo: Button",
+            "Gacha/view/Footer/BoxSet/BoxSingleLimit: Text", "Gacha/view/Footer/BoxSet/BoxContinueLimit: Text",
+            "GachaResult/view/icon: LongTap", "GachaResult/Limit: Text", "GachaResult/Close: Button", "GachaResult/confirmDialog/OK: Button",
+            "GachaResult/confirmDialog/Cancel: Button", "GachaResult10/Limit: Text", "GachaResult10/Close: Button", "GachaResult10/confirmDialog/OK: Button",
+            "GachaResult10/confirmDialog/Cancel: Button",
+            "GachaResult10/view/icons 0: LongTap", "GachaResult10/view/icons 1: LongTap", "GachaResult10/view/icons 2: LongTap", "GachaResult10/view/icons 3: LongTap",
+            "GachaResult10/view/icons 4: LongTap", "GachaResult10/view/icons 5: LongTap", "GachaResult10/view/icons 6: LongTap", "GachaResult10/view/icons 7: LongTap",
+            "GachaResult10/view/icons 8: LongTap", "GachaResult10/view/icons 9: LongTap",
+            "GachaOverview/ScrollView: ScrollRect", "GachaOverview/Close: Button",
         };
 
         /// <summary>
@@ -171,7 +196,8 @@ namespace Start
         /// The screens' buttons whose click (an input field's change) the game's prefabs wire to a method:
         /// "Id/path: Class.Method", the class found on the button or the nearest object holding it, else on the screen,
         /// and added to the button when on neither;
-        /// "full" makes the button cover the screen (a tap anywhere); other words after the method are its
+        /// "full" makes the button cover the screen (a tap anywhere); "hold" wires a long press (LongTap) instead;
+        /// other words after the method are its
         /// arguments, and a parameter of a component type gets that component of the button (a slider's or a
         /// toggle's change calls the method, as an input field's does; a toggle hands its value to a parameter that
         /// no argument fills).
@@ -273,6 +299,20 @@ namespace Start
             "PartyFormationRecommended/attributeBalance: UIStyleBannerApplyer.set_Hilite", "PartyFormationRecommended/attributeAttack: UIStyleBannerApplyer.set_Hilite",
             "PartyFormationRecommended/attributeDefence: UIStyleBannerApplyer.set_Hilite", "PartyFormationRecommended/attributeTechnical: UIStyleBannerApplyer.set_Hilite",
             "PartyFormationRecommended/attributeSupport: UIStyleBannerApplyer.set_Hilite", "PartyFormationRecommended/attributeJamming: UIStyleBannerApplyer.set_Hilite",
+            "Gacha/view/leftBannerArrow: GachaTopController.OnClickLeftArrow", "Gacha/view/rightBannerArrow: GachaTopController.OnClickRightArrow",
+            "Gacha/view/leftArrow: GachaTopController.OnClickLeftArrowRecommend", "Gacha/view/rightArrow: GachaTopController.OnClickRightArrowRecommend",
+            "Gacha/view/Bunner: GachaTopController.OnClickBanner", "Gacha/view/MainCard: GachaTopController.OnTapRecommend",
+            "Gacha/view/MainCard: GachaTopController.OnLongTapRecommend hold", "Gacha/view/Rates: GachaTopController.OnClickGachaCardOverview",
+            "Gacha/view/Notice: GachaTopController.OnClickDisclamier", "Gacha/confirmDialog/OK: GachaTopController.OnClickConfirmOkButton",
+            "Gacha/confirmDialog/Cancel: GachaTopController.OnClickConfirmCancelButton",
+            "Gacha/view/Footer/NormalSet/SingleGo: GachaTopController.OnClickOneShotButton", "Gacha/view/Footer/NormalSet/ContinueGo: GachaTopController.OnClickContinuanceButton",
+            "Gacha/view/Footer/StepUpSet/Draw: GachaTopController.OnPlayStepUp",
+            "Gacha/view/Footer/BoxSet/BoxSingleGo: GachaTopController.OnClickOneShotButtonBox", "Gacha/view/Footer/BoxSet/BoxContinueGo: GachaTopController.OnClickContinuanceButtonBox",
+            "GachaResult/Continue: GachaResultController.OnClickOnceAgain", "GachaResult/confirmDialog/OK: GachaResultController.OnClickConfirmOkButton",
+            "GachaResult/confirmDialog/Cancel: GachaResultController.OnClickConfirmCancelButton", "GachaResult/Close: PopupUsePolicyButtonController.OnClickCloseButton",
+            "GachaResult10/Continue: GachaResult10Controller.OnClickOnceAgain", "GachaResult10/confirmDialog/OK: GachaResult10Controller.OnClickConfirmOkButton",
+            "GachaResult10/confirmDialog/Cancel: GachaResult10Controller.OnClickConfirmCancelButton", "GachaResult10/Close: PopupUsePolicyButtonController.OnClickCloseButton",
+            "GachaOverview/Close: PopupUsePolicyButtonController.OnClickCloseButton",
         };
 
         /// <summary>
@@ -359,6 +399,7 @@ namespace Start
         private static readonly string[] ArtArrays =
         {
             "SplashAnim.clip: 20", "MainPanelController.eventButtonImages: 4", "SpendConfirmPanel.titleSpriteList: 6",
+            "GachaTopView.rea_image: 8",
         };
 
         /// <summary>The range of sliders: "Id/path: min max".</summary>
@@ -444,6 +485,18 @@ namespace Start
             foreach (UIScene blank in managerObject.GetComponentsInChildren<UIScene>(true).Where(s => s.transform.parent != managerObject.transform))
             {
                 blank.id = UIScene.Id.None;
+            }
+            foreach (string line in Within)
+            {
+                string[] sides = line.Split(':');
+                Transform parent = managerObject.transform.Find("Panel - " + sides[0]);
+                List<Transform> siblings = parent.parent.Cast<Transform>().ToList();
+                foreach (string name in sides[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    string[] range = name.Split(new[] { ".." }, StringSplitOptions.None);
+                    int from = siblings.FindIndex(t => t.name == range[0]), to = siblings.FindIndex(t => t.name == range[range.Length - 1]);
+                    siblings.Skip(from).Take(to - from + 1).ToList().ForEach(t => t.SetParent(parent, false));
+                }
             }
             foreach (string line in Inside)
             {
@@ -580,7 +633,7 @@ namespace Start
                 {
                     button = Stretch(button.gameObject);
                 }
-                string[] args = words.Skip(2).Where(w => w != "full").ToArray();
+                string[] args = words.Skip(2).Where(w => w != "full" && w != "hold").ToArray();
                 if (button.GetComponent<Image>() == null)
                 {
                     button.gameObject.AddComponent<Image>();
@@ -603,6 +656,10 @@ namespace Start
                 else if (toggle != null)
                 {
                     toggle.onValueChanged.AddListener(on => Call(method, target, values.Select(v => v ?? on).ToArray()));
+                }
+                else if (words.Contains("hold"))
+                {
+                    (button.GetComponent<LongTap>() ?? button.gameObject.AddComponent<LongTap>()).OnLongTap.AddListener(() => method.Invoke(target, values));
                 }
                 else
                 {
@@ -682,7 +739,8 @@ namespace Start
             topCanvas.AddComponent<Canvas>().sortingOrder = 100;
             Stretch(Child(topCanvas, "TopFilter", typeof(Image))).GetComponent<Image>().enabled = false;
 
-            GameObject mainCamera = Scenes.NewRoot("Main Camera");
+            // The scene's camera: the production screens find it by its tag and its name, "Camera", and turn it off while they play.
+            GameObject mainCamera = Scenes.NewRoot("Camera");
             mainCamera.tag = "MainCamera";
             mainCamera.AddComponent<Camera>();
             // The UI's camera, which the production screens switch off while their effect plays.

@@ -148,6 +148,11 @@ namespace GameServer
             Add("friend/request_reject.php", true, FriendReject);                     // FRIEND_REQUEST_REJECT
             Add("friend/release.php", true, FriendRelease);                           // FRIEND_RELEASE
             Add("present/receive.php", true, PresentReceive);                        // PRESENT_RECEIVE
+
+            // Gacha, market, shop.
+            Add("gacha/get_list.php", true, GachaList);                               // GASHA_LIST
+            Add("gacha/get_detail.php", true, GachaDetail);                           // GASHA_GET_CARS_LIST
+            Add("gacha/get_prize.php", true, GachaDraw);                              // GASHA_EXE
         }
 
         private static void Master(string path, string name)
