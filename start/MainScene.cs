@@ -50,6 +50,7 @@ namespace Start
             "AddArmorPushLimitsSelectCard = AddArmorPushLimitsSelectScene",
             "PushLimitsSelectCard = PushLimitsSelectScene",
             "PartyFormationRecommended = PatyRcommendScene",
+            "MultipleSubSelection = MainCharSelectionScene",
             "LegionEventLegionSelect = LegionEventBattleLegionSelectScene",
             "LegionEventPlayerSelect = LegionEventBattlePlayerSelectScene",
             "RaidEventMissonConf = RaidEventMissionConfScene",
@@ -110,6 +111,10 @@ namespace Start
             "PartyFormationRecommended/attributeBalance: Image Toggle UIStyleBannerApplyer", "PartyFormationRecommended/attributeAttack: Image Toggle UIStyleBannerApplyer",
             "PartyFormationRecommended/attributeDefence: Image Toggle UIStyleBannerApplyer", "PartyFormationRecommended/attributeTechnical: Image Toggle UIStyleBannerApplyer",
             "PartyFormationRecommended/attributeSupport: Image Toggle UIStyleBannerApplyer", "PartyFormationRecommended/attributeJamming: Image Toggle UIStyleBannerApplyer",
+            "CharacterCustomize/BigPortait: Image PortraitView", "CharacterCustomize/Back: Button", "CharacterCustomize/Commit: Button",
+            "CharacterCustomize/Recommend: Button", "CharacterCustomize/Subs: Button",
+            "MainCharSelection/Back: Button", "MainCharSelection/Sort: Button", "MultipleSubSelection/Back: Button", "MultipleSubSelection/OK: Button",
+            "MultipleSubSelection/Sort: Button", "MultipleSubSelection/CancelAll: Button", "AddArmorSelect/Back: Button", "AddArmorSelect/Sort: Button",
             "News/Close: Button", "TakeoverSetting/Cancel: Button", "TakeOverSettingFinish/OK: Button", "TakeOverConf/OK: Button", "TakeOverConf/Cancel: Button",
             "Menu/Friend: Button MenuNavigateTo", "Friend/List: Button", "Friend/Apply: Button", "Friend/Approval: Button", "Friend/Search: Button",
             "FriendOverview/Friend: Button NavigateTo", "FriendOutgoingOverview/Friend: Button NavigateTo", "FriendIncomingOverview/Friend: Button NavigateTo",
@@ -139,8 +144,8 @@ namespace Start
 
         /// <summary>
         /// Lists and arrays that a class reads by index: "Class.field: count", then "path: component classes"
-        /// of each item's own parts ("." the item itself); an item of a component type is that component on a
-        /// new object, its references filled blank.
+        /// of each item's own parts ("." the item itself; clicks as in Templates); an item of a component type is
+        /// that component on a new object, its references filled blank.
         /// </summary>
         private static readonly string[] Lists =
         {
@@ -151,6 +156,8 @@ namespace Start
             "PushLimitsController.MaterialCards: 1, .: Image, .: Button",
             "AddArmorMakeDetailsView.arrayTexts: 5", "AddArmorMakePopupView.arrayTexts: 5",
             "PartyFormationMainController.dotList: 5, On: Image",
+            "CharacterCustomizeController.SubCards: 4, .: DeckCardView, Portrait: Image DeckCardView.OnCardTap hold=DeckCardView.OnCardLongTap, "
+                + "Placeholder: Image DeckCardView.OnPlaceholderTap",
         };
 
         /// <summary>The buttons of each popup: "Id: labels" (PopupModel.ComponentLabel), in its view's buttons container.</summary>
@@ -167,10 +174,10 @@ namespace Start
         /// The screens' buttons whose click (an input field's change) the game's prefabs wire to a method:
         /// "Id/path: Class.Method", the class found on the button or the nearest object holding it, else on the screen,
         /// and added to the button when on neither;
-        /// "full" makes the button cover the screen (a tap anywhere); other words after the method are its
-        /// arguments, and a parameter of a component type gets that component of the button (a slider's or a
-        /// toggle's change calls the method, as an input field's does; a toggle hands its value to a parameter that
-        /// no argument fills).
+        /// "full" makes the button cover the screen (a tap anywhere); "hold=Class.Method" is its long tap; other words
+        /// after the method are its arguments, and a parameter of a component type gets that component of the button
+        /// (a slider's or a toggle's change calls the method, as an input field's does; a toggle hands its value to a
+        /// parameter that no argument fills).
         /// </summary>
         private static readonly string[] Clicks =
         {
@@ -259,6 +266,15 @@ namespace Start
             "PartyFormationMain/DeckChengeButton: PartyFormationMainController.OpenSetNamePopup", "PartyFormationMain/Back: PartyFormationMainController.OnClickBackButton",
             "PartyFormationMain/changeDeckNameChangeButton: PartyFormationMainController.OnClickOkChangeDeckName",
             "PartyFormationMain/changeDeckNameCancelButton: PartyFormationMainController.OnClickCancelChangeDeckName",
+            "CharacterCustomize/MainCard/Portrait: DeckCardView.OnCardTap", "CharacterCustomize/MainCard/Placeholder: DeckCardView.OnCardTap",
+            "CharacterCustomize/MainCard/Portrait: hold=DeckCardView.OnCardLongTap", "CharacterCustomize/Back: CharacterCustomizeScene.OnBack",
+            "CharacterCustomize/Commit: CharacterCustomizeController.CommitCards", "CharacterCustomize/Recommend: CharacterCustomizeController.OnRecommend",
+            "CharacterCustomize/Subs: CharacterCustomizeController.OnSubsSelection",
+            "CharacterCustomize/CancelSelectionAllButton: CharacterCustomizeController.CancelSubCardSelectionAll",
+            "MainCharSelection/Back: MainCharSelectionController.OnBack", "MainCharSelection/Sort: MainCharSelectionController.OnSort",
+            "MultipleSubSelection/Back: MainCharSelectionController.OnBack", "MultipleSubSelection/OK: MainCharSelectionController.AcceptCards",
+            "MultipleSubSelection/Sort: MainCharSelectionController.OnSort", "MultipleSubSelection/CancelAll: MainCharSelectionController.CancelSubCardSelectionAll",
+            "AddArmorSelect/Back: AddArmorSelectController.OnBack", "AddArmorSelect/Sort: AddArmorSelectController.OnSort",
             "PartyFormationRecommended/OK: PatyRcommendController.OnOk", "PartyFormationRecommended/Cancel: PatyRcommendController.OnCancel",
             "PartyFormationRecommended/statusHp: UIStyleBannerApplyer.set_Hilite", "PartyFormationRecommended/statusAttack: UIStyleBannerApplyer.set_Hilite",
             "PartyFormationRecommended/statusDefence: UIStyleBannerApplyer.set_Hilite", "PartyFormationRecommended/statusAgirity: UIStyleBannerApplyer.set_Hilite",
@@ -341,6 +357,7 @@ namespace Start
                 + "PushLimitsCardsGrid.cardTemplate: .: GridCard GridCard.Tap, Main: Image, Sub: Image",
             "AlbumCardOverviewGridView.cardPrefab: .: AlbumCardView AlbumCardView.Tap",
             "AddArmorMakeController.template: .: EnhancedArmamentView EnhancedArmamentView.InvokeSelect",
+            "UserCardGridView.CardTemplate: .: UserCardGridCard, Trigger: UserCardGridCard.Tap hold=UserCardGridCard.LongTap, num/Text: Text",
         };
 
         /// <summary>Arrays (or lists) of art that a class reads by index: "Class.field: count" blank placeholders.</summary>
@@ -506,15 +523,7 @@ namespace Start
                     for (int i = 0; i < int.Parse(head[2]); i++)
                     {
                         GameObject item = Child(owner.gameObject, head[1] + " " + i);
-                        foreach (string[] part in items.Skip(1).Select(p => p.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries)))
-                        {
-                            Transform at = item.transform;
-                            foreach (string name in part[0].Split('/').Where(n => n != "."))
-                            {
-                                at = at.Find(name) ?? Child(at.gameObject, name).transform;
-                            }
-                            at.gameObject.AddComponent(Engine(part[1]) ?? Game(part[1]));
-                        }
+                        Build(item, items.Skip(1));
                         list.Add(element == typeof(GameObject) ? (object)item : item.GetComponent(element) ?? item.AddComponent(element));
                         Prefabs.FillBlankReferences(item);
                     }
@@ -558,6 +567,8 @@ namespace Start
                 // The path may hold spaces (a list's items): it ends at the colon.
                 string[] words = new[] { line.Substring(0, line.IndexOf(':')) }.Concat(line.Substring(line.IndexOf(':') + 1).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)).ToArray();
                 Transform button = managerObject.transform.Find("Panel - " + words[0]);
+                bool hold = words[1].StartsWith("hold=");
+                words[1] = words[1].Substring(hold ? 5 : 0);
                 int dot = words[1].LastIndexOf('.');
                 Type type = Game(words[1].Substring(0, dot));
                 if (button == null || type == null)
@@ -580,7 +591,11 @@ namespace Start
                 InputField field = button.GetComponent<InputField>();
                 Slider slider = button.GetComponent<Slider>();
                 Toggle toggle = button.GetComponent<Toggle>();
-                if (field != null)
+                if (hold)
+                {
+                    (button.GetComponent<LongTap>() ?? button.gameObject.AddComponent<LongTap>()).OnLongTap.AddListener(() => Call(method, target, values));
+                }
+                else if (field != null)
                 {
                     field.onValueChanged.AddListener(text => Call(method, target, values));
                 }
@@ -594,7 +609,7 @@ namespace Start
                 }
                 else
                 {
-                    button.GetComponent<Button>().onClick.AddListener(() => Call(method, target, values));
+                    (button.GetComponent<Button>() ?? button.gameObject.AddComponent<Button>()).onClick.AddListener(() => Call(method, target, values));
                 }
             }
             foreach (string line in ToggleGroups)
@@ -748,8 +763,16 @@ namespace Start
             // Named after the root's first class (the name the row shows up under), else after the field.
             string[] rootClasses = body.Split(',')[0].Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
             GameObject root = Prefabs.NewRoot(rootClasses[0] == "." ? rootClasses[1] : key.Substring(key.LastIndexOf('.') + 1));
+            Build(root, body.Split(','));
+            return root;
+        }
+
+        // Builds a prefab's parts under its root: "path: classes" ("." the root), each missing level of the path a new
+        // object; a "Class.Method" among the classes is the object's saved click, "hold=Class.Method" its long tap.
+        private static void Build(GameObject root, IEnumerable<string> parts)
+        {
             var clicks = new List<KeyValuePair<Transform, string>>();
-            foreach (string[] part in body.Split(',').Select(p => p.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries)))
+            foreach (string[] part in parts.Select(p => p.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries)))
             {
                 Transform at = root.transform;
                 foreach (string name in part[0].Split('/').Where(n => n != "."))
@@ -773,11 +796,14 @@ namespace Start
                 bool hold = click.Value.StartsWith("hold=");
                 string[] call = click.Value.Substring(hold ? 5 : 0).Split('.', '(', ')');
                 Type type = Game(call[0]);
-                Component target = click.Key.GetComponentInParent(type) ?? root.GetComponentInChildren(type, true);
+                Component target = click.Key.gameObject.GetComponentsInParent(type, true).FirstOrDefault() ?? root.GetComponentInChildren(type, true);
                 GameObject button = click.Key.gameObject;
-                if (button.GetComponent<Button>() == null)
+                if (button.GetComponent<Image>() == null)
                 {
                     button.AddComponent<Image>();
+                }
+                if (button.GetComponent<Button>() == null)
+                {
                     button.AddComponent<Button>();
                 }
                 if (hold && button.GetComponent<LongTap>() == null)
@@ -790,7 +816,6 @@ namespace Start
                 wire.argument = call.Length > 2 ? call[2] : string.Empty;
                 wire.hold = hold;
             }
-            return root;
         }
 
         // Calls a handler so that what it throws reaches the event system as it is (not wrapped by reflection).

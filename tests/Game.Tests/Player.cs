@@ -19,6 +19,12 @@ namespace Game.Tests
             return Touchscreen.Screen().Contains(text);
         }
 
+        /// <summary>Runs frames until the condition holds; else fails with the test's line and what the screen shows.</summary>
+        public static void Await(Func<bool> condition, [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
+        {
+            Assert.True(Frames.Until(condition), "line " + line + ":\n" + Touchscreen.Screen());
+        }
+
         /// <summary>A device with its own data folder, booted from a fresh install to the title (the server stays when one runs).</summary>
         public static void BootDevice()
         {
