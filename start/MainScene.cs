@@ -58,6 +58,7 @@ namespace Start
             "Settings = UIScene + SettingsController",
             "PopupInputQuestion = PopupScene",
             "FriendIncomingOverview = FriendIncomingScene + FriendIncomingController",
+            "PresentBox = PresentListScene + PresentListController", "PresentBoxPopup = PresentSortScene + PresentSortController",
         };
 
         /// <summary>Screens that open over the one below as popups do, though neither named nor made as popups.</summary>
@@ -119,6 +120,19 @@ namespace Start
             "Menu/Friend: Button MenuNavigateTo", "Friend/List: Button", "Friend/Apply: Button", "Friend/Approval: Button", "Friend/Search: Button",
             "FriendOverview/Friend: Button NavigateTo", "FriendOutgoingOverview/Friend: Button NavigateTo", "FriendIncomingOverview/Friend: Button NavigateTo",
             "UserSearchResult/Friend: Button NavigateTo",
+            "PresentBox/Tabs: ToggleGroup", "PresentBox/Filter: Button", "PresentBox/ReceiveAll: Button", "PresentBoxPopup/OK: Button", "PresentBoxPopup/Cancel: Button",
+        };
+
+        /// <summary>
+        /// Objects that a prefab nests in another: "Id/path of the parent: names of its siblings that move into it"
+        /// ("A..B": the siblings from A to B in their order), after the fill.
+        /// </summary>
+        private static readonly string[] Within =
+        {
+            "Gacha/confirmDialog: confirmName..confirmPossession", "Gacha/view/NormalSet: SingleSpendIcon..ContinueFirstIcon",
+            "Gacha/view/StepUpSet: StepUpSpendIcon..StepMax", "Gacha/view/BoxSet: BoxSingleSpendIcon..BoxContinueFirstIcon",
+            "Gacha/view/Footer: NormalSet StepUpSet BoxSet",
+            "GachaResult/confirmDialog: confirmName..confirmPossession", "GachaResult10/confirmDialog: confirmName..confirmPossession",
         };
 
         /// <summary>
@@ -136,10 +150,25 @@ namespace Start
             "Main/banner/SlideshowElementPrefab: Image Button Canvas UIStyleBannerApplyer", "Main/eventButtonOrigin: Image Button EventButtonController",
             "Settings/view/autoGroup: ToggleGroup", "Settings/view/aeGroup: ToggleGroup", "Settings/view/beGroup: ToggleGroup", "Settings/view/eventGroup: ToggleGroup",
             "UserSearchResult/errorDialog/Close: Button", "UserSearchResult/errorDialog/ReSearch: Button",
+            "PresentBox/limitedBatch/count: Text", "PresentBox/unlimitedBatch/count: Text",
+            "ComebackBonus/core/tap_button: Image Button full",
             "AddArmorSort/sort/Obtain: SystemSeSupporter", "AddArmorSort/sort/Rarity: SystemSeSupporter", "AddArmorSort/sort/Level: SystemSeSupporter",
             "AddArmorSort/sort/PushLimits: SystemSeSupporter", "AddArmorSort/sort/Upper: SystemSeSupporter", "AddArmorSort/sort/Lower: SystemSeSupporter",
             "PushLimits/pushLimitCardParam/BaseCard: Button", "Fusion/mainCardView/userCard: Button", "Fusion/mainCardView: ToFusionSelectBase",
             "AddArmorFusion/mainEnhancedView/mainCard: Button", "AddArmorPushLimits/BaseCard: Button", "AddArmorPushLimits/MaterialCard: Button",
+            "Gacha/confirmDialog/OK: Button", "Gacha/confirmDialog/Cancel: Button", "Gacha/view/Bunner: Button", "Gacha/view/MainCard: Button",
+            "Gacha/view/leftArrow: Button", "Gacha/view/rightArrow: Button", "Gacha/view/leftBannerArrow: Button", "Gacha/view/rightBannerArrow: Button",
+            "Gacha/view/Rates: Button", "Gacha/view/Notice: Button", "Gacha/view/Footer/NormalSet/SingleGo: Button", "Gacha/view/Footer/NormalSet/ContinueGo: Button",
+            "Gacha/view/Footer/NormalSet/SingleLimit: Text", "Gacha/view/Footer/NormalSet/ContinueLimit: Text", "Gacha/view/Footer/StepUpSet/Draw: Button",
+            "Gacha/view/Footer/StepUpSet/StepUpFreeMassage/Text: Text", "Gacha/view/Footer/BoxSet/BoxSingleGo: Button", "Gacha/view/Footer/BoxSet/BoxContinueGo: Button",
+            "Gacha/view/Footer/BoxSet/BoxSingleLimit: Text", "Gacha/view/Footer/BoxSet/BoxContinueLimit: Text",
+            "GachaResult/view/icon: LongTap", "GachaResult/Limit: Text", "GachaResult/Close: Button", "GachaResult/confirmDialog/OK: Button",
+            "GachaResult/confirmDialog/Cancel: Button", "GachaResult10/Limit: Text", "GachaResult10/Close: Button", "GachaResult10/confirmDialog/OK: Button",
+            "GachaResult10/confirmDialog/Cancel: Button",
+            "GachaResult10/view/icons 0: LongTap", "GachaResult10/view/icons 1: LongTap", "GachaResult10/view/icons 2: LongTap", "GachaResult10/view/icons 3: LongTap",
+            "GachaResult10/view/icons 4: LongTap", "GachaResult10/view/icons 5: LongTap", "GachaResult10/view/icons 6: LongTap", "GachaResult10/view/icons 7: LongTap",
+            "GachaResult10/view/icons 8: LongTap", "GachaResult10/view/icons 9: LongTap",
+            "GachaOverview/ScrollView: ScrollRect", "GachaOverview/Close: Button",
         };
 
         /// <summary>
@@ -174,10 +203,10 @@ namespace Start
         /// The screens' buttons whose click (an input field's change) the game's prefabs wire to a method:
         /// "Id/path: Class.Method", the class found on the button or the nearest object holding it, else on the screen,
         /// and added to the button when on neither;
-        /// "full" makes the button cover the screen (a tap anywhere); "hold=Class.Method" is its long tap; other words
-        /// after the method are its arguments, and a parameter of a component type gets that component of the button
-        /// (a slider's or a toggle's change calls the method, as an input field's does; a toggle hands its value to a
-        /// parameter that no argument fills).
+        /// "full" makes the button cover the screen (a tap anywhere); "hold" wires a long press (LongTap) instead; other
+        /// words after the method are its arguments, and a parameter of a component type gets that component of the
+        /// button (a slider's or a toggle's change calls the method, as an input field's does; a toggle hands its value
+        /// to a parameter that no argument fills).
         /// </summary>
         private static readonly string[] Clicks =
         {
@@ -238,6 +267,10 @@ namespace Start
             "UserSearchResult/Friend: NavigateTo.Navigate",
             "UserSearchResult/errorDialog/Close: UserSearchController.OnClickCloseErrorDialog",
             "UserSearchResult/errorDialog/ReSearch: UserSearchController.OnClickReSearchErrorDialog",
+            "PresentBox/limitedToggle: PresentListController.DisplayLimiteds", "PresentBox/unlimitedToggle: PresentListController.DisplayUnlimiteds",
+            "PresentBox/Filter: PresentListController.OnAbstraction", "PresentBox/ReceiveAll: PresentListController.OnReceiveClick",
+            "PresentBoxPopup/OK: PresentSortController.OnOk", "PresentBoxPopup/Cancel: PresentSortController.OnCancel",
+            "ComebackBonus/core/tap_button: ComebackCore.onTap",
             "AddArmor/Make: AddArmorScene.GoToAddArmorMake", "AddArmor/Fusion: AddArmorScene.GoToAddArmorFusion",
             "AddArmor/Overview: AddArmorScene.GoToAddArmorOverview", "AddArmor/PushLimits: AddArmorScene.GoToAddArmorPushLimits",
             "AddArmor/Sell: AddArmorScene.GoToAddArmorSell",
@@ -267,7 +300,7 @@ namespace Start
             "PartyFormationMain/changeDeckNameChangeButton: PartyFormationMainController.OnClickOkChangeDeckName",
             "PartyFormationMain/changeDeckNameCancelButton: PartyFormationMainController.OnClickCancelChangeDeckName",
             "CharacterCustomize/MainCard/Portrait: DeckCardView.OnCardTap", "CharacterCustomize/MainCard/Placeholder: DeckCardView.OnCardTap",
-            "CharacterCustomize/MainCard/Portrait: hold=DeckCardView.OnCardLongTap", "CharacterCustomize/Back: CharacterCustomizeScene.OnBack",
+            "CharacterCustomize/MainCard/Portrait: DeckCardView.OnCardLongTap hold", "CharacterCustomize/Back: CharacterCustomizeScene.OnBack",
             "CharacterCustomize/Commit: CharacterCustomizeController.CommitCards", "CharacterCustomize/Recommend: CharacterCustomizeController.OnRecommend",
             "CharacterCustomize/Subs: CharacterCustomizeController.OnSubsSelection",
             "CharacterCustomize/CancelSelectionAllButton: CharacterCustomizeController.CancelSubCardSelectionAll",
@@ -281,6 +314,20 @@ namespace Start
             "PartyFormationRecommended/attributeBalance: UIStyleBannerApplyer.set_Hilite", "PartyFormationRecommended/attributeAttack: UIStyleBannerApplyer.set_Hilite",
             "PartyFormationRecommended/attributeDefence: UIStyleBannerApplyer.set_Hilite", "PartyFormationRecommended/attributeTechnical: UIStyleBannerApplyer.set_Hilite",
             "PartyFormationRecommended/attributeSupport: UIStyleBannerApplyer.set_Hilite", "PartyFormationRecommended/attributeJamming: UIStyleBannerApplyer.set_Hilite",
+            "Gacha/view/leftBannerArrow: GachaTopController.OnClickLeftArrow", "Gacha/view/rightBannerArrow: GachaTopController.OnClickRightArrow",
+            "Gacha/view/leftArrow: GachaTopController.OnClickLeftArrowRecommend", "Gacha/view/rightArrow: GachaTopController.OnClickRightArrowRecommend",
+            "Gacha/view/Bunner: GachaTopController.OnClickBanner", "Gacha/view/MainCard: GachaTopController.OnTapRecommend",
+            "Gacha/view/MainCard: GachaTopController.OnLongTapRecommend hold", "Gacha/view/Rates: GachaTopController.OnClickGachaCardOverview",
+            "Gacha/view/Notice: GachaTopController.OnClickDisclamier", "Gacha/confirmDialog/OK: GachaTopController.OnClickConfirmOkButton",
+            "Gacha/confirmDialog/Cancel: GachaTopController.OnClickConfirmCancelButton",
+            "Gacha/view/Footer/NormalSet/SingleGo: GachaTopController.OnClickOneShotButton", "Gacha/view/Footer/NormalSet/ContinueGo: GachaTopController.OnClickContinuanceButton",
+            "Gacha/view/Footer/StepUpSet/Draw: GachaTopController.OnPlayStepUp",
+            "Gacha/view/Footer/BoxSet/BoxSingleGo: GachaTopController.OnClickOneShotButtonBox", "Gacha/view/Footer/BoxSet/BoxContinueGo: GachaTopController.OnClickContinuanceButtonBox",
+            "GachaResult/Continue: GachaResultController.OnClickOnceAgain", "GachaResult/confirmDialog/OK: GachaResultController.OnClickConfirmOkButton",
+            "GachaResult/confirmDialog/Cancel: GachaResultController.OnClickConfirmCancelButton", "GachaResult/Close: PopupUsePolicyButtonController.OnClickCloseButton",
+            "GachaResult10/Continue: GachaResult10Controller.OnClickOnceAgain", "GachaResult10/confirmDialog/OK: GachaResult10Controller.OnClickConfirmOkButton",
+            "GachaResult10/confirmDialog/Cancel: GachaResult10Controller.OnClickConfirmCancelButton", "GachaResult10/Close: PopupUsePolicyButtonController.OnClickCloseButton",
+            "GachaOverview/Close: PopupUsePolicyButtonController.OnClickCloseButton",
         };
 
         /// <summary>
@@ -293,6 +340,8 @@ namespace Start
             "AddArmorSort/sort/group2: Upper=ToggleUpper Lower=ToggleLower",
             "Settings/view/autoGroup: buttle_auto_toggle_on buttle_auto_toggle_off", "Settings/view/aeGroup: ae_toggle_on ae_toggle_off",
             "Settings/view/beGroup: be_toggle_on be_toggle_off", "Settings/view/eventGroup: event_toggle_on event_toggle_off",
+            "PresentBox/Tabs: limitedToggle unlimitedToggle",
+            "PresentBoxPopup/group: all=ToggleAll card=ToggleCard item=ToggleItem coin=ToggleLinkCoin friendpoint=ToggleFriendPoints stone=TogglePaidCoin",
         };
 
         /// <summary>The effect prefabs that a screen clones: "Class.field: effect" (Effects' builder), kept inactive in the screen.</summary>
@@ -352,6 +401,8 @@ namespace Start
             "FriendOutgoingView.friendCardPrefab: .: FriendCardView, buttonRequest: FriendCardView.CancelRequest",
             "FriendIncomingView.friendCardPrefab: .: FriendCardView, buttonRequest: FriendCardView.AcceptRequest, Decline: FriendCardView.DeclineRequest",
             "UserSearchView.friendCardPrefab UserSearchView.friendIncomingPrefab: .: FriendCardView, buttonRequest: FriendCardView.SendRequest",
+            "PresentListController.presentTemplate: .: PresentView, messageText: Text, quantityText: Text, limitText: Text, receiveBt: Button",
+            "ComebackCore.item_template: Card: Image, Text: Text",
             "AddArmorGridView.CardTemplate AddArmorSelectGridView.CardTemplate AddArmorSelectCardSellView.CardTemplate: .: AddArmorGridCard AddArmorGridCard.Tap",
             "CardsGrid.cardTemplate FusionSelectMaterialCardsGrid.cardTemplate FusionSelectMaterialItemGrid.cardTemplate PartySellCardsGrid.cardTemplate "
                 + "PushLimitsCardsGrid.cardTemplate: .: GridCard GridCard.Tap, Main: Image, Sub: Image",
@@ -364,6 +415,7 @@ namespace Start
         private static readonly string[] ArtArrays =
         {
             "SplashAnim.clip: 20", "MainPanelController.eventButtonImages: 4", "SpendConfirmPanel.titleSpriteList: 6",
+            "GachaTopView.rea_image: 8",
         };
 
         /// <summary>The range of sliders: "Id/path: min max".</summary>
@@ -449,6 +501,18 @@ namespace Start
             foreach (UIScene blank in managerObject.GetComponentsInChildren<UIScene>(true).Where(s => s.transform.parent != managerObject.transform))
             {
                 blank.id = UIScene.Id.None;
+            }
+            foreach (string line in Within)
+            {
+                string[] sides = line.Split(':');
+                Transform parent = managerObject.transform.Find("Panel - " + sides[0]);
+                List<Transform> siblings = parent.parent.Cast<Transform>().ToList();
+                foreach (string name in sides[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    string[] range = name.Split(new[] { ".." }, StringSplitOptions.None);
+                    int from = siblings.FindIndex(t => t.name == range[0]), to = siblings.FindIndex(t => t.name == range[range.Length - 1]);
+                    siblings.Skip(from).Take(to - from + 1).ToList().ForEach(t => t.SetParent(parent, false));
+                }
             }
             foreach (string line in Inside)
             {
@@ -567,8 +631,6 @@ namespace Start
                 // The path may hold spaces (a list's items): it ends at the colon.
                 string[] words = new[] { line.Substring(0, line.IndexOf(':')) }.Concat(line.Substring(line.IndexOf(':') + 1).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)).ToArray();
                 Transform button = managerObject.transform.Find("Panel - " + words[0]);
-                bool hold = words[1].StartsWith("hold=");
-                words[1] = words[1].Substring(hold ? 5 : 0);
                 int dot = words[1].LastIndexOf('.');
                 Type type = Game(words[1].Substring(0, dot));
                 if (button == null || type == null)
@@ -579,7 +641,7 @@ namespace Start
                 {
                     button = Stretch(button.gameObject);
                 }
-                string[] args = words.Skip(2).Where(w => w != "full").ToArray();
+                string[] args = words.Skip(2).Where(w => w != "full" && w != "hold").ToArray();
                 if (button.GetComponent<Image>() == null)
                 {
                     button.gameObject.AddComponent<Image>();
@@ -591,11 +653,7 @@ namespace Start
                 InputField field = button.GetComponent<InputField>();
                 Slider slider = button.GetComponent<Slider>();
                 Toggle toggle = button.GetComponent<Toggle>();
-                if (hold)
-                {
-                    (button.GetComponent<LongTap>() ?? button.gameObject.AddComponent<LongTap>()).OnLongTap.AddListener(() => Call(method, target, values));
-                }
-                else if (field != null)
+                if (field != null)
                 {
                     field.onValueChanged.AddListener(text => Call(method, target, values));
                 }
@@ -606,6 +664,10 @@ namespace Start
                 else if (toggle != null)
                 {
                     toggle.onValueChanged.AddListener(on => Call(method, target, values.Select(v => v ?? on).ToArray()));
+                }
+                else if (words.Contains("hold"))
+                {
+                    (button.GetComponent<LongTap>() ?? button.gameObject.AddComponent<LongTap>()).OnLongTap.AddListener(() => Call(method, target, values));
                 }
                 else
                 {
@@ -685,7 +747,8 @@ namespace Start
             topCanvas.AddComponent<Canvas>().sortingOrder = 100;
             Stretch(Child(topCanvas, "TopFilter", typeof(Image))).GetComponent<Image>().enabled = false;
 
-            GameObject mainCamera = Scenes.NewRoot("Main Camera");
+            // The scene's camera: the production screens find it by its tag and its name, "Camera", and turn it off while they play.
+            GameObject mainCamera = Scenes.NewRoot("Camera");
             mainCamera.tag = "MainCamera";
             mainCamera.AddComponent<Camera>();
             // The UI's camera, which the production screens switch off while their effect plays.

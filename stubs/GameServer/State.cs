@@ -26,6 +26,19 @@ namespace GameServer
         public int AssetVersion;
         // USER_TAKEOVER_INFO answers another takeover id than the device keeps: the data was moved away.
         public bool TakeoverAway;
+        // The stand-in's clock is Japan's time moved on by Day days (the switch day=N): every answer's server_time, the
+        // login's day and the stamina recovery go by it.
+        public int Day;
+
+        public DateTime Now
+        {
+            get { return DateTime.UtcNow.AddHours(9).AddDays(Day); }
+        }
+
+        public long UnixNow
+        {
+            get { return DateTimeOffset.UtcNow.AddDays(Day).ToUnixTimeSeconds(); }
+        }
 
         public readonly Dictionary<int, User> Users = new Dictionary<int, User>();
         // uuid to user, including the uuids a takeover left behind.
@@ -36,10 +49,14 @@ namespace GameServer
         public readonly JObject NewUser;
         public readonly JObject Login;
         public readonly JObject Shop;
+        // The present box's message masters (data/presents.json).
+        public readonly JObject PresentMasters;
         // The events' terms (EV_LIST).
         public readonly JObject Schedule;
         // The quests of each kind with their groups and periods, and the scenario masters (data/quests.json).
         public readonly JObject Quests;
+        // The gachas, their step-up steps and recommended cards (data/gacha.json).
+        public readonly JObject Gacha;
 
         private int nextUserId = 1;
         private readonly Random random = new Random();
@@ -60,6 +77,7 @@ namespace GameServer
             NewUser = Read(dataDir, "new_user.json");
             Login = Read(dataDir, "login.json");
             Shop = Read(dataDir, "shop.json");
+            PresentMasters = Read(dataDir, "presents.json");
             Schedule = Read(dataDir, "schedule.json");
             Quests = Read(dataDir, "quests.json");
             // Other players (data/helpers.json), among Users with their own ids but no device (no uuid): helpers, friends.
@@ -74,13 +92,14 @@ namespace GameServer
                 user.Cards = (JArray)helper["cards"];
                 user.Decks = (JArray)helper["decks"];
                 user.EnhancedArmaments = (JArray)helper["enhanced_armaments"];
-                user.LastLogin = DateTime.UtcNow.AddHours(9 - (int)helper["hours_since_login"]);
+                user.LastLogin = Now.AddHours(-(int)helper["hours_since_login"]);
                 Users[user.Id] = user;
                 foreach (int friend in Ids(helper["friends"]))
                 {
                     MakeFriends(user, Users[friend]);
                 }
             }
+            Gacha = Read(dataDir, "gacha.json");
         }
 
         private static JObject Read(string dataDir, string name)
@@ -97,7 +116,7 @@ namespace GameServer
             user.Name = name;
             user.PlatformIdentifier = platformIdentifier;
             user.TakeoverId = NewTakeoverId();
-            user.LastLogin = DateTime.UtcNow.AddHours(9);
+            user.LastLogin = Now;
             user.RegisterDatetime = user.LastLogin.ToString("yyyy-MM-dd HH:mm:ss");
             user.Status = (JObject)NewUser["status"].DeepClone();
             user.Stone = (JObject)NewUser["stone"].DeepClone();
@@ -111,6 +130,14 @@ namespace GameServer
             foreach (int id in Ids(NewUser["friends"]))
             {
                 MakeFriends(user, Users[id]);
+            }
+            foreach (JToken seed in NewUser["presents"])
+            {
+                JObject present = (JObject)seed.DeepClone();
+                present["user_masters_id"] = user.Id;
+                present["send_datetime"] = user.RegisterDatetime;
+                present["receipt_flag"] = 0;
+                user.Presents.Add(present);
             }
             user.FriendRequests.UnionWith(Ids(NewUser["friend_requests_sent"]));
             foreach (int id in Ids(NewUser["friend_requests_received"]))
@@ -203,10 +230,14 @@ namespace GameServer
         public readonly JArray Presents = new JArray();
         // The card album: each card master the user has had, and whether its details are still unseen (new).
         public readonly Dictionary<int, bool> AlbumCards = new Dictionary<int, bool>();
+        // Each gacha's counts by gacha id, as user_gacha_restriction_managers holds them (and a box gacha's drawn prizes).
+        public readonly Dictionary<int, JObject> GachaPlays = new Dictionary<int, JObject>();
         // Login days: the count the login bonus reads, the last day (server date) and the streak.
         public int LoginCount;
         public int ContinuityCount;
         public string LastLoginDay = string.Empty;
+        // The game day a comeback began (after an absence), whose comeback bonus runs on for its validity period.
+        public string ComebackDay = string.Empty;
         public DateTime LastLogin;
         // Friends, and the players this one has asked to be friends (the asked see the request as received).
         public readonly HashSet<int> Friends = new HashSet<int>();
