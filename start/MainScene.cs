@@ -54,6 +54,7 @@ namespace Start
             "LegionEventPlayerSelect = LegionEventBattlePlayerSelectScene",
             "RaidEventMissonConf = RaidEventMissionConfScene",
             "Menu = UIScene",
+            "ScenarioSelection = ScenarioSelectionScene + ScenarioListController",
         };
 
         /// <summary>
@@ -72,6 +73,10 @@ namespace Start
             "MainQuestSelection/EventQuestTab: Toggle QuestToggleController", "MainQuestSelection/button_image: Button", "MainQuestSelection/Back: Button",
             "ChapterDetailsPopup/Close: Button", "FriendSelect/Back: Button", "QuestConfirmation/deck: DeckViewQuestConfirmation",
             "QuestConfirmation/Left: Button", "QuestConfirmation/Right: Button", "QuestConfirmation/Back: Button",
+            "Album/ScenarioSelection: Button NavigateTo", "ScenarioSelection/MainQuestListView: RectTransform ScenarioListView TabPanel",
+            "ScenarioSelection/CharQuestListView: RectTransform ScenarioListView TabPanel", "ScenarioSelection/EventQuestListView: RectTransform ScenarioListView TabPanel",
+            "ScenarioSelection/Tabs: ToggleGroup", "ScenarioSelection/MainQuestTab: Toggle QuestToggleController",
+            "ScenarioSelection/CharQuestTab: Toggle QuestToggleController", "ScenarioSelection/EventQuestTab: Toggle QuestToggleController",
             "Menu/Takeover: Button TakeoverButton",
             "Menu/TakeoverSetting: Button MenuNavigateTo",
             "Menu/Album: Button NavigateTo", "Album/AlbumCardOverview: Button NavigateTo",
@@ -147,6 +152,7 @@ namespace Start
             "QuestConfirmation/AbilityButton: QuestConfirmationController.OnClickAbilityButton",
             "QuestConfirmation/Left: QuestConfirmationController.OnClickLeftArrow", "QuestConfirmation/Right: QuestConfirmationController.OnClickRightArrow",
             "QuestConfirmation/Back: QuestConfirmationController.OnClickBackButton",
+            "Album/ScenarioSelection: NavigateTo.Navigate",
             "Menu/Takeover: TakeoverButton.OnClick",
             "Menu/TakeoverSetting: MenuNavigateTo.OnClick",
             "Menu/Album: NavigateTo.Navigate", "Album/AlbumCardOverview: NavigateTo.Navigate",
@@ -201,27 +207,27 @@ namespace Start
         private static readonly string[] Links =
         {
             "MainQuestSelection MainQuestSelectionController.questToggleList: MainQuestSelection/MainQuestTab MainQuestSelection/CharQuestTab MainQuestSelection/EventQuestTab",
-            "MainQuestSelection/MainQuestTab QuestToggleController.panel: MainQuestSelection/MainQuestListView",
-            "MainQuestSelection/CharQuestTab QuestToggleController.panel: MainQuestSelection/CharQuestListView",
-            "MainQuestSelection/EventQuestTab QuestToggleController.panel: MainQuestSelection/EventQuestListView",
-            "MainQuestSelection/MainQuestListView TabPanel.content: MainQuestSelection/MainQuestListView",
-            "MainQuestSelection/CharQuestListView TabPanel.content: MainQuestSelection/CharQuestListView",
-            "MainQuestSelection/EventQuestListView TabPanel.content: MainQuestSelection/EventQuestListView",
-            "MainQuestSelection/MainQuestTab Toggle.group: MainQuestSelection/Tabs", "MainQuestSelection/CharQuestTab Toggle.group: MainQuestSelection/Tabs",
-            "MainQuestSelection/EventQuestTab Toggle.group: MainQuestSelection/Tabs",
+            "ScenarioSelection ScenarioListController.questToggleList: ScenarioSelection/MainQuestTab ScenarioSelection/CharQuestTab ScenarioSelection/EventQuestTab",
+        };
+
+        /// <summary>The quest tabs of the quest list and the album, "Id": each tab's toggle shows its list, one at a time.</summary>
+        private static readonly string[] QuestTabs =
+        {
+            "MainQuestSelection", "ScenarioSelection",
         };
 
         /// <summary>
-        /// Prefabs that a class's field holds (a list's row, a player to clone): "Owner.field ...: parts" (Owner the
-        /// class, or the name of the object holding it), parts as in Lists ("path: component classes", "." the root);
+        /// Prefabs that a class's field holds (a list's row, a player to clone): "Class.field ...: parts" (or
+        /// "Class/object.field" for the object of that name), parts as in Lists ("path: component classes", "." the root);
         /// a "Class.Method" or "Class.Method(argument)" among the classes is the object's click, wired to that method
-        /// of the nearest such component as the prefab's saved event is.
+        /// of the nearest such component as the prefab's saved event is ("full": the object covers the screen). The
+        /// novel player's shake boxes are the player, its images and its text.
         /// </summary>
         private static readonly string[] Templates =
         {
             "QuestListView.prefab: .: DropDown LayoutElement RectTransform, Title: Text, clear: Image, new: Image, Camp: Text, Subtitle: Text, "
                 + "Chapters: ChapterListView, Header: DropDown.ToggleExpansion",
-            "CharQuestListView.prefab: .: DropDown LayoutElement RectTransform, Title: Text, clear: Image, new: Image, Camp: Text, Subtitle: Text, "
+            "QuestListView/CharQuestListView.prefab: .: DropDown LayoutElement RectTransform, Title: Text, clear: Image, new: Image, Camp: Text, Subtitle: Text, "
                 + "Chapters: CharacterListView, Header: DropDown.ToggleExpansion",
             "ChapterListView.prefab CharacterListView.prefab: .: ChapterElement ChapterElement.Navigate, Details: ChapterElement.ToChapterDetails, "
                 + "more_easy/Text: Text, easy/Text: Text, normal/Text: Text, hard/Text: Text, very_hard/Text: Text, extream/Text: Text",
@@ -229,6 +235,18 @@ namespace Start
             "FriendSelectView.friendCardPrefab: .: FriendSelectCardView FriendSelectCardView.GoToMainCharSelection, user_level: Text",
             "DeckViewQuestConfirmation.CardInfoPrefab DeckViewQuestConfirmation.CardInfoPrefabMain DeckViewQuestConfirmation.CardInfoPrefabSub1 "
                 + "DeckViewQuestConfirmation.CardInfoPrefabSub2: .: CardStats",
+            "ScenarioController.novelPlayerPrefab TutorialScenarioController.novelPlayerPrefab: .: DigitalNovelPlayer RectTransform, "
+                + "imageOrigin: RectTransform, dialogueOrigin: RectTransform, background: BackgroundInterface RectTransform, "
+                + "restorePanel: NovelInterface Animator, logPopup: NovelInterface Animator, logOrigin: NovelLog ScrollRect, logOrigin/contentTemplate: Text, "
+                + "Tap: NovelSkipper NovelSkipper.Skip DigitalNovelPlayer.OnNormalTap full, SkipToMarker: DigitalNovelPlayer.SkipToNextMarker, "
+                + "FastForward: DigitalNovelPlayer.FastForward(4), NormalSpeed: DigitalNovelPlayer.FastForward(1), LogButton: DigitalNovelPlayer.ToggleLog, "
+                + "Close: DigitalNovelPlayer.OnCloseButton, replayButton: ReplayNovelAudio ReplayNovelAudio.Toggle",
+            "ScenarioListView.prefab: .: DropDown LayoutElement RectTransform, Title: Text, clear: Image, new: Image, Subtitle: Text, "
+                + "Chapters: ChapterScenarioListView, Header: DropDown.ToggleExpansion",
+            "ChapterScenarioListView.prefab: .: ScenarioChapterElement ScenarioChapterElement.Navigate, "
+                + "more_easy/Text: Text, easy/Text: Text, normal/Text: Text, hard/Text: Text, very_hard/Text: Text, extream/Text: Text",
+            "DigitalNovelPlayer.imagePrefab: .: NovelImage Image Canvas RectTransform", "DigitalNovelPlayer.dialoguePrefab: .: NovelDialogue Text",
+            "DigitalNovelPlayer.audioClipPrefab: .: NovelAudio",
             "DeckViewQuestConfirmation.CardPrefab: .: DeckCardView, Portrait: DeckCardView.OnCardTap, Placeholder: DeckCardView.OnPlaceholderTap, "
                 + "button: DeckCardView.OnButtonTap",
         };
@@ -332,7 +350,10 @@ namespace Start
                     Stretch(target);
                 }
             }
-            foreach (string line in Links)
+            foreach (string line in QuestTabs.SelectMany(id => new[] { "Main", "Char", "Event" }.SelectMany(tab => new[] {
+                id + "/" + tab + "QuestTab QuestToggleController.panel: " + id + "/" + tab + "QuestListView",
+                id + "/" + tab + "QuestListView TabPanel.content: " + id + "/" + tab + "QuestListView",
+                id + "/" + tab + "QuestTab Toggle.group: " + id + "/Tabs" })).Concat(Links))
             {
                 string[] sides = line.Split(':');
                 string[] left = sides[0].Split(' ');
@@ -598,7 +619,11 @@ namespace Start
                 }
                 foreach (string word in part.Skip(1))
                 {
-                    if (word.Contains('.'))
+                    if (word == "full")
+                    {
+                        Stretch(at.gameObject);
+                    }
+                    else if (word.Contains('.'))
                     {
                         clicks.Add(new KeyValuePair<Transform, string>(at, word));
                     }
@@ -623,6 +648,13 @@ namespace Start
                 wire.target = target;
                 wire.method = call[1];
                 wire.argument = call.Length > 2 ? call[2] : string.Empty;
+            }
+            DigitalNovelPlayer player = root.GetComponent<DigitalNovelPlayer>();
+            if (player != null)
+            {
+                player.shakeBoxes = new[] { Event.EShakeBox.MainContainer, Event.EShakeBox.Image, Event.EShakeBox.Text }
+                    .Select(type => new Event.ShakeBox { type = type, box = type == Event.EShakeBox.Image ? root.transform.Find("imageOrigin")
+                        : type == Event.EShakeBox.Text ? root.transform.Find("dialogueOrigin") : root.transform }).ToArray();
             }
             return root;
         }

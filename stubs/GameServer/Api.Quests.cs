@@ -264,8 +264,8 @@ namespace GameServer
             return Data("scenario_file_name", scenario[opening ? "opening_file" : "ending_file"]);
         }
 
-        // USER_ALBUM_ADV_LIST: the scenarios seen, with their new flags, and the main and character quests
-        // that the album lists them under.
+        // USER_ALBUM_ADV_LIST: the scenarios seen, with their new flags, and the main and character quests that
+        // played them, which the album lists them under.
         private static JObject ScenarioList(Call c)
         {
             JArray seen = new JArray();
@@ -282,9 +282,20 @@ namespace GameServer
             }
             JObject data = new JObject();
             data["user_scenario_album_info_list"] = seen;
-            data["main_mission_group_list"] = MissionGroups(c, 1);
-            data["character_mission_group_list"] = MissionGroups(c, 2);
+            data["main_mission_group_list"] = Seen(c, MissionGroups(c, 1), 1);
+            data["character_mission_group_list"] = Seen(c, MissionGroups(c, 2), 2);
             return data;
+        }
+
+        // The groups' missions whose opening or ending scenario the user has seen; groups left empty go.
+        private static JArray Seen(Call c, JArray groups, int scenarioType)
+        {
+            Func<JToken, string, bool> seen = (m, key) => c.User.Album[scenarioType + "_" + m[key + "_scenario_masters_id"] + (key == "opening" ? "_op" : "_ed")] != null;
+            foreach (JToken group in groups)
+            {
+                group["mission_list"] = new JArray(group["mission_list"].Where(m => seen(m, "opening") || seen(m, "ending")));
+            }
+            return new JArray(groups.Where(g => g["mission_list"].Any()));
         }
     }
 }

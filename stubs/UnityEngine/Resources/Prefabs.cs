@@ -87,8 +87,8 @@ namespace UnityEngine.StandIn
         /// <summary>
         /// Fills each serialized reference (a public or [SerializeField] field of a Component or GameObject
         /// type, or an array or List of them, or an empty slot of such an array) that is empty on the game's
-        /// components under root: with the prefab registered as "Owner.field" (the owner's object name or its
-        /// class name), else with the owner's child named after the field, else with the game component of
+        /// components under root: with the prefab registered as "Class/object.field" (the owner's class and object
+        /// names) or "Class.field", else with the owner's child named after the field, else with the game component of
         /// that type already in the tree, else with a new child object holding one (an engine component such
         /// as a Text is each field's own child; a GameObject field gets a new empty child). Null arrays and
         /// lists are made empty.
@@ -185,7 +185,7 @@ namespace UnityEngine.StandIn
         private static Object Blank(GameObject root, Component owner, string fieldName, Type type, Queue<Component> work)
         {
             // A field that the scene's data gives a prefab of its own (a list's item template, a player to clone).
-            GameObject prefab = Get(owner.name + "." + fieldName) ?? Get(owner.GetType().Name + "." + fieldName);
+            GameObject prefab = Get(owner.GetType().Name + "/" + owner.name + "." + fieldName) ?? Get(owner.GetType().Name + "." + fieldName);
             if (prefab != null)
             {
                 return type == typeof(GameObject) ? prefab : type == typeof(Transform) ? prefab.transform : (Object)prefab.GetComponent(type);
