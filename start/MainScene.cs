@@ -407,11 +407,7 @@ namespace Start
                         GameObject item = Child(owner.gameObject, head[1] + " " + i);
                         foreach (string[] part in items.Skip(1).Select(p => p.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries)))
                         {
-                            Transform at = item.transform;
-                            foreach (string name in part[0].Split('/').Where(n => n != "."))
-                            {
-                                at = at.Find(name) ?? Child(at.gameObject, name).transform;
-                            }
+                            Transform at = Made(item.transform, part[0]);
                             at.gameObject.AddComponent(Engine(part[1]) ?? Game(part[1]));
                         }
                         list.Add(element == typeof(GameObject) ? (object)item : item.GetComponent(element) ?? item.AddComponent(element));
@@ -603,6 +599,16 @@ namespace Start
             return at;
         }
 
+        // The object at a path below another ("." the object itself), each missing level made.
+        private static Transform Made(Transform at, string path)
+        {
+            foreach (string name in path.Split('/').Where(n => n != "."))
+            {
+                at = at.Find(name) ?? Child(at.gameObject, name).transform;
+            }
+            return at;
+        }
+
         // A prefab built from its parts (see Templates), on the prefabs' shelf.
         private static GameObject Template(string key, string body)
         {
@@ -612,11 +618,7 @@ namespace Start
             var clicks = new List<KeyValuePair<Transform, string>>();
             foreach (string[] part in body.Split(',').Select(p => p.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries)))
             {
-                Transform at = root.transform;
-                foreach (string name in part[0].Split('/').Where(n => n != "."))
-                {
-                    at = at.Find(name) ?? Child(at.gameObject, name).transform;
-                }
+                Transform at = Made(root.transform, part[0]);
                 foreach (string word in part.Skip(1))
                 {
                     if (word == "full")

@@ -220,13 +220,11 @@ namespace GameServer
             slot["user_enhanced_armament"] = slot["enhanced_armament_master"] = slot["ea_state_abnormal_master"] = JValue.CreateNull();
             if (armament != null)
             {
-                JObject ea = new JObject { ["id"] = armament["user_equip_id"], ["user_masters_id"] = user.Id, ["enhanced_armament_masters_id"] = armament["equip_masters_id"],
-                                           ["exp"] = armament["exp"], ["overlap_count"] = armament["overlap_count"], ["del_flag"] = 0 };
-                foreach (string n in new[] { "first", "second", "third", "fourth", "fifth" })
-                {
-                    ea[n + "__sub_effect_type_masters_id"] = 0;
-                    ea[n + "_sub_effect_value"] = 0;
-                }
+                JObject ea = Armament(state, armament);
+                ea["id"] = armament["user_equip_id"];
+                ea["user_masters_id"] = user.Id;
+                ea["enhanced_armament_masters_id"] = armament["equip_masters_id"];
+                ea["del_flag"] = 0;
                 slot["user_enhanced_armament"] = ea;
                 slot["enhanced_armament_master"] = Row(state, "MST_ITEM_LIST", "enhanced_armament_masters", (int)armament["equip_masters_id"]);
                 slot["ea_state_abnormal_master"] = Row(state, "MST_ABNORMAL", "state_abnormal_masters", (int)slot["enhanced_armament_master"]["state_abnormal_masters_id"]);
