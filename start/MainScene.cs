@@ -55,6 +55,16 @@ namespace Start
             "RaidEventMissonConf = RaidEventMissionConfScene",
             "Menu = UIScene",
             "ScenarioSelection = ScenarioSelectionScene + ScenarioListController",
+            "Settings = UIScene + SettingsController",
+            "PopupInputQuestion = PopupScene",
+            "FriendIncomingOverview = FriendIncomingScene + FriendIncomingController",
+            "PresentBox = PresentListScene + PresentListController", "PresentBoxPopup = PresentSortScene + PresentSortController",
+        };
+
+        /// <summary>Screens that open over the one below as popups do, though neither named nor made as popups.</summary>
+        private static readonly UIScene.Id[] Overlays =
+        {
+            UIScene.Id.PartyFormationRecommended,
         };
 
         /// <summary>
@@ -80,19 +90,55 @@ namespace Start
             "Menu/Takeover: Button TakeoverButton",
             "Menu/TakeoverSetting: Button MenuNavigateTo",
             "Menu/Album: Button NavigateTo", "Album/AlbumCardOverview: Button NavigateTo",
+            "Main/News: Button NavigateTo", "Main/PresentBox: Button NavigateTo", "Menu/News: Button NewsButton",
+            "Menu/Profile: Button MenuNavigateTo", "Menu/PresentBox: Button MenuNavigateTo", "Menu/ItemTop: Button MenuNavigateTo",
+            "Menu/Settings: Button MenuNavigateTo", "Shop/Rows: RowsAnimator",
+            "Profile/Back: Button", "Profile/ChangeName: Button", "Profile/ChangeComment: Button",
+            "Settings/OK: Button", "Settings/Cancel: Button", "Settings/Default: Button",
+            "PopupInputQuestion/view: PopupInputView",
+            "PartyFormation/Fusion: Button", "PartyFormation/PushLimits: Button", "PartyFormation/PartySell: Button",
+            "Fusion/Materials: Button", "Fusion/PushLimits: Button", "Fusion/Upgrade: Button", "FusionSelectBase/Sort: Button",
+            "FusionSelectMaterial/Sort: Button", "FusionSelectMaterial/CancelAll: Button", "FusionSelectMaterialItem/OK: Button",
+            "FusionSelectMaterialItem/CancelAll: Button", "PushLimits/Fusion: Button", "PushLimits/Upgrade: Button",
             "AddArmor/Rows: RowsAnimator", "AddArmor/Make: Button", "AddArmor/Fusion: Button", "AddArmor/Overview: Button",
             "AddArmor/PushLimits: Button", "AddArmor/Sell: Button", "AddArmorOverview/Sort: Button", "AddArmorSort/OK: Button",
             "AddArmorSort/Cancel: Button", "AddArmorFusion/Materials: Button", "AddArmorFusion/PushLimits: Button",
             "AddArmorFusionSelectMaterial/Sort: Button", "AddArmorFusionSelectMaterial/OK: Button", "AddArmorFusionSelectMaterial/CancelAll: Button",
             "AddArmorFusionResult/OK: Button", "AddArmorPushLimits/Fusion: Button", "AddArmorPushLimitsSelectCard/Sort: Button",
             "AddArmorSelectCardSell/Sort: Button", "AddArmorSelectCardSell/Back: Button", "AddArmorSelectCardSell/CancelAll: Button",
+            "PartyFormation/Rows: RowsAnimator", "PartyFormation/PartyFormationMain: Button", "PartyFormation/CardOverview: Button",
+            "PartyFormation/CardUpgrade: Button", "PartyFormation/Fusion: Button", "PartyFormation/PushLimits: Button", "PartyFormation/PartySell: Button",
+            "PartyFormation/AddArmor: Button", "PartyFormationMain/Previous: Button", "PartyFormationMain/Next: Button", "PartyFormationMain/Recommend: Button",
+            "PartyFormationMain/Back: Button",
+            "PartyFormationRecommended/OK: Button", "PartyFormationRecommended/Cancel: Button",
+            "PartyFormationRecommended/statusHp: Image Toggle UIStyleBannerApplyer", "PartyFormationRecommended/statusAttack: Image Toggle UIStyleBannerApplyer",
+            "PartyFormationRecommended/statusDefence: Image Toggle UIStyleBannerApplyer", "PartyFormationRecommended/statusAgirity: Image Toggle UIStyleBannerApplyer",
+            "PartyFormationRecommended/attributeBalance: Image Toggle UIStyleBannerApplyer", "PartyFormationRecommended/attributeAttack: Image Toggle UIStyleBannerApplyer",
+            "PartyFormationRecommended/attributeDefence: Image Toggle UIStyleBannerApplyer", "PartyFormationRecommended/attributeTechnical: Image Toggle UIStyleBannerApplyer",
+            "PartyFormationRecommended/attributeSupport: Image Toggle UIStyleBannerApplyer", "PartyFormationRecommended/attributeJamming: Image Toggle UIStyleBannerApplyer",
             "News/Close: Button", "TakeoverSetting/Cancel: Button", "TakeOverSettingFinish/OK: Button", "TakeOverConf/OK: Button", "TakeOverConf/Cancel: Button",
+            "Menu/Friend: Button MenuNavigateTo", "Friend/List: Button", "Friend/Apply: Button", "Friend/Approval: Button", "Friend/Search: Button",
+            "FriendOverview/Friend: Button NavigateTo", "FriendOutgoingOverview/Friend: Button NavigateTo", "FriendIncomingOverview/Friend: Button NavigateTo",
+            "UserSearchResult/Friend: Button NavigateTo",
+            "PresentBox/Tabs: ToggleGroup", "PresentBox/Filter: Button", "PresentBox/ReceiveAll: Button", "PresentBoxPopup/OK: Button", "PresentBoxPopup/Cancel: Button",
+        };
+
+        /// <summary>
+        /// Objects that a prefab nests in another: "Id/path of the parent: names of its siblings that move into it"
+        /// ("A..B": the siblings from A to B in their order), after the fill.
+        /// </summary>
+        private static readonly string[] Within =
+        {
+            "Gacha/confirmDialog: confirmName..confirmPossession", "Gacha/view/NormalSet: SingleSpendIcon..ContinueFirstIcon",
+            "Gacha/view/StepUpSet: StepUpSpendIcon..StepMax", "Gacha/view/BoxSet: BoxSingleSpendIcon..BoxContinueFirstIcon",
+            "Gacha/view/Footer: NormalSet StepUpSet BoxSet",
+            "GachaResult/confirmDialog: confirmName..confirmPossession", "GachaResult10/confirmDialog: confirmName..confirmPossession",
         };
 
         /// <summary>
         /// Objects that the code finds by name inside a screen's or a bar's filled references: "Id/path: component
         /// classes" ("Top bar/path" for a bar; "full" makes the object cover the screen), made after the fill, each
-        /// missing level of the path a new object.
+        /// missing level of the path a new object; the references of the components added are filled blank.
         /// </summary>
         private static readonly string[] Inside =
         {
@@ -101,9 +147,28 @@ namespace Start
             "Main: RectTransform", "Main/circular_text: RectTransform Text", "Main/giftCounter: Text", "Main/giftCounter/Counter: Image",
             "Main/infoCounter: Text", "Main/infoCounter/Counter: Image",
             "Top bar/expGauge: Scrollbar", "News/itemOrigin/label: Text",
+            "Main/banner/SlideshowElementPrefab: Image Button Canvas UIStyleBannerApplyer", "Main/eventButtonOrigin: Image Button EventButtonController",
+            "Settings/view/autoGroup: ToggleGroup", "Settings/view/aeGroup: ToggleGroup", "Settings/view/beGroup: ToggleGroup", "Settings/view/eventGroup: ToggleGroup",
+            "UserSearchResult/errorDialog/Close: Button", "UserSearchResult/errorDialog/ReSearch: Button",
+            "PresentBox/limitedBatch/count: Text", "PresentBox/unlimitedBatch/count: Text",
+            "ComebackBonus/core/tap_button: Image Button full",
             "AddArmorSort/sort/Obtain: SystemSeSupporter", "AddArmorSort/sort/Rarity: SystemSeSupporter", "AddArmorSort/sort/Level: SystemSeSupporter",
             "AddArmorSort/sort/PushLimits: SystemSeSupporter", "AddArmorSort/sort/Upper: SystemSeSupporter", "AddArmorSort/sort/Lower: SystemSeSupporter",
+            "PushLimits/pushLimitCardParam/BaseCard: Button", "Fusion/mainCardView/userCard: Button", "Fusion/mainCardView: ToFusionSelectBase",
             "AddArmorFusion/mainEnhancedView/mainCard: Button", "AddArmorPushLimits/BaseCard: Button", "AddArmorPushLimits/MaterialCard: Button",
+            "Gacha/confirmDialog/OK: Button", "Gacha/confirmDialog/Cancel: Button", "Gacha/view/Bunner: Button", "Gacha/view/MainCard: Button",
+            "Gacha/view/leftArrow: Button", "Gacha/view/rightArrow: Button", "Gacha/view/leftBannerArrow: Button", "Gacha/view/rightBannerArrow: Button",
+            "Gacha/view/Rates: Button", "Gacha/view/Notice: Button", "Gacha/view/Footer/NormalSet/SingleGo: Button", "Gacha/view/Footer/NormalSet/ContinueGo: Button",
+            "Gacha/view/Footer/NormalSet/SingleLimit: Text", "Gacha/view/Footer/NormalSet/ContinueLimit: Text", "Gacha/view/Footer/StepUpSet/Draw: Button",
+            "Gacha/view/Footer/StepUpSet/StepUpFreeMassage/Text: Text", "Gacha/view/Footer/BoxSet/BoxSingleGo: Button", "Gacha/view/Footer/BoxSet/BoxContinueGo: Button",
+            "Gacha/view/Footer/BoxSet/BoxSingleLimit: Text", "Gacha/view/Footer/BoxSet/BoxContinueLimit: Text",
+            "GachaResult/view/icon: LongTap", "GachaResult/Limit: Text", "GachaResult/Close: Button", "GachaResult/confirmDialog/OK: Button",
+            "GachaResult/confirmDialog/Cancel: Button", "GachaResult10/Limit: Text", "GachaResult10/Close: Button", "GachaResult10/confirmDialog/OK: Button",
+            "GachaResult10/confirmDialog/Cancel: Button",
+            "GachaResult10/view/icons 0: LongTap", "GachaResult10/view/icons 1: LongTap", "GachaResult10/view/icons 2: LongTap", "GachaResult10/view/icons 3: LongTap",
+            "GachaResult10/view/icons 4: LongTap", "GachaResult10/view/icons 5: LongTap", "GachaResult10/view/icons 6: LongTap", "GachaResult10/view/icons 7: LongTap",
+            "GachaResult10/view/icons 8: LongTap", "GachaResult10/view/icons 9: LongTap",
+            "GachaOverview/ScrollView: ScrollRect", "GachaOverview/Close: Button",
         };
 
         /// <summary>
@@ -116,14 +181,17 @@ namespace Start
             "login_bonus.LoginBounsCore.item_prefab: 7, .: Image, Check-bg: Image, Check-bg/Check: Image",
             "MainPanelController.Icons: 3",
             "QuestConfirmationView.buttafly_images: 3", "QuestConfirmationView.chapter_attribute_icons: 7",
-            "AddArmorFusionView.fusionEnhanceds: 10, .: Image, .: CardView",
+            "AddArmorFusionView.fusionEnhanceds: 10, .: Image, .: CardView", "FusionView.fusionCards: 10, .: Image, .: CardView",
+            "PushLimitsController.MaterialCards: 1, .: Image, .: Button",
+            "AddArmorMakeDetailsView.arrayTexts: 5", "AddArmorMakePopupView.arrayTexts: 5",
+            "PartyFormationMainController.dotList: 5, On: Image",
         };
 
         /// <summary>The buttons of each popup: "Id: labels" (PopupModel.ComponentLabel), in its view's buttons container.</summary>
         private static readonly string[] PopupButtons =
         {
-            "PopupMessage: OkBt", "GenericPopup: OkBt", "PopupAlertMessage: OkBt", "PopupFirstAttention: OkBt",
-            "PopupMessageQuestion: OkBt CancelBt", "PopupFirstPolicyConf: OkBt CancelBt",
+            "PopupMessage: OkBt CloseBt", "GenericPopup: OkBt", "PopupAlertMessage: OkBt", "PopupFirstAttention: OkBt",
+            "PopupMessageQuestion: OkBt CancelBt", "PopupFirstPolicyConf: OkBt CancelBt", "PopupInputQuestion: OkBt CancelBt",
             "PopupMessageClose: CloseBt", "Maintenance: CloseBt", "PopupUsePolicy: CloseBt",
             "Takeover: CancelBt",
             "AddArmorDetails: CloseBt",
@@ -131,9 +199,13 @@ namespace Start
 
         /// <summary>
         /// The screens' buttons whose click (an input field's change) the game's prefabs wire to a method:
-        /// "Id/path: Class.Method", the class found on the button or else on the screen, and added to the button
-        /// when on neither;
-        /// "full" makes the button cover the screen (a tap anywhere).
+        /// "Id/path: Class.Method", the class found on the button or the nearest object holding it, else on the screen,
+        /// and added to the button when on neither;
+        /// "full" makes the button cover the screen (a tap anywhere); "hold" wires a long press (LongTap) instead;
+        /// other words after the method are its
+        /// arguments, and a parameter of a component type gets that component of the button (a slider's or a
+        /// toggle's change calls the method, as an input field's does; a toggle hands its value to a parameter that
+        /// no argument fills).
         /// </summary>
         private static readonly string[] Clicks =
         {
@@ -156,6 +228,32 @@ namespace Start
             "Menu/Takeover: TakeoverButton.OnClick",
             "Menu/TakeoverSetting: MenuNavigateTo.OnClick",
             "Menu/Album: NavigateTo.Navigate", "Album/AlbumCardOverview: NavigateTo.Navigate",
+            "Main/News: NavigateTo.Navigate", "Main/PresentBox: NavigateTo.Navigate", "Menu/News: NewsButton.OnClick",
+            "Menu/Profile: MenuNavigateTo.OnClick", "Menu/PresentBox: MenuNavigateTo.OnClick", "Menu/ItemTop: MenuNavigateTo.OnClick",
+            "Menu/Settings: MenuNavigateTo.OnClick",
+            "NewsDetails/BackBtn: UISceneNewsDetails.OnBack",
+            "Profile/Back: ProfileController.OnClickBackButton",
+            "Profile/ChangeName: ProfileController.OnClickProfileChangeButton true",
+            "Profile/ChangeComment: ProfileController.OnClickProfileChangeButton false",
+            "Settings/OK: SettingsController.OnOkAction", "Settings/Cancel: SettingsController.OnClickCancelButton",
+            "Settings/Default: SettingsController.OnDefaultAction",
+            "Settings/view/bgm_slider: SettingsView.OnBgmValueChanged", "Settings/view/se_slider: SettingsView.OnSeValueChanged",
+            "Settings/view/voice_slider: SettingsView.OnVoiceValueChanged", "Settings/view/bgm_mute: SettingsView.OnBgmMute",
+            "Settings/view/se_mute: SettingsView.OnSeMute", "Settings/view/voice_mute: SettingsView.OnVoiceMute",
+            "PartyFormation/Fusion: PartyFormationScene.GoToFusion", "PartyFormation/PushLimits: PartyFormationScene.GoToPushLimits",
+            "PartyFormation/PartySell: PartyFormationScene.GoToPartySell",
+            "PushLimits/pushLimitCardParam/BaseCard: CardView.PortraitTap", "PushLimits/MaterialCards 0: CardView.PortraitTap",
+            "PushLimits/pushLimitsEnabledButton: PushLimitsController.PushLimits", "PushLimits/Fusion: PushLimitsController.GotoFusion",
+            "PushLimits/Upgrade: PushLimitsController.GotoUpgrade",
+            "Fusion/mainCardView/userCard: FusionController.GoToSelectBase", "Fusion/Materials: FusionController.GoToSelectMaterial",
+            "Fusion/BtnSelectCard: FusionController.ChangeFusionCard", "Fusion/BtnSelectItem: FusionController.ChangeFusionItem",
+            "Fusion/fusionView/startFusion: FusionController.ExecuteFusion", "Fusion/fusionView/recommendButton: FusionController.SelectRecommend",
+            "Fusion/PushLimits: FusionController.GotoPushlimits", "Fusion/Upgrade: FusionController.GotoUpgrade",
+            "FusionSelectBase/Sort: UISceneFusionSelectBase.SortButton", "FusionSelectMaterial/Sort: UISceneFusionSelectMaterial.SortButton",
+            "FusionSelectMaterial/confirmButton: FusionSelectMaterialController.ConfirmButton",
+            "FusionSelectMaterial/CancelAll: FusionSelectMaterialController.CancelMaterialCardSelectionAll",
+            "FusionSelectMaterialItem/OK: FusionSelectMaterialItemController.ConfirmButton",
+            "FusionSelectMaterialItem/CancelAll: FusionSelectMaterialItemController.CancelMaterialItemSelectionAll",
             "TakeoverSetting/view/okButton: TakeoverSettingController.OnClickOk",
             "TakeoverSetting/view/takeoverPassword: TakeoverSettingController.OnChangedPassword",
             "TakeoverSetting/view/confPassword: TakeoverSettingController.OnChangedPasswordConf",
@@ -163,6 +261,16 @@ namespace Start
             "TakeOverSettingFinish/OK: TakeoverSettingFinishController.OnClickOKButton",
             "TakeOverConf/OK: TakeoverConfController.OnClickOK",
             "TakeOverConf/Cancel: TakeoverConfController.OnClickCancel",
+            "Menu/Friend: MenuNavigateTo.OnClick",
+            "Friend/List: FriendScene.OnList", "Friend/Apply: FriendScene.OnApply", "Friend/Approval: FriendScene.OnApproval", "Friend/Search: FriendScene.OnSearch",
+            "FriendOverview/Friend: NavigateTo.Navigate", "FriendOutgoingOverview/Friend: NavigateTo.Navigate", "FriendIncomingOverview/Friend: NavigateTo.Navigate",
+            "UserSearchResult/Friend: NavigateTo.Navigate",
+            "UserSearchResult/errorDialog/Close: UserSearchController.OnClickCloseErrorDialog",
+            "UserSearchResult/errorDialog/ReSearch: UserSearchController.OnClickReSearchErrorDialog",
+            "PresentBox/limitedToggle: PresentListController.DisplayLimiteds", "PresentBox/unlimitedToggle: PresentListController.DisplayUnlimiteds",
+            "PresentBox/Filter: PresentListController.OnAbstraction", "PresentBox/ReceiveAll: PresentListController.OnReceiveClick",
+            "PresentBoxPopup/OK: PresentSortController.OnOk", "PresentBoxPopup/Cancel: PresentSortController.OnCancel",
+            "ComebackBonus/core/tap_button: ComebackCore.onTap",
             "AddArmor/Make: AddArmorScene.GoToAddArmorMake", "AddArmor/Fusion: AddArmorScene.GoToAddArmorFusion",
             "AddArmor/Overview: AddArmorScene.GoToAddArmorOverview", "AddArmor/PushLimits: AddArmorScene.GoToAddArmorPushLimits",
             "AddArmor/Sell: AddArmorScene.GoToAddArmorSell",
@@ -182,22 +290,61 @@ namespace Start
             "AddArmorSelectCardSell/controller/btnConfirm: AddArmorSelectCardSellController.Apply", "AddArmorSelectCardSell/Sort: AddArmorSelectCardSellController.OnClickSort",
             "AddArmorSelectCardSell/Back: AddArmorSelectCardSellController.OnClickBack",
             "AddArmorSelectCardSell/CancelAll: AddArmorSelectCardSellController.CancelAddArmorMaterialSelectionAll",
+            "PartyFormation/PartyFormationMain: PartyFormationScene.GoToPartyFormationMain", "PartyFormation/CardOverview: PartyFormationScene.GoToCardOverview",
+            "PartyFormation/CardUpgrade: PartyFormationScene.GoToCardUpgrade", "PartyFormation/Fusion: PartyFormationScene.GoToFusion",
+            "PartyFormation/PushLimits: PartyFormationScene.GoToPushLimits", "PartyFormation/PartySell: PartyFormationScene.GoToPartySell",
+            "PartyFormation/AddArmor: PartyFormationScene.GoToAddArmor",
+            "PartyFormationMain/Previous: PartyFormationMainController.PreviousDeck", "PartyFormationMain/Next: PartyFormationMainController.NextDeck",
+            "PartyFormationMain/SetDeckButton: PartyFormationMainController.SelectCurrentDeck", "PartyFormationMain/Recommend: PartyFormationMainController.OnRecommend",
+            "PartyFormationMain/DeckChengeButton: PartyFormationMainController.OpenSetNamePopup", "PartyFormationMain/Back: PartyFormationMainController.OnClickBackButton",
+            "PartyFormationMain/changeDeckNameChangeButton: PartyFormationMainController.OnClickOkChangeDeckName",
+            "PartyFormationMain/changeDeckNameCancelButton: PartyFormationMainController.OnClickCancelChangeDeckName",
+            "PartyFormationRecommended/OK: PatyRcommendController.OnOk", "PartyFormationRecommended/Cancel: PatyRcommendController.OnCancel",
+            "PartyFormationRecommended/statusHp: UIStyleBannerApplyer.set_Hilite", "PartyFormationRecommended/statusAttack: UIStyleBannerApplyer.set_Hilite",
+            "PartyFormationRecommended/statusDefence: UIStyleBannerApplyer.set_Hilite", "PartyFormationRecommended/statusAgirity: UIStyleBannerApplyer.set_Hilite",
+            "PartyFormationRecommended/attributeBalance: UIStyleBannerApplyer.set_Hilite", "PartyFormationRecommended/attributeAttack: UIStyleBannerApplyer.set_Hilite",
+            "PartyFormationRecommended/attributeDefence: UIStyleBannerApplyer.set_Hilite", "PartyFormationRecommended/attributeTechnical: UIStyleBannerApplyer.set_Hilite",
+            "PartyFormationRecommended/attributeSupport: UIStyleBannerApplyer.set_Hilite", "PartyFormationRecommended/attributeJamming: UIStyleBannerApplyer.set_Hilite",
+            "Gacha/view/leftBannerArrow: GachaTopController.OnClickLeftArrow", "Gacha/view/rightBannerArrow: GachaTopController.OnClickRightArrow",
+            "Gacha/view/leftArrow: GachaTopController.OnClickLeftArrowRecommend", "Gacha/view/rightArrow: GachaTopController.OnClickRightArrowRecommend",
+            "Gacha/view/Bunner: GachaTopController.OnClickBanner", "Gacha/view/MainCard: GachaTopController.OnTapRecommend",
+            "Gacha/view/MainCard: GachaTopController.OnLongTapRecommend hold", "Gacha/view/Rates: GachaTopController.OnClickGachaCardOverview",
+            "Gacha/view/Notice: GachaTopController.OnClickDisclamier", "Gacha/confirmDialog/OK: GachaTopController.OnClickConfirmOkButton",
+            "Gacha/confirmDialog/Cancel: GachaTopController.OnClickConfirmCancelButton",
+            "Gacha/view/Footer/NormalSet/SingleGo: GachaTopController.OnClickOneShotButton", "Gacha/view/Footer/NormalSet/ContinueGo: GachaTopController.OnClickContinuanceButton",
+            "Gacha/view/Footer/StepUpSet/Draw: GachaTopController.OnPlayStepUp",
+            "Gacha/view/Footer/BoxSet/BoxSingleGo: GachaTopController.OnClickOneShotButtonBox", "Gacha/view/Footer/BoxSet/BoxContinueGo: GachaTopController.OnClickContinuanceButtonBox",
+            "GachaResult/Continue: GachaResultController.OnClickOnceAgain", "GachaResult/confirmDialog/OK: GachaResultController.OnClickConfirmOkButton",
+            "GachaResult/confirmDialog/Cancel: GachaResultController.OnClickConfirmCancelButton", "GachaResult/Close: PopupUsePolicyButtonController.OnClickCloseButton",
+            "GachaResult10/Continue: GachaResult10Controller.OnClickOnceAgain", "GachaResult10/confirmDialog/OK: GachaResult10Controller.OnClickConfirmOkButton",
+            "GachaResult10/confirmDialog/Cancel: GachaResult10Controller.OnClickConfirmCancelButton", "GachaResult10/Close: PopupUsePolicyButtonController.OnClickCloseButton",
+            "GachaOverview/Close: PopupUsePolicyButtonController.OnClickCloseButton",
         };
 
         /// <summary>
-        /// Toggle groups of a prefab: "Id/path of a ToggleGroup: toggle name, ..." where each toggle is "field=Name": the
+        /// Toggle groups of a prefab: "Id/path of a ToggleGroup: toggle name, ..." where each toggle is "field=Name" or "field": the
         /// toggle that the group's sibling field made is named as in the prefab (the code reads the name) and joins the group.
         /// </summary>
         private static readonly string[] ToggleGroups =
         {
             "AddArmorSort/sort/group1: Obtain=ToggleObtainOrder Rarity=ToggleRarity PushLimits=TogglePushLimits Level=ToggleLevel",
             "AddArmorSort/sort/group2: Upper=ToggleUpper Lower=ToggleLower",
+            "Settings/view/autoGroup: buttle_auto_toggle_on buttle_auto_toggle_off", "Settings/view/aeGroup: ae_toggle_on ae_toggle_off",
+            "Settings/view/beGroup: be_toggle_on be_toggle_off", "Settings/view/eventGroup: event_toggle_on event_toggle_off",
+            "PresentBox/Tabs: limitedToggle unlimitedToggle",
+            "PresentBoxPopup/group: all=ToggleAll card=ToggleCard item=ToggleItem coin=ToggleLinkCoin friendpoint=ToggleFriendPoints stone=TogglePaidCoin",
         };
 
         /// <summary>The effect prefabs that a screen clones: "Class.field: effect" (Effects' builder), kept inactive in the screen.</summary>
         private static readonly string[] EffectPrefabs =
         {
             "PushLimitsProductionScene.rebirth_scene: Rebirth", "FusionProductionScene.extend_scene: Extend",
+        };
+
+        /// <summary>Buttons that the prefab holds switched off: "Id/path" (a tab that is chosen at first).</summary>
+        private static readonly string[] Unpressable =
+        {
+            "Fusion/BtnSelectCard",
         };
 
         /// <summary>
@@ -219,9 +366,9 @@ namespace Start
         /// <summary>
         /// Prefabs that a class's field holds (a list's row, a player to clone): "Class.field ...: parts" (or
         /// "Class/object.field" for the object of that name), parts as in Lists ("path: component classes", "." the root);
-        /// a "Class.Method" or "Class.Method(argument)" among the classes is the object's click, wired to that method
-        /// of the nearest such component as the prefab's saved event is ("full": the object covers the screen). The
-        /// novel player's shake boxes are the player, its images and its text.
+        /// a "Class.Method" or "Class.Method(argument)" among the classes is the object's click ("hold=Class.Method" its
+        /// long tap), wired to that method of the nearest such component as the prefab's saved event is ("full": the
+        /// object covers the screen). The novel player's shake boxes are the player, its images and its text.
         /// </summary>
         private static readonly string[] Templates =
         {
@@ -234,7 +381,24 @@ namespace Start
             "UISceneChapterDetailsPopup.itemTemplate: .: ChapterDetailsPopupView",
             "FriendSelectView.friendCardPrefab: .: FriendSelectCardView FriendSelectCardView.GoToMainCharSelection, user_level: Text",
             "DeckViewQuestConfirmation.CardInfoPrefab DeckViewQuestConfirmation.CardInfoPrefabMain DeckViewQuestConfirmation.CardInfoPrefabSub1 "
-                + "DeckViewQuestConfirmation.CardInfoPrefabSub2: .: CardStats",
+                + "DeckViewQuestConfirmation.CardInfoPrefabSub2 DeckView.CardInfoPrefab DeckView.CardInfoPrefabMain DeckView.CardInfoPrefabSub1 "
+                + "DeckView.CardInfoPrefabSub2: .: CardStats",
+            "DeckViewQuestConfirmation.CardPrefab DeckView.CardPrefab: .: DeckCardView, Portrait: DeckCardView.OnCardTap hold=DeckCardView.OnCardLongTap, "
+                + "Placeholder: DeckCardView.OnPlaceholderTap, button: DeckCardView.OnButtonTap",
+            "FriendScene.friendSearchPanelPrefab UserSearchController.friendSearchPanelPrefab: .: FriendSearchPanel, userInput: InputField, "
+                + "mainObject/Search: FriendSearchPanel.OnClickSearchButton, mainObject/Cancel: FriendSearchPanel.OnClickCancelButton, "
+                + "searchSelfIdErrorObject/Close: FriendSearchPanel.OnClickCloseButton",
+            "FriendView.friendCardPrefab: .: FriendCardView, buttonRequest: FriendCardView.CancelFriend",
+            "FriendOutgoingView.friendCardPrefab: .: FriendCardView, buttonRequest: FriendCardView.CancelRequest",
+            "FriendIncomingView.friendCardPrefab: .: FriendCardView, buttonRequest: FriendCardView.AcceptRequest, Decline: FriendCardView.DeclineRequest",
+            "UserSearchView.friendCardPrefab UserSearchView.friendIncomingPrefab: .: FriendCardView, buttonRequest: FriendCardView.SendRequest",
+            "PresentListController.presentTemplate: .: PresentView, messageText: Text, quantityText: Text, limitText: Text, receiveBt: Button",
+            "ComebackCore.item_template: Card: Image, Text: Text",
+            "AddArmorGridView.CardTemplate AddArmorSelectGridView.CardTemplate AddArmorSelectCardSellView.CardTemplate: .: AddArmorGridCard AddArmorGridCard.Tap",
+            "CardsGrid.cardTemplate FusionSelectMaterialCardsGrid.cardTemplate FusionSelectMaterialItemGrid.cardTemplate PartySellCardsGrid.cardTemplate "
+                + "PushLimitsCardsGrid.cardTemplate: .: GridCard GridCard.Tap, Main: Image, Sub: Image",
+            "AlbumCardOverviewGridView.cardPrefab: .: AlbumCardView AlbumCardView.Tap",
+            "AddArmorMakeController.template: .: EnhancedArmamentView EnhancedArmamentView.InvokeSelect",
             "ScenarioController.novelPlayerPrefab TutorialScenarioController.novelPlayerPrefab: .: DigitalNovelPlayer RectTransform, "
                 + "imageOrigin: RectTransform, dialogueOrigin: RectTransform, background: BackgroundInterface RectTransform, "
                 + "restorePanel: NovelInterface Animator, logPopup: NovelInterface Animator, logOrigin: NovelLog ScrollRect, logOrigin/contentTemplate: Text, "
@@ -247,14 +411,20 @@ namespace Start
                 + "more_easy/Text: Text, easy/Text: Text, normal/Text: Text, hard/Text: Text, very_hard/Text: Text, extream/Text: Text",
             "DigitalNovelPlayer.imagePrefab: .: NovelImage Image Canvas RectTransform", "DigitalNovelPlayer.dialoguePrefab: .: NovelDialogue Text",
             "DigitalNovelPlayer.audioClipPrefab: .: NovelAudio",
-            "DeckViewQuestConfirmation.CardPrefab: .: DeckCardView, Portrait: DeckCardView.OnCardTap, Placeholder: DeckCardView.OnPlaceholderTap, "
-                + "button: DeckCardView.OnButtonTap",
         };
 
-        /// <summary>Arrays of art that a class reads by index: "Class.field: count" blank placeholders.</summary>
+        /// <summary>Arrays (or lists) of art that a class reads by index: "Class.field: count" blank placeholders.</summary>
         private static readonly string[] ArtArrays =
         {
-            "SplashAnim.clip: 20",
+            "SplashAnim.clip: 20", "MainPanelController.eventButtonImages: 4", "SpendConfirmPanel.titleSpriteList: 6",
+            "GachaTopView.rea_image: 8",
+        };
+
+        /// <summary>The range of sliders: "Id/path: min max".</summary>
+        private static readonly string[] Sliders =
+        {
+            "Settings/view/bgm_slider: 0 100", "Settings/view/se_slider: 0 100", "Settings/view/voice_slider: 0 100",
+            "Settings/view/graphics_slider: 0 2",
         };
 
         /// <summary>Text data that a class reads from a TextAsset field: "Class.field: Resources path".</summary>
@@ -280,14 +450,14 @@ namespace Start
                 }
             }
             GameObject gameUi = Scenes.NewRoot("_GAMEUI");
-            GameObject canvas = Child(gameUi, "Canvas", typeof(Canvas), typeof(GraphicRaycaster));
+            GameObject canvas = Child(gameUi, "Canvas", typeof(Canvas), typeof(GraphicRaycaster), typeof(CanvasGroup), typeof(FusionAnimationManager));
             GameObject managerObject = Child(canvas, "UISceneManager");
             foreach (var screen in ScreenTable())
             {
                 GameObject go = Child(managerObject, "Panel - " + screen.Key, screen.Value.Item1, screen.Value.Item2);
                 UIScene scene = go.GetComponent<UIScene>();
                 scene.id = screen.Key;
-                scene.Overlay = screen.Key.ToString().Contains("Popup") || scene is PopupScene;
+                scene.Overlay = screen.Key.ToString().Contains("Popup") || scene is PopupScene || Overlays.Contains(screen.Key);
                 if (scene.Overlay)
                 {
                     // A popup's backdrop covers the screen below it and takes the taps meant for it.
@@ -313,12 +483,16 @@ namespace Start
             }
             Child(managerObject, "Top bar", Game("TopBarView"), Game("TopBarController"));
             GameObject navigation = Child(Child(managerObject, "Navigation bar", Game("NavigationBarView")), "GameObject", Game("FootterNavigateSwitcher"));
+            ToggleGroup footerGroup = navigation.AddComponent<ToggleGroup>();
             for (int i = 0; i < Footer.Length; i++)
             {
                 GameObject button = Child(navigation, "Button " + (i + 1), typeof(Image), typeof(Toggle), typeof(NavigateTo), Game("FootterNavigateTo"));
                 button.GetComponent<NavigateTo>().scene = Footer[i];
+                Toggle toggle = button.GetComponent<Toggle>();
+                toggle.isOn = i == 0;
+                toggle.group = footerGroup;
                 FootterNavigateTo footer = button.GetComponent<FootterNavigateTo>();
-                button.GetComponent<Toggle>().onValueChanged.AddListener(on => footer.ToggleNavigate());
+                toggle.onValueChanged.AddListener(on => footer.ToggleNavigate());
             }
             // Each screen and bar is its own prefab in the game: its references are filled within it first.
             foreach (Transform part in managerObject.transform)
@@ -329,6 +503,18 @@ namespace Start
             foreach (UIScene blank in managerObject.GetComponentsInChildren<UIScene>(true).Where(s => s.transform.parent != managerObject.transform))
             {
                 blank.id = UIScene.Id.None;
+            }
+            foreach (string line in Within)
+            {
+                string[] sides = line.Split(':');
+                Transform parent = managerObject.transform.Find("Panel - " + sides[0]);
+                List<Transform> siblings = parent.parent.Cast<Transform>().ToList();
+                foreach (string name in sides[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    string[] range = name.Split(new[] { ".." }, StringSplitOptions.None);
+                    int from = siblings.FindIndex(t => t.name == range[0]), to = siblings.FindIndex(t => t.name == range[range.Length - 1]);
+                    siblings.Skip(from).Take(to - from + 1).ToList().ForEach(t => t.SetParent(parent, false));
+                }
             }
             foreach (string line in Inside)
             {
@@ -344,6 +530,7 @@ namespace Start
                 foreach (Type type in words.Where(n => n != "full").Select(n => Engine(n) ?? Game(n)).Where(t => target != null && target.GetComponent(t) == null))
                 {
                     target.AddComponent(type);
+                    Prefabs.FillBlankReferences(target);
                 }
                 if (target != null && words.Contains("full"))
                 {
@@ -450,7 +637,8 @@ namespace Start
             }
             foreach (string line in Clicks)
             {
-                string[] words = line.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                // The path may hold spaces (a list's items): it ends at the colon.
+                string[] words = new[] { line.Substring(0, line.IndexOf(':')) }.Concat(line.Substring(line.IndexOf(':') + 1).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)).ToArray();
                 Transform button = managerObject.transform.Find("Panel - " + words[0]);
                 int dot = words[1].LastIndexOf('.');
                 Type type = Game(words[1].Substring(0, dot));
@@ -458,23 +646,42 @@ namespace Start
                 {
                     continue;
                 }
-                if (words.Length > 2)
+                if (words.Contains("full"))
                 {
                     button = Stretch(button.gameObject);
                 }
+                string[] args = words.Skip(2).Where(w => w != "full" && w != "hold").ToArray();
                 if (button.GetComponent<Image>() == null)
                 {
                     button.gameObject.AddComponent<Image>();
                 }
-                Component target = button.GetComponent(type) ?? managerObject.transform.Find("Panel - " + words[0].Split('/')[0]).GetComponentInChildren(type, true) ?? button.gameObject.AddComponent(type);
-                var method = type.GetMethod(words[1].Substring(dot + 1), Type.EmptyTypes);
+                Component target = button.gameObject.GetComponentsInParent(type, true).FirstOrDefault() ?? managerObject.transform.Find("Panel - " + words[0].Split('/')[0]).GetComponentInChildren(type, true) ?? button.gameObject.AddComponent(type);
+                var method = type.GetMethods().First(m => m.Name == words[1].Substring(dot + 1) && m.GetParameters().Length == Math.Max(args.Length, m.GetParameters().Length == 1 ? 1 : 0));
+                Transform at = button;
+                object[] values = method.GetParameters().Select((p, i) => typeof(Component).IsAssignableFrom(p.ParameterType) ? at.GetComponent(p.ParameterType) : i < args.Length ? Convert.ChangeType(args[i], p.ParameterType) : null).ToArray();
                 InputField field = button.GetComponent<InputField>();
+                Slider slider = button.GetComponent<Slider>();
+                Toggle toggle = button.GetComponent<Toggle>();
                 if (field != null)
                 {
-                    field.onValueChanged.AddListener(text => method.Invoke(target, null));
-                    continue;
+                    field.onValueChanged.AddListener(text => Call(method, target, values));
                 }
-                button.GetComponent<Button>().onClick.AddListener(() => method.Invoke(target, null));
+                else if (slider != null)
+                {
+                    slider.onValueChanged.AddListener(value => Call(method, target, values));
+                }
+                else if (toggle != null)
+                {
+                    toggle.onValueChanged.AddListener(on => Call(method, target, values.Select(v => v ?? on).ToArray()));
+                }
+                else if (words.Contains("hold"))
+                {
+                    (button.GetComponent<LongTap>() ?? button.gameObject.AddComponent<LongTap>()).OnLongTap.AddListener(() => method.Invoke(target, values));
+                }
+                else
+                {
+                    button.GetComponent<Button>().onClick.AddListener(() => Call(method, target, values));
+                }
             }
             foreach (string line in ToggleGroups)
             {
@@ -483,9 +690,13 @@ namespace Start
                 foreach (string[] pair in sides[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split('=')))
                 {
                     Transform toggle = group.parent.Find(pair[0]);
-                    toggle.name = pair[1];
+                    toggle.name = pair[pair.Length - 1];
                     toggle.GetComponent<Toggle>().group = group.GetComponent<ToggleGroup>();
                 }
+            }
+            foreach (string path in Unpressable)
+            {
+                managerObject.transform.Find("Panel - " + path).GetComponent<Button>().interactable = false;
             }
             foreach (string line in EffectPrefabs)
             {
@@ -504,14 +715,21 @@ namespace Start
                 var field = Game(words[0]).GetField(words[1]);
                 foreach (Component owner in gameUi.GetComponentsInChildren(Game(words[0]), true))
                 {
-                    Type art = field.FieldType.GetElementType();
+                    Type art = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
                     Array items = Array.CreateInstance(art, int.Parse(words[2]));
                     for (int i = 0; i < items.Length; i++)
                     {
                         items.SetValue(Resources.Load(words[0] + "/" + words[1] + i, art), i);
                     }
-                    field.SetValue(owner, items);
+                    field.SetValue(owner, field.FieldType.IsArray ? items : Activator.CreateInstance(field.FieldType, items));
                 }
+            }
+            foreach (string line in Sliders)
+            {
+                string[] words = line.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                Slider slider = managerObject.transform.Find("Panel - " + words[0]).GetComponent<Slider>();
+                slider.minValue = float.Parse(words[1]);
+                slider.maxValue = float.Parse(words[2]);
             }
             foreach (string line in Texts)
             {
@@ -520,6 +738,14 @@ namespace Start
                 {
                     Game(words[0]).GetField(words[1]).SetValue(owner, Resources.Load<TextAsset>(words[2]));
                 }
+            }
+            // An input popup's SurrogateToSquare sits on its text field and trims the text as it changes.
+            foreach (PopupInputView input in managerObject.GetComponentsInChildren<PopupInputView>(true))
+            {
+                var square = input.textField.gameObject.AddComponent<AssetBundles.SurrogateToSquare>();
+                square.text = input.textField;
+                input.surrogateField = square;
+                input.textField.onValueChanged.AddListener(text => square.ValueChangeSquare());
             }
             UISceneManager manager = managerObject.AddComponent<UISceneManager>();
             manager.StartingScene = UIScene.Id.Splash;
@@ -530,7 +756,8 @@ namespace Start
             topCanvas.AddComponent<Canvas>().sortingOrder = 100;
             Stretch(Child(topCanvas, "TopFilter", typeof(Image))).GetComponent<Image>().enabled = false;
 
-            GameObject mainCamera = Scenes.NewRoot("Main Camera");
+            // The scene's camera: the production screens find it by its tag and its name, "Camera", and turn it off while they play.
+            GameObject mainCamera = Scenes.NewRoot("Camera");
             mainCamera.tag = "MainCamera";
             mainCamera.AddComponent<Camera>();
             // The UI's camera, which the production screens switch off while their effect plays.
@@ -548,6 +775,9 @@ namespace Start
                     managers.AddComponent(type);
                 }
             }
+            // The popups' title art, one blank sprite a title.
+            managers.GetComponent<PopupArchive>().titles = Enum.GetValues(typeof(PopupModel.TitleLabel)).Cast<PopupModel.TitleLabel>().Distinct()
+                .Select(title => new PopupArchive.Title { label = title, titleSprite = Resources.Load<Sprite>("PopupArchive/" + title) }).ToArray();
         }
 
         /// <summary>Each screen id with its scene and controller classes, of the screens in the build.</summary>
@@ -637,7 +867,8 @@ namespace Start
             }
             foreach (var click in clicks)
             {
-                string[] call = click.Value.Split('.', '(', ')');
+                bool hold = click.Value.StartsWith("hold=");
+                string[] call = click.Value.Substring(hold ? 5 : 0).Split('.', '(', ')');
                 Type type = Game(call[0]);
                 Component target = click.Key.GetComponentInParent(type) ?? root.GetComponentInChildren(type, true);
                 GameObject button = click.Key.gameObject;
@@ -646,10 +877,15 @@ namespace Start
                     button.AddComponent<Image>();
                     button.AddComponent<Button>();
                 }
+                if (hold && button.GetComponent<LongTap>() == null)
+                {
+                    button.AddComponent<LongTap>();
+                }
                 PrefabClick wire = button.AddComponent<PrefabClick>();
                 wire.target = target;
                 wire.method = call[1];
                 wire.argument = call.Length > 2 ? call[2] : string.Empty;
+                wire.hold = hold;
             }
             DigitalNovelPlayer player = root.GetComponent<DigitalNovelPlayer>();
             if (player != null)
@@ -659,6 +895,19 @@ namespace Start
                         : type == Event.EShakeBox.Text ? root.transform.Find("dialogueOrigin") : root.transform }).ToArray();
             }
             return root;
+        }
+
+        // Calls a handler so that what it throws reaches the event system as it is (not wrapped by reflection).
+        internal static void Call(MethodInfo method, object target, object[] values)
+        {
+            try
+            {
+                method.Invoke(target, values);
+            }
+            catch (TargetInvocationException e)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+            }
         }
 
         private static Type Engine(string name)

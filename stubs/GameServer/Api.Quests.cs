@@ -19,11 +19,6 @@ namespace GameServer
         private static readonly string[] Progresses = { null, "user_main_mission_progresses", "user_character_mission_progresses", "user_weekday_mission_progresses",
                                                         "user_time_limited_mission_progresses", "user_event_drop_mission_progresses", "user_event_point_mission_progresses" };
 
-        private static DateTime Now
-        {
-            get { return DateTime.UtcNow.AddHours(9); }
-        }
-
         // MISSION_LIST: mission_list_type 1 main, 2 character, 3 the event tab's weekday, time-limited and event groups.
         private static JObject MissionList(Call c)
         {
@@ -66,7 +61,7 @@ namespace GameServer
                 }
                 if (type >= 3)
                 {
-                    DateTime today = Now.Date;
+                    DateTime today = c.State.Now.Date;
                     entry["open_datetime"] = group["open_datetime"] ?? today.ToString("yyyy-MM-dd HH:mm:ss");
                     entry["close_datetime"] = group["close_datetime"] ?? today.AddDays(1).AddSeconds(-1).ToString("yyyy-MM-dd HH:mm:ss");
                 }
@@ -100,11 +95,11 @@ namespace GameServer
             }
             if (type == 3)
             {
-                return group["weekdays"].Any(d => (int)d == (int)Now.DayOfWeek);
+                return group["weekdays"].Any(d => (int)d == (int)c.State.Now.DayOfWeek);
             }
             if (type >= 4)
             {
-                string now = Now.ToString("yyyy-MM-dd HH:mm:ss");
+                string now = c.State.Now.ToString("yyyy-MM-dd HH:mm:ss");
                 return string.CompareOrdinal((string)group["open_datetime"], now) <= 0 && string.CompareOrdinal(now, (string)group["close_datetime"]) <= 0;
             }
             return true;
@@ -144,14 +139,14 @@ namespace GameServer
             return Data(Progresses[type], list);
         }
 
-        // MISSION_HELP_LIST: the helpers a quest can take, friends first: the stand-in's helpers and the other users,
+        // MISSION_HELP_LIST: the helpers a quest can take, the player's friends first, then the other users (guests),
         // each with the leader of its selected deck.
         private static JObject HelperList(Call c)
         {
-            IEnumerable<User> others = c.State.Helpers.Concat(c.State.Users.Values.Where(u => u != c.User));
+            IEnumerable<User> others = c.State.Users.Values.Where(u => u != c.User).OrderBy(u => u.Id).ToList();
             JObject data = new JObject();
-            data["friend_helpers"] = new JArray(others.Where(u => u.Friend).Select(u => Helper(c.State, u)));
-            data["guest_helpers"] = new JArray(others.Where(u => !u.Friend).Select(u => Helper(c.State, u)));
+            data["friend_helpers"] = new JArray(others.Where(u => c.User.Friends.Contains(u.Id)).Select(u => Helper(c.State, u)));
+            data["guest_helpers"] = new JArray(others.Where(u => !c.User.Friends.Contains(u.Id)).Select(u => Helper(c.State, u)));
             return data;
         }
 
@@ -182,8 +177,8 @@ namespace GameServer
         private static JObject DeckDetail(Call c)
         {
             int id = c.GetInt("target_user_masters_id");
-            User user = c.State.Helpers.FirstOrDefault(h => h.Id == id);
-            if (user == null && !c.State.Users.TryGetValue(id, out user))
+            User user;
+            if (!c.State.Users.TryGetValue(id, out user))
             {
                 throw new ApiError(-3, "no such user: " + id);
             }

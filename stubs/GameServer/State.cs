@@ -26,6 +26,19 @@ namespace GameServer
         public int AssetVersion;
         // USER_TAKEOVER_INFO answers another takeover id than the device keeps: the data was moved away.
         public bool TakeoverAway;
+        // The stand-in's clock is Japan's time moved on by Day days (the switch day=N): every answer's server_time, the
+        // login's day and the stamina recovery go by it.
+        public int Day;
+
+        public DateTime Now
+        {
+            get { return DateTime.UtcNow.AddHours(9).AddDays(Day); }
+        }
+
+        public long UnixNow
+        {
+            get { return DateTimeOffset.UtcNow.AddDays(Day).ToUnixTimeSeconds(); }
+        }
 
         public readonly Dictionary<int, User> Users = new Dictionary<int, User>();
         // uuid to user, including the uuids a takeover left behind.
@@ -36,10 +49,14 @@ namespace GameServer
         public readonly JObject NewUser;
         public readonly JObject Login;
         public readonly JObject Shop;
+        // The present box's message masters (data/presents.json).
+        public readonly JObject PresentMasters;
+        // The events' terms (EV_LIST).
+        public readonly JObject Schedule;
         // The quests of each kind with their groups and periods, and the scenario masters (data/quests.json).
         public readonly JObject Quests;
-        // Other players that the helper list offers (data/helpers.json); they are not among Users.
-        public readonly List<User> Helpers = new List<User>();
+        // The gachas, their step-up steps and recommended cards (data/gacha.json).
+        public readonly JObject Gacha;
 
         private int nextUserId = 1;
         private readonly Random random = new Random();
@@ -60,18 +77,29 @@ namespace GameServer
             NewUser = Read(dataDir, "new_user.json");
             Login = Read(dataDir, "login.json");
             Shop = Read(dataDir, "shop.json");
+            PresentMasters = Read(dataDir, "presents.json");
+            Schedule = Read(dataDir, "schedule.json");
             Quests = Read(dataDir, "quests.json");
+            // Other players (data/helpers.json), among Users with their own ids but no device (no uuid): helpers, friends.
             foreach (JToken helper in Read(dataDir, "helpers.json")["helpers"])
             {
-                User user = new User { Id = (int)helper["id"], Name = (string)helper["name"], Friend = (int)helper["friend"] == 1 };
+                User user = new User { Id = (int)helper["id"], Name = (string)helper["name"] };
                 user.Status = (JObject)NewUser["status"].DeepClone();
                 user.Status["exp"] = helper["exp"];
                 user.Status["introduction_comment"] = helper["introduction_comment"];
+                user.Status["friend_max_number"] = helper["friend_max_number"] ?? user.Status["friend_max_number"];
+                user.Stone = (JObject)NewUser["stone"].DeepClone();
                 user.Cards = (JArray)helper["cards"];
                 user.Decks = (JArray)helper["decks"];
                 user.EnhancedArmaments = (JArray)helper["enhanced_armaments"];
-                Helpers.Add(user);
+                user.LastLogin = Now.AddHours(-(int)helper["hours_since_login"]);
+                Users[user.Id] = user;
+                foreach (int friend in Ids(helper["friends"]))
+                {
+                    MakeFriends(user, Users[friend]);
+                }
             }
+            Gacha = Read(dataDir, "gacha.json");
         }
 
         private static JObject Read(string dataDir, string name)
@@ -79,6 +107,7 @@ namespace GameServer
             return JObject.Parse(File.ReadAllText(Path.Combine(dataDir, name)));
         }
 
+        // A new player: a device's account, with the other players' friendships and requests its seed names.
         public User CreateUser(string name, string platformIdentifier)
         {
             User user = new User();
@@ -87,7 +116,8 @@ namespace GameServer
             user.Name = name;
             user.PlatformIdentifier = platformIdentifier;
             user.TakeoverId = NewTakeoverId();
-            user.RegisterDatetime = DateTime.UtcNow.AddHours(9).ToString("yyyy-MM-dd HH:mm:ss");
+            user.LastLogin = Now;
+            user.RegisterDatetime = user.LastLogin.ToString("yyyy-MM-dd HH:mm:ss");
             user.Status = (JObject)NewUser["status"].DeepClone();
             user.Stone = (JObject)NewUser["stone"].DeepClone();
             user.Cards = (JArray)NewUser["cards"].DeepClone();
@@ -97,7 +127,38 @@ namespace GameServer
             user.Missions = (JObject)NewUser["missions"].DeepClone();
             Users[user.Id] = user;
             ByUuid[user.Uuid] = user;
+            foreach (int id in Ids(NewUser["friends"]))
+            {
+                MakeFriends(user, Users[id]);
+            }
+            foreach (JToken seed in NewUser["presents"])
+            {
+                JObject present = (JObject)seed.DeepClone();
+                present["user_masters_id"] = user.Id;
+                present["send_datetime"] = user.RegisterDatetime;
+                present["receipt_flag"] = 0;
+                user.Presents.Add(present);
+            }
+            user.FriendRequests.UnionWith(Ids(NewUser["friend_requests_sent"]));
+            foreach (int id in Ids(NewUser["friend_requests_received"]))
+            {
+                Users[id].FriendRequests.Add(user.Id);
+            }
             return user;
+        }
+
+        // The ids of existing users in a seed's list.
+        private IEnumerable<int> Ids(JToken list)
+        {
+            return (list ?? new JArray()).Select(id => (int)id).Where(Users.ContainsKey).ToList();
+        }
+
+        public static void MakeFriends(User a, User b)
+        {
+            a.Friends.Add(b.Id);
+            b.Friends.Add(a.Id);
+            a.FriendRequests.Remove(b.Id);
+            b.FriendRequests.Remove(a.Id);
         }
 
         public User FindByTakeoverId(string takeoverId)
@@ -166,17 +227,47 @@ namespace GameServer
         public JObject Missions;
         // Scenarios seen (album): "<scenario type>_<scenario id>" to 1 while new, 0 once replayed from the album.
         public readonly JObject Album = new JObject();
-        // A helper offered as a friend (helpers only).
-        public bool Friend;
         public readonly JArray Presents = new JArray();
         // The card album: each card master the user has had, and whether its details are still unseen (new).
         public readonly Dictionary<int, bool> AlbumCards = new Dictionary<int, bool>();
+        // Each gacha's counts by gacha id, as user_gacha_restriction_managers holds them (and a box gacha's drawn prizes).
+        public readonly Dictionary<int, JObject> GachaPlays = new Dictionary<int, JObject>();
         // Login days: the count the login bonus reads, the last day (server date) and the streak.
         public int LoginCount;
         public int ContinuityCount;
         public string LastLoginDay = string.Empty;
+        // The game day a comeback began (after an absence), whose comeback bonus runs on for its validity period.
+        public string ComebackDay = string.Empty;
+        public DateTime LastLogin;
+        // Friends, and the players this one has asked to be friends (the asked see the request as received).
+        public readonly HashSet<int> Friends = new HashSet<int>();
+        public readonly HashSet<int> FriendRequests = new HashSet<int>();
         public JObject InterruptedMission;
         public JObject RaidTemporary;
         public JObject LegionTemporary;
+
+        // Stamina (AE) comes back one point every 300 seconds and battle stamina (BE) one every 600, up to their
+        // maximums, counted from the status's previous_recovery_time(_battle_stamina) (Unix seconds), as the client's
+        // UserStatusManager counts it; a full gauge keeps its time at now. Brings the stored values up to now.
+        public void Recover(long now)
+        {
+            Recover("now_stamina", "max_stamina", "previous_recovery_time", 300, now);
+            Recover("now_battle_stamina", "max_battle_stamina", "previous_recovery_time_battle_stamina", 600, now);
+        }
+
+        private void Recover(string nowKey, string maxKey, string timeKey, long interval, long now)
+        {
+            long since = Status[timeKey] != null ? (long)Status[timeKey] : now;
+            int value = (int)Status[nowKey], max = (int)Status[maxKey];
+            long count = Math.Max(0, (now - since) / interval);
+            if (value + count >= max)
+            {
+                Status[nowKey] = Math.Max(value, max);
+                Status[timeKey] = now;
+                return;
+            }
+            Status[nowKey] = value + (int)count;
+            Status[timeKey] = since + count * interval;
+        }
     }
 }
