@@ -215,13 +215,11 @@ namespace GameServer
             slot["user_enhanced_armament"] = slot["enhanced_armament_master"] = slot["ea_state_abnormal_master"] = JValue.CreateNull();
             if (armament != null)
             {
-                JObject ea = new JObject { ["id"] = armament["user_equip_id"], ["user_masters_id"] = user.Id, ["enhanced_armament_masters_id"] = armament["equip_masters_id"],
-                                           ["exp"] = armament["exp"], ["overlap_count"] = armament["overlap_count"], ["del_flag"] = 0 };
-                foreach (string n in new[] { "first", "second", "third", "fourth", "fifth" })
-                {
-                    ea[n + "__sub_effect_type_masters_id"] = 0;
-                    ea[n + "_sub_effect_value"] = 0;
-                }
+                JObject ea = Armament(state, armament);
+                ea["id"] = armament["user_equip_id"];
+                ea["user_masters_id"] = user.Id;
+                ea["enhanced_armament_masters_id"] = armament["equip_masters_id"];
+                ea["del_flag"] = 0;
                 slot["user_enhanced_armament"] = ea;
                 slot["enhanced_armament_master"] = Row(state, "MST_ITEM_LIST", "enhanced_armament_masters", (int)armament["equip_masters_id"]);
                 slot["ea_state_abnormal_master"] = Row(state, "MST_ABNORMAL", "state_abnormal_masters", (int)slot["enhanced_armament_master"]["state_abnormal_masters_id"]);
@@ -259,8 +257,8 @@ namespace GameServer
             return Data("scenario_file_name", scenario[opening ? "opening_file" : "ending_file"]);
         }
 
-        // USER_ALBUM_ADV_LIST: the scenarios seen, with their new flags, and the main and character quests
-        // that the album lists them under.
+        // USER_ALBUM_ADV_LIST: the scenarios seen, with their new flags, and the main and character quests that
+        // played them, which the album lists them under.
         private static JObject ScenarioList(Call c)
         {
             JArray seen = new JArray();
@@ -277,9 +275,20 @@ namespace GameServer
             }
             JObject data = new JObject();
             data["user_scenario_album_info_list"] = seen;
-            data["main_mission_group_list"] = MissionGroups(c, 1);
-            data["character_mission_group_list"] = MissionGroups(c, 2);
+            data["main_mission_group_list"] = Seen(c, MissionGroups(c, 1), 1);
+            data["character_mission_group_list"] = Seen(c, MissionGroups(c, 2), 2);
             return data;
+        }
+
+        // The groups' missions whose opening or ending scenario the user has seen; groups left empty go.
+        private static JArray Seen(Call c, JArray groups, int scenarioType)
+        {
+            Func<JToken, string, bool> seen = (m, key) => c.User.Album[scenarioType + "_" + m[key + "_scenario_masters_id"] + (key == "opening" ? "_op" : "_ed")] != null;
+            foreach (JToken group in groups)
+            {
+                group["mission_list"] = new JArray(group["mission_list"].Where(m => seen(m, "opening") || seen(m, "ending")));
+            }
+            return new JArray(groups.Where(g => g["mission_list"].Any()));
         }
     }
 }
