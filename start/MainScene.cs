@@ -50,31 +50,100 @@ namespace Start
             "AddArmorPushLimitsSelectCard = AddArmorPushLimitsSelectScene",
             "PushLimitsSelectCard = PushLimitsSelectScene",
             "PartyFormationRecommended = PatyRcommendScene",
+            "MultipleSubSelection = MainCharSelectionScene",
             "LegionEventLegionSelect = LegionEventBattleLegionSelectScene",
             "LegionEventPlayerSelect = LegionEventBattlePlayerSelectScene",
             "RaidEventMissonConf = RaidEventMissionConfScene",
             "Menu = UIScene",
+            "ScenarioSelection = ScenarioSelectionScene + ScenarioListController",
+            "Settings = UIScene + SettingsController",
+            "PopupInputQuestion = PopupScene",
+            "FriendIncomingOverview = FriendIncomingScene + FriendIncomingController",
+            "PresentBox = PresentListScene + PresentListController", "PresentBoxPopup = PresentSortScene + PresentSortController",
+        };
+
+        /// <summary>Screens that open over the one below as popups do, though neither named nor made as popups.</summary>
+        private static readonly UIScene.Id[] Overlays =
+        {
+            UIScene.Id.PartyFormationRecommended,
         };
 
         /// <summary>
         /// Objects of a screen that the game's code expects to hold more than the class of its field:
-        /// "Id/child: component classes" (a NavigateTo leads to the screen the child is named after); a deeper
-        /// path names an object that the filled references made.
+        /// "Id/child: component classes" (a NavigateTo leads to the screen the child is named after); "Id: classes"
+        /// are on the screen's own object; a deeper path names an object that the filled references made.
         /// </summary>
         private static readonly string[] Parts =
         {
             "Splash/overlay: Image BlackOverlay",
             "Maintenance/view/go: RectTransform ScrollRect",
-            "Main/Menu: Button NavigateTo",
+            "Main/Menu: Button NavigateTo", "Main/MainQuestSelection: Button NavigateTo",
+            "MainQuestSelection/MainQuestListView: RectTransform QuestListView TabPanel", "MainQuestSelection/CharQuestListView: RectTransform QuestListView TabPanel",
+            "MainQuestSelection/EventQuestListView: RectTransform QuestListView TabPanel ScrollRect", "MainQuestSelection/Tabs: ToggleGroup",
+            "MainQuestSelection/MainQuestTab: Toggle QuestToggleController", "MainQuestSelection/CharQuestTab: Toggle QuestToggleController",
+            "MainQuestSelection/EventQuestTab: Toggle QuestToggleController", "MainQuestSelection/button_image: Button", "MainQuestSelection/Back: Button",
+            "ChapterDetailsPopup/Close: Button", "FriendSelect/Back: Button", "QuestConfirmation/deck: DeckViewQuestConfirmation",
+            "QuestConfirmation/Left: Button", "QuestConfirmation/Right: Button", "QuestConfirmation/Back: Button",
+            "Album/ScenarioSelection: Button NavigateTo", "ScenarioSelection/MainQuestListView: RectTransform ScenarioListView TabPanel",
+            "ScenarioSelection/CharQuestListView: RectTransform ScenarioListView TabPanel", "ScenarioSelection/EventQuestListView: RectTransform ScenarioListView TabPanel",
+            "ScenarioSelection/Tabs: ToggleGroup", "ScenarioSelection/MainQuestTab: Toggle QuestToggleController",
+            "ScenarioSelection/CharQuestTab: Toggle QuestToggleController", "ScenarioSelection/EventQuestTab: Toggle QuestToggleController",
             "Menu/Takeover: Button TakeoverButton",
             "Menu/TakeoverSetting: Button MenuNavigateTo",
+            "Menu/Album: Button NavigateTo", "Album/AlbumCardOverview: Button NavigateTo",
+            "Main/News: Button NavigateTo", "Main/PresentBox: Button NavigateTo", "Menu/News: Button NewsButton",
+            "Menu/Profile: Button MenuNavigateTo", "Menu/PresentBox: Button MenuNavigateTo", "Menu/ItemTop: Button MenuNavigateTo",
+            "Menu/Settings: Button MenuNavigateTo", "Shop/Rows: RowsAnimator",
+            "Profile/Back: Button", "Profile/ChangeName: Button", "Profile/ChangeComment: Button",
+            "Settings/OK: Button", "Settings/Cancel: Button", "Settings/Default: Button",
+            "PopupInputQuestion: PopupInputView",
+            "PartyFormation/Fusion: Button", "PartyFormation/PushLimits: Button", "PartyFormation/PartySell: Button",
+            "Fusion/Materials: Button", "Fusion/PushLimits: Button", "Fusion/Upgrade: Button", "FusionSelectBase/Sort: Button",
+            "FusionSelectMaterial/Sort: Button", "FusionSelectMaterial/CancelAll: Button", "FusionSelectMaterialItem/OK: Button",
+            "FusionSelectMaterialItem/CancelAll: Button", "PushLimits/Fusion: Button", "PushLimits/Upgrade: Button",
+            "AddArmor/Rows: RowsAnimator", "AddArmor/Make: Button", "AddArmor/Fusion: Button", "AddArmor/Overview: Button",
+            "AddArmor/PushLimits: Button", "AddArmor/Sell: Button", "AddArmorOverview/Sort: Button", "AddArmorSort/OK: Button",
+            "AddArmorSort/Cancel: Button", "AddArmorFusion/Materials: Button", "AddArmorFusion/PushLimits: Button",
+            "AddArmorFusionSelectMaterial/Sort: Button", "AddArmorFusionSelectMaterial/OK: Button", "AddArmorFusionSelectMaterial/CancelAll: Button",
+            "AddArmorFusionResult/OK: Button", "AddArmorPushLimits/Fusion: Button", "AddArmorPushLimitsSelectCard/Sort: Button",
+            "AddArmorSelectCardSell/Sort: Button", "AddArmorSelectCardSell/Back: Button", "AddArmorSelectCardSell/CancelAll: Button",
+            "PartyFormation/Rows: RowsAnimator", "PartyFormation/PartyFormationMain: Button", "PartyFormation/CardOverview: Button",
+            "PartyFormation/CardUpgrade: Button", "PartyFormation/Fusion: Button", "PartyFormation/PushLimits: Button", "PartyFormation/PartySell: Button",
+            "PartyFormation/AddArmor: Button", "PartyFormationMain/Previous: Button", "PartyFormationMain/Next: Button", "PartyFormationMain/Recommend: Button",
+            "PartyFormationMain/Back: Button",
+            "PartyFormationRecommended/OK: Button", "PartyFormationRecommended/Cancel: Button",
+            "PartyFormationRecommended/statusHp: Image Toggle UIStyleBannerApplyer", "PartyFormationRecommended/statusAttack: Image Toggle UIStyleBannerApplyer",
+            "PartyFormationRecommended/statusDefence: Image Toggle UIStyleBannerApplyer", "PartyFormationRecommended/statusAgirity: Image Toggle UIStyleBannerApplyer",
+            "PartyFormationRecommended/attributeBalance: Image Toggle UIStyleBannerApplyer", "PartyFormationRecommended/attributeAttack: Image Toggle UIStyleBannerApplyer",
+            "PartyFormationRecommended/attributeDefence: Image Toggle UIStyleBannerApplyer", "PartyFormationRecommended/attributeTechnical: Image Toggle UIStyleBannerApplyer",
+            "PartyFormationRecommended/attributeSupport: Image Toggle UIStyleBannerApplyer", "PartyFormationRecommended/attributeJamming: Image Toggle UIStyleBannerApplyer",
+            "CharacterCustomize/BigPortait: Image PortraitView", "CharacterCustomize/Back: Button", "CharacterCustomize/Commit: Button",
+            "CharacterCustomize/Recommend: Button", "CharacterCustomize/Subs: Button",
+            "MainCharSelection/Back: Button", "MainCharSelection/Sort: Button", "MultipleSubSelection/Back: Button", "MultipleSubSelection/OK: Button",
+            "MultipleSubSelection/Sort: Button", "MultipleSubSelection/CancelAll: Button", "AddArmorSelect/Back: Button", "AddArmorSelect/Sort: Button",
             "News/Close: Button", "TakeoverSetting/Cancel: Button", "TakeOverSettingFinish/OK: Button", "TakeOverConf/OK: Button", "TakeOverConf/Cancel: Button",
+            "Menu/Friend: Button MenuNavigateTo", "Friend/List: Button", "Friend/Apply: Button", "Friend/Approval: Button", "Friend/Search: Button",
+            "FriendOverview/Friend: Button NavigateTo", "FriendOutgoingOverview/Friend: Button NavigateTo", "FriendIncomingOverview/Friend: Button NavigateTo",
+            "UserSearchResult/Friend: Button NavigateTo",
+            "PresentBox/Tabs: ToggleGroup", "PresentBox/Filter: Button", "PresentBox/ReceiveAll: Button", "PresentBoxPopup/OK: Button", "PresentBoxPopup/Cancel: Button",
+        };
+
+        /// <summary>
+        /// Objects that a prefab nests in another: "Id/path of the parent: names of its siblings that move into it"
+        /// ("A..B": the siblings from A to B in their order), after the fill.
+        /// </summary>
+        private static readonly string[] Within =
+        {
+            "Gacha/confirmDialog: confirmName..confirmPossession", "Gacha/view/NormalSet: SingleSpendIcon..ContinueFirstIcon",
+            "Gacha/view/StepUpSet: StepUpSpendIcon..StepMax", "Gacha/view/BoxSet: BoxSingleSpendIcon..BoxContinueFirstIcon",
+            "Gacha/view/Footer: NormalSet StepUpSet BoxSet",
+            "GachaResult/confirmDialog: confirmName..confirmPossession", "GachaResult10/confirmDialog: confirmName..confirmPossession",
         };
 
         /// <summary>
         /// Objects that the code finds by name inside a screen's or a bar's filled references: "Id/path: component
         /// classes" ("Top bar/path" for a bar; "full" makes the object cover the screen), made after the fill, each
-        /// missing level of the path a new object.
+        /// missing level of the path a new object; the references of the components added are filled blank.
         /// </summary>
         private static readonly string[] Inside =
         {
@@ -83,33 +152,66 @@ namespace Start
             "Main: RectTransform", "Main/circular_text: RectTransform Text", "Main/giftCounter: Text", "Main/giftCounter/Counter: Image",
             "Main/infoCounter: Text", "Main/infoCounter/Counter: Image",
             "Top bar/expGauge: Scrollbar", "News/itemOrigin/label: Text",
+            "Main/banner/SlideshowElementPrefab: Image Button Canvas UIStyleBannerApplyer", "Main/eventButtonOrigin: Image Button EventButtonController",
+            "Settings/view/autoGroup: ToggleGroup", "Settings/view/aeGroup: ToggleGroup", "Settings/view/beGroup: ToggleGroup", "Settings/view/eventGroup: ToggleGroup",
+            "UserSearchResult/errorDialog/Close: Button", "UserSearchResult/errorDialog/ReSearch: Button",
+            "PresentBox/limitedBatch/count: Text", "PresentBox/unlimitedBatch/count: Text",
+            "ComebackBonus/core/tap_button: Image Button full",
+            "AddArmorSort/sort/Obtain: SystemSeSupporter", "AddArmorSort/sort/Rarity: SystemSeSupporter", "AddArmorSort/sort/Level: SystemSeSupporter",
+            "AddArmorSort/sort/PushLimits: SystemSeSupporter", "AddArmorSort/sort/Upper: SystemSeSupporter", "AddArmorSort/sort/Lower: SystemSeSupporter",
+            "PushLimits/pushLimitCardParam/BaseCard: Button", "Fusion/mainCardView/userCard: Button", "Fusion/mainCardView: ToFusionSelectBase",
+            "AddArmorFusion/mainEnhancedView/mainCard: Button", "AddArmorPushLimits/BaseCard: Button", "AddArmorPushLimits/MaterialCard: Button",
+            "Gacha/confirmDialog/OK: Button", "Gacha/confirmDialog/Cancel: Button", "Gacha/view/Bunner: Button", "Gacha/view/MainCard: Button",
+            "Gacha/view/leftArrow: Button", "Gacha/view/rightArrow: Button", "Gacha/view/leftBannerArrow: Button", "Gacha/view/rightBannerArrow: Button",
+            "Gacha/view/Rates: Button", "Gacha/view/Notice: Button", "Gacha/view/Footer/NormalSet/SingleGo: Button", "Gacha/view/Footer/NormalSet/ContinueGo: Button",
+            "Gacha/view/Footer/NormalSet/SingleLimit: Text", "Gacha/view/Footer/NormalSet/ContinueLimit: Text", "Gacha/view/Footer/StepUpSet/Draw: Button",
+            "Gacha/view/Footer/StepUpSet/StepUpFreeMassage/Text: Text", "Gacha/view/Footer/BoxSet/BoxSingleGo: Button", "Gacha/view/Footer/BoxSet/BoxContinueGo: Button",
+            "Gacha/view/Footer/BoxSet/BoxSingleLimit: Text", "Gacha/view/Footer/BoxSet/BoxContinueLimit: Text",
+            "GachaResult/view/icon: LongTap", "GachaResult/Limit: Text", "GachaResult/Close: Button", "GachaResult/confirmDialog/OK: Button",
+            "GachaResult/confirmDialog/Cancel: Button", "GachaResult10/Limit: Text", "GachaResult10/Close: Button", "GachaResult10/confirmDialog/OK: Button",
+            "GachaResult10/confirmDialog/Cancel: Button",
+            "GachaResult10/view/icons 0: LongTap", "GachaResult10/view/icons 1: LongTap", "GachaResult10/view/icons 2: LongTap", "GachaResult10/view/icons 3: LongTap",
+            "GachaResult10/view/icons 4: LongTap", "GachaResult10/view/icons 5: LongTap", "GachaResult10/view/icons 6: LongTap", "GachaResult10/view/icons 7: LongTap",
+            "GachaResult10/view/icons 8: LongTap", "GachaResult10/view/icons 9: LongTap",
+            "GachaOverview/ScrollView: ScrollRect", "GachaOverview/Close: Button",
         };
 
         /// <summary>
         /// Lists and arrays that a class reads by index: "Class.field: count", then "path: component classes"
-        /// of each item's own parts ("." the item itself); an item of a component type is that component on a
-        /// new object, its references filled blank.
+        /// of each item's own parts ("." the item itself; clicks as in Templates); an item of a component type is
+        /// that component on a new object, its references filled blank.
         /// </summary>
         private static readonly string[] Lists =
         {
             "login_bonus.LoginBounsCore.item_prefab: 7, .: Image, Check-bg: Image, Check-bg/Check: Image",
             "MainPanelController.Icons: 3",
+            "QuestConfirmationView.buttafly_images: 3", "QuestConfirmationView.chapter_attribute_icons: 7",
+            "AddArmorFusionView.fusionEnhanceds: 10, .: Image, .: CardView", "FusionView.fusionCards: 10, .: Image, .: CardView",
+            "PushLimitsController.MaterialCards: 1, .: Image, .: Button",
+            "AddArmorMakeDetailsView.arrayTexts: 5", "AddArmorMakePopupView.arrayTexts: 5",
+            "PartyFormationMainController.dotList: 5, On: Image",
+            "CharacterCustomizeController.SubCards: 4, .: DeckCardView, Portrait: Image DeckCardView.OnCardTap hold=DeckCardView.OnCardLongTap, "
+                + "Placeholder: Image DeckCardView.OnPlaceholderTap",
         };
 
         /// <summary>The buttons of each popup: "Id: labels" (PopupModel.ComponentLabel), in its view's buttons container.</summary>
         private static readonly string[] PopupButtons =
         {
-            "PopupMessage: OkBt", "GenericPopup: OkBt", "PopupAlertMessage: OkBt", "PopupFirstAttention: OkBt",
-            "PopupMessageQuestion: OkBt CancelBt", "PopupFirstPolicyConf: OkBt CancelBt",
+            "PopupMessage: OkBt CloseBt", "GenericPopup: OkBt", "PopupAlertMessage: OkBt", "PopupFirstAttention: OkBt",
+            "PopupMessageQuestion: OkBt CancelBt", "PopupFirstPolicyConf: OkBt CancelBt", "PopupInputQuestion: OkBt CancelBt",
             "PopupMessageClose: CloseBt", "Maintenance: CloseBt", "PopupUsePolicy: CloseBt",
             "Takeover: CancelBt",
+            "AddArmorDetails: CloseBt",
         };
 
         /// <summary>
         /// The screens' buttons whose click (an input field's change) the game's prefabs wire to a method:
-        /// "Id/path: Class.Method", the class found on the button or else on the screen, and added to the button
-        /// when on neither;
-        /// "full" makes the button cover the screen (a tap anywhere).
+        /// "Id/path: Class.Method", the class found on the button or the nearest object holding it, else on the screen,
+        /// and added to the button when on neither;
+        /// "full" makes the button cover the screen (a tap anywhere); "hold" wires a long press (LongTap) instead; other
+        /// words after the method are its arguments, and a parameter of a component type gets that component of the
+        /// button (a slider's or a toggle's change calls the method, as an input field's does; a toggle hands its value
+        /// to a parameter that no argument fills).
         /// </summary>
         private static readonly string[] Clicks =
         {
@@ -120,9 +222,44 @@ namespace Start
             "Takeover/view/takeoverId: TakeoverController.OnChangedID",
             "Takeover/view/takeoverPassword: TakeoverController.OnChangedPassword",
             "News/Close: UISceneNews.OnClose",
-            "Main/Menu: NavigateTo.Navigate",
+            "Main/Menu: NavigateTo.Navigate", "Main/MainQuestSelection: NavigateTo.Navigate",
+            "MainQuestSelection/button_image: MainQuestSelectionController.OnButtonClick",
+            "MainQuestSelection/Back: MainQuestSelectionController.OnClickBackButton",
+            "ChapterDetailsPopup/Close: PopupUsePolicyButtonController.OnClickCloseButton", "FriendSelect/Back: PopupUsePolicyButtonController.OnClickCloseButton",
+            "QuestConfirmation/StartBattleButton: QuestConfirmationController.OnClickStartQuest",
+            "QuestConfirmation/AbilityButton: QuestConfirmationController.OnClickAbilityButton",
+            "QuestConfirmation/Left: QuestConfirmationController.OnClickLeftArrow", "QuestConfirmation/Right: QuestConfirmationController.OnClickRightArrow",
+            "QuestConfirmation/Back: QuestConfirmationController.OnClickBackButton",
+            "Album/ScenarioSelection: NavigateTo.Navigate",
             "Menu/Takeover: TakeoverButton.OnClick",
             "Menu/TakeoverSetting: MenuNavigateTo.OnClick",
+            "Menu/Album: NavigateTo.Navigate", "Album/AlbumCardOverview: NavigateTo.Navigate",
+            "Main/News: NavigateTo.Navigate", "Main/PresentBox: NavigateTo.Navigate", "Menu/News: NewsButton.OnClick",
+            "Menu/Profile: MenuNavigateTo.OnClick", "Menu/PresentBox: MenuNavigateTo.OnClick", "Menu/ItemTop: MenuNavigateTo.OnClick",
+            "Menu/Settings: MenuNavigateTo.OnClick",
+            "NewsDetails/BackBtn: UISceneNewsDetails.OnBack",
+            "Profile/Back: ProfileController.OnClickBackButton",
+            "Profile/ChangeName: ProfileController.OnClickProfileChangeButton true",
+            "Profile/ChangeComment: ProfileController.OnClickProfileChangeButton false",
+            "Settings/OK: SettingsController.OnOkAction", "Settings/Cancel: SettingsController.OnClickCancelButton",
+            "Settings/Default: SettingsController.OnDefaultAction",
+            "Settings/view/bgm_slider: SettingsView.OnBgmValueChanged", "Settings/view/se_slider: SettingsView.OnSeValueChanged",
+            "Settings/view/voice_slider: SettingsView.OnVoiceValueChanged", "Settings/view/bgm_mute: SettingsView.OnBgmMute",
+            "Settings/view/se_mute: SettingsView.OnSeMute", "Settings/view/voice_mute: SettingsView.OnVoiceMute",
+            "PartyFormation/Fusion: PartyFormationScene.GoToFusion", "PartyFormation/PushLimits: PartyFormationScene.GoToPushLimits",
+            "PartyFormation/PartySell: PartyFormationScene.GoToPartySell",
+            "PushLimits/pushLimitCardParam/BaseCard: CardView.PortraitTap", "PushLimits/MaterialCards 0: CardView.PortraitTap",
+            "PushLimits/pushLimitsEnabledButton: PushLimitsController.PushLimits", "PushLimits/Fusion: PushLimitsController.GotoFusion",
+            "PushLimits/Upgrade: PushLimitsController.GotoUpgrade",
+            "Fusion/mainCardView/userCard: FusionController.GoToSelectBase", "Fusion/Materials: FusionController.GoToSelectMaterial",
+            "Fusion/BtnSelectCard: FusionController.ChangeFusionCard", "Fusion/BtnSelectItem: FusionController.ChangeFusionItem",
+            "Fusion/fusionView/startFusion: FusionController.ExecuteFusion", "Fusion/fusionView/recommendButton: FusionController.SelectRecommend",
+            "Fusion/PushLimits: FusionController.GotoPushlimits", "Fusion/Upgrade: FusionController.GotoUpgrade",
+            "FusionSelectBase/Sort: UISceneFusionSelectBase.SortButton", "FusionSelectMaterial/Sort: UISceneFusionSelectMaterial.SortButton",
+            "FusionSelectMaterial/confirmButton: FusionSelectMaterialController.ConfirmButton",
+            "FusionSelectMaterial/CancelAll: FusionSelectMaterialController.CancelMaterialCardSelectionAll",
+            "FusionSelectMaterialItem/OK: FusionSelectMaterialItemController.ConfirmButton",
+            "FusionSelectMaterialItem/CancelAll: FusionSelectMaterialItemController.CancelMaterialItemSelectionAll",
             "TakeoverSetting/view/okButton: TakeoverSettingController.OnClickOk",
             "TakeoverSetting/view/takeoverPassword: TakeoverSettingController.OnChangedPassword",
             "TakeoverSetting/view/confPassword: TakeoverSettingController.OnChangedPasswordConf",
@@ -130,12 +267,180 @@ namespace Start
             "TakeOverSettingFinish/OK: TakeoverSettingFinishController.OnClickOKButton",
             "TakeOverConf/OK: TakeoverConfController.OnClickOK",
             "TakeOverConf/Cancel: TakeoverConfController.OnClickCancel",
+            "Menu/Friend: MenuNavigateTo.OnClick",
+            "Friend/List: FriendScene.OnList", "Friend/Apply: FriendScene.OnApply", "Friend/Approval: FriendScene.OnApproval", "Friend/Search: FriendScene.OnSearch",
+            "FriendOverview/Friend: NavigateTo.Navigate", "FriendOutgoingOverview/Friend: NavigateTo.Navigate", "FriendIncomingOverview/Friend: NavigateTo.Navigate",
+            "UserSearchResult/Friend: NavigateTo.Navigate",
+            "UserSearchResult/errorDialog/Close: UserSearchController.OnClickCloseErrorDialog",
+            "UserSearchResult/errorDialog/ReSearch: UserSearchController.OnClickReSearchErrorDialog",
+            "PresentBox/limitedToggle: PresentListController.DisplayLimiteds", "PresentBox/unlimitedToggle: PresentListController.DisplayUnlimiteds",
+            "PresentBox/Filter: PresentListController.OnAbstraction", "PresentBox/ReceiveAll: PresentListController.OnReceiveClick",
+            "PresentBoxPopup/OK: PresentSortController.OnOk", "PresentBoxPopup/Cancel: PresentSortController.OnCancel",
+            "ComebackBonus/core/tap_button: ComebackCore.onTap",
+            "AddArmor/Make: AddArmorScene.GoToAddArmorMake", "AddArmor/Fusion: AddArmorScene.GoToAddArmorFusion",
+            "AddArmor/Overview: AddArmorScene.GoToAddArmorOverview", "AddArmor/PushLimits: AddArmorScene.GoToAddArmorPushLimits",
+            "AddArmor/Sell: AddArmorScene.GoToAddArmorSell",
+            "AddArmorOverview/Sort: AddArmorOverviewController.OnClickSort",
+            "AddArmorSort/OK: UI.Panels.AddArmor.AddArmorSort.OnClickOkButton", "AddArmorSort/Cancel: UI.Panels.AddArmor.AddArmorSort.OnClickCancelButton",
+            "AddArmorMake/CraftButton: AddArmorMakeController.OnClickCraftButton",
+            "AddArmorMakePopup/okButton: AddArmorMakePopupController.OnClickNext", "AddArmorMakePopup/cancelButton: AddArmorMakePopupController.OnClickTop",
+            "AddArmorFusion/mainEnhancedView/mainCard: AddArmorFusionController.ToCardSelect", "AddArmorFusion/Materials: AddArmorFusionController.ToMaterialSelect",
+            "AddArmorFusion/fusion_view/startFusion: AddArmorFusionController.Apply", "AddArmorFusion/fusion_view/recommendButton: AddArmorFusionController.SelectRecommendCards",
+            "AddArmorFusion/PushLimits: AddArmorFusionController.GotoAddArmorPushlimits",
+            "AddArmorFusionSelectMaterial/Sort: AddArmorFusionSelectMaterialController.OnClickSort", "AddArmorFusionSelectMaterial/OK: AddArmorFusionSelectMaterialController.Apply",
+            "AddArmorFusionSelectMaterial/CancelAll: AddArmorFusionSelectMaterialController.CancelAddArmorMaterialSelectionAll",
+            "AddArmorFusionResult/OK: AddArmorFusionResultScene.OnClickOk",
+            "AddArmorPushLimits/BaseCard: CardView.PortraitTap", "AddArmorPushLimits/MaterialCard: CardView.PortraitTap",
+            "AddArmorPushLimits/pushLimitsEnabledButton: AddArmorPushLimitsController.PushLimits", "AddArmorPushLimits/Fusion: AddArmorPushLimitsController.GotoAddArmorFusion",
+            "AddArmorPushLimitsSelectCard/Sort: AddArmorPushLimitsSelectBaseController.OnClickSort",
+            "AddArmorSelectCardSell/controller/btnConfirm: AddArmorSelectCardSellController.Apply", "AddArmorSelectCardSell/Sort: AddArmorSelectCardSellController.OnClickSort",
+            "AddArmorSelectCardSell/Back: AddArmorSelectCardSellController.OnClickBack",
+            "AddArmorSelectCardSell/CancelAll: AddArmorSelectCardSellController.CancelAddArmorMaterialSelectionAll",
+            "PartyFormation/PartyFormationMain: PartyFormationScene.GoToPartyFormationMain", "PartyFormation/CardOverview: PartyFormationScene.GoToCardOverview",
+            "PartyFormation/CardUpgrade: PartyFormationScene.GoToCardUpgrade", "PartyFormation/Fusion: PartyFormationScene.GoToFusion",
+            "PartyFormation/PushLimits: PartyFormationScene.GoToPushLimits", "PartyFormation/PartySell: PartyFormationScene.GoToPartySell",
+            "PartyFormation/AddArmor: PartyFormationScene.GoToAddArmor",
+            "PartyFormationMain/Previous: PartyFormationMainController.PreviousDeck", "PartyFormationMain/Next: PartyFormationMainController.NextDeck",
+            "PartyFormationMain/SetDeckButton: PartyFormationMainController.SelectCurrentDeck", "PartyFormationMain/Recommend: PartyFormationMainController.OnRecommend",
+            "PartyFormationMain/DeckChengeButton: PartyFormationMainController.OpenSetNamePopup", "PartyFormationMain/Back: PartyFormationMainController.OnClickBackButton",
+            "PartyFormationMain/changeDeckNameChangeButton: PartyFormationMainController.OnClickOkChangeDeckName",
+            "PartyFormationMain/changeDeckNameCancelButton: PartyFormationMainController.OnClickCancelChangeDeckName",
+            "CharacterCustomize/MainCard/Portrait: DeckCardView.OnCardTap", "CharacterCustomize/MainCard/Placeholder: DeckCardView.OnCardTap",
+            "CharacterCustomize/MainCard/Portrait: DeckCardView.OnCardLongTap hold", "CharacterCustomize/Back: CharacterCustomizeScene.OnBack",
+            "CharacterCustomize/Commit: CharacterCustomizeController.CommitCards", "CharacterCustomize/Recommend: CharacterCustomizeController.OnRecommend",
+            "CharacterCustomize/Subs: CharacterCustomizeController.OnSubsSelection",
+            "CharacterCustomize/CancelSelectionAllButton: CharacterCustomizeController.CancelSubCardSelectionAll",
+            "MainCharSelection/Back: MainCharSelectionController.OnBack", "MainCharSelection/Sort: MainCharSelectionController.OnSort",
+            "MultipleSubSelection/Back: MainCharSelectionController.OnBack", "MultipleSubSelection/OK: MainCharSelectionController.AcceptCards",
+            "MultipleSubSelection/Sort: MainCharSelectionController.OnSort", "MultipleSubSelection/CancelAll: MainCharSelectionController.CancelSubCardSelectionAll",
+            "AddArmorSelect/Back: AddArmorSelectController.OnBack", "AddArmorSelect/Sort: AddArmorSelectController.OnSort",
+            "PartyFormationRecommended/OK: PatyRcommendController.OnOk", "PartyFormationRecommended/Cancel: PatyRcommendController.OnCancel",
+            "PartyFormationRecommended/statusHp: UIStyleBannerApplyer.set_Hilite", "PartyFormationRecommended/statusAttack: UIStyleBannerApplyer.set_Hilite",
+            "PartyFormationRecommended/statusDefence: UIStyleBannerApplyer.set_Hilite", "PartyFormationRecommended/statusAgirity: UIStyleBannerApplyer.set_Hilite",
+            "PartyFormationRecommended/attributeBalance: UIStyleBannerApplyer.set_Hilite", "PartyFormationRecommended/attributeAttack: UIStyleBannerApplyer.set_Hilite",
+            "PartyFormationRecommended/attributeDefence: UIStyleBannerApplyer.set_Hilite", "PartyFormationRecommended/attributeTechnical: UIStyleBannerApplyer.set_Hilite",
+            "PartyFormationRecommended/attributeSupport: UIStyleBannerApplyer.set_Hilite", "PartyFormationRecommended/attributeJamming: UIStyleBannerApplyer.set_Hilite",
+            "Gacha/view/leftBannerArrow: GachaTopController.OnClickLeftArrow", "Gacha/view/rightBannerArrow: GachaTopController.OnClickRightArrow",
+            "Gacha/view/leftArrow: GachaTopController.OnClickLeftArrowRecommend", "Gacha/view/rightArrow: GachaTopController.OnClickRightArrowRecommend",
+            "Gacha/view/Bunner: GachaTopController.OnClickBanner", "Gacha/view/MainCard: GachaTopController.OnTapRecommend",
+            "Gacha/view/MainCard: GachaTopController.OnLongTapRecommend hold", "Gacha/view/Rates: GachaTopController.OnClickGachaCardOverview",
+            "Gacha/view/Notice: GachaTopController.OnClickDisclamier", "Gacha/confirmDialog/OK: GachaTopController.OnClickConfirmOkButton",
+            "Gacha/confirmDialog/Cancel: GachaTopController.OnClickConfirmCancelButton",
+            "Gacha/view/Footer/NormalSet/SingleGo: GachaTopController.OnClickOneShotButton", "Gacha/view/Footer/NormalSet/ContinueGo: GachaTopController.OnClickContinuanceButton",
+            "Gacha/view/Footer/StepUpSet/Draw: GachaTopController.OnPlayStepUp",
+            "Gacha/view/Footer/BoxSet/BoxSingleGo: GachaTopController.OnClickOneShotButtonBox", "Gacha/view/Footer/BoxSet/BoxContinueGo: GachaTopController.OnClickContinuanceButtonBox",
+            "GachaResult/Continue: GachaResultController.OnClickOnceAgain", "GachaResult/confirmDialog/OK: GachaResultController.OnClickConfirmOkButton",
+            "GachaResult/confirmDialog/Cancel: GachaResultController.OnClickConfirmCancelButton", "GachaResult/Close: PopupUsePolicyButtonController.OnClickCloseButton",
+            "GachaResult10/Continue: GachaResult10Controller.OnClickOnceAgain", "GachaResult10/confirmDialog/OK: GachaResult10Controller.OnClickConfirmOkButton",
+            "GachaResult10/confirmDialog/Cancel: GachaResult10Controller.OnClickConfirmCancelButton", "GachaResult10/Close: PopupUsePolicyButtonController.OnClickCloseButton",
+            "GachaOverview/Close: PopupUsePolicyButtonController.OnClickCloseButton",
         };
 
-        /// <summary>Arrays of art that a class reads by index: "Class.field: count" blank placeholders.</summary>
+        /// <summary>
+        /// Toggle groups of a prefab: "Id/path of a ToggleGroup: toggle name, ..." where each toggle is "field=Name" or "field": the
+        /// toggle that the group's sibling field made is named as in the prefab (the code reads the name) and joins the group.
+        /// </summary>
+        private static readonly string[] ToggleGroups =
+        {
+            "AddArmorSort/sort/group1: Obtain=ToggleObtainOrder Rarity=ToggleRarity PushLimits=TogglePushLimits Level=ToggleLevel",
+            "AddArmorSort/sort/group2: Upper=ToggleUpper Lower=ToggleLower",
+            "Settings/view/autoGroup: buttle_auto_toggle_on buttle_auto_toggle_off", "Settings/view/aeGroup: ae_toggle_on ae_toggle_off",
+            "Settings/view/beGroup: be_toggle_on be_toggle_off", "Settings/view/eventGroup: event_toggle_on event_toggle_off",
+            "PresentBox/Tabs: limitedToggle unlimitedToggle",
+            "PresentBoxPopup/group: all=ToggleAll card=ToggleCard item=ToggleItem coin=ToggleLinkCoin friendpoint=ToggleFriendPoints stone=TogglePaidCoin",
+        };
+
+        /// <summary>The effect prefabs that a screen clones: "Class.field: effect" (Effects' builder), kept inactive in the screen.</summary>
+        private static readonly string[] EffectPrefabs =
+        {
+            "PushLimitsProductionScene.rebirth_scene: Rebirth", "FusionProductionScene.extend_scene: Extend",
+        };
+
+        /// <summary>Buttons that the prefab holds switched off: "Id/path" (a tab that is chosen at first).</summary>
+        private static readonly string[] Unpressable =
+        {
+            "Fusion/BtnSelectCard",
+        };
+
+        /// <summary>
+        /// References that a screen's prefab sets by hand, set after the fill: "path Class.member: path ..." (a list or an
+        /// array takes each path given), paths as in Inside.
+        /// </summary>
+        private static readonly string[] Links =
+        {
+            "MainQuestSelection MainQuestSelectionController.questToggleList: MainQuestSelection/MainQuestTab MainQuestSelection/CharQuestTab MainQuestSelection/EventQuestTab",
+            "ScenarioSelection ScenarioListController.questToggleList: ScenarioSelection/MainQuestTab ScenarioSelection/CharQuestTab ScenarioSelection/EventQuestTab",
+        };
+
+        /// <summary>The quest tabs of the quest list and the album, "Id": each tab's toggle shows its list, one at a time.</summary>
+        private static readonly string[] QuestTabs =
+        {
+            "MainQuestSelection", "ScenarioSelection",
+        };
+
+        /// <summary>
+        /// Prefabs that a class's field holds (a list's row, a player to clone): "Class.field ...: parts" (or
+        /// "Class/object.field" for the object of that name), parts as in Lists ("path: component classes", "." the root);
+        /// a "Class.Method" or "Class.Method(argument)" among the classes is the object's click ("hold=Class.Method" its
+        /// long tap), wired to that method of the nearest such component as the prefab's saved event is ("full": the
+        /// object covers the screen). The novel player's shake boxes are the player, its images and its text.
+        /// </summary>
+        private static readonly string[] Templates =
+        {
+            "QuestListView.prefab: .: DropDown LayoutElement RectTransform, Title: Text, clear: Image, new: Image, Camp: Text, Subtitle: Text, "
+                + "Chapters: ChapterListView, Header: DropDown.ToggleExpansion",
+            "QuestListView/CharQuestListView.prefab: .: DropDown LayoutElement RectTransform, Title: Text, clear: Image, new: Image, Camp: Text, Subtitle: Text, "
+                + "Chapters: CharacterListView, Header: DropDown.ToggleExpansion",
+            "ChapterListView.prefab CharacterListView.prefab: .: ChapterElement ChapterElement.Navigate, Details: ChapterElement.ToChapterDetails, "
+                + "more_easy/Text: Text, easy/Text: Text, normal/Text: Text, hard/Text: Text, very_hard/Text: Text, extream/Text: Text",
+            "UISceneChapterDetailsPopup.itemTemplate: .: ChapterDetailsPopupView",
+            "FriendSelectView.friendCardPrefab: .: FriendSelectCardView FriendSelectCardView.GoToMainCharSelection, user_level: Text",
+            "DeckViewQuestConfirmation.CardInfoPrefab DeckViewQuestConfirmation.CardInfoPrefabMain DeckViewQuestConfirmation.CardInfoPrefabSub1 "
+                + "DeckViewQuestConfirmation.CardInfoPrefabSub2 DeckView.CardInfoPrefab DeckView.CardInfoPrefabMain DeckView.CardInfoPrefabSub1 "
+                + "DeckView.CardInfoPrefabSub2: .: CardStats",
+            "DeckViewQuestConfirmation.CardPrefab DeckView.CardPrefab: .: DeckCardView, Portrait: DeckCardView.OnCardTap hold=DeckCardView.OnCardLongTap, "
+                + "Placeholder: DeckCardView.OnPlaceholderTap, button: DeckCardView.OnButtonTap",
+            "FriendScene.friendSearchPanelPrefab UserSearchController.friendSearchPanelPrefab: .: FriendSearchPanel, userInput: InputField, "
+                + "mainObject/Search: FriendSearchPanel.OnClickSearchButton, mainObject/Cancel: FriendSearchPanel.OnClickCancelButton, "
+                + "searchSelfIdErrorObject/Close: FriendSearchPanel.OnClickCloseButton",
+            "FriendView.friendCardPrefab: .: FriendCardView, buttonRequest: FriendCardView.CancelFriend",
+            "FriendOutgoingView.friendCardPrefab: .: FriendCardView, buttonRequest: FriendCardView.CancelRequest",
+            "FriendIncomingView.friendCardPrefab: .: FriendCardView, buttonRequest: FriendCardView.AcceptRequest, Decline: FriendCardView.DeclineRequest",
+            "UserSearchView.friendCardPrefab UserSearchView.friendIncomingPrefab: .: FriendCardView, buttonRequest: FriendCardView.SendRequest",
+            "PresentListController.presentTemplate: .: PresentView, messageText: Text, quantityText: Text, limitText: Text, receiveBt: Button",
+            "ComebackCore.item_template: Card: Image, Text: Text",
+            "AddArmorGridView.CardTemplate AddArmorSelectGridView.CardTemplate AddArmorSelectCardSellView.CardTemplate: .: AddArmorGridCard AddArmorGridCard.Tap",
+            "CardsGrid.cardTemplate FusionSelectMaterialCardsGrid.cardTemplate FusionSelectMaterialItemGrid.cardTemplate PartySellCardsGrid.cardTemplate "
+                + "PushLimitsCardsGrid.cardTemplate: .: GridCard GridCard.Tap, Main: Image, Sub: Image",
+            "AlbumCardOverviewGridView.cardPrefab: .: AlbumCardView AlbumCardView.Tap",
+            "AddArmorMakeController.template: .: EnhancedArmamentView EnhancedArmamentView.InvokeSelect",
+            "ScenarioController.novelPlayerPrefab TutorialScenarioController.novelPlayerPrefab: .: DigitalNovelPlayer RectTransform, "
+                + "imageOrigin: RectTransform, dialogueOrigin: RectTransform, background: BackgroundInterface RectTransform, "
+                + "restorePanel: NovelInterface Animator, logPopup: NovelInterface Animator, logOrigin: NovelLog ScrollRect, logOrigin/contentTemplate: Text, "
+                + "Tap: NovelSkipper NovelSkipper.Skip DigitalNovelPlayer.OnNormalTap full, SkipToMarker: DigitalNovelPlayer.SkipToNextMarker, "
+                + "FastForward: DigitalNovelPlayer.FastForward(4), NormalSpeed: DigitalNovelPlayer.FastForward(1), LogButton: DigitalNovelPlayer.ToggleLog, "
+                + "Close: DigitalNovelPlayer.OnCloseButton, replayButton: ReplayNovelAudio ReplayNovelAudio.Toggle",
+            "ScenarioListView.prefab: .: DropDown LayoutElement RectTransform, Title: Text, clear: Image, new: Image, Subtitle: Text, "
+                + "Chapters: ChapterScenarioListView, Header: DropDown.ToggleExpansion",
+            "ChapterScenarioListView.prefab: .: ScenarioChapterElement ScenarioChapterElement.Navigate, "
+                + "more_easy/Text: Text, easy/Text: Text, normal/Text: Text, hard/Text: Text, very_hard/Text: Text, extream/Text: Text",
+            "DigitalNovelPlayer.imagePrefab: .: NovelImage Image Canvas RectTransform", "DigitalNovelPlayer.dialoguePrefab: .: NovelDialogue Text",
+            "DigitalNovelPlayer.audioClipPrefab: .: NovelAudio",
+            "UserCardGridView.CardTemplate: .: UserCardGridCard, Trigger: UserCardGridCard.Tap hold=UserCardGridCard.LongTap, num/Text: Text",
+        };
+
+        /// <summary>Arrays (or lists) of art that a class reads by index: "Class.field: count" blank placeholders.</summary>
         private static readonly string[] ArtArrays =
         {
-            "SplashAnim.clip: 20",
+            "SplashAnim.clip: 20", "MainPanelController.eventButtonImages: 4", "SpendConfirmPanel.titleSpriteList: 6",
+            "GachaTopView.rea_image: 8",
+        };
+
+        /// <summary>The range of sliders: "Id/path: min max".</summary>
+        private static readonly string[] Sliders =
+        {
+            "Settings/view/bgm_slider: 0 100", "Settings/view/se_slider: 0 100", "Settings/view/voice_slider: 0 100",
+            "Settings/view/graphics_slider: 0 2",
         };
 
         /// <summary>Text data that a class reads from a TextAsset field: "Class.field: Resources path".</summary>
@@ -152,15 +457,23 @@ namespace Start
 
         public static void Build()
         {
+            foreach (string line in Templates)
+            {
+                int colon = line.IndexOf(':');
+                foreach (string key in line.Substring(0, colon).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    Prefabs.Register(key, () => Template(key, line.Substring(colon + 1)));
+                }
+            }
             GameObject gameUi = Scenes.NewRoot("_GAMEUI");
-            GameObject canvas = Child(gameUi, "Canvas", typeof(Canvas), typeof(GraphicRaycaster));
+            GameObject canvas = Child(gameUi, "Canvas", typeof(Canvas), typeof(GraphicRaycaster), typeof(CanvasGroup), typeof(FusionAnimationManager));
             GameObject managerObject = Child(canvas, "UISceneManager");
             foreach (var screen in ScreenTable())
             {
                 GameObject go = Child(managerObject, "Panel - " + screen.Key, screen.Value.Item1, screen.Value.Item2);
                 UIScene scene = go.GetComponent<UIScene>();
                 scene.id = screen.Key;
-                scene.Overlay = screen.Key.ToString().Contains("Popup") || scene is PopupScene;
+                scene.Overlay = screen.Key.ToString().Contains("Popup") || scene is PopupScene || Overlays.Contains(screen.Key);
                 if (scene.Overlay)
                 {
                     // A popup's backdrop covers the screen below it and takes the taps meant for it.
@@ -171,13 +484,22 @@ namespace Start
                 }
                 go.SetActive(false);
             }
+            foreach (string part in Parts.Where(p => p.Split(':')[0].Count(c => c == '/') == 0))
+            {
+                string[] words = part.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                GameObject screenObject = managerObject.transform.Find("Panel - " + words[0]).gameObject;
+                foreach (string name in words.Skip(1))
+                {
+                    screenObject.AddComponent(Engine(name) ?? Game(name));
+                }
+            }
             foreach (string part in Parts.Where(p => p.Split(':')[0].Count(c => c == '/') == 1))
             {
                 string[] words = part.Split(new[] { '/', ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 Transform screenObject = managerObject.transform.Find("Panel - " + words[0]);
                 if (screenObject != null)
                 {
-                    GameObject child = Child(screenObject.gameObject, words[1], words.Skip(2).Select(n => typeof(Image).Assembly.GetType("UnityEngine.UI." + n) ?? Game(n)).ToArray());
+                    GameObject child = Child(screenObject.gameObject, words[1], words.Skip(2).Select(n => Engine(n) ?? Game(n)).ToArray());
                     foreach (NavigateTo navigate in child.GetComponents<NavigateTo>())
                     {
                         navigate.scene = (UIScene.Id)Enum.Parse(typeof(UIScene.Id), words[1]);
@@ -186,10 +508,16 @@ namespace Start
             }
             Child(managerObject, "Top bar", Game("TopBarView"), Game("TopBarController"));
             GameObject navigation = Child(Child(managerObject, "Navigation bar", Game("NavigationBarView")), "GameObject", Game("FootterNavigateSwitcher"));
+            ToggleGroup footerGroup = navigation.AddComponent<ToggleGroup>();
             for (int i = 0; i < Footer.Length; i++)
             {
                 GameObject button = Child(navigation, "Button " + (i + 1), typeof(Image), typeof(Toggle), typeof(NavigateTo), Game("FootterNavigateTo"));
                 button.GetComponent<NavigateTo>().scene = Footer[i];
+                Toggle toggle = button.GetComponent<Toggle>();
+                toggle.isOn = i == 0;
+                toggle.group = footerGroup;
+                FootterNavigateTo footer = button.GetComponent<FootterNavigateTo>();
+                toggle.onValueChanged.AddListener(on => footer.ToggleNavigate());
             }
             // Each screen and bar is its own prefab in the game: its references are filled within it first.
             foreach (Transform part in managerObject.transform)
@@ -200,6 +528,18 @@ namespace Start
             foreach (UIScene blank in managerObject.GetComponentsInChildren<UIScene>(true).Where(s => s.transform.parent != managerObject.transform))
             {
                 blank.id = UIScene.Id.None;
+            }
+            foreach (string line in Within)
+            {
+                string[] sides = line.Split(':');
+                Transform parent = managerObject.transform.Find("Panel - " + sides[0]);
+                List<Transform> siblings = parent.parent.Cast<Transform>().ToList();
+                foreach (string name in sides[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    string[] range = name.Split(new[] { ".." }, StringSplitOptions.None);
+                    int from = siblings.FindIndex(t => t.name == range[0]), to = siblings.FindIndex(t => t.name == range[range.Length - 1]);
+                    siblings.Skip(from).Take(to - from + 1).ToList().ForEach(t => t.SetParent(parent, false));
+                }
             }
             foreach (string line in Inside)
             {
@@ -215,10 +555,53 @@ namespace Start
                 foreach (Type type in words.Where(n => n != "full").Select(n => Engine(n) ?? Game(n)).Where(t => target != null && target.GetComponent(t) == null))
                 {
                     target.AddComponent(type);
+                    Prefabs.FillBlankReferences(target);
                 }
                 if (target != null && words.Contains("full"))
                 {
                     Stretch(target);
+                }
+            }
+            foreach (string line in QuestTabs.SelectMany(id => new[] { "Main", "Char", "Event" }.SelectMany(tab => new[] {
+                id + "/" + tab + "QuestTab QuestToggleController.panel: " + id + "/" + tab + "QuestListView",
+                id + "/" + tab + "QuestListView TabPanel.content: " + id + "/" + tab + "QuestListView",
+                id + "/" + tab + "QuestTab Toggle.group: " + id + "/Tabs" })).Concat(Links))
+            {
+                string[] sides = line.Split(':');
+                string[] left = sides[0].Split(' ');
+                int dot = left[1].LastIndexOf('.');
+                Type type = Engine(left[1].Substring(0, dot)) ?? Game(left[1].Substring(0, dot));
+                Component owner = At(managerObject.transform, left[0]).GetComponent(type);
+                string name = left[1].Substring(dot + 1);
+                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                PropertyInfo property = field == null ? type.GetProperty(name) : null;
+                Type memberType = field != null ? field.FieldType : property.PropertyType;
+                Type element = memberType.IsArray ? memberType.GetElementType() : memberType.IsGenericType ? memberType.GetGenericArguments()[0] : memberType;
+                var targets = new List<object>();
+                foreach (string path in sides[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    Transform target = At(managerObject.transform, path);
+                    targets.Add(element == typeof(GameObject) ? (object)target.gameObject : element == typeof(Transform) ? target : target.GetComponent(element));
+                }
+                object value = targets[0];
+                if (memberType.IsArray || memberType.IsGenericType)
+                {
+                    var list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
+                    targets.ForEach(t => list.Add(t));
+                    Array array = memberType.IsArray ? Array.CreateInstance(element, list.Count) : null;
+                    if (array != null)
+                    {
+                        list.CopyTo(array, 0);
+                    }
+                    value = array ?? list;
+                }
+                if (field != null)
+                {
+                    field.SetValue(owner, value);
+                }
+                else
+                {
+                    property.SetValue(owner, value, null);
                 }
             }
             foreach (string line in Lists)
@@ -234,15 +617,7 @@ namespace Start
                     for (int i = 0; i < int.Parse(head[2]); i++)
                     {
                         GameObject item = Child(owner.gameObject, head[1] + " " + i);
-                        foreach (string[] part in items.Skip(1).Select(p => p.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries)))
-                        {
-                            Transform at = item.transform;
-                            foreach (string name in part[0].Split('/').Where(n => n != "."))
-                            {
-                                at = at.Find(name) ?? Child(at.gameObject, name).transform;
-                            }
-                            at.gameObject.AddComponent(Engine(part[1]) ?? Game(part[1]));
-                        }
+                        Build(item, items.Skip(1));
                         list.Add(element == typeof(GameObject) ? (object)item : item.GetComponent(element) ?? item.AddComponent(element));
                         Prefabs.FillBlankReferences(item);
                     }
@@ -283,7 +658,8 @@ namespace Start
             }
             foreach (string line in Clicks)
             {
-                string[] words = line.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                // The path may hold spaces (a list's items): it ends at the colon.
+                string[] words = new[] { line.Substring(0, line.IndexOf(':')) }.Concat(line.Substring(line.IndexOf(':') + 1).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)).ToArray();
                 Transform button = managerObject.transform.Find("Panel - " + words[0]);
                 int dot = words[1].LastIndexOf('.');
                 Type type = Game(words[1].Substring(0, dot));
@@ -291,23 +667,68 @@ namespace Start
                 {
                     continue;
                 }
-                if (words.Length > 2)
+                if (words.Contains("full"))
                 {
                     button = Stretch(button.gameObject);
                 }
+                string[] args = words.Skip(2).Where(w => w != "full" && w != "hold").ToArray();
                 if (button.GetComponent<Image>() == null)
                 {
                     button.gameObject.AddComponent<Image>();
                 }
-                Component target = button.GetComponent(type) ?? managerObject.transform.Find("Panel - " + words[0].Split('/')[0]).GetComponentInChildren(type, true) ?? button.gameObject.AddComponent(type);
-                var method = type.GetMethod(words[1].Substring(dot + 1), Type.EmptyTypes);
+                Component target = button.gameObject.GetComponentsInParent(type, true).FirstOrDefault() ?? managerObject.transform.Find("Panel - " + words[0].Split('/')[0]).GetComponentInChildren(type, true) ?? button.gameObject.AddComponent(type);
+                var method = type.GetMethods().First(m => m.Name == words[1].Substring(dot + 1) && m.GetParameters().Length == Math.Max(args.Length, m.GetParameters().Length == 1 ? 1 : 0));
+                Transform at = button;
+                object[] values = method.GetParameters().Select((p, i) => typeof(Component).IsAssignableFrom(p.ParameterType) ? at.GetComponent(p.ParameterType) : i < args.Length ? Convert.ChangeType(args[i], p.ParameterType) : null).ToArray();
                 InputField field = button.GetComponent<InputField>();
+                Slider slider = button.GetComponent<Slider>();
+                Toggle toggle = button.GetComponent<Toggle>();
                 if (field != null)
                 {
-                    field.onValueChanged.AddListener(text => method.Invoke(target, null));
-                    continue;
+                    field.onValueChanged.AddListener(text => Call(method, target, values));
                 }
-                button.GetComponent<Button>().onClick.AddListener(() => method.Invoke(target, null));
+                else if (slider != null)
+                {
+                    slider.onValueChanged.AddListener(value => Call(method, target, values));
+                }
+                else if (toggle != null)
+                {
+                    toggle.onValueChanged.AddListener(on => Call(method, target, values.Select(v => v ?? on).ToArray()));
+                }
+                else if (words.Contains("hold"))
+                {
+                    (button.GetComponent<LongTap>() ?? button.gameObject.AddComponent<LongTap>()).OnLongTap.AddListener(() => Call(method, target, values));
+                }
+                else
+                {
+                    (button.GetComponent<Button>() ?? button.gameObject.AddComponent<Button>()).onClick.AddListener(() => Call(method, target, values));
+                }
+            }
+            foreach (string line in ToggleGroups)
+            {
+                string[] sides = line.Split(':');
+                Transform group = managerObject.transform.Find("Panel - " + sides[0]);
+                foreach (string[] pair in sides[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split('=')))
+                {
+                    Transform toggle = group.parent.Find(pair[0]);
+                    toggle.name = pair[pair.Length - 1];
+                    toggle.GetComponent<Toggle>().group = group.GetComponent<ToggleGroup>();
+                }
+            }
+            foreach (string path in Unpressable)
+            {
+                managerObject.transform.Find("Panel - " + path).GetComponent<Button>().interactable = false;
+            }
+            foreach (string line in EffectPrefabs)
+            {
+                string[] words = line.Split(new[] { '.', ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                foreach (Component owner in gameUi.GetComponentsInChildren(Game(words[0]), true))
+                {
+                    GameObject prefabs = Child(owner.gameObject, "prefabs");
+                    prefabs.SetActive(false);
+                    object effect = typeof(Effects).GetMethod(words[2]).Invoke(null, new object[] { prefabs.transform });
+                    Game(words[0]).GetField(words[1]).SetValue(owner, effect);
+                }
             }
             foreach (string line in ArtArrays)
             {
@@ -315,14 +736,21 @@ namespace Start
                 var field = Game(words[0]).GetField(words[1]);
                 foreach (Component owner in gameUi.GetComponentsInChildren(Game(words[0]), true))
                 {
-                    Type art = field.FieldType.GetElementType();
+                    Type art = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
                     Array items = Array.CreateInstance(art, int.Parse(words[2]));
                     for (int i = 0; i < items.Length; i++)
                     {
                         items.SetValue(Resources.Load(words[0] + "/" + words[1] + i, art), i);
                     }
-                    field.SetValue(owner, items);
+                    field.SetValue(owner, field.FieldType.IsArray ? items : Activator.CreateInstance(field.FieldType, items));
                 }
+            }
+            foreach (string line in Sliders)
+            {
+                string[] words = line.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                Slider slider = managerObject.transform.Find("Panel - " + words[0]).GetComponent<Slider>();
+                slider.minValue = float.Parse(words[1]);
+                slider.maxValue = float.Parse(words[2]);
             }
             foreach (string line in Texts)
             {
@@ -332,15 +760,35 @@ namespace Start
                     Game(words[0]).GetField(words[1]).SetValue(owner, Resources.Load<TextAsset>(words[2]));
                 }
             }
+            // An input popup's SurrogateToSquare sits on its text field and trims the text as it changes.
+            foreach (PopupInputView input in managerObject.GetComponentsInChildren<PopupInputView>(true))
+            {
+                var square = input.textField.gameObject.AddComponent<AssetBundles.SurrogateToSquare>();
+                square.text = input.textField;
+                input.surrogateField = square;
+                input.textField.onValueChanged.AddListener(text => square.ValueChangeSquare());
+            }
             UISceneManager manager = managerObject.AddComponent<UISceneManager>();
             manager.StartingScene = UIScene.Id.Splash;
+            DebugOverlay.Build(canvas);
 
-            GameObject mainCamera = Scenes.NewRoot("Main Camera");
+            // The canvas over every screen: its filter, off until a confirmation or a request is pending, takes the touches.
+            GameObject topCanvas = Scenes.NewRoot("TopCanvas");
+            topCanvas.AddComponent<Canvas>().sortingOrder = 100;
+            Stretch(Child(topCanvas, "TopFilter", typeof(Image))).GetComponent<Image>().enabled = false;
+
+            // The scene's camera: the production screens find it by its tag and its name, "Camera", and turn it off while they play.
+            GameObject mainCamera = Scenes.NewRoot("Camera");
             mainCamera.tag = "MainCamera";
             mainCamera.AddComponent<Camera>();
+            // The UI's camera, which the production screens switch off while their effect plays.
+            GameObject uiCamera = Child(gameUi, "Camera", typeof(Camera));
+            uiCamera.tag = "MainCamera";
             Scenes.NewRoot("EventSystem").AddComponent(Game("SafeEventSystem") ?? typeof(EventSystem));
+            // Growthbeat's manager keeps its own object across loads, and a later copy destroys its own.
+            Scenes.NewRoot("GrowthbeatManager").AddComponent<GrowthbeatManager>();
             GameObject managers = Scenes.NewRoot("Managers");
-            foreach (string name in new[] { "Audio.SystemBgmAudioHandler", "Audio.SystemSeAudioHandler", "GrowthbeatManager", "TopFadeManager", "PopupArchive" })
+            foreach (string name in new[] { "Audio.SystemBgmAudioHandler", "Audio.SystemSeAudioHandler", "TopFadeManager", "PopupArchive", "CustomInput.InputManager" })
             {
                 Type type = Game(name);
                 if (type != null)
@@ -348,6 +796,9 @@ namespace Start
                     managers.AddComponent(type);
                 }
             }
+            // The popups' title art, one blank sprite a title.
+            managers.GetComponent<PopupArchive>().titles = Enum.GetValues(typeof(PopupModel.TitleLabel)).Cast<PopupModel.TitleLabel>().Distinct()
+                .Select(title => new PopupArchive.Title { label = title, titleSprite = Resources.Load<Sprite>("PopupArchive/" + title) }).ToArray();
         }
 
         /// <summary>Each screen id with its scene and controller classes, of the screens in the build.</summary>
@@ -385,6 +836,109 @@ namespace Start
                 }
             }
             return table;
+        }
+
+        // An object of the first scene by its path under the screens ("Id/..." for a screen, else "Top bar/...").
+        private static Transform At(Transform screens, string path)
+        {
+            string[] names = path.Split('/');
+            Transform at = screens.Find(Enum.IsDefined(typeof(UIScene.Id), names[0]) ? "Panel - " + names[0] : names[0]);
+            for (int i = 1; i < names.Length && at != null; i++)
+            {
+                at = at.Find(names[i]);
+            }
+            return at;
+        }
+
+        // The object at a path below another ("." the object itself), each missing level made.
+        private static Transform Made(Transform at, string path)
+        {
+            foreach (string name in path.Split('/').Where(n => n != "."))
+            {
+                at = at.Find(name) ?? Child(at.gameObject, name).transform;
+            }
+            return at;
+        }
+
+        // A prefab built from its parts (see Templates), on the prefabs' shelf.
+        private static GameObject Template(string key, string body)
+        {
+            // Named after the root's first class (the name the row shows up under), else after the field.
+            string[] rootClasses = body.Split(',')[0].Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            GameObject root = Prefabs.NewRoot(rootClasses[0] == "." ? rootClasses[1] : key.Substring(key.LastIndexOf('.') + 1));
+            Build(root, body.Split(','));
+            DigitalNovelPlayer player = root.GetComponent<DigitalNovelPlayer>();
+            if (player != null)
+            {
+                player.shakeBoxes = new[] { Event.EShakeBox.MainContainer, Event.EShakeBox.Image, Event.EShakeBox.Text }
+                    .Select(type => new Event.ShakeBox { type = type, box = type == Event.EShakeBox.Image ? root.transform.Find("imageOrigin")
+                        : type == Event.EShakeBox.Text ? root.transform.Find("dialogueOrigin") : root.transform }).ToArray();
+            }
+            return root;
+        }
+
+        // Builds a prefab's parts under its root: "path: classes" ("." the root), each missing level of the path a new
+        // object; a "Class.Method" among the classes is the object's saved click, "hold=Class.Method" its long tap.
+        private static void Build(GameObject root, IEnumerable<string> parts)
+        {
+            var clicks = new List<KeyValuePair<Transform, string>>();
+            foreach (string[] part in parts.Select(p => p.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries)))
+            {
+                Transform at = Made(root.transform, part[0]);
+                foreach (string word in part.Skip(1))
+                {
+                    if (word == "full")
+                    {
+                        Stretch(at.gameObject);
+                    }
+                    else if (word.Contains('.'))
+                    {
+                        clicks.Add(new KeyValuePair<Transform, string>(at, word));
+                    }
+                    else if (at.GetComponent(Engine(word) ?? Game(word)) == null)
+                    {
+                        at.gameObject.AddComponent(Engine(word) ?? Game(word));
+                    }
+                }
+            }
+            foreach (var click in clicks)
+            {
+                bool hold = click.Value.StartsWith("hold=");
+                string[] call = click.Value.Substring(hold ? 5 : 0).Split('.', '(', ')');
+                Type type = Game(call[0]);
+                Component target = click.Key.gameObject.GetComponentsInParent(type, true).FirstOrDefault() ?? root.GetComponentInChildren(type, true);
+                GameObject button = click.Key.gameObject;
+                if (button.GetComponent<Image>() == null)
+                {
+                    button.AddComponent<Image>();
+                }
+                if (button.GetComponent<Button>() == null)
+                {
+                    button.AddComponent<Button>();
+                }
+                if (hold && button.GetComponent<LongTap>() == null)
+                {
+                    button.AddComponent<LongTap>();
+                }
+                PrefabClick wire = button.AddComponent<PrefabClick>();
+                wire.target = target;
+                wire.method = call[1];
+                wire.argument = call.Length > 2 ? call[2] : string.Empty;
+                wire.hold = hold;
+            }
+        }
+
+        // Calls a handler so that what it throws reaches the event system as it is (not wrapped by reflection).
+        internal static void Call(MethodInfo method, object target, object[] values)
+        {
+            try
+            {
+                method.Invoke(target, values);
+            }
+            catch (TargetInvocationException e)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+            }
         }
 
         private static Type Engine(string name)

@@ -1,7 +1,7 @@
-// The game server stand-in's battles: a deck's detail as the battle load reads it, the mission start of every quest
-// kind (it charges the AE and keeps the battle as the user's interrupted one until its result), the wave change, the
-// continue paid with stones and the result with its plain effect on the user, from data/battles.json (missions with
-// their waves, tasks, enemies and drops).
+// The game server stand-in's battles: the mission start of every quest kind (it charges the AE and keeps the battle as
+// the user's interrupted one until its result), the wave change, the continue paid with stones and the result with its
+// plain effect on the user. The missions are the quests' (data/quests.json); their waves, mission tasks and enemies with
+// their drops are data/battles.json's.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,89 +11,24 @@ namespace GameServer
 {
     public static partial class Api
     {
-        // party/get_user_deck.php (USER_DECK_DETAIL): a user's deck (deck_num 0: the selected one), a slot each card.
-        private static JObject DeckDetail(Call c)
-        {
-            User user;
-            if (!c.State.Users.TryGetValue(c.GetInt("target_user_masters_id"), out user))
-            {
-                throw new ApiError(-3, "no such user");
-            }
-            int deckNo = c.GetInt("deck_num") > 0 ? c.GetInt("deck_num") : (int)user.Status["select_deck_no"];
-            JToken deck = user.Decks.FirstOrDefault(d => (int)d["deck_no"] == deckNo);
-            if (deck == null)
-            {
-                throw new ApiError(-3, "no such deck: " + deckNo);
-            }
-            JArray slots = new JArray();
-            foreach (JToken slot in deck["cards"].OrderBy(s => (int)s["slot_number"]))
-            {
-                JObject card = UserCard(user, (int)slot["user_cards_id"]);
-                JObject master = CardMaster(c.State, (int)card["card_masters_id"]);
-                JObject row = new JObject();
-                row["main_user_card"] = card;
-                row["main_card_master"] = master;
-                row["main_card_skill_master"] = Row(c.State, "MST_CARD", "card_skill_masters", (int)master["card_skill_masters_id"]);
-                row["main_card_ability_master"] = Row(c.State, "MST_CARD", "card_ability_masters", (int)master["card_ability_masters_id"]);
-                row["main_state_abnormal_masters"] = new JArray(new[] { row["main_card_skill_master"] }
-                    .Where(s => s.Type == JTokenType.Object && (int)s["state_abnormal_masters_id"] > 0)
-                    .Select(s => Row(c.State, "MST_ABNORMAL", "state_abnormal_masters", (int)s["state_abnormal_masters_id"])));
-                row["sub_user_cards"] = new JArray();
-                row["sub_card_masters"] = new JArray();
-                row["user_enhanced_armament"] = row["enhanced_armament_master"] = row["ea_state_abnormal_master"] = null;
-                // The deck's armament goes with its first slot.
-                JToken armament = (int)slot["slot_number"] == 1 ? user.EnhancedArmaments.FirstOrDefault(a => (int)a["user_equip_id"] == (int?)deck["user_enhanced_armaments_id"]) : null;
-                if (armament != null)
-                {
-                    JObject eaMaster = Row(c.State, "MST_ITEM_LIST", "enhanced_armament_masters", (int)armament["equip_masters_id"]);
-                    JObject ea = new JObject { ["id"] = armament["user_equip_id"], ["user_masters_id"] = user.Id, ["enhanced_armament_masters_id"] = armament["equip_masters_id"],
-                                               ["exp"] = armament["exp"], ["overlap_count"] = armament["overlap_count"], ["del_flag"] = 0 };
-                    foreach (string n in new[] { "first_", "second_", "third_", "fourth_", "fifth_" })
-                    {
-                        ea[n + "_sub_effect_type_masters_id"] = armament[n + "_sub_effect_type_masters_id"] ?? 0;
-                        ea[n + "sub_effect_value"] = armament[n + "sub_effect_value"] ?? 0;
-                    }
-                    row["user_enhanced_armament"] = ea;
-                    row["enhanced_armament_master"] = eaMaster;
-                    if ((int)eaMaster["state_abnormal_masters_id"] > 0)
-                    {
-                        row["ea_state_abnormal_master"] = Row(c.State, "MST_ABNORMAL", "state_abnormal_masters", (int)eaMaster["state_abnormal_masters_id"]);
-                    }
-                }
-                slots.Add(row);
-            }
-            return Data("deck_list", new JArray(new JObject { ["deck_no"] = deckNo, ["slot_list"] = slots }));
-        }
-
-        // One of a user's cards with the keys the client's card data reads.
-        private static JObject UserCard(User user, int userCardId)
-        {
-            JToken owned = user.Cards.FirstOrDefault(x => (int)x["user_cards_id"] == userCardId);
-            if (owned == null)
-            {
-                throw new ApiError(-3, "no such card: " + userCardId);
-            }
-            return new JObject { ["id"] = owned["user_cards_id"], ["user_masters_id"] = user.Id, ["card_masters_id"] = owned["card_masters_id"],
-                                 ["friendship_point"] = owned["friendship_point"], ["exp"] = owned["exp"], ["overlap_count"] = owned["overlap_count"],
-                                 ["card_skill_exp"] = owned["skill_exp"], ["lock_flag"] = owned["protection_flag"], ["del_flag"] = 0, ["created"] = user.RegisterDatetime };
-        }
-
-        // A card master with the battle keys that the seed rows leave out.
-        private static JObject CardMaster(State state, int id)
-        {
-            JObject master = Row(state, "MST_CARD", "card_masters", id);
-            master["normal_attack_add_wait"] = master["normal_attack_add_wait"] ?? 20;
-            return master;
-        }
-
+        // A mission of any quest kind, with the defaults its row leaves out.
         private static JObject Mission(State state, int id)
         {
-            JToken mission = state.Battles["missions"].FirstOrDefault(m => (int)m["id"] == id);
-            if (mission == null)
+            JToken row = Kinds.Skip(1).SelectMany(k => state.Quests[k]).SelectMany(g => g["missions"]).FirstOrDefault(m => (int)m["id"] == id);
+            if (row == null)
             {
                 throw new ApiError(-3, "no such mission: " + id);
             }
-            return (JObject)mission;
+            JObject mission = (JObject)state.Quests["mission_defaults"].DeepClone();
+            mission.Merge(row);
+            return mission;
+        }
+
+        // The enemies of a mission's waves: its own, else the default ones, as many waves as the mission has.
+        private static JToken Waves(State state, JObject mission, int wave)
+        {
+            JToken waves = state.Battles["waves"][(string)mission["id"]] ?? state.Battles["waves"]["default"];
+            return waves[(wave - 1) % waves.Count()];
         }
 
         // mission/start*.php: a new battle (AE charged), or the interrupted one resumed at its wave with its saved blob.
@@ -108,6 +43,7 @@ namespace GameServer
                           && (string)battle["return_information_blob"] == c.Get("return_information_blob");
             if (!resume)
             {
+                user.Recover(c.State.UnixNow);
                 int stamina = (int)user.Status["now_stamina"];
                 if (stamina < (int)mission["spend_stamina"])
                 {
@@ -125,17 +61,11 @@ namespace GameServer
             battle["current_key"] = Guid.NewGuid().ToString("N");
             user.InterruptedMission = battle;
 
-            JObject data = new JObject();
+            JObject data = UserStatus(c.State, user);
             data["current_key"] = battle["current_key"];
-            JObject row = (JObject)mission.DeepClone();
-            row.Remove("waves");
-            data["mission"] = row;
+            data["mission"] = mission;
             data["mission_task_list"] = new JArray(c.State.Battles["mission_tasks"].Where(t => (int)t["group_id"] == (int)mission["task_masters_group_id"]));
             data["wave_part"] = WavePart(c.State, mission, battle, wave);
-            foreach (KeyValuePair<string, JToken> pair in UserStatus(c.State, user))
-            {
-                data[pair.Key] = pair.Value;
-            }
             return data;
         }
 
@@ -143,7 +73,7 @@ namespace GameServer
         private static JObject WavePart(State state, JObject mission, JObject battle, int wave)
         {
             JArray enemies = new JArray();
-            foreach (JToken entry in mission["waves"][wave - 1])
+            foreach (JToken entry in Waves(state, mission, wave))
             {
                 JObject enemy = (JObject)state.Battles["enemies"].First(e => (int)e["id"] == (int)entry["enemy"]).DeepClone();
                 enemy["enemy_masters_id"] = enemy["id"];
@@ -181,7 +111,7 @@ namespace GameServer
             JObject battle = RunningBattle(c);
             JObject mission = Mission(c.State, (int)battle["mission_masters_id"]);
             int wave = (int)battle["current_wave_no"] + 1;
-            if (wave > ((JArray)mission["waves"]).Count)
+            if (wave > (int)mission["wave_total_number"])
             {
                 throw new ApiError(-3, "no wave " + wave);
             }
@@ -208,77 +138,53 @@ namespace GameServer
             stone["possession_value_free"] = Math.Max(0, free - cost);
             stone["possession_value"] = paid - Math.Max(0, cost - free);
             battle["return_information_blob"] = c.Get("return_information_blob");
-            battle["continue_count"] = c.GetInt("continue_count");
             return Data("user_stone", stone.DeepClone());
         }
 
         // mission/result*.php: a win grants the mission's exp and friendship, its enemies' exp to the party's cards and
-        // their money, and the drops; the battle ends either way.
+        // their money, and the drops, and marks the mission cleared with the tasks done; the battle ends either way.
         private static JObject MissionResult(Call c)
         {
             JObject battle = RunningBattle(c);
             JObject mission = Mission(c.State, (int)battle["mission_masters_id"]);
             User user = c.User;
             user.InterruptedMission = null;
-            bool win = c.GetInt("clear_flag") == 1;
             JArray cards = new JArray();
             JArray drops = new JArray();
             int money = 0;
-            if (win)
+            if (c.GetInt("clear_flag") == 1)
             {
                 money = (int)battle["enemies_money"];
                 user.Status["exp"] = (int)user.Status["exp"] + (int)mission["grant_exp"];
                 user.Status["money"] = (int)user.Status["money"] + money;
                 JToken deck = user.Decks.FirstOrDefault(d => (int)d["deck_no"] == (int)battle["deck_no"]) ?? user.Decks.First();
-                foreach (JToken slot in deck["cards"])
+                foreach (JToken card in deck["cards"].Where(s => ((int?)s["slot_index"] ?? 0) == 0).Select(s => user.Cards.First(x => (int)x["user_cards_id"] == (int)s["user_cards_id"])))
                 {
-                    JToken card = user.Cards.First(x => (int)x["user_cards_id"] == (int)slot["user_cards_id"]);
                     card["exp"] = (int)card["exp"] + (int)battle["enemies_exp"];
                     card["friendship_point"] = (int)card["friendship_point"] + (int)mission["grant_friendship_point"];
-                    cards.Add(UserCard(user, (int)card["user_cards_id"]));
+                    JObject row = DeckCard(user, card);
+                    row["created"] = user.RegisterDatetime;
+                    cards.Add(row);
                 }
                 foreach (JToken drop in battle["drops"])
                 {
                     drops.Add(drop.DeepClone());
-                    Grant(user, drop);
+                    Give(user, drop.DeepClone());
                 }
-                user.ClearedMissions.Add((int)mission["id"]);
-                foreach (string task in c.Get("task_result_ssv").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+                // The marks of the mission's three tasks: the clear itself, and the others as the battle reports them.
+                Dictionary<int, int> done = c.Get("task_result_ssv").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
+                                             .Select(t => t.Split(',')).ToDictionary(t => int.Parse(t[0]), t => int.Parse(t[1]));
+                JArray marks = (JArray)user.Missions[(string)mission["id"]] ?? new JArray(0, 0, 0);
+                marks[0] = 1;
+                foreach (JToken task in c.State.Battles["mission_tasks"].Where(t => (int)t["group_id"] == (int)mission["task_masters_group_id"] && (int)t["display_number"] > 1))
                 {
-                    string[] pair = task.Split(',');
-                    if (pair.Length == 2 && pair[1] == "1")
-                    {
-                        user.ClearedTasks.Add(int.Parse(pair[0]));
-                    }
+                    int mark;
+                    marks[(int)task["display_number"] - 1] = done.TryGetValue((int)task["id"], out mark) && mark == 1 ? 1 : marks[(int)task["display_number"] - 1];
                 }
+                user.Missions[(string)mission["id"]] = marks;
             }
             return new JObject { ["user_status"] = UserStatus(c.State, user), ["user_cards"] = cards, ["get_money"] = money,
                                  ["get_event_point"] = 0, ["get_items"] = drops };
-        }
-
-        // A drop into the user's belongings: a card as a new card, anything else onto the item's count.
-        private static void Grant(User user, JToken drop)
-        {
-            int type = (int)drop["item_type_masters_id"], id = (int)drop["masters_id"], quantity = (int)drop["quantity"];
-            if (type == 4)
-            {
-                for (int i = 0; i < quantity; i++)
-                {
-                    int next = user.Cards.Max(x => (int)x["user_cards_id"]) + 1;
-                    user.Cards.Add(new JObject { ["user_cards_id"] = next, ["card_masters_id"] = id, ["level"] = 1, ["exp"] = 0, ["skill_level"] = 1, ["skill_exp"] = 0,
-                                                 ["friendship_point"] = 0, ["overlap_count"] = 0, ["protection_flag"] = 0 });
-                }
-                return;
-            }
-            JToken item = user.Items.FirstOrDefault(x => (int)x["item_type_masters_id"] == type && (int)x["masters_id"] == id);
-            if (item == null)
-            {
-                user.Items.Add(new JObject { ["item_type_masters_id"] = type, ["masters_id"] = id, ["possession_number"] = quantity });
-            }
-            else
-            {
-                item["possession_number"] = (int)item["possession_number"] + quantity;
-            }
         }
     }
 }

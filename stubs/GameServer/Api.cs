@@ -100,15 +100,61 @@ namespace GameServer
             Add("legion/get_temporary.php", true, c => c.User.LegionTemporary != null ? (JObject)c.User.LegionTemporary.DeepClone() : Data("event_team_masters_id", 0));
             Add("legion/cancel_temporary.php", true, c => { c.User.LegionTemporary = null; return new JObject(); });
 
-            // The home screen.
+            // Home.
             Add("party/get_deck.php", true, Deck);                                    // USER_DECK
             Add("card/get_detail.php", true, c => CardDetail(c.State, c.User, c.GetInt("user_cards_id"))); // USER_CARD_DETAIL
             Add("present/get_list.php", true, Presents);                              // USER_PRESENT_LIST
-            Add("mission/get_schedule_list.php", true, c => Data("event_term_masters", new JArray())); // EV_LIST
-            Add("friend/get_receive_list.php", true, c => Data("user_info_list", new JArray())); // USER_FRIEND_RECEIVE_LIST
+            Add("mission/get_schedule_list.php", true, Schedule);                     // EV_LIST
+            Add("info/get_news_list.php", true, NewsList);                            // NEWS_LIST
+            Add("user/set_profile.php", true, SetProfile);                            // PROFILE_CHANGE
+
+            // Armaments, fusion, album
+            Add("equip/get_list.php", true, c => Data("equip_list", new JArray(c.User.EnhancedArmaments.Select(a => Armament(c.State, a))))); // USER_EA_LIST
+            Add("equip/create.php", true, ArmamentCreate);                           // EA_CREATE
+            Add("equip/combine.php", true, ArmamentCombine);                         // EA_COMBINE
+            Add("equip/overlap.php", true, ArmamentOverlap);                         // EA_OVERLAP
+            Add("equip/sell.php", true, ArmamentSell);                               // EA_SELL
+            Add("card/combine.php", true, CardCombine);                              // CARD_COMBINE
+            Add("card/combine_item.php", true, CardCombineItem);                     // CARD_COMBINE_ITEM
+            Add("card/overlap.php", true, CardOverlap);                              // CARD_OVERLAP
+            Add("card/sell.php", true, CardSell);                                    // CARD_SELL
+            Add("album/get_card_list.php", true, AlbumCards);                        // USER_ALBUM_CARD_LIST
+
+            // Cards
+            Add("card/get_list.php", true, CardList);                                 // USER_CARD_LIST
+            Add("user/get_item_list.php", true, ItemList);                            // USER_ITEM_LIST
+            Add("party/set_main.php", true, DeckSetMain);                             // DECK_SET_MAIN
+            Add("user/set_deck_name.php", true, DeckName);                            // DECK_CHANGE_NAME
+            Add("party/set_deck.php", true, DeckSet);                                 // DECK_SET
+            Add("card/lock.php", true, CardLock);                                     // CARD_LOCK
+            Add("card/evolution.php", true, CardEvolution);                           // CARD_EVOLUTION
+
+            // Quests (Api.Quests.cs): lists, progress, helpers, scenarios and their album.
+            Add("mission/get_list.php", true, MissionList);                          // MISSION_LIST
+            Add("mission/get_user_mission.php", true, UserMissions);                 // USER_MISSION_LIST
+            Add("mission/get_helper_list.php", true, HelperList);                    // MISSION_HELP_LIST
+            Add("album/get_scenario.php", true, ScenarioFile);                       // USER_ALBUM_ADV_NAME
+            Add("album/get_scenario_list.php", true, ScenarioList);                  // USER_ALBUM_ADV_LIST
+            Add("party/get_user_deck.php", true, DeckDetail);                        // USER_DECK_DETAIL
+
+            // Friends, presents, bonuses, items.
+            Add("friend/get_friend_list.php", true, c => FriendList(c, c.User.Friends));                // USER_FRIEND_LIST
+            Add("friend/get_request_list.php", true, c => FriendList(c, c.User.FriendRequests));        // USER_FRIEND_REQUEST_LIST
+            Add("friend/get_receive_list.php", true, c => FriendList(c, FriendRequestsTo(c.State, c.User))); // USER_FRIEND_RECEIVE_LIST
+            Add("friend/search.php", true, FriendSearch);                             // SEARCH_USER
+            Add("friend/request.php", true, FriendRequest);                           // FRIEND_REQUEST
+            Add("friend/request_cancel.php", true, FriendRequestCancel);              // FRIEND_REQUEST_CANCEL
+            Add("friend/request_approval.php", true, FriendApproval);                 // FRIEND_REQUEST_APPROVAL
+            Add("friend/request_reject.php", true, FriendReject);                     // FRIEND_REQUEST_REJECT
+            Add("friend/release.php", true, FriendRelease);                           // FRIEND_RELEASE
+            Add("present/receive.php", true, PresentReceive);                        // PRESENT_RECEIVE
+
+            // Gacha, market, shop.
+            Add("gacha/get_list.php", true, GachaList);                               // GASHA_LIST
+            Add("gacha/get_detail.php", true, GachaDetail);                           // GASHA_GET_CARS_LIST
+            Add("gacha/get_prize.php", true, GachaDraw);                              // GASHA_EXE
 
             // Battles.
-            Add("party/get_user_deck.php", true, DeckDetail);                         // USER_DECK_DETAIL
             foreach (string kind in new[] { "", "_weekday", "_time_limited", "_character", "_event_drop", "_event_point" })
             {
                 Add("mission/start" + kind + ".php", true, MissionStart);              // MISSION_*_START, EV_*_MISSION_START
@@ -130,11 +176,11 @@ namespace GameServer
             if (!Routes.TryGetValue(path, out route))
             {
                 Console.WriteLine("[server] unknown API POST /" + path);
-                return Envelope(-3, "unknown API: /" + path, null);
+                return Envelope(state, -3, "unknown API: /" + path, null);
             }
             if (state.Maintenance)
             {
-                return Envelope(-4, state.MaintenanceMessage, null);
+                return Envelope(state, -4, state.MaintenanceMessage, null);
             }
             Call call = new Call { State = state, Form = form };
             string uuid;
@@ -144,29 +190,29 @@ namespace GameServer
             }
             if (call.User == null && route.NeedsUser)
             {
-                return Envelope(-3, "unknown user", null);
+                return Envelope(state, -3, "unknown user", null);
             }
             if (call.User != null && (state.Ban || call.User.Banned))
             {
-                return Envelope(-7, state.BanMessage, null);
+                return Envelope(state, -7, state.BanMessage, null);
             }
             try
             {
-                return Envelope(0, string.Empty, route.Handler(call));
+                return Envelope(state, 0, string.Empty, route.Handler(call));
             }
             catch (ApiError e)
             {
                 Console.WriteLine("[server] /" + path + " answers " + e.Res + ": " + e.Message);
-                return Envelope(e.Res, e.Message, null);
+                return Envelope(state, e.Res, e.Message, null);
             }
         }
 
-        private static JObject Envelope(int res, string msg, JObject data)
+        private static JObject Envelope(State state, int res, string msg, JObject data)
         {
             JObject answer = new JObject();
             answer["res"] = res;
             answer["msg"] = msg;
-            answer["server_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            answer["server_time"] = state.UnixNow;
             if (data != null)
             {
                 foreach (KeyValuePair<string, JToken> pair in data)
@@ -333,25 +379,55 @@ namespace GameServer
 
         // ---- login ----
 
+        // The game day turns at 04:00, as the client's GameTimeManager.CHANGE_HOUR has it.
+        private const int GameDayHour = 4;
+
+        // The login: on a game day's first login the counts move on and the day's rewards of each login bonus go to the
+        // present box (present message 1, a looping bonus starting over after its period); a player back after the
+        // comeback master's absence_date_count days away gets the comeback bonus (message 3) for its
+        // validity_period_date_count days, which the answer offers only then.
         private static JObject Login(Call c)
         {
             User user = c.User;
-            DateTime now = DateTime.UtcNow.AddHours(9);
-            string today = now.ToString("yyyy-MM-dd");
+            DateTime now = c.State.Now;
+            DateTime day = now.AddHours(-GameDayHour).Date;
+            string today = day.ToString("yyyy-MM-dd");
             JObject data = (JObject)c.State.Login.DeepClone();
-            if (user.LastLoginDay != today)
+            JObject comeback = (JObject)data["comeback_bonus_master"];
+            bool firstToday = user.LastLoginDay != today;
+            if (firstToday)
             {
-                user.ContinuityCount = user.LastLoginDay == now.AddDays(-1).ToString("yyyy-MM-dd") ? user.ContinuityCount + 1 : 1;
+                DateTime last;
+                bool before = DateTime.TryParse(user.LastLoginDay, out last);
+                user.ContinuityCount = before && (day - last).Days == 1 ? user.ContinuityCount + 1 : 1;
+                if (before && (day - last).Days >= (int)comeback["absence_date_count"])
+                {
+                    user.ComebackDay = today;
+                }
                 user.LoginCount++;
                 user.LastLoginDay = today;
-                // The day's login bonus rewards go to the present box (present message 1).
+                user.LastLogin = now;
+            }
+            DateTime since;
+            int comebackCount = DateTime.TryParse(user.ComebackDay, out since) ? (day - since).Days + 1 : 0;
+            bool comingBack = comebackCount >= 1 && comebackCount <= (int)comeback["validity_period_date_count"];
+            JArray periods = new JArray();
+            foreach (JToken bonus in data["login_bonus_masters"].ToList())
+            {
+                bool isComeback = (int)bonus["id"] == (int)comeback["login_bonus_masters_id"];
+                if (isComeback && !comingBack)
+                {
+                    bonus.Remove();
+                    continue;
+                }
+                int count = isComeback ? comebackCount : (int)bonus["loop_flag"] == 1 ? (user.LoginCount - 1) % (int)bonus["period_count"] + 1 : user.LoginCount;
                 foreach (JToken reward in data["login_bonus_reward_masters_list"].SelectMany(l => l["login_bonus_reward_masters"])
-                                              .Where(r => (int)r["login_count"] == user.LoginCount))
+                                              .Where(r => firstToday && (int)r["group_id"] == (int)bonus["login_bonus_reward_masters_group_id"] && (int)r["login_count"] == count))
                 {
                     JObject present = new JObject();
                     present["id"] = user.Presents.Count + 1;
                     present["user_masters_id"] = user.Id;
-                    present["present_message_masters_id"] = 1;
+                    present["present_message_masters_id"] = isComeback ? 3 : 1;
                     foreach (string key in new[] { "item_type_masters_id", "masters_id", "quantity", "card_level", "card_skill_level" })
                     {
                         present[key] = reward[key];
@@ -360,15 +436,16 @@ namespace GameServer
                     present["receipt_flag"] = 0;
                     user.Presents.Add(present);
                 }
-            }
-            JArray periods = new JArray();
-            foreach (JToken bonus in data["login_bonus_masters"])
-            {
                 JObject period = new JObject();
                 period["login_bonus_masters_id"] = bonus["id"];
-                period["login_count"] = user.LoginCount;
+                period["login_count"] = count;
                 period["login_datetime"] = now.ToString("yyyy-MM-dd HH:mm:ss");
                 periods.Add(period);
+            }
+            data["is_comeback"] = comingBack ? 1 : 0;
+            if (!comingBack)
+            {
+                data["comeback_bonus_master"] = new JObject();
             }
             data["user_period_login_managers"] = periods;
             data["received_login_bonus_reward_masters_group_ids"] = new JArray();
@@ -395,9 +472,15 @@ namespace GameServer
 
         private static int Level(State state, int exp, out int needExp)
         {
+            return Level(state, "player_level_calculate_masters", exp, out needExp);
+        }
+
+        // The level that an amount of exp reaches in a table of MST_EXPERIENCE, and the exp the next level needs.
+        private static int Level(State state, string table, int exp, out int needExp)
+        {
             int level = 1;
             needExp = 0;
-            foreach (JToken row in state.Masters["MST_EXPERIENCE"]["player_level_calculate_masters"])
+            foreach (JToken row in state.Masters["MST_EXPERIENCE"][table])
             {
                 if ((int)row["need_exp"] <= exp)
                 {
@@ -414,15 +497,13 @@ namespace GameServer
 
         public static JObject UserStatus(State state, User user)
         {
+            user.Recover(state.UnixNow);
             JObject status = (JObject)user.Status.DeepClone();
             int needExp;
             status["level"] = Level(state, (int)status["exp"], out needExp);
-            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             status["user_masters_id"] = user.Id;
             status["name"] = user.Name;
-            status["previous_recovery_time"] = now;
-            status["previous_recovery_time_battle_stamina"] = now;
-            status["last_action_datetime"] = DateTime.UtcNow.AddHours(9).ToString("yyyy-MM-dd HH:mm:ss");
+            status["last_action_datetime"] = state.Now.ToString("yyyy-MM-dd HH:mm:ss");
             status["asset_bundle_version_masters_id"] = user.AssetVersion;
             status["client_version_masters_id"] = user.ClientVersion;
             status["database_version_masters_id"] = user.DatabaseVersion;
@@ -444,6 +525,7 @@ namespace GameServer
             {
                 user = target;
             }
+            user.Recover(c.State.UnixNow);
             JObject status = user.Status;
             JObject data = new JObject();
 
@@ -466,14 +548,18 @@ namespace GameServer
                 detail[key] = status[key];
             }
             detail["friend_limit"] = status["friend_max_number"];
-            detail["friend_count"] = 0;
+            detail["friend_count"] = user.Friends.Count;
             data["user_detail_info"] = detail;
 
-            // The leader: slot 1 of the selected deck.
-            JToken deck = user.Decks.FirstOrDefault(d => (int)d["deck_no"] == (int)status["select_deck_no"]) ?? user.Decks.First();
-            int leaderId = (int)deck["cards"].First(s => (int)s["slot_number"] == 1)["user_cards_id"];
-            data["user_card_detail_info"] = CardDetail(c.State, user, leaderId);
+            data["user_card_detail_info"] = CardDetail(c.State, user, Leader(user));
             return data;
+        }
+
+        // The leader's user card id: the main card of slot 1 of the selected deck.
+        private static int Leader(User user)
+        {
+            JToken deck = user.Decks.FirstOrDefault(d => (int)d["deck_no"] == (int)user.Status["select_deck_no"]) ?? user.Decks.First();
+            return (int)deck["cards"].First(s => (int)s["slot_number"] == 1 && ((int?)s["slot_index"] ?? 0) == 0)["user_cards_id"];
         }
 
         // One of the user's cards with its master rows (USER_CARD_DETAIL, and the profile's leader).
@@ -486,11 +572,15 @@ namespace GameServer
             }
             JObject card = (JObject)owned.DeepClone();
             card["id"] = card["user_cards_id"];
+            card["card_skill_exp"] = card["skill_exp"];
+            card["lock_flag"] = card["protection_flag"];
             JObject cardMaster = Row(state, "MST_CARD", "card_masters", (int)card["card_masters_id"]);
             JObject detail = new JObject();
             detail["user_card"] = card;
             detail["card_master"] = cardMaster;
+            // The profile reads the skill under "card_kill_master", the card's details under "card_skill_master".
             detail["card_kill_master"] = Row(state, "MST_CARD", "card_skill_masters", (int)cardMaster["card_skill_masters_id"]);
+            detail["card_skill_master"] = detail["card_kill_master"].DeepClone();
             detail["card_ability_master"] = Row(state, "MST_CARD", "card_ability_masters", (int)cardMaster["card_ability_masters_id"]);
             detail["card_level"] = card["level"];
             detail["skill_level"] = card["skill_level"];
@@ -507,21 +597,23 @@ namespace GameServer
                 foreach (JToken card in deck["cards"])
                 {
                     cards.Add(new JObject { ["deck_no"] = deck["deck_no"], ["slot_number"] = card["slot_number"],
-                                            ["slot_index"] = card["slot_index"] ?? 0, ["user_cards_id"] = card["user_cards_id"] });
+                                            ["slot_index"] = card["slot_index"], ["user_cards_id"] = card["user_cards_id"] });
                 }
-                armaments.Add(new JObject { ["deck_no"] = deck["deck_no"], ["slot_number"] = 1,
-                                            ["user_enhanced_armaments_id"] = deck["user_enhanced_armaments_id"] });
+                foreach (JToken armament in deck["armaments"])
+                {
+                    armaments.Add(new JObject { ["deck_no"] = deck["deck_no"], ["slot_number"] = armament["slot_number"],
+                                                ["user_enhanced_armaments_id"] = armament["user_enhanced_armaments_id"] });
+                }
             }
             return new JObject { ["user_decks"] = decks, ["user_deck_cards"] = cards, ["user_deck_enhanced_armaments"] = armaments };
         }
 
-        // The present box: the login bonus rewards not yet received, with no time limit.
+        // The present box: the presents not yet received, those with a closing time (not passed) in the limited box.
         private static JObject Presents(Call c)
         {
-            JObject message = new JObject { ["id"] = 1, ["reason_type"] = 1, ["name"] = "Login bonus", ["description_text"] = "Login bonus" };
-            return new JObject { ["user_limited_present_list"] = new JArray(),
-                                 ["user_unlimited_present_list"] = new JArray(c.User.Presents.Where(p => (int)p["receipt_flag"] == 0)),
-                                 ["present_message_masters"] = new JArray(message) };
+            return new JObject { ["user_limited_present_list"] = new JArray(PresentBox(c.State, c.User, true)),
+                                 ["user_unlimited_present_list"] = new JArray(PresentBox(c.State, c.User, false)),
+                                 ["present_message_masters"] = c.State.PresentMasters["present_message_masters"].DeepClone() };
         }
     }
 }

@@ -19,6 +19,12 @@ namespace Game.Tests
             return Touchscreen.Screen().Contains(text);
         }
 
+        /// <summary>Runs frames until the condition holds; else fails with the test's line and what the screen shows.</summary>
+        public static void Await(Func<bool> condition, [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
+        {
+            Assert.True(Frames.Until(condition), "line " + line + ":\n" + Touchscreen.Screen());
+        }
+
         /// <summary>A device with its own data folder, booted from a fresh install to the title (the server stays when one runs).</summary>
         public static void BootDevice()
         {
@@ -36,15 +42,20 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A returning user (tutorial done) on a new device with the start's own server: the title's login and
-        /// download (the account handed to the device counts as today's login), the news closed, then home.
+        /// A returning user (tutorial done; its server state set up as given) on a new device with the start's own
+        /// server: the title's login and download (the account handed to the device counts as today's login), the news
+        /// closed, then home.
         /// </summary>
-        public static GameServer.User AtHome()
+        public static GameServer.User AtHome(Action<GameServer.User> setUp = null)
         {
             Environment.SetEnvironmentVariable("GAME_SERVER", null);
             BootDevice();
             var user = Start.Boot.Server.State.CreateUser("Player", "test-device");
             user.TutorialStep = 100;
+            if (setUp != null)
+            {
+                setUp(user);
+            }
             UserLoginManager.Instance.SetTakeOver(user.Uuid, user.Id, user.Name);
             Frames.Until(() => false, 1);
             Assert.Null(Touchscreen.Tap());

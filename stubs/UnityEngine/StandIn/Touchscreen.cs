@@ -110,7 +110,7 @@ namespace UnityEngine.StandIn
         }
 
         // Text typed into the InputField at a path (then the edit ends, raising onEndEdit); on a Dropdown, the
-        // option with that text is chosen.
+        // option with that text is chosen; on a Slider, the number is its value (dragged there).
         public static string Type(string path, string text)
         {
             string error;
@@ -145,11 +145,18 @@ namespace UnityEngine.StandIn
                 dropdown.value = index;
                 return null;
             }
-            return "no InputField or Dropdown at '" + path + "'";
+            var slider = target.GetComponentInParent<Slider>();
+            float number;
+            if (slider != null && float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number))
+            {
+                slider.value = number;
+                return null;
+            }
+            return "no InputField, Dropdown or Slider (with a number) at '" + path + "'";
         }
 
         // Each active object's visible text with its hierarchy path, one a line, in hierarchy order (line breaks
-        // in a text shown as \n).
+        // in a text shown as \n); a slider's value and a toggle's state in brackets.
         public static string Screen()
         {
             var lines = new StringBuilder();
@@ -210,6 +217,17 @@ namespace UnityEngine.StandIn
             {
                 // a field with a label shows its text there
                 return field.isActiveAndEnabled && field.textComponent == null ? field.shownText : null;
+            }
+            // A slider shows where it stands and a toggle whether it is on.
+            var slider = component as Slider;
+            if (slider != null)
+            {
+                return slider.isActiveAndEnabled ? "[" + slider.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + "]" : null;
+            }
+            var toggle = component as Toggle;
+            if (toggle != null)
+            {
+                return toggle.isActiveAndEnabled ? (toggle.isOn ? "[on]" : "[off]") : null;
             }
             var mesh = component as TextMesh;
             if (mesh != null)
@@ -494,12 +512,16 @@ namespace UnityEngine.StandIn
             }
         }
 
+        // Objects of one name among the active children of their parent (a list's rows cloned from one
+        // prefab) are told apart by their place among them: "row#1", "row#2", ...
         private static string PathOf(Transform t)
         {
             var parts = new List<string>();
             for (; t != null; t = t.parent)
             {
-                parts.Add(t.name);
+                var twins = t.parent == null ? new List<Transform>()
+                    : t.parent.Children.Where(c => c.name == t.name && c.gameObject.activeInHierarchy).ToList();
+                parts.Add(twins.Count > 1 ? t.name + "#" + (twins.IndexOf(t) + 1) : t.name);
             }
             parts.Reverse();
             return string.Join("/", parts.ToArray());
