@@ -34,10 +34,11 @@ namespace Game.Tests
             var stamina = Notice(LocalNotificationManager.NOTIFICATION_ID.RECOVER_AE);
             var battle = Notice(LocalNotificationManager.NOTIFICATION_ID.RECOVER_BE);
             Assert.NotNull(stamina);
-            Assert.InRange(stamina.triggerInSeconds, 8 * 300 - 10, 8 * 300 + 10);
+            // Counted from the status's recovery time, set when the user was made: the login and download take up to a minute.
+            Assert.InRange(stamina.triggerInSeconds, 8 * 300 - 60, 8 * 300 + 10);
             Assert.Equal("AEが満タンになりました。", stamina.text);
             Assert.NotNull(battle);
-            Assert.InRange(battle.triggerInSeconds, 2 * 600 - 10, 2 * 600 + 10);
+            Assert.InRange(battle.triggerInSeconds, 2 * 600 - 60, 2 * 600 + 10);
             Assert.Equal("BEが満タンになりました。", battle.text);
             Assert.Equal("st_icon", battle.notificationProfile);
         }
