@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 
@@ -85,6 +86,35 @@ namespace Start
                 go.GetComponent<Button>().onClick.AddListener(call);
             }
             Scenes.NewRoot("DebugMaintenance").AddComponent<DebugMaintenance>();
+            Scenes.Register("Novel", BuildNovel);
+        }
+
+        // The novel test scene that the panel opens: the novel player as the scenario screen's prefab holds it, loading by
+        // URL (a script the server stand-in's static pages hold: .../static/android/novel_test.json), with its test
+        // loader's URL field, error text, Load and Restart buttons, and the music that the player stops.
+        private static void BuildNovel()
+        {
+            Scenes.NewRoot("Main Camera").AddComponent<Camera>().tag = "MainCamera";
+            Scenes.NewRoot("EventSystem").AddComponent<EventSystem>();
+            Scenes.NewRoot("Managers").AddComponent<Audio.SystemBgmAudioHandler>();
+            GameObject canvas = Scenes.NewRoot("Canvas");
+            canvas.AddComponent<Canvas>();
+            var player = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("ScenarioController.novelPlayerPrefab"), canvas.transform).GetComponent<DigitalNovelPlayer>();
+            player.local = false;
+            var test = new GameObject("LoadTest").AddComponent<DigitalNovelLoadTest>();
+            test.transform.SetParent(canvas.transform, false);
+            test.dnp = player;
+            test.text = player.URLInputField = Part(test.transform, "URL", typeof(Image), typeof(InputField)).GetComponent<InputField>();
+            test.errorText = player.ErrorText = Part(test.transform, "Error", typeof(Text)).GetComponent<Text>();
+            Part(test.transform, "Load", typeof(Image), typeof(Button)).GetComponent<Button>().onClick.AddListener(test.Load);
+            Part(test.transform, "Restart", typeof(Image), typeof(Button)).GetComponent<Button>().onClick.AddListener(test.RestartScene);
+        }
+
+        private static GameObject Part(Transform parent, string name, params Type[] components)
+        {
+            var go = new GameObject(name, components);
+            go.transform.SetParent(parent, false);
+            return go;
         }
     }
 }

@@ -1,6 +1,7 @@
 // The first scene's hidden debug overlay, run from the title as a tester runs it: opened and closed, the prefs
 // readout, the fake user id and the account switch (a non-number refused), the purchase parameters mirrored both
-// ways, the purchase info; the maintenance switch has gone when the scene wakes.
+// ways, the purchase info, the novel test scene loading a script by URL; the maintenance switch has gone when the
+// scene wakes.
 using System;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -66,6 +67,20 @@ namespace Game.Tests
             Assert.Null(Touchscreen.Tap("PurcaseInfo/Close"));
             Assert.False(Player.Shows("purchaseInfo"));
             Assert.NotNull(Touchscreen.Tap("PurchaseInfo"));
+
+            // The novel test scene loads a script by its URL and plays it; a wrong URL shows the error.
+            Assert.Null(Touchscreen.Tap("DebugButton"));
+            Assert.Null(Touchscreen.Tap("Novel"));
+            Assert.True(Frames.Until(() => GameObject.Find("LoadTest") != null));
+            Assert.Null(Touchscreen.Type("URL", "https://cdn.game.example/pro/static/android/novel.json"));
+            Assert.Null(Touchscreen.Tap("Load"));
+            Assert.True(Frames.Until(() => Player.Shows("LoadTest/Error: System.Collections.Generic.KeyNotFoundException")));
+            Assert.Null(Touchscreen.Tap("Restart"));
+            Assert.True(Frames.Until(() => Player.Shows("LoadTest/URL: https://cdn.game.example/pro/static/android/novel.json")));
+            Assert.Null(Touchscreen.Type("URL", "https://cdn.game.example/pro/static/android/novel_test.json"));
+            Assert.Null(Touchscreen.Tap("Load"));
+            Assert.True(Frames.Until(() => Player.Shows("nameplate: Tester")));
+            Assert.True(Frames.Until(() => { Touchscreen.Tap("Tap"); return Player.Shows("Its pictures come by URL too."); }));
         }
     }
 }
