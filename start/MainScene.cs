@@ -116,6 +116,8 @@ namespace Start
             "FriendOverview/Friend: Button NavigateTo", "FriendOutgoingOverview/Friend: Button NavigateTo", "FriendIncomingOverview/Friend: Button NavigateTo",
             "UserSearchResult/Friend: Button NavigateTo",
             "PresentBox/Tabs: ToggleGroup", "PresentBox/Filter: Button", "PresentBox/ReceiveAll: Button", "PresentBoxPopup/OK: Button", "PresentBoxPopup/Cancel: Button",
+            "Shop/StaminaRecovery: Button UI.Panels.Shop.StaminaRecoveryButton", "Shop/BattleStaminaRecovery: Button UI.Panels.Shop.BattleStaminaRecoveryButton",
+            "Shop/CardExtension: Button UI.Panels.Shop.CardExtensionButton", "Shop/AddArmorExtension: Button UI.Panels.Shop.AddArmorExtensionButton",
         };
 
         /// <summary>
@@ -265,6 +267,8 @@ namespace Start
             "PresentBox/Filter: PresentListController.OnAbstraction", "PresentBox/ReceiveAll: PresentListController.OnReceiveClick",
             "PresentBoxPopup/OK: PresentSortController.OnOk", "PresentBoxPopup/Cancel: PresentSortController.OnCancel",
             "ComebackBonus/core/tap_button: ComebackCore.onTap",
+            "Shop/StaminaRecovery: UI.Panels.Shop.StaminaRecoveryButton.Display", "Shop/BattleStaminaRecovery: UI.Panels.Shop.BattleStaminaRecoveryButton.Display",
+            "Shop/CardExtension: UI.Panels.Shop.CardExtensionButton.Display", "Shop/AddArmorExtension: UI.Panels.Shop.AddArmorExtensionButton.Display",
             "AddArmor/Make: AddArmorScene.GoToAddArmorMake", "AddArmor/Fusion: AddArmorScene.GoToAddArmorFusion",
             "AddArmor/Overview: AddArmorScene.GoToAddArmorOverview", "AddArmor/PushLimits: AddArmorScene.GoToAddArmorPushLimits",
             "AddArmor/Sell: AddArmorScene.GoToAddArmorSell",
@@ -356,6 +360,8 @@ namespace Start
             "MainQuestSelection/EventQuestListView TabPanel.content: MainQuestSelection/EventQuestListView",
             "MainQuestSelection/MainQuestTab Toggle.group: MainQuestSelection/Tabs", "MainQuestSelection/CharQuestTab Toggle.group: MainQuestSelection/Tabs",
             "MainQuestSelection/EventQuestTab Toggle.group: MainQuestSelection/Tabs",
+            "Shop/StaminaRecovery UI.Panels.Shop.StaminaRecoveryButton.shopSceneObject: Shop", "Shop/BattleStaminaRecovery UI.Panels.Shop.BattleStaminaRecoveryButton.shopSceneObject: Shop",
+            "Shop/CardExtension UI.Panels.Shop.CardExtensionButton.shopSceneObject: Shop", "Shop/AddArmorExtension UI.Panels.Shop.AddArmorExtensionButton.shopSceneObject: Shop",
         };
 
         /// <summary>

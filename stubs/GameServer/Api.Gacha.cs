@@ -119,7 +119,7 @@ namespace GameServer
         // reduces a gacha point price: value x percentage / 100, rounded, at least 1.
         public static int GachaPointPrice(State state, User user, int value)
         {
-            string now = DateTime.UtcNow.AddHours(9).ToString("yyyy-MM-dd HH:mm:ss");
+            string now = state.Now.ToString("yyyy-MM-dd HH:mm:ss");
             int level = (int)UserStatus(state, user)["level"];
             foreach (JToken c in state.Login["gacha_campaign_masters"].Where(c => string.CompareOrdinal((string)c["open_datetime"], now) <= 0 && string.CompareOrdinal(now, (string)c["close_datetime"]) < 0))
             {

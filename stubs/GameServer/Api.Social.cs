@@ -160,21 +160,15 @@ namespace GameServer
                 case 4: held = user.Cards.Count; max = (int)user.Status["card_max_number"]; break;
                 case 5: held = user.EnhancedArmaments.Count; max = (int)user.Status["enhanced_armament_max_number"]; break;
                 case 12: held = 0; max = 99999; break;
-                default: held = ItemCount(user, type, (int)present["masters_id"]); max = type >= 7 && type <= 9 ? 9999 : 99999; break;
+                default: held = Possession(user, type, (int)present["masters_id"]); max = type >= 7 && type <= 9 ? 9999 : 99999; break;
             }
             return held + (int)present["quantity"] <= max;
-        }
-
-        private static int ItemCount(User user, int type, int mastersId)
-        {
-            JToken item = user.Items.FirstOrDefault(i => (int)i["item_type_masters_id"] == type && (int)i["masters_id"] == mastersId);
-            return item != null ? (int)item["possession_number"] : 0;
         }
 
         // Adds count of an item to the player's items, a new row for an item not held before.
         private static void GiveItem(User user, int type, int mastersId, int count)
         {
-            JToken item = user.Items.FirstOrDefault(i => (int)i["item_type_masters_id"] == type && (int)i["masters_id"] == mastersId);
+            JToken item = UserItem(user, type, mastersId);
             if (item == null)
             {
                 user.Items.Add(item = new JObject { ["id"] = user.Items.Select(i => (int?)i["id"] ?? 0).DefaultIfEmpty(0).Max() + 1,
@@ -184,7 +178,7 @@ namespace GameServer
         }
 
         // A present's content goes to the player: money, free stones, gacha points, cards, armaments or items.
-        private static void Give(User user, JToken present)
+        private static void Give(State state, User user, JToken present)
         {
             int type = (int)present["item_type_masters_id"], mastersId = (int)present["masters_id"], quantity = (int)present["quantity"];
             switch (type)
@@ -195,10 +189,7 @@ namespace GameServer
                 case 4:
                     for (int i = 0; i < quantity; i++)
                     {
-                        user.Cards.Add(new JObject { ["user_cards_id"] = user.Cards.Select(x => (int)x["user_cards_id"]).DefaultIfEmpty(0).Max() + 1,
-                            ["card_masters_id"] = mastersId, ["level"] = Math.Max(1, (int?)present["card_level"] ?? 1), ["exp"] = 0,
-                            ["skill_level"] = Math.Max(1, (int?)present["card_skill_level"] ?? 1), ["skill_exp"] = 0, ["friendship_point"] = 0,
-                            ["overlap_count"] = 0, ["protection_flag"] = 0 });
+                        GiveCard(state, user, mastersId);
                     }
                     break;
                 case 5:
@@ -234,9 +225,48 @@ namespace GameServer
             }
             foreach (JToken present in box.Where(p => PresentFits(c.User, p)))
             {
-                Give(c.User, present);
+                Give(c.State, c.User, present);
             }
             return new JObject();
+        }
+
+        // ---- stones: stamina, battle stamina, box extensions ----
+
+        // The stones a card or armament box extension costs and the slots it adds (CardExtensionButton and
+        // AddArmorExtensionButton charge and announce these).
+        private const int ExtensionStones = 60, ExtensionSlots = 5;
+
+        private static JObject StatusAndStones(Call c)
+        {
+            return new JObject { ["user_status"] = UserStatus(c.State, c.User), ["user_stone"] = c.User.Stone.DeepClone() };
+        }
+
+        // SHOP_BUY_AE_RECOVER, SHOP_BUY_BE_RECOVER: the constant master's stones buy the gauge's maximum on top of what it
+        // holds; refused while it is full and when the stones are short.
+        private static JObject RecoverWithStones(Call c, string gauge, string max, string cost)
+        {
+            c.User.Recover(c.State.UnixNow);
+            if ((int)c.User.Status[gauge] >= (int)c.User.Status[max])
+            {
+                throw new ApiError(-1, gauge + " is full");
+            }
+            Pay(c.User, StoneType, 0, (int)c.State.Masters["MST_CONSTANT"]["constant_master"][cost]);
+            c.User.Status[gauge] = (int)c.User.Status[gauge] + (int)c.User.Status[max];
+            return StatusAndStones(c);
+        }
+
+        // SHOP_BUY_CARD_EXTEND, SHOP_BUY_EA_EXTEND: five more slots, up to the constant master's largest box; refused at
+        // the largest and when the stones are short.
+        private static JObject ExtendWithStones(Call c, string slots, string largest)
+        {
+            int most = (int)c.State.Masters["MST_CONSTANT"]["constant_master"][largest];
+            if ((int)c.User.Status[slots] >= most)
+            {
+                throw new ApiError(-1, "the box is at its largest");
+            }
+            Pay(c.User, StoneType, 0, ExtensionStones);
+            c.User.Status[slots] = Math.Min(most, (int)c.User.Status[slots] + ExtensionSlots);
+            return StatusAndStones(c);
         }
     }
 }

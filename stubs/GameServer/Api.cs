@@ -148,6 +148,10 @@ namespace GameServer
             Add("friend/request_reject.php", true, FriendReject);                     // FRIEND_REQUEST_REJECT
             Add("friend/release.php", true, FriendRelease);                           // FRIEND_RELEASE
             Add("present/receive.php", true, PresentReceive);                        // PRESENT_RECEIVE
+            Add("shop/recover_stamina.php", true, c => RecoverWithStones(c, "now_stamina", "max_stamina", "stone_spend_value_stamina_recovery")); // SHOP_BUY_AE_RECOVER
+            Add("shop/recover_battle_stamina.php", true, c => RecoverWithStones(c, "now_battle_stamina", "max_battle_stamina", "stone_spend_value_battle_stamina_recovery")); // SHOP_BUY_BE_RECOVER
+            Add("shop/extend_card_max.php", true, c => ExtendWithStones(c, "card_max_number", "max_card_box"));        // SHOP_BUY_CARD_EXTEND
+            Add("shop/extend_armament_max.php", true, c => ExtendWithStones(c, "enhanced_armament_max_number", "max_ea_box")); // SHOP_BUY_EA_EXTEND
 
             // Gacha, market, shop.
             Add("gacha/get_list.php", true, GachaList);                               // GASHA_LIST
@@ -415,17 +419,7 @@ namespace GameServer
                 foreach (JToken reward in data["login_bonus_reward_masters_list"].SelectMany(l => l["login_bonus_reward_masters"])
                                               .Where(r => firstToday && (int)r["group_id"] == (int)bonus["login_bonus_reward_masters_group_id"] && (int)r["login_count"] == count))
                 {
-                    JObject present = new JObject();
-                    present["id"] = user.Presents.Count + 1;
-                    present["user_masters_id"] = user.Id;
-                    present["present_message_masters_id"] = isComeback ? 3 : 1;
-                    foreach (string key in new[] { "item_type_masters_id", "masters_id", "quantity", "card_level", "card_skill_level" })
-                    {
-                        present[key] = reward[key];
-                    }
-                    present["send_datetime"] = now.ToString("yyyy-MM-dd HH:mm:ss");
-                    present["receipt_flag"] = 0;
-                    user.Presents.Add(present);
+                    AddPresent(user, (int)reward["item_type_masters_id"], (int)reward["masters_id"], (int)reward["quantity"], isComeback ? 3 : 1);
                 }
                 JObject period = new JObject();
                 period["login_bonus_masters_id"] = bonus["id"];
