@@ -50,10 +50,12 @@ namespace Start
             "AddArmorPushLimitsSelectCard = AddArmorPushLimitsSelectScene",
             "PushLimitsSelectCard = PushLimitsSelectScene",
             "PartyFormationRecommended = PatyRcommendScene",
+            "MultipleSubSelection = MainCharSelectionScene",
             "LegionEventLegionSelect = LegionEventBattleLegionSelectScene",
             "LegionEventPlayerSelect = LegionEventBattlePlayerSelectScene",
             "RaidEventMissonConf = RaidEventMissionConfScene",
             "Menu = UIScene",
+            "ScenarioSelection = ScenarioSelectionScene + ScenarioListController",
             "Settings = UIScene + SettingsController",
             "PopupInputQuestion = PopupScene",
             "FriendIncomingOverview = FriendIncomingScene + FriendIncomingController",
@@ -82,6 +84,10 @@ namespace Start
             "MainQuestSelection/EventQuestTab: Toggle QuestToggleController", "MainQuestSelection/button_image: Button", "MainQuestSelection/Back: Button",
             "ChapterDetailsPopup/Close: Button", "FriendSelect/Back: Button", "QuestConfirmation/deck: DeckViewQuestConfirmation",
             "QuestConfirmation/Left: Button", "QuestConfirmation/Right: Button", "QuestConfirmation/Back: Button",
+            "Album/ScenarioSelection: Button NavigateTo", "ScenarioSelection/MainQuestListView: RectTransform ScenarioListView TabPanel",
+            "ScenarioSelection/CharQuestListView: RectTransform ScenarioListView TabPanel", "ScenarioSelection/EventQuestListView: RectTransform ScenarioListView TabPanel",
+            "ScenarioSelection/Tabs: ToggleGroup", "ScenarioSelection/MainQuestTab: Toggle QuestToggleController",
+            "ScenarioSelection/CharQuestTab: Toggle QuestToggleController", "ScenarioSelection/EventQuestTab: Toggle QuestToggleController",
             "Menu/Takeover: Button TakeoverButton",
             "Menu/TakeoverSetting: Button MenuNavigateTo",
             "Menu/Album: Button NavigateTo", "Album/AlbumCardOverview: Button NavigateTo",
@@ -111,6 +117,10 @@ namespace Start
             "PartyFormationRecommended/attributeBalance: Image Toggle UIStyleBannerApplyer", "PartyFormationRecommended/attributeAttack: Image Toggle UIStyleBannerApplyer",
             "PartyFormationRecommended/attributeDefence: Image Toggle UIStyleBannerApplyer", "PartyFormationRecommended/attributeTechnical: Image Toggle UIStyleBannerApplyer",
             "PartyFormationRecommended/attributeSupport: Image Toggle UIStyleBannerApplyer", "PartyFormationRecommended/attributeJamming: Image Toggle UIStyleBannerApplyer",
+            "CharacterCustomize/BigPortait: Image PortraitView", "CharacterCustomize/Back: Button", "CharacterCustomize/Commit: Button",
+            "CharacterCustomize/Recommend: Button", "CharacterCustomize/Subs: Button",
+            "MainCharSelection/Back: Button", "MainCharSelection/Sort: Button", "MultipleSubSelection/Back: Button", "MultipleSubSelection/OK: Button",
+            "MultipleSubSelection/Sort: Button", "MultipleSubSelection/CancelAll: Button", "AddArmorSelect/Back: Button", "AddArmorSelect/Sort: Button",
             "News/Close: Button", "TakeoverSetting/Cancel: Button", "TakeOverSettingFinish/OK: Button", "TakeOverConf/OK: Button", "TakeOverConf/Cancel: Button",
             "Menu/Friend: Button MenuNavigateTo", "Friend/List: Button", "Friend/Apply: Button", "Friend/Approval: Button", "Friend/Search: Button",
             "FriendOverview/Friend: Button NavigateTo", "FriendOutgoingOverview/Friend: Button NavigateTo", "FriendIncomingOverview/Friend: Button NavigateTo",
@@ -170,8 +180,8 @@ namespace Start
 
         /// <summary>
         /// Lists and arrays that a class reads by index: "Class.field: count", then "path: component classes"
-        /// of each item's own parts ("." the item itself); an item of a component type is that component on a
-        /// new object, its references filled blank.
+        /// of each item's own parts ("." the item itself; clicks as in Templates); an item of a component type is
+        /// that component on a new object, its references filled blank.
         /// </summary>
         private static readonly string[] Lists =
         {
@@ -182,6 +192,8 @@ namespace Start
             "PushLimitsController.MaterialCards: 1, .: Image, .: Button",
             "AddArmorMakeDetailsView.arrayTexts: 5", "AddArmorMakePopupView.arrayTexts: 5",
             "PartyFormationMainController.dotList: 5, On: Image",
+            "CharacterCustomizeController.SubCards: 4, .: DeckCardView, Portrait: Image DeckCardView.OnCardTap hold=DeckCardView.OnCardLongTap, "
+                + "Placeholder: Image DeckCardView.OnPlaceholderTap",
         };
 
         /// <summary>The buttons of each popup: "Id: labels" (PopupModel.ComponentLabel), in its view's buttons container.</summary>
@@ -198,11 +210,10 @@ namespace Start
         /// The screens' buttons whose click (an input field's change) the game's prefabs wire to a method:
         /// "Id/path: Class.Method", the class found on the button or the nearest object holding it, else on the screen,
         /// and added to the button when on neither;
-        /// "full" makes the button cover the screen (a tap anywhere); "hold" wires a long press (LongTap) instead;
-        /// other words after the method are its
-        /// arguments, and a parameter of a component type gets that component of the button (a slider's or a
-        /// toggle's change calls the method, as an input field's does; a toggle hands its value to a parameter that
-        /// no argument fills).
+        /// "full" makes the button cover the screen (a tap anywhere); "hold" wires a long press (LongTap) instead; other
+        /// words after the method are its arguments, and a parameter of a component type gets that component of the
+        /// button (a slider's or a toggle's change calls the method, as an input field's does; a toggle hands its value
+        /// to a parameter that no argument fills).
         /// </summary>
         private static readonly string[] Clicks =
         {
@@ -221,6 +232,7 @@ namespace Start
             "QuestConfirmation/AbilityButton: QuestConfirmationController.OnClickAbilityButton",
             "QuestConfirmation/Left: QuestConfirmationController.OnClickLeftArrow", "QuestConfirmation/Right: QuestConfirmationController.OnClickRightArrow",
             "QuestConfirmation/Back: QuestConfirmationController.OnClickBackButton",
+            "Album/ScenarioSelection: NavigateTo.Navigate",
             "Menu/Takeover: TakeoverButton.OnClick",
             "Menu/TakeoverSetting: MenuNavigateTo.OnClick",
             "Menu/Album: NavigateTo.Navigate", "Album/AlbumCardOverview: NavigateTo.Navigate",
@@ -297,6 +309,15 @@ namespace Start
             "PartyFormationMain/DeckChengeButton: PartyFormationMainController.OpenSetNamePopup", "PartyFormationMain/Back: PartyFormationMainController.OnClickBackButton",
             "PartyFormationMain/changeDeckNameChangeButton: PartyFormationMainController.OnClickOkChangeDeckName",
             "PartyFormationMain/changeDeckNameCancelButton: PartyFormationMainController.OnClickCancelChangeDeckName",
+            "CharacterCustomize/MainCard/Portrait: DeckCardView.OnCardTap", "CharacterCustomize/MainCard/Placeholder: DeckCardView.OnCardTap",
+            "CharacterCustomize/MainCard/Portrait: DeckCardView.OnCardLongTap hold", "CharacterCustomize/Back: CharacterCustomizeScene.OnBack",
+            "CharacterCustomize/Commit: CharacterCustomizeController.CommitCards", "CharacterCustomize/Recommend: CharacterCustomizeController.OnRecommend",
+            "CharacterCustomize/Subs: CharacterCustomizeController.OnSubsSelection",
+            "CharacterCustomize/CancelSelectionAllButton: CharacterCustomizeController.CancelSubCardSelectionAll",
+            "MainCharSelection/Back: MainCharSelectionController.OnBack", "MainCharSelection/Sort: MainCharSelectionController.OnSort",
+            "MultipleSubSelection/Back: MainCharSelectionController.OnBack", "MultipleSubSelection/OK: MainCharSelectionController.AcceptCards",
+            "MultipleSubSelection/Sort: MainCharSelectionController.OnSort", "MultipleSubSelection/CancelAll: MainCharSelectionController.CancelSubCardSelectionAll",
+            "AddArmorSelect/Back: AddArmorSelectController.OnBack", "AddArmorSelect/Sort: AddArmorSelectController.OnSort",
             "PartyFormationRecommended/OK: PatyRcommendController.OnOk", "PartyFormationRecommended/Cancel: PatyRcommendController.OnCancel",
             "PartyFormationRecommended/statusHp: UIStyleBannerApplyer.set_Hilite", "PartyFormationRecommended/statusAttack: UIStyleBannerApplyer.set_Hilite",
             "PartyFormationRecommended/statusDefence: UIStyleBannerApplyer.set_Hilite", "PartyFormationRecommended/statusAgirity: UIStyleBannerApplyer.set_Hilite",
@@ -352,29 +373,29 @@ namespace Start
         private static readonly string[] Links =
         {
             "MainQuestSelection MainQuestSelectionController.questToggleList: MainQuestSelection/MainQuestTab MainQuestSelection/CharQuestTab MainQuestSelection/EventQuestTab",
-            "MainQuestSelection/MainQuestTab QuestToggleController.panel: MainQuestSelection/MainQuestListView",
-            "MainQuestSelection/CharQuestTab QuestToggleController.panel: MainQuestSelection/CharQuestListView",
-            "MainQuestSelection/EventQuestTab QuestToggleController.panel: MainQuestSelection/EventQuestListView",
-            "MainQuestSelection/MainQuestListView TabPanel.content: MainQuestSelection/MainQuestListView",
-            "MainQuestSelection/CharQuestListView TabPanel.content: MainQuestSelection/CharQuestListView",
-            "MainQuestSelection/EventQuestListView TabPanel.content: MainQuestSelection/EventQuestListView",
-            "MainQuestSelection/MainQuestTab Toggle.group: MainQuestSelection/Tabs", "MainQuestSelection/CharQuestTab Toggle.group: MainQuestSelection/Tabs",
-            "MainQuestSelection/EventQuestTab Toggle.group: MainQuestSelection/Tabs",
+            "ScenarioSelection ScenarioListController.questToggleList: ScenarioSelection/MainQuestTab ScenarioSelection/CharQuestTab ScenarioSelection/EventQuestTab",
             "Shop/StaminaRecovery UI.Panels.Shop.StaminaRecoveryButton.shopSceneObject: Shop", "Shop/BattleStaminaRecovery UI.Panels.Shop.BattleStaminaRecoveryButton.shopSceneObject: Shop",
             "Shop/CardExtension UI.Panels.Shop.CardExtensionButton.shopSceneObject: Shop", "Shop/AddArmorExtension UI.Panels.Shop.AddArmorExtensionButton.shopSceneObject: Shop",
         };
 
+        /// <summary>The quest tabs of the quest list and the album, "Id": each tab's toggle shows its list, one at a time.</summary>
+        private static readonly string[] QuestTabs =
+        {
+            "MainQuestSelection", "ScenarioSelection",
+        };
+
         /// <summary>
-        /// Prefabs that a class's field holds (a list's row, a player to clone): "Owner.field ...: parts" (Owner the
-        /// class, or the name of the object holding it), parts as in Lists ("path: component classes", "." the root);
+        /// Prefabs that a class's field holds (a list's row, a player to clone): "Class.field ...: parts" (or
+        /// "Class/object.field" for the object of that name), parts as in Lists ("path: component classes", "." the root);
         /// a "Class.Method" or "Class.Method(argument)" among the classes is the object's click ("hold=Class.Method" its
-        /// long tap), wired to that method of the nearest such component as the prefab's saved event is.
+        /// long tap), wired to that method of the nearest such component as the prefab's saved event is ("full": the
+        /// object covers the screen). The novel player's shake boxes are the player, its images and its text.
         /// </summary>
         private static readonly string[] Templates =
         {
             "QuestListView.prefab: .: DropDown LayoutElement RectTransform, Title: Text, clear: Image, new: Image, Camp: Text, Subtitle: Text, "
                 + "Chapters: ChapterListView, Header: DropDown.ToggleExpansion",
-            "CharQuestListView.prefab: .: DropDown LayoutElement RectTransform, Title: Text, clear: Image, new: Image, Camp: Text, Subtitle: Text, "
+            "QuestListView/CharQuestListView.prefab: .: DropDown LayoutElement RectTransform, Title: Text, clear: Image, new: Image, Camp: Text, Subtitle: Text, "
                 + "Chapters: CharacterListView, Header: DropDown.ToggleExpansion",
             "ChapterListView.prefab CharacterListView.prefab: .: ChapterElement ChapterElement.Navigate, Details: ChapterElement.ToChapterDetails, "
                 + "more_easy/Text: Text, easy/Text: Text, normal/Text: Text, hard/Text: Text, very_hard/Text: Text, extream/Text: Text",
@@ -399,6 +420,19 @@ namespace Start
                 + "PushLimitsCardsGrid.cardTemplate: .: GridCard GridCard.Tap, Main: Image, Sub: Image",
             "AlbumCardOverviewGridView.cardPrefab: .: AlbumCardView AlbumCardView.Tap",
             "AddArmorMakeController.template: .: EnhancedArmamentView EnhancedArmamentView.InvokeSelect",
+            "ScenarioController.novelPlayerPrefab TutorialScenarioController.novelPlayerPrefab: .: DigitalNovelPlayer RectTransform, "
+                + "imageOrigin: RectTransform, dialogueOrigin: RectTransform, background: BackgroundInterface RectTransform, "
+                + "restorePanel: NovelInterface Animator, logPopup: NovelInterface Animator, logOrigin: NovelLog ScrollRect, logOrigin/contentTemplate: Text, "
+                + "Tap: NovelSkipper NovelSkipper.Skip DigitalNovelPlayer.OnNormalTap full, SkipToMarker: DigitalNovelPlayer.SkipToNextMarker, "
+                + "FastForward: DigitalNovelPlayer.FastForward(4), NormalSpeed: DigitalNovelPlayer.FastForward(1), LogButton: DigitalNovelPlayer.ToggleLog, "
+                + "Close: DigitalNovelPlayer.OnCloseButton, replayButton: ReplayNovelAudio ReplayNovelAudio.Toggle",
+            "ScenarioListView.prefab: .: DropDown LayoutElement RectTransform, Title: Text, clear: Image, new: Image, Subtitle: Text, "
+                + "Chapters: ChapterScenarioListView, Header: DropDown.ToggleExpansion",
+            "ChapterScenarioListView.prefab: .: ScenarioChapterElement ScenarioChapterElement.Navigate, "
+                + "more_easy/Text: Text, easy/Text: Text, normal/Text: Text, hard/Text: Text, very_hard/Text: Text, extream/Text: Text",
+            "DigitalNovelPlayer.imagePrefab: .: NovelImage Image Canvas RectTransform", "DigitalNovelPlayer.dialoguePrefab: .: NovelDialogue Text",
+            "DigitalNovelPlayer.audioClipPrefab: .: NovelAudio",
+            "UserCardGridView.CardTemplate: .: UserCardGridCard, Trigger: UserCardGridCard.Tap hold=UserCardGridCard.LongTap, num/Text: Text",
         };
 
         /// <summary>Arrays (or lists) of art that a class reads by index: "Class.field: count" blank placeholders.</summary>
@@ -525,7 +559,10 @@ namespace Start
                     Stretch(target);
                 }
             }
-            foreach (string line in Links)
+            foreach (string line in QuestTabs.SelectMany(id => new[] { "Main", "Char", "Event" }.SelectMany(tab => new[] {
+                id + "/" + tab + "QuestTab QuestToggleController.panel: " + id + "/" + tab + "QuestListView",
+                id + "/" + tab + "QuestListView TabPanel.content: " + id + "/" + tab + "QuestListView",
+                id + "/" + tab + "QuestTab Toggle.group: " + id + "/Tabs" })).Concat(Links))
             {
                 string[] sides = line.Split(':');
                 string[] left = sides[0].Split(' ');
@@ -577,15 +614,7 @@ namespace Start
                     for (int i = 0; i < int.Parse(head[2]); i++)
                     {
                         GameObject item = Child(owner.gameObject, head[1] + " " + i);
-                        foreach (string[] part in items.Skip(1).Select(p => p.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries)))
-                        {
-                            Transform at = item.transform;
-                            foreach (string name in part[0].Split('/').Where(n => n != "."))
-                            {
-                                at = at.Find(name) ?? Child(at.gameObject, name).transform;
-                            }
-                            at.gameObject.AddComponent(Engine(part[1]) ?? Game(part[1]));
-                        }
+                        Build(item, items.Skip(1));
                         list.Add(element == typeof(GameObject) ? (object)item : item.GetComponent(element) ?? item.AddComponent(element));
                         Prefabs.FillBlankReferences(item);
                     }
@@ -665,11 +694,11 @@ namespace Start
                 }
                 else if (words.Contains("hold"))
                 {
-                    (button.GetComponent<LongTap>() ?? button.gameObject.AddComponent<LongTap>()).OnLongTap.AddListener(() => method.Invoke(target, values));
+                    (button.GetComponent<LongTap>() ?? button.gameObject.AddComponent<LongTap>()).OnLongTap.AddListener(() => Call(method, target, values));
                 }
                 else
                 {
-                    button.GetComponent<Button>().onClick.AddListener(() => Call(method, target, values));
+                    (button.GetComponent<Button>() ?? button.gameObject.AddComponent<Button>()).onClick.AddListener(() => Call(method, target, values));
                 }
             }
             foreach (string line in ToggleGroups)
@@ -818,23 +847,48 @@ namespace Start
             return at;
         }
 
+        // The object at a path below another ("." the object itself), each missing level made.
+        private static Transform Made(Transform at, string path)
+        {
+            foreach (string name in path.Split('/').Where(n => n != "."))
+            {
+                at = at.Find(name) ?? Child(at.gameObject, name).transform;
+            }
+            return at;
+        }
+
         // A prefab built from its parts (see Templates), on the prefabs' shelf.
         private static GameObject Template(string key, string body)
         {
             // Named after the root's first class (the name the row shows up under), else after the field.
             string[] rootClasses = body.Split(',')[0].Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
             GameObject root = Prefabs.NewRoot(rootClasses[0] == "." ? rootClasses[1] : key.Substring(key.LastIndexOf('.') + 1));
-            var clicks = new List<KeyValuePair<Transform, string>>();
-            foreach (string[] part in body.Split(',').Select(p => p.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries)))
+            Build(root, body.Split(','));
+            DigitalNovelPlayer player = root.GetComponent<DigitalNovelPlayer>();
+            if (player != null)
             {
-                Transform at = root.transform;
-                foreach (string name in part[0].Split('/').Where(n => n != "."))
-                {
-                    at = at.Find(name) ?? Child(at.gameObject, name).transform;
-                }
+                player.shakeBoxes = new[] { Event.EShakeBox.MainContainer, Event.EShakeBox.Image, Event.EShakeBox.Text }
+                    .Select(type => new Event.ShakeBox { type = type, box = type == Event.EShakeBox.Image ? root.transform.Find("imageOrigin")
+                        : type == Event.EShakeBox.Text ? root.transform.Find("dialogueOrigin") : root.transform }).ToArray();
+            }
+            return root;
+        }
+
+        // Builds a prefab's parts under its root: "path: classes" ("." the root), each missing level of the path a new
+        // object; a "Class.Method" among the classes is the object's saved click, "hold=Class.Method" its long tap.
+        private static void Build(GameObject root, IEnumerable<string> parts)
+        {
+            var clicks = new List<KeyValuePair<Transform, string>>();
+            foreach (string[] part in parts.Select(p => p.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries)))
+            {
+                Transform at = Made(root.transform, part[0]);
                 foreach (string word in part.Skip(1))
                 {
-                    if (word.Contains('.'))
+                    if (word == "full")
+                    {
+                        Stretch(at.gameObject);
+                    }
+                    else if (word.Contains('.'))
                     {
                         clicks.Add(new KeyValuePair<Transform, string>(at, word));
                     }
@@ -849,11 +903,14 @@ namespace Start
                 bool hold = click.Value.StartsWith("hold=");
                 string[] call = click.Value.Substring(hold ? 5 : 0).Split('.', '(', ')');
                 Type type = Game(call[0]);
-                Component target = click.Key.GetComponentInParent(type) ?? root.GetComponentInChildren(type, true);
+                Component target = click.Key.gameObject.GetComponentsInParent(type, true).FirstOrDefault() ?? root.GetComponentInChildren(type, true);
                 GameObject button = click.Key.gameObject;
-                if (button.GetComponent<Button>() == null)
+                if (button.GetComponent<Image>() == null)
                 {
                     button.AddComponent<Image>();
+                }
+                if (button.GetComponent<Button>() == null)
+                {
                     button.AddComponent<Button>();
                 }
                 if (hold && button.GetComponent<LongTap>() == null)
@@ -866,7 +923,6 @@ namespace Start
                 wire.argument = call.Length > 2 ? call[2] : string.Empty;
                 wire.hold = hold;
             }
-            return root;
         }
 
         // Calls a handler so that what it throws reaches the event system as it is (not wrapped by reflection).
