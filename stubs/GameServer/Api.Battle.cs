@@ -169,7 +169,7 @@ namespace GameServer
                 foreach (JToken drop in battle["drops"])
                 {
                     drops.Add(drop.DeepClone());
-                    Give(user, drop.DeepClone());
+                    Give(c.State, user, drop.DeepClone());
                 }
                 // The marks of the mission's three tasks: the clear itself, and the others as the battle reports them.
                 Dictionary<int, int> done = c.Get("task_result_ssv").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
