@@ -116,6 +116,7 @@ namespace Start
             "CharacterCustomize/Recommend: Button", "CharacterCustomize/Subs: Button",
             "MainCharSelection/Back: Button", "MainCharSelection/Sort: Button", "MultipleSubSelection/Back: Button", "MultipleSubSelection/OK: Button",
             "MultipleSubSelection/Sort: Button", "MultipleSubSelection/CancelAll: Button", "AddArmorSelect/Back: Button", "AddArmorSelect/Sort: Button",
+            "CardOverview/Sort: Button", "CharacterSortPopup/OK: Button", "CharacterSortPopup/Cancel: Button",
             "News/Close: Button", "TakeoverSetting/Cancel: Button", "TakeOverSettingFinish/OK: Button", "TakeOverConf/OK: Button", "TakeOverConf/Cancel: Button",
             "Menu/Friend: Button MenuNavigateTo", "Friend/List: Button", "Friend/Apply: Button", "Friend/Approval: Button", "Friend/Search: Button",
             "FriendOverview/Friend: Button NavigateTo", "FriendOutgoingOverview/Friend: Button NavigateTo", "FriendIncomingOverview/Friend: Button NavigateTo",
@@ -156,6 +157,10 @@ namespace Start
             "AddArmorSort/sort/PushLimits: SystemSeSupporter", "AddArmorSort/sort/Upper: SystemSeSupporter", "AddArmorSort/sort/Lower: SystemSeSupporter",
             "PushLimits/pushLimitCardParam/BaseCard: Button", "Fusion/mainCardView/userCard: Button", "Fusion/mainCardView: ToFusionSelectBase",
             "AddArmorFusion/mainEnhancedView/mainCard: Button", "AddArmorPushLimits/BaseCard: Button", "AddArmorPushLimits/MaterialCard: Button",
+            "CharacterSortPopup/Obtain: SystemSeSupporter", "CharacterSortPopup/Rarity: SystemSeSupporter", "CharacterSortPopup/Level: SystemSeSupporter",
+            "CharacterSortPopup/Hp: SystemSeSupporter", "CharacterSortPopup/Attack: SystemSeSupporter", "CharacterSortPopup/Deffence: SystemSeSupporter",
+            "CharacterSortPopup/Agility: SystemSeSupporter", "CharacterSortPopup/Friendship: SystemSeSupporter", "CharacterSortPopup/Upper: SystemSeSupporter",
+            "CharacterSortPopup/Lower: SystemSeSupporter",
             "Gacha/confirmDialog/OK: Button", "Gacha/confirmDialog/Cancel: Button", "Gacha/view/Bunner: Button", "Gacha/view/MainCard: Button",
             "Gacha/view/leftArrow: Button", "Gacha/view/rightArrow: Button", "Gacha/view/leftBannerArrow: Button", "Gacha/view/rightBannerArrow: Button",
             "Gacha/view/Rates: Button", "Gacha/view/Notice: Button", "Gacha/view/Footer/NormalSet/SingleGo: Button", "Gacha/view/Footer/NormalSet/ContinueGo: Button",
@@ -308,6 +313,14 @@ namespace Start
             "MultipleSubSelection/Back: MainCharSelectionController.OnBack", "MultipleSubSelection/OK: MainCharSelectionController.AcceptCards",
             "MultipleSubSelection/Sort: MainCharSelectionController.OnSort", "MultipleSubSelection/CancelAll: MainCharSelectionController.CancelSubCardSelectionAll",
             "AddArmorSelect/Back: AddArmorSelectController.OnBack", "AddArmorSelect/Sort: AddArmorSelectController.OnSort",
+            "CardOverview/Sort: CardOverviewScene.SortButton", "CardOverview/paramChanger: ParamChanger.OnChange",
+            "CharacterSortPopup/OK: CharacterSortScene.OnClickOkButton", "CharacterSortPopup/Cancel: CharacterSortScene.OnClickCancelButton",
+            "CharacterDetails/Lock: CharacterDetailsController.OnLock", "CharacterDetails/UnLock: CharacterDetailsController.OnUnLock",
+            "CharacterDetails/Sound: CharacterDetailsController.OnSound", "CharacterDetails/Detail: CharacterDetailsController.OnDetail",
+            "CharacterDetails/Back: PopupUsePolicyButtonController.OnClickCloseButton",
+            "CharacterDetails/info/BtStatus: CharacterDetailsStatusView.OnButtonClickStatus",
+            "CharacterDetails/info/BtSpecial: CharacterDetailsStatusView.OnButtonClickSpecial",
+            "CharacterDetails/info/BtAbility: CharacterDetailsStatusView.OnButtonClickAbility",
             "PartyFormationRecommended/OK: PatyRcommendController.OnOk", "PartyFormationRecommended/Cancel: PatyRcommendController.OnCancel",
             "PartyFormationRecommended/statusHp: UIStyleBannerApplyer.set_Hilite", "PartyFormationRecommended/statusAttack: UIStyleBannerApplyer.set_Hilite",
             "PartyFormationRecommended/statusDefence: UIStyleBannerApplyer.set_Hilite", "PartyFormationRecommended/statusAgirity: UIStyleBannerApplyer.set_Hilite",
@@ -338,6 +351,9 @@ namespace Start
         {
             "AddArmorSort/sort/group1: Obtain=ToggleObtainOrder Rarity=ToggleRarity PushLimits=TogglePushLimits Level=ToggleLevel",
             "AddArmorSort/sort/group2: Upper=ToggleUpper Lower=ToggleLower",
+            "CharacterSortPopup/group1: Obtain=ToggleObtainOrder Rarity=ToggleRarity Level=ToggleLevel Hp=ToggleStrength Attack=ToggleAttack "
+                + "Deffence=ToggleDefense Agility=ToggleSpeed Friendship=ToggleMind",
+            "CharacterSortPopup/group2: Upper=ToggleUpper Lower=ToggleLower",
             "Settings/view/autoGroup: buttle_auto_toggle_on buttle_auto_toggle_off", "Settings/view/aeGroup: ae_toggle_on ae_toggle_off",
             "Settings/view/beGroup: be_toggle_on be_toggle_off", "Settings/view/eventGroup: event_toggle_on event_toggle_off",
             "PresentBox/Tabs: limitedToggle unlimitedToggle",
@@ -399,8 +415,10 @@ namespace Start
                 + "searchSelfIdErrorObject/Close: FriendSearchPanel.OnClickCloseButton",
             "FriendView.friendCardPrefab: .: FriendCardView, buttonRequest: FriendCardView.CancelFriend",
             "FriendOutgoingView.friendCardPrefab: .: FriendCardView, buttonRequest: FriendCardView.CancelRequest",
-            "FriendIncomingView.friendCardPrefab: .: FriendCardView, buttonRequest: FriendCardView.AcceptRequest, Decline: FriendCardView.DeclineRequest",
-            "UserSearchView.friendCardPrefab UserSearchView.friendIncomingPrefab: .: FriendCardView, buttonRequest: FriendCardView.SendRequest",
+            "FriendIncomingView.friendCardPrefab: .: FriendCardView, cardImage: hold=FriendCardView.LongTapRequest, "
+                + "buttonRequest: FriendCardView.AcceptRequest, Decline: FriendCardView.DeclineRequest",
+            "UserSearchView.friendCardPrefab UserSearchView.friendIncomingPrefab: .: FriendCardView, cardImage: hold=FriendCardView.LongTapRequest, "
+                + "buttonRequest: FriendCardView.SendRequest",
             "PresentListController.presentTemplate: .: PresentView, messageText: Text, quantityText: Text, limitText: Text, receiveBt: Button",
             "ComebackCore.item_template: Card: Image, Text: Text",
             "AddArmorGridView.CardTemplate AddArmorSelectGridView.CardTemplate AddArmorSelectCardSellView.CardTemplate: .: AddArmorGridCard AddArmorGridCard.Tap",
@@ -409,7 +427,11 @@ namespace Start
             "AlbumCardOverviewGridView.cardPrefab: .: AlbumCardView AlbumCardView.Tap",
             "AddArmorMakeController.template: .: EnhancedArmamentView EnhancedArmamentView.InvokeSelect",
             "UserCardGridView.CardTemplate: .: UserCardGridCard, Trigger: UserCardGridCard.Tap hold=UserCardGridCard.LongTap, num/Text: Text",
+            "CardOverviewGrid.cardTemplate CardUpgradeCardsGrid.cardTemplate: .: GridCard, Portrait: Image CardView.PortraitTap hold=CardView.LongTap",
         };
+
+        /// <summary>The parameters that a ParamChanger cycles through and the label it shows for each (its prefab's data).</summary>
+        private static readonly string ParamLabels = "Level=Level Hp=HP Atk=Attack Def=Defense Vel=Agility FriendShip=Friendship Overlap=Limit";
 
         /// <summary>Arrays (or lists) of art that a class reads by index: "Class.field: count" blank placeholders.</summary>
         private static readonly string[] ArtArrays =
@@ -699,6 +721,13 @@ namespace Start
                     object effect = typeof(Effects).GetMethod(words[2]).Invoke(null, new object[] { prefabs.transform });
                     Game(words[0]).GetField(words[1]).SetValue(owner, effect);
                 }
+            }
+            foreach (ParamChangerImage image in gameUi.GetComponentsInChildren<ParamChangerImage>(true))
+            {
+                image.data = ParamLabels.Split(' ').Select(p => p.Split('=')).Select(p => new ParamChangerImage.Data
+                {
+                    type = (ParamChanger.ParamType)Enum.Parse(typeof(ParamChanger.ParamType), p[0]), text = p[1],
+                }).ToList();
             }
             foreach (string line in ArtArrays)
             {
