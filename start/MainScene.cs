@@ -55,6 +55,7 @@ namespace Start
             "LegionEventPlayerSelect = LegionEventBattlePlayerSelectScene",
             "RaidEventMissonConf = RaidEventMissionConfScene",
             "Menu = UIScene",
+            "ScenarioSelection = ScenarioSelectionScene + ScenarioListController",
             "Settings = UIScene + SettingsController",
             "PopupInputQuestion = PopupScene",
             "FriendIncomingOverview = FriendIncomingScene + FriendIncomingController",
@@ -69,8 +70,8 @@ namespace Start
 
         /// <summary>
         /// Objects of a screen that the game's code expects to hold more than the class of its field:
-        /// "Id/child: component classes" (a NavigateTo leads to the screen the child is named after); a deeper
-        /// path names an object that the filled references made.
+        /// "Id/child: component classes" (a NavigateTo leads to the screen the child is named after); "Id: classes"
+        /// are on the screen's own object; a deeper path names an object that the filled references made.
         /// </summary>
         private static readonly string[] Parts =
         {
@@ -83,6 +84,10 @@ namespace Start
             "MainQuestSelection/EventQuestTab: Toggle QuestToggleController", "MainQuestSelection/button_image: Button", "MainQuestSelection/Back: Button",
             "ChapterDetailsPopup/Close: Button", "FriendSelect/Back: Button", "QuestConfirmation/deck: DeckViewQuestConfirmation",
             "QuestConfirmation/Left: Button", "QuestConfirmation/Right: Button", "QuestConfirmation/Back: Button",
+            "Album/ScenarioSelection: Button NavigateTo", "ScenarioSelection/MainQuestListView: RectTransform ScenarioListView TabPanel",
+            "ScenarioSelection/CharQuestListView: RectTransform ScenarioListView TabPanel", "ScenarioSelection/EventQuestListView: RectTransform ScenarioListView TabPanel",
+            "ScenarioSelection/Tabs: ToggleGroup", "ScenarioSelection/MainQuestTab: Toggle QuestToggleController",
+            "ScenarioSelection/CharQuestTab: Toggle QuestToggleController", "ScenarioSelection/EventQuestTab: Toggle QuestToggleController",
             "Menu/Takeover: Button TakeoverButton",
             "Menu/TakeoverSetting: Button MenuNavigateTo",
             "Menu/Album: Button NavigateTo", "Album/AlbumCardOverview: Button NavigateTo",
@@ -91,7 +96,7 @@ namespace Start
             "Menu/Settings: Button MenuNavigateTo", "Shop/Rows: RowsAnimator",
             "Profile/Back: Button", "Profile/ChangeName: Button", "Profile/ChangeComment: Button",
             "Settings/OK: Button", "Settings/Cancel: Button", "Settings/Default: Button",
-            "PopupInputQuestion/view: PopupInputView",
+            "PopupInputQuestion: PopupInputView",
             "PartyFormation/Fusion: Button", "PartyFormation/PushLimits: Button", "PartyFormation/PartySell: Button",
             "Fusion/Materials: Button", "Fusion/PushLimits: Button", "Fusion/Upgrade: Button", "FusionSelectBase/Sort: Button",
             "FusionSelectMaterial/Sort: Button", "FusionSelectMaterial/CancelAll: Button", "FusionSelectMaterialItem/OK: Button",
@@ -230,6 +235,7 @@ namespace Start
             "QuestConfirmation/AbilityButton: QuestConfirmationController.OnClickAbilityButton",
             "QuestConfirmation/Left: QuestConfirmationController.OnClickLeftArrow", "QuestConfirmation/Right: QuestConfirmationController.OnClickRightArrow",
             "QuestConfirmation/Back: QuestConfirmationController.OnClickBackButton",
+            "Album/ScenarioSelection: NavigateTo.Navigate",
             "Menu/Takeover: TakeoverButton.OnClick",
             "Menu/TakeoverSetting: MenuNavigateTo.OnClick",
             "Menu/Album: NavigateTo.Navigate", "Album/AlbumCardOverview: NavigateTo.Navigate",
@@ -379,27 +385,27 @@ namespace Start
         private static readonly string[] Links =
         {
             "MainQuestSelection MainQuestSelectionController.questToggleList: MainQuestSelection/MainQuestTab MainQuestSelection/CharQuestTab MainQuestSelection/EventQuestTab",
-            "MainQuestSelection/MainQuestTab QuestToggleController.panel: MainQuestSelection/MainQuestListView",
-            "MainQuestSelection/CharQuestTab QuestToggleController.panel: MainQuestSelection/CharQuestListView",
-            "MainQuestSelection/EventQuestTab QuestToggleController.panel: MainQuestSelection/EventQuestListView",
-            "MainQuestSelection/MainQuestListView TabPanel.content: MainQuestSelection/MainQuestListView",
-            "MainQuestSelection/CharQuestListView TabPanel.content: MainQuestSelection/CharQuestListView",
-            "MainQuestSelection/EventQuestListView TabPanel.content: MainQuestSelection/EventQuestListView",
-            "MainQuestSelection/MainQuestTab Toggle.group: MainQuestSelection/Tabs", "MainQuestSelection/CharQuestTab Toggle.group: MainQuestSelection/Tabs",
-            "MainQuestSelection/EventQuestTab Toggle.group: MainQuestSelection/Tabs",
+            "ScenarioSelection ScenarioListController.questToggleList: ScenarioSelection/MainQuestTab ScenarioSelection/CharQuestTab ScenarioSelection/EventQuestTab",
+        };
+
+        /// <summary>The quest tabs of the quest list and the album, "Id": each tab's toggle shows its list, one at a time.</summary>
+        private static readonly string[] QuestTabs =
+        {
+            "MainQuestSelection", "ScenarioSelection",
         };
 
         /// <summary>
-        /// Prefabs that a class's field holds (a list's row, a player to clone): "Owner.field ...: parts" (Owner the
-        /// class, or the name of the object holding it), parts as in Lists ("path: component classes", "." the root);
+        /// Prefabs that a class's field holds (a list's row, a player to clone): "Class.field ...: parts" (or
+        /// "Class/object.field" for the object of that name), parts as in Lists ("path: component classes", "." the root);
         /// a "Class.Method" or "Class.Method(argument)" among the classes is the object's click ("hold=Class.Method" its
-        /// long tap), wired to that method of the nearest such component as the prefab's saved event is.
+        /// long tap), wired to that method of the nearest such component as the prefab's saved event is ("full": the
+        /// object covers the screen). The novel player's shake boxes are the player, its images and its text.
         /// </summary>
         private static readonly string[] Templates =
         {
             "QuestListView.prefab: .: DropDown LayoutElement RectTransform, Title: Text, clear: Image, new: Image, Camp: Text, Subtitle: Text, "
                 + "Chapters: ChapterListView, Header: DropDown.ToggleExpansion",
-            "CharQuestListView.prefab: .: DropDown LayoutElement RectTransform, Title: Text, clear: Image, new: Image, Camp: Text, Subtitle: Text, "
+            "QuestListView/CharQuestListView.prefab: .: DropDown LayoutElement RectTransform, Title: Text, clear: Image, new: Image, Camp: Text, Subtitle: Text, "
                 + "Chapters: CharacterListView, Header: DropDown.ToggleExpansion",
             "ChapterListView.prefab CharacterListView.prefab: .: ChapterElement ChapterElement.Navigate, Details: ChapterElement.ToChapterDetails, "
                 + "more_easy/Text: Text, easy/Text: Text, normal/Text: Text, hard/Text: Text, very_hard/Text: Text, extream/Text: Text",
@@ -426,6 +432,18 @@ namespace Start
                 + "PushLimitsCardsGrid.cardTemplate: .: GridCard GridCard.Tap, Main: Image, Sub: Image",
             "AlbumCardOverviewGridView.cardPrefab: .: AlbumCardView AlbumCardView.Tap",
             "AddArmorMakeController.template: .: EnhancedArmamentView EnhancedArmamentView.InvokeSelect",
+            "ScenarioController.novelPlayerPrefab TutorialScenarioController.novelPlayerPrefab: .: DigitalNovelPlayer RectTransform, "
+                + "imageOrigin: RectTransform, dialogueOrigin: RectTransform, background: BackgroundInterface RectTransform, "
+                + "restorePanel: NovelInterface Animator, logPopup: NovelInterface Animator, logOrigin: NovelLog ScrollRect, logOrigin/contentTemplate: Text, "
+                + "Tap: NovelSkipper NovelSkipper.Skip DigitalNovelPlayer.OnNormalTap full, SkipToMarker: DigitalNovelPlayer.SkipToNextMarker, "
+                + "FastForward: DigitalNovelPlayer.FastForward(4), NormalSpeed: DigitalNovelPlayer.FastForward(1), LogButton: DigitalNovelPlayer.ToggleLog, "
+                + "Close: DigitalNovelPlayer.OnCloseButton, replayButton: ReplayNovelAudio ReplayNovelAudio.Toggle",
+            "ScenarioListView.prefab: .: DropDown LayoutElement RectTransform, Title: Text, clear: Image, new: Image, Subtitle: Text, "
+                + "Chapters: ChapterScenarioListView, Header: DropDown.ToggleExpansion",
+            "ChapterScenarioListView.prefab: .: ScenarioChapterElement ScenarioChapterElement.Navigate, "
+                + "more_easy/Text: Text, easy/Text: Text, normal/Text: Text, hard/Text: Text, very_hard/Text: Text, extream/Text: Text",
+            "DigitalNovelPlayer.imagePrefab: .: NovelImage Image Canvas RectTransform", "DigitalNovelPlayer.dialoguePrefab: .: NovelDialogue Text",
+            "DigitalNovelPlayer.audioClipPrefab: .: NovelAudio",
             "UserCardGridView.CardTemplate: .: UserCardGridCard, Trigger: UserCardGridCard.Tap hold=UserCardGridCard.LongTap, num/Text: Text",
             "CardOverviewGrid.cardTemplate CardUpgradeCardsGrid.cardTemplate: .: GridCard, Portrait: Image CardView.PortraitTap hold=CardView.LongTap",
         };
@@ -487,6 +505,15 @@ namespace Start
                     go.AddComponent<Image>();
                 }
                 go.SetActive(false);
+            }
+            foreach (string part in Parts.Where(p => p.Split(':')[0].Count(c => c == '/') == 0))
+            {
+                string[] words = part.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                GameObject screenObject = managerObject.transform.Find("Panel - " + words[0]).gameObject;
+                foreach (string name in words.Skip(1))
+                {
+                    screenObject.AddComponent(Engine(name) ?? Game(name));
+                }
             }
             foreach (string part in Parts.Where(p => p.Split(':')[0].Count(c => c == '/') == 1))
             {
@@ -557,7 +584,10 @@ namespace Start
                     Stretch(target);
                 }
             }
-            foreach (string line in Links)
+            foreach (string line in QuestTabs.SelectMany(id => new[] { "Main", "Char", "Event" }.SelectMany(tab => new[] {
+                id + "/" + tab + "QuestTab QuestToggleController.panel: " + id + "/" + tab + "QuestListView",
+                id + "/" + tab + "QuestListView TabPanel.content: " + id + "/" + tab + "QuestListView",
+                id + "/" + tab + "QuestTab Toggle.group: " + id + "/Tabs" })).Concat(Links))
             {
                 string[] sides = line.Split(':');
                 string[] left = sides[0].Split(' ');
@@ -849,6 +879,16 @@ namespace Start
             return at;
         }
 
+        // The object at a path below another ("." the object itself), each missing level made.
+        private static Transform Made(Transform at, string path)
+        {
+            foreach (string name in path.Split('/').Where(n => n != "."))
+            {
+                at = at.Find(name) ?? Child(at.gameObject, name).transform;
+            }
+            return at;
+        }
+
         // A prefab built from its parts (see Templates), on the prefabs' shelf.
         private static GameObject Template(string key, string body)
         {
@@ -856,6 +896,13 @@ namespace Start
             string[] rootClasses = body.Split(',')[0].Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
             GameObject root = Prefabs.NewRoot(rootClasses[0] == "." ? rootClasses[1] : key.Substring(key.LastIndexOf('.') + 1));
             Build(root, body.Split(','));
+            DigitalNovelPlayer player = root.GetComponent<DigitalNovelPlayer>();
+            if (player != null)
+            {
+                player.shakeBoxes = new[] { Event.EShakeBox.MainContainer, Event.EShakeBox.Image, Event.EShakeBox.Text }
+                    .Select(type => new Event.ShakeBox { type = type, box = type == Event.EShakeBox.Image ? root.transform.Find("imageOrigin")
+                        : type == Event.EShakeBox.Text ? root.transform.Find("dialogueOrigin") : root.transform }).ToArray();
+            }
             return root;
         }
 
@@ -866,14 +913,14 @@ namespace Start
             var clicks = new List<KeyValuePair<Transform, string>>();
             foreach (string[] part in parts.Select(p => p.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries)))
             {
-                Transform at = root.transform;
-                foreach (string name in part[0].Split('/').Where(n => n != "."))
-                {
-                    at = at.Find(name) ?? Child(at.gameObject, name).transform;
-                }
+                Transform at = Made(root.transform, part[0]);
                 foreach (string word in part.Skip(1))
                 {
-                    if (word.Contains('.'))
+                    if (word == "full")
+                    {
+                        Stretch(at.gameObject);
+                    }
+                    else if (word.Contains('.'))
                     {
                         clicks.Add(new KeyValuePair<Transform, string>(at, word));
                     }
