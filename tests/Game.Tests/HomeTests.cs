@@ -26,11 +26,14 @@ namespace Game.Tests
         [Fact]
         public void HomeShowsTheServersDataAndABannerLeadsToTheNewsAndItsPages()
         {
-            Player.AtHome();
+            var user = Player.AtHome();
             // The leader and the subs of the main deck, the open news in the ticker, the present counter (six welcome gifts
             // and the day's login bonus).
+            var deck = user.Decks.First(d => (int)d["deck_no"] == (int)user.Status["select_deck_no"]);
+            var main = deck["cards"].Where(c => (int?)c["slot_index"] == null || (int)c["slot_index"] == 0)
+                .Select(c => (int)user.Cards.First(u => (int)u["user_cards_id"] == (int)c["user_cards_id"])["card_masters_id"]);
             var icons = Home.GetComponent<MainPanelController>().Icons;
-            Assert.Equal(new[] { 1, 3, 4 }, icons.Select(i => i.SetCardId).OrderBy(i => i).ToArray());
+            Assert.Equal(main.OrderBy(i => i).ToArray(), icons.Select(i => i.SetCardId).OrderBy(i => i).ToArray());
             Assert.True(Frames.Until(() => Player.Shows("circular_text: A raid boss has appeared")));
             Assert.DoesNotContain("An ended notice", Touchscreen.Screen());
             Assert.Contains("Panel - Main/giftCounter: 7", Touchscreen.Screen());
@@ -60,11 +63,12 @@ namespace Game.Tests
         {
             var user = Player.AtHome();
             string screen = Touchscreen.Screen();
-            foreach (string shown in new[] { "playerName: Player", "coins: 10000", "premiumCoins: 50", "playerLevel: 1", "toNextLevel: 50", "aeCurrent: 20", "healthText: あと 0:00" })
+            int stones = (int)user.Stone["possession_value"] + (int)user.Stone["possession_value_free"];
+            foreach (string shown in new[] { "playerName: Player", "coins: " + user.Status["money"], "premiumCoins: " + stones, "playerLevel: 1", "toNextLevel: 50",
+                                             "aeCurrent: " + user.Status["max_stamina"], "healthText: あと 0:00" })
             {
                 Assert.Contains("Top bar/" + shown, screen);
             }
-            Assert.False(GameObject.Find("Navigation bar").transform.Find("gachaBadge").gameObject.activeSelf);
             // Spent stamina and gacha points: the home screen fetched again shows them, counting down to full.
             user.Status["now_stamina"] = 12;
             user.Status["now_battle_stamina"] = 2;

@@ -120,7 +120,7 @@ namespace Game.Tests
         {
             var user = Player.AtHome();
             OpenFromMenu(UIScene.Id.Profile);
-            foreach (string shown in new[] { "userName: Player", "coin: 10000", "freeStone: 50", "mainName1: Vanguard", "mainHp: 500" })
+            foreach (string shown in new[] { "userName: Player", "coin: " + user.Status["money"], "freeStone: " + user.Stone["possession_value_free"], "mainName1: Vanguard", "mainHp: 500" })
             {
                 Assert.True(Player.Shows("Panel - Profile/" + shown), Touchscreen.Screen());
             }
