@@ -77,6 +77,14 @@ namespace Game.Tests
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.QuestConfirmation) && Player.Shows("quest_title: 1-1 The Gate")));
             Assert.Contains("DeckName: Party 1", Touchscreen.Screen());
             Assert.Contains("frined_stats/lv: 5", Touchscreen.Screen());
+            // The abilities of the deck's main cards and the helper's.
+            Assert.Null(Touchscreen.Tap("AbilityButton"));
+            Assert.True(Frames.Until(() => Player.On(UIScene.Id.PopupAbility)));
+            Assert.Contains("abilityNames 0: Courage", Touchscreen.Screen());
+            Assert.Contains("abilityNames 2: なし", Touchscreen.Screen());
+            Assert.Contains("abilityDescriptions 3: Attack up by 10%.", Touchscreen.Screen());
+            Assert.Null(Touchscreen.Tap("Panel - PopupAbility/Close"));
+            Assert.True(Frames.Until(() => Player.On(UIScene.Id.QuestConfirmation)));
             Button start = GameObject.Find("Panel - QuestConfirmation/StartBattleButton").GetComponent<Button>();
             Assert.Null(Touchscreen.Tap("Right"));
             Assert.Null(Touchscreen.Tap("Right"));
