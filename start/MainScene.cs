@@ -126,6 +126,8 @@ namespace Start
             "FriendOverview/Friend: Button NavigateTo", "FriendOutgoingOverview/Friend: Button NavigateTo", "FriendIncomingOverview/Friend: Button NavigateTo",
             "UserSearchResult/Friend: Button NavigateTo",
             "PresentBox/Tabs: ToggleGroup", "PresentBox/Filter: Button", "PresentBox/ReceiveAll: Button", "PresentBoxPopup/OK: Button", "PresentBoxPopup/Cancel: Button",
+            "Shop/StaminaRecovery: Button UI.Panels.Shop.StaminaRecoveryButton", "Shop/BattleStaminaRecovery: Button UI.Panels.Shop.BattleStaminaRecoveryButton",
+            "Shop/CardExtension: Button UI.Panels.Shop.CardExtensionButton", "Shop/AddArmorExtension: Button UI.Panels.Shop.AddArmorExtensionButton",
         };
 
         /// <summary>
@@ -277,6 +279,8 @@ namespace Start
             "PresentBox/Filter: PresentListController.OnAbstraction", "PresentBox/ReceiveAll: PresentListController.OnReceiveClick",
             "PresentBoxPopup/OK: PresentSortController.OnOk", "PresentBoxPopup/Cancel: PresentSortController.OnCancel",
             "ComebackBonus/core/tap_button: ComebackCore.onTap",
+            "Shop/StaminaRecovery: UI.Panels.Shop.StaminaRecoveryButton.Display", "Shop/BattleStaminaRecovery: UI.Panels.Shop.BattleStaminaRecoveryButton.Display",
+            "Shop/CardExtension: UI.Panels.Shop.CardExtensionButton.Display", "Shop/AddArmorExtension: UI.Panels.Shop.AddArmorExtensionButton.Display",
             "AddArmor/Make: AddArmorScene.GoToAddArmorMake", "AddArmor/Fusion: AddArmorScene.GoToAddArmorFusion",
             "AddArmor/Overview: AddArmorScene.GoToAddArmorOverview", "AddArmor/PushLimits: AddArmorScene.GoToAddArmorPushLimits",
             "AddArmor/Sell: AddArmorScene.GoToAddArmorSell",
@@ -370,6 +374,8 @@ namespace Start
         {
             "MainQuestSelection MainQuestSelectionController.questToggleList: MainQuestSelection/MainQuestTab MainQuestSelection/CharQuestTab MainQuestSelection/EventQuestTab",
             "ScenarioSelection ScenarioListController.questToggleList: ScenarioSelection/MainQuestTab ScenarioSelection/CharQuestTab ScenarioSelection/EventQuestTab",
+            "Shop/StaminaRecovery UI.Panels.Shop.StaminaRecoveryButton.shopSceneObject: Shop", "Shop/BattleStaminaRecovery UI.Panels.Shop.BattleStaminaRecoveryButton.shopSceneObject: Shop",
+            "Shop/CardExtension UI.Panels.Shop.CardExtensionButton.shopSceneObject: Shop", "Shop/AddArmorExtension UI.Panels.Shop.AddArmorExtensionButton.shopSceneObject: Shop",
         };
 
         /// <summary>The quest tabs of the quest list and the album, "Id": each tab's toggle shows its list, one at a time.</summary>
