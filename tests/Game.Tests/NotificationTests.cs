@@ -1,5 +1,6 @@
 // The local notifications, as a returning player meets them: home's user status, with both staminas short of their
-// maximum, schedules the full-stamina and full-battle-stamina notices for when each is full.
+// maximum, schedules the full-stamina and full-battle-stamina notices for when each is full; the settings cancel the
+// one they switch off.
 using System;
 using System.Linq;
 using UnityEngine.StandIn;
@@ -23,7 +24,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void StaminaNoticesAreScheduledForWhenEachIsFull()
+        public void StaminaNoticesAreScheduledForWhenEachIsFullAndCancelledBySettings()
         {
             Manager.Instance.CancelAllNotifications();
             Player.AtHome(user =>
@@ -40,6 +41,17 @@ namespace Game.Tests
             Assert.InRange(battle.triggerInSeconds, 2 * 600 - 10, 2 * 600 + 10);
             Assert.Equal("BEが満タンになりました。", battle.text);
             Assert.Equal("st_icon", battle.notificationProfile);
+
+            // The settings switch the full-stamina notice off: it is cancelled, the other one stays.
+            Assert.Null(Touchscreen.Tap("Menu"));
+            Assert.True(Frames.Until(() => Player.On(UIScene.Id.Menu)));
+            Assert.Null(Touchscreen.Tap("Settings"));
+            Assert.True(Frames.Until(() => Player.On(UIScene.Id.Settings)));
+            Assert.Null(Touchscreen.Tap("ae_toggle_off"));
+            Assert.Null(Touchscreen.Tap("Panel - Settings/OK"));
+            Assert.True(Frames.Until(() => Player.On(UIScene.Id.PopupMessage)));
+            Assert.Null(Notice(LocalNotificationManager.NOTIFICATION_ID.RECOVER_AE));
+            Assert.NotNull(Notice(LocalNotificationManager.NOTIFICATION_ID.RECOVER_BE));
         }
     }
 }
