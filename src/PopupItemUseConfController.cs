@@ -84,7 +84,7 @@ public class PopupItemUseConfController : Controller<PopupItemUseConfModel> {
 			body += string.Format("ＢＥを{0}回復しました", masterItem.effect_value);
 			break;
 		}
-		UISceneManager.Instance.LocalTransition (UIScene.Id.PopupMessage, new PopupModel (PopupModel.TitleLabel.Item_overview_confirm_use_confirmed, this.model_.Item.name, body, new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>> {
+		UISceneManager.Instance.LocalTransition (UIScene.Id.PopupMessageClose, new PopupModel (PopupModel.TitleLabel.Item_overview_confirm_use_confirmed, this.model_.Item.name, body, new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>> {
 					{ PopupModel.ComponentLabel.CloseBt, (PopupController c, PopupModel.Payload p) => {
 						UISceneManager.Instance.Transition(UIScene.Id.ItemOverview, null, true);
 					}
@@ -124,7 +124,7 @@ public class PopupItemUseConfController : Controller<PopupItemUseConfModel> {
 	/// 使用できないアイテムを使用した場合
 	/// </summary>
 	public void ShowDialogNotUseItemFinish () {
-		UISceneManager.Instance.LocalTransition (UIScene.Id.PopupMessage, new PopupModel (PopupModel.TitleLabel.Item_overview_confirm_use_confirmed, "使用できないアイテムです", " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>> {
+		UISceneManager.Instance.LocalTransition (UIScene.Id.PopupMessageClose, new PopupModel (PopupModel.TitleLabel.Item_overview_confirm_use_confirmed, "使用できないアイテムです", " ", new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>> {
 					{ PopupModel.ComponentLabel.CloseBt, (PopupController c, PopupModel.Payload p) => {
 						UISceneManager.Instance.Transition(UIScene.Id.ItemOverview, null, true);
 					}

@@ -40,7 +40,7 @@ namespace Start
             "PopupFirstPolicyConf = PopupScene",
             "GenericPopup = PopupScene",
             "ItemUseConf = PopupItemUseConfScene",
-            "ItemTop = ItemUseScene",
+            "ItemTop = UIScene",
             "ShopBuyItemConf = ShopBuyConfScene",
             "UserSearchResult = UserSearchScene",
             "TutorialLoading = UISceneTutorialLoad",
@@ -66,6 +66,7 @@ namespace Start
         private static readonly UIScene.Id[] Overlays =
         {
             UIScene.Id.PartyFormationRecommended,
+            UIScene.Id.ItemUseConf,
         };
 
         /// <summary>
@@ -128,6 +129,9 @@ namespace Start
             "PresentBox/Tabs: ToggleGroup", "PresentBox/Filter: Button", "PresentBox/ReceiveAll: Button", "PresentBoxPopup/OK: Button", "PresentBoxPopup/Cancel: Button",
             "Shop/StaminaRecovery: Button UI.Panels.Shop.StaminaRecoveryButton", "Shop/BattleStaminaRecovery: Button UI.Panels.Shop.BattleStaminaRecoveryButton",
             "Shop/CardExtension: Button UI.Panels.Shop.CardExtensionButton", "Shop/AddArmorExtension: Button UI.Panels.Shop.AddArmorExtensionButton",
+            "ItemTop/ItemOverview: Button NavigateTo", "ItemTop/ItemSell: Button NavigateTo", "ItemOverview/ItemTop: Button NavigateTo",
+            "ItemSell/ItemTop: Button NavigateTo", "ItemSell/Sell: Button", "ItemUseConf/OK: Button", "ItemUseConf/Cancel: Button", "PopupSelectItem/OK: Button",
+            "PopupSelectItem/Cancel: Button", "ItemSellConfirm/OK: Button", "ItemSellConfirm/Cancel: Button",
         };
 
         /// <summary>
@@ -281,6 +285,12 @@ namespace Start
             "ComebackBonus/core/tap_button: ComebackCore.onTap",
             "Shop/StaminaRecovery: UI.Panels.Shop.StaminaRecoveryButton.Display", "Shop/BattleStaminaRecovery: UI.Panels.Shop.BattleStaminaRecoveryButton.Display",
             "Shop/CardExtension: UI.Panels.Shop.CardExtensionButton.Display", "Shop/AddArmorExtension: UI.Panels.Shop.AddArmorExtensionButton.Display",
+            "ItemTop/ItemOverview: NavigateTo.Navigate", "ItemTop/ItemSell: NavigateTo.Navigate", "ItemOverview/ItemTop: NavigateTo.Navigate",
+            "ItemSell/ItemTop: NavigateTo.Navigate", "ItemSell/Sell: ItemSellScene.OnSell",
+            "ItemUseConf/OK: PopupItemUseConfScene.OnClickOKButton", "ItemUseConf/Cancel: PopupItemUseConfScene.OnClickCancelButton",
+            "PopupSelectItem/OK: PopupSelectItemController.OnClickOKButton", "PopupSelectItem/Cancel: PopupSelectItemController.OnClickCancelButton",
+            "PopupSelectItem/drop_mana/drop: PopupSelectItemController.OnValueChaged",
+            "ItemSellConfirm/OK: ItemSellConfirmController.OnClickOKButton", "ItemSellConfirm/Cancel: ItemSellConfirmController.OnClickCancelButton",
             "AddArmor/Make: AddArmorScene.GoToAddArmorMake", "AddArmor/Fusion: AddArmorScene.GoToAddArmorFusion",
             "AddArmor/Overview: AddArmorScene.GoToAddArmorOverview", "AddArmor/PushLimits: AddArmorScene.GoToAddArmorPushLimits",
             "AddArmor/Sell: AddArmorScene.GoToAddArmorSell",
@@ -415,6 +425,9 @@ namespace Start
             "UserSearchView.friendCardPrefab UserSearchView.friendIncomingPrefab: .: FriendCardView, buttonRequest: FriendCardView.SendRequest",
             "PresentListController.presentTemplate: .: PresentView, messageText: Text, quantityText: Text, limitText: Text, receiveBt: Button",
             "ComebackCore.item_template: Card: Image, Text: Text",
+            "ItemOverviewScene.itemTemplate: label: Text, .: Button",
+            "ItemSellScene.itemTemplate: .: ItemSellListItem ItemSellListItem.OnClick, name_: Text, count_: Text, price_: Text, sell_value_: Text",
+            "ItemSellConfirmView.item_template: .: ItemSellConfirmListItem, name_: Text, value_: Text",
             "AddArmorGridView.CardTemplate AddArmorSelectGridView.CardTemplate AddArmorSelectCardSellView.CardTemplate: .: AddArmorGridCard AddArmorGridCard.Tap",
             "CardsGrid.cardTemplate FusionSelectMaterialCardsGrid.cardTemplate FusionSelectMaterialItemGrid.cardTemplate PartySellCardsGrid.cardTemplate "
                 + "PushLimitsCardsGrid.cardTemplate: .: GridCard GridCard.Tap, Main: Image, Sub: Image",
@@ -689,6 +702,7 @@ namespace Start
                 InputField field = button.GetComponent<InputField>();
                 Slider slider = button.GetComponent<Slider>();
                 Toggle toggle = button.GetComponent<Toggle>();
+                Dropdown dropdown = button.GetComponent<Dropdown>();
                 if (field != null)
                 {
                     field.onValueChanged.AddListener(text => Call(method, target, values));
@@ -700,6 +714,10 @@ namespace Start
                 else if (toggle != null)
                 {
                     toggle.onValueChanged.AddListener(on => Call(method, target, values.Select(v => v ?? on).ToArray()));
+                }
+                else if (dropdown != null)
+                {
+                    dropdown.onValueChanged.AddListener(index => Call(method, target, values.Select(v => v ?? index).ToArray()));
                 }
                 else if (words.Contains("hold"))
                 {

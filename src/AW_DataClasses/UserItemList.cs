@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using I = AW_TableDefines.USER_ITEM_LIST_DEFINE;
 
 namespace AW_DataClasses
@@ -46,6 +47,12 @@ namespace AW_DataClasses
 				}
 				_items[item.item_type][item.master_id] = item;
 			}
+		}
+
+		/// <summary>Every item, by item type, then by master id.</summary>
+		public IEnumerable<ItemBase> All()
+		{
+			return _items.OrderBy(t => t.Key).SelectMany(t => t.Value.OrderBy(i => i.Key).Select(i => i.Value));
 		}
 
 		/// <summary>The items of one item type by master id; null when the player has none of that type.</summary>

@@ -268,5 +268,57 @@ namespace GameServer
             c.User.Status[slots] = Math.Min(most, (int)c.User.Status[slots] + ExtensionSlots);
             return StatusAndStones(c);
         }
+
+        // ---- items ----
+
+        // One of the player's items (masters_id, item_type_masters_id), refused when fewer than count are held.
+        private static JToken HeldItem(Call c, int count)
+        {
+            JToken item = UserItem(c.User, c.GetInt("item_type_masters_id"), c.GetInt("masters_id"));
+            if (count < 1 || item == null || (int)item["possession_number"] < count)
+            {
+                throw new ApiError(-3, "not enough of the item");
+            }
+            return item;
+        }
+
+        // ITEM_USE: a normal item (type 6) restores stamina by its effect_value percent of the maximum (effect 1) or
+        // battle stamina by effect_value (effect 2), the gauge recovered to now first; refused while that gauge is full.
+        private static JObject ItemUse(Call c)
+        {
+            JToken item = HeldItem(c, 1);
+            JObject master = (int)item["item_type_masters_id"] == 6 ? Row(c.State, "MST_ITEM_LIST", "normal_item_masters", (int)item["masters_id"]) : null;
+            int effect = master != null ? (int)master["normal_item_effect_type_masters_id"] : 0;
+            if (effect != 1 && effect != 2)
+            {
+                throw new ApiError(-1, "the item is not used this way");
+            }
+            string gauge = effect == 1 ? "now_stamina" : "now_battle_stamina", max = effect == 1 ? "max_stamina" : "max_battle_stamina";
+            c.User.Recover(c.State.UnixNow);
+            if ((int)c.User.Status[gauge] >= (int)c.User.Status[max])
+            {
+                throw new ApiError(-1, gauge + " is full");
+            }
+            int value = (int)master["effect_value"];
+            c.User.Status[gauge] = (int)c.User.Status[gauge] + (effect == 1 ? (int)c.User.Status[max] * value / 100 : value);
+            item["possession_number"] = (int)item["possession_number"] - 1;
+            return Data("user_status", UserStatus(c.State, c.User));
+        }
+
+        // ITEM_SELL: sell_value of an item for its master's disposal_price each, the money kept within 999,999,999.
+        private static JObject ItemSell(Call c)
+        {
+            int count = c.GetInt("sell_value");
+            JToken item = HeldItem(c, count);
+            string table;
+            JObject master = ItemMasterLists.TryGetValue((int)item["item_type_masters_id"], out table) ? Row(c.State, "MST_ITEM_LIST", table, (int)item["masters_id"]) : null;
+            if (master == null || master["disposal_price"] == null)
+            {
+                throw new ApiError(-1, "the item is not sold");
+            }
+            item["possession_number"] = (int)item["possession_number"] - count;
+            c.User.Status["money"] = (int)Math.Min(999999999L, (long)(int)c.User.Status["money"] + (long)(int)master["disposal_price"] * count);
+            return Data("user_status", UserStatus(c.State, c.User));
+        }
     }
 }

@@ -152,6 +152,8 @@ namespace GameServer
             Add("shop/recover_battle_stamina.php", true, c => RecoverWithStones(c, "now_battle_stamina", "max_battle_stamina", "stone_spend_value_battle_stamina_recovery")); // SHOP_BUY_BE_RECOVER
             Add("shop/extend_card_max.php", true, c => ExtendWithStones(c, "card_max_number", "max_card_box"));        // SHOP_BUY_CARD_EXTEND
             Add("shop/extend_armament_max.php", true, c => ExtendWithStones(c, "enhanced_armament_max_number", "max_ea_box")); // SHOP_BUY_EA_EXTEND
+            Add("user/use_item.php", true, ItemUse);                                  // ITEM_USE
+            Add("user/sell_item.php", true, ItemSell);                                // ITEM_SELL
 
             // Gacha, market, shop.
             Add("gacha/get_list.php", true, GachaList);                               // GASHA_LIST

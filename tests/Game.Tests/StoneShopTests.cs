@@ -28,11 +28,11 @@ namespace Game.Tests
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.Shop)));
         }
 
-        // A screen that reads the player's status (home) or stones (the gacha top) afresh, then the footer's shop (the
-        // footer takes no second tap within half a second).
-        private static void ToShop(string via, UIScene.Id screen)
+        // A screen that reads the player's stones afresh (the gacha top), then the footer's shop (the footer takes no
+        // second tap within half a second).
+        private static void ToShopThroughTheGacha()
         {
-            foreach (var step in new[] { Tuple.Create(via, screen), Tuple.Create("Button 5", UIScene.Id.Shop) })
+            foreach (var step in new[] { Tuple.Create("Button 4", UIScene.Id.Gacha), Tuple.Create("Button 5", UIScene.Id.Shop) })
             {
                 Frames.Until(() => false, 1);
                 Assert.Null(Touchscreen.Tap(step.Item1));
@@ -43,11 +43,9 @@ namespace Game.Tests
         [Fact]
         public void StonesRecoverStaminaAndExtendTheBoxesUntilTheyRunShort()
         {
-            User user = Player.AtHome();
-            user.Status["now_stamina"] = 3;
-            user.Status["now_battle_stamina"] = 1;
+            User user = Player.AtHome(u => { u.Status["now_stamina"] = 3; u.Status["now_battle_stamina"] = 1; });
             Assert.Null(Touchscreen.Tap("Button 5"));
-            ToShop("Button 1", UIScene.Id.Main);
+            Assert.True(Frames.Until(() => Player.On(UIScene.Id.Shop)));
             Buy("StaminaRecovery", "AE最大値の100％分を回復しました。");
             Assert.Equal(23, (int)user.Status["now_stamina"]);
             Assert.Equal(45, (int)user.Stone["possession_value_free"]);
@@ -61,7 +59,7 @@ namespace Game.Tests
             Buy("CardExtension", "星屑石が不足しています");
             Assert.Equal(cards, (int)user.Status["card_max_number"]);
             user.Stone["possession_value"] = 80;
-            ToShop("Button 4", UIScene.Id.Gacha);
+            ToShopThroughTheGacha();
             Buy("CardExtension", "カード枠の上限を5つ拡張しました。");
             Assert.Equal(cards + 5, (int)user.Status["card_max_number"]);
             Buy("AddArmorExtension", "強化外装枠の上限を5つ拡張しました。");
