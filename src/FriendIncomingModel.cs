@@ -83,29 +83,13 @@ public class FriendIncomingModel : Model
             }
             yield break;
         }
-        yield return Answer(APIDefine.API_IDS.FRIEND_REQUEST_APPROVAL, user_id, callback);
+        yield return FriendOverviewModel.Send(this, APIDefine.API_IDS.FRIEND_REQUEST_APPROVAL, user_id, callback);
     }
 
     /// <summary>拒絶: declines the request of user_id.</summary>
     public IEnumerator DeclineRequest(int user_id, Action callback)
     {
         frined_max = false;
-        return Answer(APIDefine.API_IDS.FRIEND_REQUEST_REJECT, user_id, callback);
-    }
-
-    private IEnumerator Answer(APIDefine.API_IDS api, int user_id, Action callback)
-    {
-        APIManager.Instance.init();
-        int id = APIManager.Instance.CallStack(api, PostCreate.PostTargetUser(UserLoginManager.Instance.UserId, UserLoginManager.Instance.UUid, user_id));
-        APIManager.Instance.CallRun();
-        while (!APIManager.Instance.isFinish())
-        {
-            yield return null;
-        }
-        err = APIManager.Instance.isErr(id);
-        if (callback != null)
-        {
-            callback();
-        }
+        return FriendOverviewModel.Send(this, APIDefine.API_IDS.FRIEND_REQUEST_REJECT, user_id, callback);
     }
 }

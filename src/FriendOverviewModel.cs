@@ -52,14 +52,20 @@ public class FriendOverviewModel : Model
     /// <summary>解除: ends the friendship with user_id (a sent request's cancel, on the sent requests).</summary>
     public IEnumerator Cancel(int user_id, Action callback)
     {
+        return Send(this, CancelApi, user_id, callback);
+    }
+
+    /// <summary>Sends a friend action on user_id (release, cancel, approval, reject); its error goes to the model.</summary>
+    public static IEnumerator Send(Model model, APIDefine.API_IDS api, int user_id, Action callback)
+    {
         APIManager.Instance.init();
-        int id = APIManager.Instance.CallStack(CancelApi, PostCreate.PostTargetUser(UserLoginManager.Instance.UserId, UserLoginManager.Instance.UUid, user_id));
+        int id = APIManager.Instance.CallStack(api, PostCreate.PostTargetUser(UserLoginManager.Instance.UserId, UserLoginManager.Instance.UUid, user_id));
         APIManager.Instance.CallRun();
         while (!APIManager.Instance.isFinish())
         {
             yield return null;
         }
-        err = APIManager.Instance.isErr(id);
+        model.err = APIManager.Instance.isErr(id);
         if (callback != null)
         {
             callback();
