@@ -30,6 +30,8 @@ namespace Start
             "TBCExchangeManager/MelnoZa: Battle.TBC.melnoZaManager MelnoZa.MelnoZaDefaultLoadAsset",
             "TBCExchangeManager/MelnoZa/Field: MelnoZa.BattleScene MelnoZa.FieldFormat MelnoZa.NewCameraManager MelnoZa.EnemyStatusManager MelnoZa.BattleSeManager MelnoZa.BattleEnhancedSubArmor MelnoZa.BattleItemManager MelnoZa.GeneralParticles MelnoZa.ContiguousManager",
             "TBCExchangeManager/MelnoZa/Field/MainCamera: MelnoZa.NewCamera", "TBCExchangeManager/MelnoZa/Field/SkillCamera: MelnoZa.NewCamera",
+            "TBCExchangeManager/MelnoZa/Field/MainCamera/Lens: Camera", "TBCExchangeManager/MelnoZa/Field/SkillCamera/Lens: Camera",
+            "TBCExchangeManager/MelnoZa/Field/MainCamera/Lens/EnemySelector: Battle.TBC.EnemyTargetSelector BoxCollider",
             "TBCExchangeManager/MelnoZa/Field/PlayerBase/CameraLeft", "TBCExchangeManager/MelnoZa/Field/PlayerBase/CameraRight", "TBCExchangeManager/MelnoZa/Field/PlayerBase/CameraExtension",
             "TBCExchangeManager/MelnoZa/Field/Cutscenes: MelnoZa.CutsceneManager",
             "TBCExchangeManager/MelnoZa/Field/Cutscenes/Entry: MelnoZa.CutsceneEntry Animator MelnoZa.CutsceneEventsReceiver",
@@ -38,7 +40,6 @@ namespace Start
             "TBCExchangeManager/MelnoZa/Field/Cutscenes/BattleWin: MelnoZa.CutsceneBattleWin Animator MelnoZa.CutsceneEventsReceiver",
             "TBCExchangeManager/MelnoZa/Field/Cutscenes/BattleLose: MelnoZa.CutsceneBattleLose Animator MelnoZa.CutsceneEventsReceiver",
             "TBCExchangeManager/MelnoZa/Field/Cutscenes/WaveEnd: MelnoZa.CutsceneWaveEnd Animator MelnoZa.CutsceneEventsReceiver",
-            "TBCExchangeManager/MelnoZa/Field/EnemySelector: Battle.TBC.EnemyTargetSelector",
             "TBCExchangeManager/MelnoZa/UI: Canvas GraphicRaycaster MelnoZa.newBattleUIManager",
             "TBCExchangeManager/MelnoZa/UI/Timeline: Battle.TBC.TBCTimeline",
             "TBCExchangeManager/MelnoZa/UI/Strings: MelnoZa.StringDirectionManager",
@@ -52,10 +53,13 @@ namespace Start
             "TBCExchangeManager/MelnoZa/UI/Result: melnoZa.ResultControlManager",
         };
 
-        /// <summary>"Class.field = path": references that the blank fill would not make (a second one of a kind, a component on the owner itself: ".").</summary>
+        /// <summary>
+        /// "Class.field = path": references that the blank fill would not make (a second one of a kind, a component on the
+        /// owner itself: ".", or under it: "./path").
+        /// </summary>
         private static readonly string[] Links =
         {
-            "NewCameraManager.mainCamera = MelnoZa/Field/MainCamera", "NewCameraManager.skillCamera = MelnoZa/Field/SkillCamera",
+            "NewCameraManager.mainCamera = MelnoZa/Field/MainCamera", "NewCameraManager.skillCamera = MelnoZa/Field/SkillCamera", "NewCamera.camera = ./Lens",
             "FieldFormat.instancePlayerBase = MelnoZa/Field/PlayerBase", "newBattleUIManager.configButton = MelnoZa/UI/Config",
             "BattleConfigSetting.toggleAuto = MelnoZa/UI/Config/Auto", "BattleConfigSetting.toggle2X = MelnoZa/UI/Config/2x",
             "newBattleUIManager.charaDetailStatus = MelnoZa/UI/CharaDetail", "newBattleUIManager.enemyDetailStatus = MelnoZa/UI/EnemyDetail",
@@ -161,6 +165,8 @@ namespace Start
             "E_ARMOR_1: ATK 1", "E_ARMOR_2: DEF 2", "E_ABILITY_1: ATK 1", "E_ABILITY_2: DEF 2",
         };
 
+        private const string SelectionLayer = "SelectionCollider";
+
         public static void Register()
         {
             foreach (string name in AW_GameDefine.GameDefine.StageSceneName.Where(n => n.Length > 0))
@@ -258,6 +264,11 @@ namespace Start
             anchors.CameraLookAt = Child(go, "CameraLookAt").transform;
             anchors.CameraLookAt.localPosition = new Vector3(0f, 1f, 0f);
             Child(go, "Body", typeof(SkinnedMeshRenderer));
+            // The box a tap selects the character by, two levels below it as the selector looks for it.
+            GameObject selection = Child(Child(go, "Selection"), SelectionLayer, typeof(BoxCollider));
+            selection.layer = LayerMask.NameToLayer(SelectionLayer);
+            selection.GetComponent<BoxCollider>().center = new Vector3(0f, 1f, 0f);
+            selection.GetComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
             GameObject rig = Child(go, "rig", typeof(Animator), typeof(Battle.AnimEventsReceiver));
             rig.GetComponent<Animator>().runtimeAnimatorController = Motions();
             BattleCharacter chara = go.AddComponent<BattleCharacter>();
@@ -348,6 +359,11 @@ namespace Start
             }
             GameObject root = roots["TBCExchangeManager"];
             Wire(root);
+            // The enemy selector is a screen-wide pane just before the main camera; its taps look through it for the enemies' selection boxes.
+            EnemyTargetSelector selector = root.GetComponentInChildren<EnemyTargetSelector>(true);
+            selector.transform.localPosition = Vector3.forward;
+            selector.GetComponent<BoxCollider>().size = new Vector3(100f, 100f, 0.01f);
+            selector.pointerLayerMask = LayerMask.GetMask(SelectionLayer);
         }
 
         /// <summary>The prefab tables applied to a built tree: links, lists, the blank fill, the inside parts, clicks and events.</summary>
@@ -360,7 +376,7 @@ namespace Start
                 foreach (Component owner in root.GetComponentsInChildren(field.DeclaringType, true))
                 {
                     string path = sides[1].Trim();
-                    Transform target = path == "." ? owner.transform : root.transform.Find(path);
+                    Transform target = path == "." ? owner.transform : path.StartsWith("./") ? owner.transform.Find(path.Substring(2)) : root.transform.Find(path);
                     field.SetValue(owner, field.FieldType == typeof(GameObject) ? (object)target.gameObject : field.FieldType == typeof(Transform) ? target : target.GetComponent(field.FieldType));
                 }
             }

@@ -9,6 +9,8 @@ namespace UnityEngine
         public bool orthographic;
         public float orthographicSize = 5f;
         public float fieldOfView = 60f;
+        public float farClipPlane = 1000f;
+        public float depth;
 
         // The first enabled camera on an active object tagged "MainCamera".
         public static Camera main

@@ -420,6 +420,11 @@ namespace UnityEngine
             Messages.Send(this, methodName, value, true, true);
         }
 
+        public void SendMessage(string methodName, SendMessageOptions options)
+        {
+            Messages.Send(this, methodName, null, false, options == SendMessageOptions.RequireReceiver);
+        }
+
         public void BroadcastMessage(string methodName)
         {
             BroadcastMessage(methodName, null, false);

@@ -69,6 +69,8 @@ namespace UnityEngine
         {
             EngineLoop.BeforeUpdate -= NextFrame;
             EngineLoop.BeforeUpdate += NextFrame;
+            EngineLoop.BeforeUpdate -= SendMouseEvents;
+            EngineLoop.BeforeUpdate += SendMouseEvents;
             steps.Enqueue(new Step { kind = kind, position = pos });
         }
 
@@ -105,6 +107,14 @@ namespace UnityEngine
             if (down)
             {
                 phase = TouchPhase.Stationary;
+            }
+        }
+
+        private static void SendMouseEvents()
+        {
+            if (downThisFrame || upThisFrame)
+            {
+                Physics.SendMouseEvents(downThisFrame, upThisFrame, mousePosition);
             }
         }
 

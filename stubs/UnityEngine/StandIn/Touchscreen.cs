@@ -364,9 +364,22 @@ namespace UnityEngine.StandIn
             Input.EndHold(position);
         }
 
-        // With no screen geometry, an object's screen point is its world position, as on an overlay canvas.
+        // With no screen geometry, an object's screen point is its world position, as on an overlay canvas; a 3D
+        // object (a collider in it, no RectTransform) is where the deepest camera that shows it sees its collider.
         private static Vector2 ScreenPoint(GameObject target)
         {
+            Collider collider = target.transform is RectTransform ? null : target.GetComponentInChildren<Collider>();
+            if (collider != null)
+            {
+                foreach (Camera camera in Object.FindObjectsOfType<Camera>().Where(c => c.enabled && c.gameObject.activeInHierarchy).OrderByDescending(c => c.depth))
+                {
+                    Vector3 seen = camera.WorldToScreenPoint(collider.bounds.center);
+                    if (seen.z > 0f && camera.pixelRect.Contains(new Vector2(seen.x, seen.y)))
+                    {
+                        return new Vector2(seen.x, seen.y);
+                    }
+                }
+            }
             Vector3 p = target.transform.position;
             return new Vector2(p.x, p.y);
         }
