@@ -60,6 +60,7 @@ namespace Start
         private static readonly string[] Links =
         {
             "NewCameraManager.mainCamera = MelnoZa/Field/MainCamera", "NewCameraManager.skillCamera = MelnoZa/Field/SkillCamera", "NewCamera.camera = ./Lens",
+            "ResultExpControl.secondCharacter = ./secondCharacter", "ResultExpControl.thirdCharacter = ./thirdCharacter",
             "FieldFormat.instancePlayerBase = MelnoZa/Field/PlayerBase", "newBattleUIManager.configButton = MelnoZa/UI/Config",
             "BattleConfigSetting.toggleAuto = MelnoZa/UI/Config/Auto", "BattleConfigSetting.toggle2X = MelnoZa/UI/Config/2x",
             "newBattleUIManager.charaDetailStatus = MelnoZa/UI/CharaDetail", "newBattleUIManager.enemyDetailStatus = MelnoZa/UI/EnemyDetail",
@@ -129,6 +130,24 @@ namespace Start
             "UI/addArmorButton: BattleScene.OnArmour", "UI/skillSkip: BattleScene.OnSkillSkip", "UI/pauseButton: melnoZaManager.OnPausePush",
             "UI/enemyDetailButton: newBattleUIManager.OnEnemyDetail", "UI/SpecialAttack/playButton: SpecialAttackPlayButton.OnPlay",
             "UI/SpecialAttack/cancelButton: SpecialAttackPlayButton.OnCancel", "UI/Config/Auto: melnoZaManager.ToggleAutoCombat", "UI/Config/2x: melnoZaManager.Toggle2X",
+            "Pause/menuPage/Resume: PauseControlManager.Resume", "Pause/menuPage/Retire: PauseControlManager.PageChangeRetire",
+            "Pause/retirePage/Yes: PauseControlManager.Retire", "Pause/retirePage/No: PauseControlManager.PageChangeMenu",
+            "Continue/continueObject/Continue: ContinueControlManager.SelectContinue", "Continue/continueObject/Retire: ContinueControlManager.PageChangeRetire",
+            "Continue/retireObject/Yes: ContinueControlManager.SelectRetire", "Continue/retireObject/No: ContinueControlManager.PageChangeContinue",
+            "Continue/menuOkDialog/OK: ContinueControlManager.EndContenueScene", "Continue/menuOkDialog/Cancel: ContinueControlManager.ContinueShow",
+            "Continue/purchaseScene/Back: ContinueControlManager.ContinueShow",
+            "pageExpItem/expPage: ResultExpControl.ItemPageChange", "pageExpItem/itemPage: ResultControlManager.MoveFrendPage",
+            "pageFriend/selectPage/Request: melnoZaManager.OnFriendRequest", "pageFriend/selectPage/No: ResultFriendControl.NotFriend",
+            "pageFriend/errorPage: ResultFriendControl.ErrorTap", "CharaDetail/menuCanvas: DetailControlManager.DetailHide", "EnemyDetail/menuCanvas: DetailControlManager.DetailHide",
+            "CharaDetail/menuCanvas: newBattleUIManager.CloseCharaDetail", "EnemyDetail/menuCanvas: newBattleUIManager.CloseEnemyDetail",
+        };
+
+        /// <summary>The texts a prefab's labels hold that the code reads as formats: "Class.field: text".</summary>
+        private static readonly string[] Texts =
+        {
+            "ContinueControlManager.mainMessage: 星屑石を{0}個使ってコンティニューしますか？", "ContinueControlManager.subMessage: 所持数 {0} → {1}",
+            "ContinueControlManager.dialogText: 所持数 {0} → {1}\nコンティニューします。", "ContinueControlManager.purchaseText: コンティニューには星屑石が{0}個必要です。",
+            "ContinueControlManager.purchaseSubText: あと{0}個足りません。",
         };
 
         /// <summary>The UnityEvents that the prefab wires: "Class.event: Class.Method".</summary>
@@ -136,6 +155,7 @@ namespace Start
         {
             "BattleScene.WaveEnd: melnoZaManager.OnWaveEnd", "BattleScene.OnResult: melnoZaManager.OnResult",
             "BattleScene.DeadPlayer: melnoZaManager.OnContinueDirection", "BattleScene.OnGameOver: melnoZaManager.OnContinueCheck",
+            "PauseControlManager.resumeEvent: melnoZaManager.OnClosePausePush", "PauseControlManager.retireEvent: melnoZaManager.OnRetirePause",
         };
 
         /// <summary>The effect icons (EffectiveIconManager): "resource id: description", its icon and text art of the same number.</summary>
@@ -321,7 +341,7 @@ namespace Start
         {
             var c = new RuntimeAnimatorController();
             c.AddState("Motion.Motion", 1f);
-            foreach (string line in new[] { "DoAtk: Attack 0.6 setAtkEnd", "SpecialAtk0: Special 1.5 setSkillEnd", "DoDamage: Damage 0.3 setHitEnd", "GuardOnly: Guard 0.4 setDefEnd",
+            foreach (string line in new[] { "DoAtk: Attack 0.6 setAtkEnd", "SpecialAtk0: Special 5 setSkillEnd", "DoDamage: Damage 0.3 setHitEnd", "GuardOnly: Guard 0.4 setDefEnd",
                                              "Charge: Charge 0.5 setChargeEnd", "JumpBack: JumpBack 0.3", "Encount: Encount 0.5", "Victory: Victory 1" })
             {
                 string[] w = line.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
@@ -333,7 +353,7 @@ namespace Start
                 c.AddState(w[1], float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture), busy).AddTransition(null, w[0], w[1]).AddTransition(w[1], null, "Motion.Motion");
             }
             c.AddState("Dead", 1f).AddTransition(null, "Dead", "Dead");
-            return c.AddEvent("Attack", 0.5f, "OnAtkHit", 0).AddEvent("Special", 0.5f, "OnAtkHit", 0);
+            return c.AddEvent("Attack", 0.5f, "OnAtkHit", 0).AddEvent("Special", 0.3f, "OnAtkHit", 0);
         }
 
         public static void Build()
@@ -369,18 +389,9 @@ namespace Start
         /// <summary>The prefab tables applied to a built tree: links, lists, the blank fill, the inside parts, clicks and events.</summary>
         private static void Wire(GameObject root)
         {
-            foreach (string line in Links)
-            {
-                string[] sides = line.Split('=');
-                FieldInfo field = FieldOf(sides[0].Trim());
-                foreach (Component owner in root.GetComponentsInChildren(field.DeclaringType, true))
-                {
-                    string path = sides[1].Trim();
-                    Transform target = path == "." ? owner.transform : path.StartsWith("./") ? owner.transform.Find(path.Substring(2)) : root.transform.Find(path);
-                    field.SetValue(owner, field.FieldType == typeof(GameObject) ? (object)target.gameObject : field.FieldType == typeof(Transform) ? target : target.GetComponent(field.FieldType));
-                }
-            }
+            Link(root, false);
             Prefabs.FillBlankReferences(root);
+            Link(root, true);
             foreach (string line in Inside)
             {
                 string[] sides = line.Split(':');
@@ -472,9 +483,14 @@ namespace Start
             foreach (string line in Clicks)
             {
                 string[] words = line.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                Transform button = root.GetComponentsInChildren<Transform>(true).First(t => PathOf(t).EndsWith("/" + words[0]));
+                Transform button = Find(root, words[0]);
+                if (button == null)
+                {
+                    // A button the code names no field for: a child of the object that holds it.
+                    button = Child(Find(root, words[0].Substring(0, words[0].LastIndexOf('/'))).gameObject, words[0].Substring(words[0].LastIndexOf('/') + 1), typeof(RectTransform), typeof(Image)).transform;
+                }
                 int dot = words[1].LastIndexOf('.');
-                Component target = root.GetComponentInChildren(Type(words[1].Substring(0, dot)), true);
+                Component target = button.GetComponentInParent(Type(words[1].Substring(0, dot))) ?? root.GetComponentInChildren(Type(words[1].Substring(0, dot)), true);
                 Toggle toggle = button.GetComponent<Toggle>();
                 if (toggle != null)
                 {
@@ -482,6 +498,15 @@ namespace Start
                     continue;
                 }
                 (button.GetComponent<Button>() ?? button.gameObject.AddComponent<Button>()).onClick.AddPersistentListener(target, words[1].Substring(dot + 1));
+            }
+            foreach (string line in Texts)
+            {
+                int colon = line.IndexOf(':');
+                FieldInfo field = FieldOf(line.Substring(0, colon));
+                foreach (Component owner in root.GetComponentsInChildren(field.DeclaringType, true))
+                {
+                    ((Text)field.GetValue(owner)).text = line.Substring(colon + 1).Trim().Replace("\\n", "\n");
+                }
             }
             foreach (string line in Events)
             {
@@ -494,6 +519,36 @@ namespace Start
                     ((UnityEventBase)field.GetValue(owner)).AddPersistentListener(target, words[1].Substring(dot + 1));
                 }
             }
+        }
+
+        // The Links; after the blank fill also for the owners it made, with a missing "./path" made as a new part of the owner.
+        private static void Link(GameObject root, bool afterFill)
+        {
+            foreach (string line in Links)
+            {
+                string[] sides = line.Split('=');
+                FieldInfo field = FieldOf(sides[0].Trim());
+                string path = sides[1].Trim();
+                foreach (Component owner in root.GetComponentsInChildren(field.DeclaringType, true))
+                {
+                    Transform target = path == "." ? owner.transform : path.StartsWith("./") ? owner.transform.Find(path.Substring(2)) : root.transform.Find(path);
+                    if (target == null && afterFill)
+                    {
+                        target = Child(owner.gameObject, path.Substring(2), field.FieldType).transform;
+                        Prefabs.FillBlankReferences(target.gameObject);
+                    }
+                    if (target != null)
+                    {
+                        field.SetValue(owner, field.FieldType == typeof(GameObject) ? (object)target.gameObject : field.FieldType == typeof(Transform) ? target : target.GetComponent(field.FieldType));
+                    }
+                }
+            }
+        }
+
+        // The object whose path ends with the given one.
+        private static Transform Find(GameObject root, string path)
+        {
+            return root.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => PathOf(t).EndsWith("/" + path));
         }
 
         private static FieldInfo FieldOf(string classField)

@@ -28,22 +28,73 @@ namespace Game.Tests
             Assert.True(Player.Shows("chapterName: 1-1 The Gate") && Player.Shows("waveCounter: 1/3") && Player.Shows("partyStatus 3/hpText"));
             Assert.Equal(stamina - 3, (int)user.Status["now_stamina"]);
             Assert.Equal(1, (int)user.InterruptedMission["current_wave_no"]);
-            var enemies = Sortie.Scene.GetEnemyList();
-            Console.WriteLine("target " + Sortie.Scene.GetTarget().Chara.name);
-            Console.WriteLine(Touchscreen.Tap(enemies[0].Chara.name));
-            Frames.Until(() => false, 1);
-            Console.WriteLine("target " + Sortie.Scene.GetTarget().Chara.name);
-            var cam = Sortie.Scene.GetActiveCamera().camera;
-            Console.WriteLine("cam " + cam.transform.position + " " + cam.transform.rotation.eulerAngles + " active " + cam.gameObject.activeInHierarchy + " " + Screen.width + "x" + Screen.height);
-            foreach (var c in UnityEngine.Object.FindObjectsOfType<Camera>()) Console.WriteLine("camera " + c.name + " " + c.gameObject.activeInHierarchy + " " + c.transform.position);
-            var col = enemies[1].Chara.GetComponentInChildren<Collider>();
-            Console.WriteLine("enemy " + col.bounds + " layer " + col.gameObject.layer);
-            var pt = cam.WorldToScreenPoint(col.bounds.center);
-            Console.WriteLine("pt " + pt);
-            foreach (var h in Physics.RaycastAll(cam.ScreenPointToRay(pt), 1000)) Console.WriteLine("hit " + h.collider.name + " " + h.distance + " " + h.collider.bounds);
-            Console.WriteLine(Touchscreen.Tap(enemies[1].Chara.name));
-            Frames.Until(() => false, 1);
-            Console.WriteLine("target " + Sortie.Scene.GetTarget().Chara.name);
+        }
+
+        [Fact]
+        public void ABattleOfThreeWavesIsFoughtWithTheCommandsAndItsResultShown()
+        {
+            // The chapter before the watchtower cleared; a helper who is no friend yet.
+            var user = Player.AtHome(u => u.Missions["102"] = new Newtonsoft.Json.Linq.JArray(1, 0, 0));
+            int exp = (int)user.Status["exp"], money = (int)user.Status["money"], cards = user.Cards.Count;
+            Sortie.Begin(103, 6);
+            Assert.True(Sortie.Commands(60), Touchscreen.Screen());
+            var scene = Sortie.Scene;
+            // No special attack without its SP: the button does nothing.
+            var actor = scene.GetActiveChara();
+            Assert.False(Sortie.Interactable("specialButton"));
+            Assert.Null(Touchscreen.Tap("specialButton"));
+            Assert.Same(actor, scene.GetActiveChara());
+            Assert.False(scene.IsCommandOff());
+            // A tap on the other enemy targets it; the attack hits it.
+            var enemy = scene.GetEnemyList().Find(e => e != scene.GetTarget());
+            Assert.Null(Touchscreen.Tap(enemy.Chara.name));
+            Assert.Same(enemy, scene.GetTarget());
+            Assert.Null(Touchscreen.Tap("attackButton"));
+            Assert.True(Sortie.Commands());
+            Assert.True(enemy.Chara.HP < enemy.Chara.MaxHP);
+            Assert.Null(Touchscreen.Tap("defenseButton"));
+            Assert.True(Sortie.Commands());
+            // Twice the speed, and auto mode through the first wave; the next comes from the server.
+            Assert.Null(Touchscreen.Tap("2x"));
+            Assert.Equal(2f, Time.timeScale);
+            Assert.Null(Touchscreen.Tap("Auto"));
+            Assert.True(Frames.Until(() => Player.Shows("waveCounter: 2/3"), 60));
+            Assert.Equal(2, (int)user.InterruptedMission["current_wave_no"]);
+            Assert.Null(Touchscreen.Tap("Auto"));
+            // The special attack as soon as one has its SP, skipped; the armament as soon as it can be worn.
+            bool special = false;
+            Assert.True(Sortie.Fight(() =>
+            {
+                if (!special && Sortie.Commands(1) && Sortie.Interactable("specialButton"))
+                {
+                    special = true;
+                    Assert.Null(Touchscreen.Tap("specialButton"));
+                    Assert.Null(Touchscreen.Tap("playButton"));
+                    Assert.True(Frames.Until(() => Sortie.Interactable("skillSkip"), 10));
+                    Assert.Null(Touchscreen.Tap("skillSkip"));
+                }
+                return Player.Shows("userExpText");
+            }, 180), Touchscreen.Screen());
+            Assert.True(special);
+            // The result: the user's and the cards' exp, the money, the drops; the server gave them.
+            Assert.True(Player.Shows("userExpText: 取得経験値　10") && Player.Shows("lcPoint: 350") && Player.Shows("thirdCharacter/expValue"));
+            Assert.Equal(exp + 10, (int)user.Status["exp"]);
+            Assert.Equal(money + 350, (int)user.Status["money"]);
+            Assert.Equal(cards + 1, user.Cards.Count);
+            Assert.NotNull(user.Missions["103"]);
+            Assert.Null(user.InterruptedMission);
+            // A tap ends the counting, the next shows the drops' page; then the friend request to the helper.
+            Assert.Null(Touchscreen.Tap("expPage"));
+            Assert.Null(Touchscreen.Tap("expPage"));
+            Assert.True(Frames.Until(() => GameObject.Find("itemPage") != null && Player.Shows("itemList 0/number")));
+            Assert.Null(Touchscreen.Tap("itemPage"));
+            Assert.True(Frames.Until(() => GameObject.Find("selectPage") != null));
+            Assert.Null(Touchscreen.Tap("Request"));
+            Assert.True(Frames.Until(() => Player.Shows("errorPageText: 申請しました。")), Touchscreen.Screen());
+            Assert.Contains(9006, user.FriendRequests);
+            // Leaving the battle: back to the quest list, the next chapter open.
+            Assert.Null(Touchscreen.Tap("errorPage"));
+            Assert.True(Frames.Until(() => Player.On(UIScene.Id.MainQuestSelection) && Player.Shows("2-1 Smoke"), 30));
         }
     }
 }

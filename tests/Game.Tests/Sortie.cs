@@ -10,8 +10,8 @@ namespace Game.Tests
 {
     public static class Sortie
     {
-        /// <summary>From home, the mission of that id with the first helper listed, on to the battle load.</summary>
-        public static void Begin(int missionId)
+        /// <summary>From home, the mission of that id with the helper listed at that place (friends first), on to the battle load.</summary>
+        public static void Begin(int missionId, int helper = 1)
         {
             Assert.Null(Touchscreen.Tap("MainQuestSelection"));
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.MainQuestSelection) && Object.FindObjectsOfType<ChapterElement>().Any(e => e.model.id == missionId)));
@@ -19,7 +19,7 @@ namespace Game.Tests
             var twins = chapter.transform.parent.Cast<Transform>().Where(t => t.name == chapter.name && t.gameObject.activeInHierarchy).ToList();
             Assert.Null(Touchscreen.Tap(chapter.name + "#" + (twins.IndexOf(chapter.transform) + 1)));
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.FriendSelect) && Player.Shows("FriendSelectCardView")));
-            Assert.Null(Touchscreen.Tap("FriendSelectCardView#1"));
+            Assert.Null(Touchscreen.Tap("FriendSelectCardView#" + helper));
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.QuestConfirmation)));
             Assert.Null(Touchscreen.Tap("StartBattleButton"));
         }
@@ -27,6 +27,30 @@ namespace Game.Tests
         public static BattleScene Scene
         {
             get { return Object.FindObjectOfType<BattleScene>(); }
+        }
+
+        /// <summary>The normal attack whenever the command buttons wait, until the condition holds.</summary>
+        public static bool Fight(System.Func<bool> until, double seconds = 120)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!until())
+            {
+                if (clock.Elapsed.TotalSeconds > seconds)
+                {
+                    return false;
+                }
+                if (Frames.Until(() => until() || (Scene != null && Scene.IsWait() && !Scene.IsCommandOff()), 5) && !until())
+                {
+                    Touchscreen.Tap("attackButton");
+                }
+            }
+            return true;
+        }
+
+        public static bool Interactable(string button)
+        {
+            GameObject go = GameObject.Find(button);
+            return go != null && go.GetComponent<UnityEngine.UI.Button>().interactable;
         }
 
         /// <summary>Until the command buttons wait for the player's choice.</summary>
