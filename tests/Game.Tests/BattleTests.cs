@@ -1,4 +1,5 @@
-// The battles, run as a returning user runs them from home, through the quest confirmation's start.
+// The battles, run as a returning user runs them from home through the quest confirmation's start: the load, the
+// commands through the waves, the result and the friend request, pause and retire, defeat and continue, the resume.
 using System;
 using UnityEngine;
 using UnityEngine.StandIn;
