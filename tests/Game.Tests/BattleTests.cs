@@ -97,5 +97,64 @@ namespace Game.Tests
             Assert.Null(Touchscreen.Tap("errorPage"));
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.MainQuestSelection) && Player.Shows("2-1 Smoke"), 30));
         }
+
+        [Fact]
+        public void APausedBattleShowsTheQuestAndGoesOnOrIsRetired()
+        {
+            var user = Player.AtHome();
+            int exp = (int)user.Status["exp"];
+            Sortie.Begin(101);
+            Assert.True(Sortie.Commands(60));
+            Assert.Null(Touchscreen.Tap("pauseButton"));
+            Assert.True(Frames.Until(() => Player.Shows("Pause/infomation: Chapter 1: Departure\\n1-1 The Gate")), Touchscreen.Screen());
+            // The commands wait while paused: an attack does nothing.
+            var actor = Sortie.Scene.GetActiveChara();
+            Assert.Null(Touchscreen.Tap("attackButton"));
+            Frames.Until(() => false, 1);
+            Assert.Same(actor, Sortie.Scene.GetActiveChara());
+            // The retire page, back to the menu, and the battle goes on.
+            Assert.Null(Touchscreen.Tap("menuPage/Retire"));
+            Assert.True(Frames.Until(() => GameObject.Find("retirePage") != null && GameObject.Find("menuPage") == null));
+            Assert.Null(Touchscreen.Tap("retirePage/No"));
+            Assert.Null(Touchscreen.Tap("Resume"));
+            Assert.True(Frames.Until(() => GameObject.Find("Pause") == null));
+            Assert.Null(Touchscreen.Tap("attackButton"));
+            Assert.True(Frames.Until(() => Sortie.Scene.GetActiveChara() != actor));
+            // Retired: lost, nothing gained, back to the quest list.
+            Assert.True(Sortie.Commands());
+            Assert.Null(Touchscreen.Tap("pauseButton"));
+            Assert.Null(Touchscreen.Tap("menuPage/Retire"));
+            Assert.Null(Touchscreen.Tap("retirePage/Yes"));
+            Assert.True(Frames.Until(() => Player.On(UIScene.Id.MainQuestSelection), 30), Touchscreen.Screen());
+            Assert.Null(user.InterruptedMission);
+            Assert.Equal(exp, (int)user.Status["exp"]);
+        }
+
+        [Fact]
+        public void ADefeatedPartyContinuesForStonesUntilTheyAreShortThenRetires()
+        {
+            // Stones for one continue; the daily training's reaper is far beyond a new party.
+            var user = Player.AtHome(u => u.Stone["possession_value_free"] = 5);
+            Sortie.Begin(2002, 1, "EventQuestTab");
+            Assert.True(Sortie.Fight(() => Player.Shows("Continue/mainMessage"), 120), Touchscreen.Screen());
+            Assert.True(Player.Shows("mainMessage: 星屑石を5個使ってコンティニューしますか？") && Player.Shows("subMessage: 所持数 5 → 0"), Touchscreen.Screen());
+            Assert.Null(Touchscreen.Tap("continueObject/Continue"));
+            Assert.True(Frames.Until(() => Player.Shows("dialogText: 所持数 5 → 0")));
+            Assert.Null(Touchscreen.Tap("menuOkDialog/OK"));
+            // The party back on its feet for the stones the server took.
+            Assert.True(Sortie.Commands(30), Touchscreen.Screen());
+            Assert.Equal(0, (int)user.Stone["possession_value_free"]);
+            Assert.True(Sortie.Scene.GetPlayerList().TrueForAll(p => p.Chara.HP == p.Chara.MaxHP));
+            // Beaten again with no stones left: the continue is refused and the shop's stones are offered.
+            Assert.True(Sortie.Fight(() => Player.Shows("Continue/mainMessage"), 120), Touchscreen.Screen());
+            Assert.True(Player.Shows("subMessage: 星屑石が足りません。\\n購入しますか?"));
+            Assert.Null(Touchscreen.Tap("continueObject/Continue"));
+            Assert.True(Frames.Until(() => Player.Shows("purchaseText: コンティニューには星屑石が5個必要です。") && Player.Shows("purchaseSubText: あと5個足りません。")), Touchscreen.Screen());
+            Assert.Null(Touchscreen.Tap("purchaseScene/Back"));
+            Assert.Null(Touchscreen.Tap("continueObject/Retire"));
+            Assert.Null(Touchscreen.Tap("retireObject/Yes"));
+            Assert.True(Frames.Until(() => Player.On(UIScene.Id.MainQuestSelection), 30), Touchscreen.Screen());
+            Assert.Null(user.InterruptedMission);
+        }
     }
 }

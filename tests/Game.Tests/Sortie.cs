@@ -1,5 +1,6 @@
 // A quest battle started as its player starts it: from home through the quest list, a helper and the quest
 // confirmation's start button to the battle load; and the battle's state as the tests read it.
+using System.Collections.Generic;
 using System.Linq;
 using MelnoZa;
 using UnityEngine;
@@ -10,18 +11,32 @@ namespace Game.Tests
 {
     public static class Sortie
     {
-        /// <summary>From home, the mission of that id with the helper listed at that place (friends first), on to the battle load.</summary>
-        public static void Begin(int missionId, int helper = 1)
+        /// <summary>
+        /// From home, the mission of that id (on the quest list's tab of that name) with the helper listed at that place
+        /// (friends first), on to the battle load.
+        /// </summary>
+        public static void Begin(int missionId, int helper = 1, string tab = null)
         {
             Assert.Null(Touchscreen.Tap("MainQuestSelection"));
-            Assert.True(Frames.Until(() => Player.On(UIScene.Id.MainQuestSelection) && Object.FindObjectsOfType<ChapterElement>().Any(e => e.model.id == missionId)));
-            ChapterElement chapter = Object.FindObjectsOfType<ChapterElement>().Single(e => e.model.id == missionId);
-            var twins = chapter.transform.parent.Cast<Transform>().Where(t => t.name == chapter.name && t.gameObject.activeInHierarchy).ToList();
-            Assert.Null(Touchscreen.Tap(chapter.name + "#" + (twins.IndexOf(chapter.transform) + 1)));
+            Assert.True(Frames.Until(() => Player.On(UIScene.Id.MainQuestSelection) && Object.FindObjectsOfType<ChapterElement>().Length > 0));
+            if (tab != null)
+            {
+                Assert.Null(Touchscreen.Tap(tab));
+            }
+            Assert.True(Frames.Until(() => Object.FindObjectsOfType<ChapterElement>().Any(e => e.model.id == missionId)));
+            Assert.Null(Touchscreen.Tap(PathOf(Object.FindObjectsOfType<ChapterElement>().Single(e => e.model.id == missionId).transform)));
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.FriendSelect) && Player.Shows("FriendSelectCardView")));
             Assert.Null(Touchscreen.Tap("FriendSelectCardView#" + helper));
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.QuestConfirmation)));
             Assert.Null(Touchscreen.Tap("StartBattleButton"));
+        }
+
+        // An object's path as the screen shows it, active twins numbered.
+        private static string PathOf(Transform t)
+        {
+            var twins = t.parent == null ? new List<Transform> { t } : t.parent.Cast<Transform>().Where(c => c.name == t.name && c.gameObject.activeInHierarchy).ToList();
+            string name = twins.Count > 1 ? t.name + "#" + (twins.IndexOf(t) + 1) : t.name;
+            return t.parent == null ? name : PathOf(t.parent) + "/" + name;
         }
 
         public static BattleScene Scene
