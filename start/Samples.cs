@@ -97,9 +97,12 @@ namespace Start
             return manager;
         }
 
+        // The effect package's scenes keep their camera at a fixed aspect (IA.CameraAspectLockList, its own 4:3).
         private static GameObject Canvas()
         {
-            Scenes.NewRoot("Main Camera").AddComponent<Camera>().tag = "MainCamera";
+            Camera camera = Scenes.NewRoot("Main Camera").AddComponent<Camera>();
+            camera.tag = "MainCamera";
+            Effects.Set(camera.gameObject.AddComponent<IA.CameraAspectLockList>(), "lockCamera", new[] { camera });
             Scenes.NewRoot("EventSystem").AddComponent<EventSystem>();
             GameObject canvas = Scenes.NewRoot("Canvas");
             canvas.AddComponent<Canvas>();

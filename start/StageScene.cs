@@ -39,6 +39,7 @@ namespace Start
             "TBCExchangeManager/MelnoZa/Field/Cutscenes/BattleLose: MelnoZa.CutsceneBattleLose Animator MelnoZa.CutsceneEventsReceiver",
             "TBCExchangeManager/MelnoZa/Field/Cutscenes/WaveEnd: MelnoZa.CutsceneWaveEnd Animator MelnoZa.CutsceneEventsReceiver",
             "TBCExchangeManager/MelnoZa/Field/EnemySelector: Battle.TBC.EnemyTargetSelector",
+            "TBCExchangeManager/MelnoZa/Field/Stage: Kit.Scene.StaticBatchingHelper",
             "TBCExchangeManager/MelnoZa/UI: Canvas GraphicRaycaster MelnoZa.newBattleUIManager",
             "TBCExchangeManager/MelnoZa/UI/Timeline: Battle.TBC.TBCTimeline",
             "TBCExchangeManager/MelnoZa/UI/Strings: MelnoZa.StringDirectionManager",

@@ -27,6 +27,8 @@ namespace Game.Tests
             EngineLoop.Reset();
             Start.Boot.Run("Sample");
             EngineLoop.Frame();
+            // The package's camera keeps its 4:3 on the portrait screen: a band across the middle.
+            Assert.Equal(4f / 3f, Camera.main.aspect, 2);
             foreach (string sample in new[] { "Awakening", "Rebirth", "CharaExtend" })
             {
                 Assert.Null(Touchscreen.Tap(sample));

@@ -1,6 +1,6 @@
 // The scene helpers: what the first scene holds (the keyboard input manager, Growthbeat's manager, the quality
 // that the saved settings choose) and how they and the screens behave when the scene is loaded again from the debug
-// panel; then the rules of the key input, of the kit's level loader and of the text lookup.
+// panel; then the rules of the key input, of the kit's level loader and batching helper, and of the text lookup.
 using System;
 using System.IO;
 using System.Linq;
@@ -85,6 +85,36 @@ namespace Game.Tests
             Assert.True(EngineLoop.RunUntil(() => loading == null, 1f));
             Assert.NotNull(GameObject.Find("Moving Cube"));
             Assert.True(old == null && loader != null);
+        }
+
+        [Fact]
+        public void BatchingHelperTakesItsOwnMeshesNotANestedHelpers()
+        {
+            EngineLoop.Reset();
+            var stage = new GameObject("Stage");
+            stage.SetActive(false);
+            GameObject Mesh(Transform parent, string name, bool withMesh)
+            {
+                var go = new GameObject(name);
+                go.transform.SetParent(parent, false);
+                go.AddComponent<MeshFilter>().sharedMesh = withMesh ? new Mesh() : null;
+                return go;
+            }
+            GameObject rock = Mesh(stage.transform, "Rock", true), tree = Mesh(stage.transform, "Tree", true);
+            Mesh(stage.transform, "Empty", false);
+            var house = new GameObject("House");
+            house.transform.SetParent(stage.transform, false);
+            house.AddComponent<StaticBatchingHelper>();
+            GameObject wall = Mesh(house.transform, "Wall", true);
+            var helper = stage.AddComponent<StaticBatchingHelper>();
+            stage.SetActive(true);
+            Assert.Equal(new[] { rock, tree }, helper.subMesh);
+            Assert.Equal(new[] { wall }, house.GetComponent<StaticBatchingHelper>().subMesh);
+            helper.ImportAllChildrens();
+            Assert.Equal(2, helper.subMesh.Count);
+            tree.GetComponent<MeshFilter>().sharedMesh = null;
+            helper.CombineStaticMesh();
+            Assert.Equal(new[] { rock }, helper.subMesh);
         }
 
         [Fact]
