@@ -25,10 +25,10 @@ namespace Start
             object[] args = argument.Length == 0 ? null : new[] { Convert.ChangeType(argument, call.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
             if (hold)
             {
-                GetComponent<LongTap>().OnLongTap.AddListener(() => MainScene.Call(call, target, args));
+                GetComponent<LongTap>().OnLongTap.AddListener(() => SceneTables.Call(call, target, args));
                 return;
             }
-            GetComponent<Button>().onClick.AddListener(() => MainScene.Call(call, target, args));
+            GetComponent<Button>().onClick.AddListener(() => SceneTables.Call(call, target, args));
         }
     }
 }
