@@ -24,6 +24,7 @@ namespace Start
                 Environment.SetEnvironmentVariable("GAME_SERVER", Server.Url);
             }
             Scenes.Register(FirstScene, MainScene.Build);
+            StageScene.Register();
             Samples.Register();
             Prefabs.Register("GashaScene", GashaScene.Build);
             EngineLoop.RunInitializeOnLoadMethods(typeof(UIScene).Assembly);

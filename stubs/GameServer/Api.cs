@@ -159,6 +159,15 @@ namespace GameServer
             Add("gacha/get_list.php", true, GachaList);                               // GASHA_LIST
             Add("gacha/get_detail.php", true, GachaDetail);                           // GASHA_GET_CARS_LIST
             Add("gacha/get_prize.php", true, GachaDraw);                              // GASHA_EXE
+
+            // Battles.
+            foreach (string kind in new[] { "", "_weekday", "_time_limited", "_character", "_event_drop", "_event_point" })
+            {
+                Add("mission/start" + kind + ".php", true, MissionStart);              // MISSION_*_START, EV_*_MISSION_START
+                Add("mission/update_wave" + kind + ".php", true, UpdateWave);          // MISSION_*_CHANGE_WAVE, EV_*_MISSION_CHANGE_WAVE
+                Add("mission/result" + kind + ".php", true, MissionResult);            // MISSION_*_RESULT, EV_*_MISSION_RESULT
+            }
+            Add("mission/battle_continue.php", true, BattleContinue);                 // BATTLE_CONTINUE
         }
 
         private static void Master(string path, string name)

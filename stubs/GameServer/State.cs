@@ -49,6 +49,8 @@ namespace GameServer
         public readonly JObject NewUser;
         public readonly JObject Login;
         public readonly JObject Shop;
+        // The battles: missions with their waves, mission tasks and enemies (data/battles.json).
+        public readonly JObject Battles;
         // The present box's message masters (data/presents.json).
         public readonly JObject PresentMasters;
         // The events' terms (EV_LIST).
@@ -77,6 +79,7 @@ namespace GameServer
             NewUser = Read(dataDir, "new_user.json");
             Login = Read(dataDir, "login.json");
             Shop = Read(dataDir, "shop.json");
+            Battles = Read(dataDir, "battles.json");
             PresentMasters = Read(dataDir, "presents.json");
             Schedule = Read(dataDir, "schedule.json");
             Quests = Read(dataDir, "quests.json");
@@ -199,6 +202,8 @@ namespace GameServer
             m["mission_masters_id"] = missionMastersId;
             m["current_wave_no"] = waveNo;
             m["return_information_blob"] = blob;
+            m["mission_group_masters_id"] = 0;
+            m["mission_term_masters_id"] = 0;
             Users[userId].InterruptedMission = m;
         }
     }
@@ -236,6 +241,7 @@ namespace GameServer
         public int LoginCount;
         public int ContinuityCount;
         public string LastLoginDay = string.Empty;
+        // The running battle (kept from its start to its result, so a battle cut off is offered again on login).
         // The game day a comeback began (after an absence), whose comeback bonus runs on for its validity period.
         public string ComebackDay = string.Empty;
         public DateTime LastLogin;
