@@ -49,18 +49,8 @@ namespace Start
             {
                 string[] sides = line.Split(new[] { "->" }, StringSplitOptions.None);
                 string[] words = sides[0].Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                Transform at = panelObject.transform;
-                foreach (string name in words[0].Split('/'))
-                {
-                    Transform next = at.Find(name) ?? new GameObject(name).transform;
-                    next.SetParent(at, false);
-                    at = next;
-                }
-                GameObject go = at.gameObject;
-                foreach (string type in words.Skip(1).Where(w => w != "-"))
-                {
-                    go.AddComponent(typeof(Image).Assembly.GetType("UnityEngine.UI." + type) ?? typeof(Image).Assembly.GetType("UnityEngine." + type));
-                }
+                GameObject go = Effects.Obj(panelObject.transform, words[0], words.Skip(1).Where(w => w != "-")
+                    .Select(type => typeof(Image).Assembly.GetType("UnityEngine.UI." + type) ?? typeof(Image).Assembly.GetType("UnityEngine." + type)).ToArray());
                 go.SetActive(!words.Contains("-"));
                 FieldInfo field = typeof(DebugPanel).GetField(go.name);
                 if (field != null)
@@ -101,20 +91,12 @@ namespace Start
             canvas.AddComponent<Canvas>();
             var player = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("ScenarioController.novelPlayerPrefab"), canvas.transform).GetComponent<DigitalNovelPlayer>();
             player.local = false;
-            var test = new GameObject("LoadTest").AddComponent<DigitalNovelLoadTest>();
-            test.transform.SetParent(canvas.transform, false);
+            var test = Effects.Obj(canvas.transform, "LoadTest", typeof(DigitalNovelLoadTest)).GetComponent<DigitalNovelLoadTest>();
             test.dnp = player;
-            test.text = player.URLInputField = Part(test.transform, "URL", typeof(Image), typeof(InputField)).GetComponent<InputField>();
-            test.errorText = player.ErrorText = Part(test.transform, "Error", typeof(Text)).GetComponent<Text>();
-            Part(test.transform, "Load", typeof(Image), typeof(Button)).GetComponent<Button>().onClick.AddListener(test.Load);
-            Part(test.transform, "Restart", typeof(Image), typeof(Button)).GetComponent<Button>().onClick.AddListener(test.RestartScene);
-        }
-
-        private static GameObject Part(Transform parent, string name, params Type[] components)
-        {
-            var go = new GameObject(name, components);
-            go.transform.SetParent(parent, false);
-            return go;
+            test.text = player.URLInputField = Effects.Obj(test.transform, "URL", typeof(Image), typeof(InputField)).GetComponent<InputField>();
+            test.errorText = player.ErrorText = Effects.Obj(test.transform, "Error", typeof(Text)).GetComponent<Text>();
+            Effects.Obj(test.transform, "Load", typeof(Image), typeof(Button)).GetComponent<Button>().onClick.AddListener(test.Load);
+            Effects.Obj(test.transform, "Restart", typeof(Image), typeof(Button)).GetComponent<Button>().onClick.AddListener(test.RestartScene);
         }
     }
 }
