@@ -166,7 +166,7 @@ namespace Start
             "ComebackBonus/core/tap_button: Image Button full",
             "AddArmorSort/sort/Obtain: SystemSeSupporter", "AddArmorSort/sort/Rarity: SystemSeSupporter", "AddArmorSort/sort/Level: SystemSeSupporter",
             "AddArmorSort/sort/PushLimits: SystemSeSupporter", "AddArmorSort/sort/Upper: SystemSeSupporter", "AddArmorSort/sort/Lower: SystemSeSupporter",
-            "PushLimits/pushLimitCardParam/BaseCard: Button", "Fusion/mainCardView/userCard: Button", "Fusion/mainCardView: ToFusionSelectBase",
+            "PushLimits/pushLimitCardParam/BaseCard: Button", "Fusion/mainCardView/userCard: Button", "Fusion/mainCardView: RectTransform ToFusionSelectBase",
             "AddArmorFusion/mainEnhancedView/mainCard: Button", "AddArmorPushLimits/BaseCard: Button", "AddArmorPushLimits/MaterialCard: Button",
             "CharacterSortPopup/Obtain: SystemSeSupporter", "CharacterSortPopup/Rarity: SystemSeSupporter", "CharacterSortPopup/Level: SystemSeSupporter",
             "CharacterSortPopup/Hp: SystemSeSupporter", "CharacterSortPopup/Attack: SystemSeSupporter", "CharacterSortPopup/Deffence: SystemSeSupporter",

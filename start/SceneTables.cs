@@ -264,6 +264,8 @@ namespace Start
                     GameObject prefabs = Child(owner.gameObject, "prefabs");
                     prefabs.SetActive(false);
                     object effect = typeof(Effects).GetMethod(words[2]).Invoke(null, new object[] { prefabs.transform });
+                    // A prefab of its own: its references are filled within it.
+                    Prefabs.FillBlankReferences(((Component)effect).gameObject);
                     Game(words[0]).GetField(words[1]).SetValue(owner, effect);
                 }
             }
