@@ -1,0 +1,47 @@
+// The card fusion's job, run as its users run it from home: a base card, the recommended materials, the fusion with
+// its production screen and result, and the recommend refused when no material is left.
+using System;
+using System.Linq;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("EngineLoop")]
+    public class CardFusionTests : IDisposable
+    {
+        public void Dispose()
+        {
+            Start.Boot.Stop();
+        }
+
+        [Fact]
+        public void FusionWithTheRecommendedCardsRaisesTheBaseThenFindsNoMoreMaterials()
+        {
+            var user = Player.AtHome();
+            Assert.Null(Touchscreen.Tap("Button 2"));
+            Player.Await(() => Player.On(UIScene.Id.PartyFormation));
+            Assert.Null(Touchscreen.Tap("Fusion"));
+            Player.Await(() => Player.On(UIScene.Id.Fusion));
+            Assert.Null(Touchscreen.Tap("mainCardView/userCard"));
+            Player.Await(() => Player.On(UIScene.Id.FusionSelectBase));
+            Assert.Null(Touchscreen.Tap("GridCard#1/Portrait"));
+            Player.Await(() => Player.On(UIScene.Id.Fusion) && Player.Shows("mainCardView/currentLevel: 1"));
+
+            // The free level 1 cards of the lowest rarity: five of them, their exp, cost and the level they bring.
+            Assert.Null(Touchscreen.Tap("recommendButton"));
+            Player.Await(() => Player.Shows("fusionView/grantExp: 500") && Player.Shows("fusionView/spendValue: 350") && Player.Shows("mainCardView/nextLevel: 4"));
+            Assert.Null(Touchscreen.Tap("startFusion"));
+            Player.Await(() => Player.Shows("10000LC ⇒ 9650LC"));
+            Assert.Null(Touchscreen.Tap("okButton"));
+            Player.Await(() => Player.On(UIScene.Id.FusionProduction) && Player.Shows("mainCardView(Clone)/nextLevel: 4"));
+            Assert.Equal(4, (int)user.Cards.First(c => (int)c["user_cards_id"] == 1)["level"]);
+            Assert.Equal(5, user.Cards.Count);
+            Assert.Null(Touchscreen.Tap());
+            Player.Await(() => Player.On(UIScene.Id.Fusion) && Player.Shows("mainCardView/currentLevel: 4"));
+
+            Assert.Null(Touchscreen.Tap("recommendButton"));
+            Player.Await(() => Player.On(UIScene.Id.PopupMessage) && Player.Shows("選択できる素材を所持していません。"));
+        }
+    }
+}
