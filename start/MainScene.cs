@@ -134,6 +134,8 @@ namespace Start
             "ItemTop/ItemOverview: Button NavigateTo", "ItemTop/ItemSell: Button NavigateTo", "ItemOverview/ItemTop: Button NavigateTo",
             "ItemSell/ItemTop: Button NavigateTo", "ItemSell/Sell: Button", "ItemUseConf/OK: Button", "ItemUseConf/Cancel: Button", "PopupSelectItem/OK: Button",
             "PopupSelectItem/Cancel: Button", "ItemSellConfirm/OK: Button", "ItemSellConfirm/Cancel: Button",
+            // events: drop, point
+            "PointEventTop/PointReward: Button", "PointEventTop/Ranking: Button", "PointEventReachReward/Back: Button", "PointEventRankingReward/Back: Button",
         };
 
         /// <summary>
@@ -165,6 +167,7 @@ namespace Start
             "UserSearchResult/errorDialog/Close: Button", "UserSearchResult/errorDialog/ReSearch: Button",
             "PresentBox/limitedBatch/count: Text", "PresentBox/unlimitedBatch/count: Text",
             "ComebackBonus/core/tap_button: Image Button full",
+            "MainQuestSelection/EventQuestListView/origin: VerticalLayoutGroup",
             "AddArmorSort/sort/Obtain: SystemSeSupporter", "AddArmorSort/sort/Rarity: SystemSeSupporter", "AddArmorSort/sort/Level: SystemSeSupporter",
             "AddArmorSort/sort/PushLimits: SystemSeSupporter", "AddArmorSort/sort/Upper: SystemSeSupporter", "AddArmorSort/sort/Lower: SystemSeSupporter",
             "PushLimits/pushLimitCardParam/BaseCard: Button", "Fusion/mainCardView/userCard: Button", "Fusion/mainCardView: ToFusionSelectBase",
@@ -191,7 +194,7 @@ namespace Start
         /// <summary>
         /// Lists and arrays that a class reads by index: "Class.field: count", then "path: component classes"
         /// of each item's own parts ("." the item itself; clicks as in Templates); an item of a component type is
-        /// that component on a new object, its references filled blank.
+        /// that component on a new object, its references filled blank; an item of a plain class takes its fields from its parts of their names.
         /// </summary>
         private static readonly string[] Lists =
         {
@@ -204,6 +207,8 @@ namespace Start
             "PartyFormationMainController.dotList: 5, On: Image",
             "CharacterCustomizeController.SubCards: 4, .: DeckCardView, Portrait: Image DeckCardView.OnCardTap hold=DeckCardView.OnCardLongTap, "
                 + "Placeholder: Image DeckCardView.OnPlaceholderTap",
+            // events: drop, point
+            "PointEventRankingRewardView.rewardItemList: 3, image: Image, num: Text",
         };
 
         /// <summary>The buttons of each popup: "Id: labels" (PopupModel.ComponentLabel), in its view's buttons container.</summary>
@@ -362,6 +367,9 @@ namespace Start
             "GachaResult10/Continue: GachaResult10Controller.OnClickOnceAgain", "GachaResult10/confirmDialog/OK: GachaResult10Controller.OnClickConfirmOkButton",
             "GachaResult10/confirmDialog/Cancel: GachaResult10Controller.OnClickConfirmCancelButton", "GachaResult10/Close: PopupUsePolicyButtonController.OnClickCloseButton",
             "GachaOverview/Close: PopupUsePolicyButtonController.OnClickCloseButton",
+            // events: drop, point
+            "PointEventTop/PointReward: PointEventTopController.GotoPointReward", "PointEventTop/Ranking: PointEventTopController.GotoRanking",
+            "PointEventReachReward/Back: PointEventReachRewardController.BackButton", "PointEventRankingReward/Back: PointEventRankingRewardController.BackButton",
         };
 
         /// <summary>
@@ -551,6 +559,8 @@ namespace Start
                 blank.id = UIScene.Id.None;
             }
             Tables.Dress(gameUi, managerObject);
+            // events: drop, point. The home prefab's switch: home opens each event held now by itself, once a day.
+            managerObject.transform.Find("Panel - Main").GetComponent<MainPanelController>().EventFirstShow = true;
             foreach (ParamChangerImage image in gameUi.GetComponentsInChildren<ParamChangerImage>(true))
             {
                 image.data = ParamLabels.Split(' ').Select(p => p.Split('=')).Select(p => new ParamChangerImage.Data

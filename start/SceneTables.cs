@@ -150,7 +150,7 @@ namespace Start
                     {
                         GameObject item = Child(owner.gameObject, head[1] + " " + i);
                         Build(item, items.Skip(1));
-                        list.Add(element == typeof(GameObject) ? (object)item : item.GetComponent(element) ?? item.AddComponent(element));
+                        list.Add(element == typeof(GameObject) ? (object)item : typeof(Component).IsAssignableFrom(element) ? item.GetComponent(element) ?? item.AddComponent(element) : Plain(element, item));
                         Prefabs.FillBlankReferences(item);
                     }
                     Array array = field.FieldType.IsArray ? Array.CreateInstance(element, list.Count) : null;
@@ -327,6 +327,17 @@ namespace Start
                 at = at.Find(name) ?? Child(at.gameObject, name).transform;
             }
             return at;
+        }
+
+        // A list's item of a plain serialized class: each field is the component of its type on the item's part of its name.
+        private static object Plain(Type type, GameObject item)
+        {
+            object value = Activator.CreateInstance(type);
+            foreach (FieldInfo field in type.GetFields())
+            {
+                field.SetValue(value, item.transform.Find(field.Name).GetComponent(field.FieldType));
+            }
+            return value;
         }
 
         // A prefab built from its parts (see Templates), on the prefabs' shelf.

@@ -151,7 +151,7 @@ namespace GameServer
             user.InterruptedMission = null;
             JArray cards = new JArray();
             JArray drops = new JArray();
-            int money = 0;
+            int money = 0, point = 0;
             if (c.GetInt("clear_flag") == 1)
             {
                 money = (int)battle["enemies_money"];
@@ -171,6 +171,7 @@ namespace GameServer
                     drops.Add(drop.DeepClone());
                     Give(c.State, user, drop.DeepClone());
                 }
+                point = EventWin(c.State, user, (int)mission["id"]);
                 // The marks of the mission's three tasks: the clear itself, and the others as the battle reports them.
                 Dictionary<int, int> done = c.Get("task_result_ssv").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
                                              .Select(t => t.Split(',')).ToDictionary(t => int.Parse(t[0]), t => int.Parse(t[1]));
@@ -184,7 +185,7 @@ namespace GameServer
                 user.Missions[(string)mission["id"]] = marks;
             }
             return new JObject { ["user_status"] = UserStatus(c.State, user), ["user_cards"] = cards, ["get_money"] = money,
-                                 ["get_event_point"] = 0, ["get_items"] = drops };
+                                 ["get_event_point"] = point, ["get_items"] = drops };
         }
     }
 }

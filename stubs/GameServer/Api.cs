@@ -168,6 +168,12 @@ namespace GameServer
                 Add("mission/result" + kind + ".php", true, MissionResult);            // MISSION_*_RESULT, EV_*_MISSION_RESULT
             }
             Add("mission/battle_continue.php", true, BattleContinue);                 // BATTLE_CONTINUE
+
+            // events: drop, point (Api.Events.cs).
+            Add("event/get_event_drop_description.php", true, c => EventDescription(c, "drop"));       // EV_DROP_DESCRIPTION
+            Add("mission/get_event_point_description.php", true, c => EventDescription(c, "point"));  // EV_POINT_DESCRIPTION
+            Add("mission/get_event_point_point_rewards.php", true, PointRewards);                      // EV_POINT_ARRIVE_REWARD_LIST
+            Add("mission/get_event_point_ranking_rewards.php", true, RankingRewards);                  // EV_POINT_RANKING_REWARD_LIST
         }
 
         private static void Master(string path, string name)

@@ -1,4 +1,4 @@
-// The game server stand-in's CDN (GET): the request-encryption switch file (served switched off), the static pages,
+// The game server stand-in's CDN (GET): the request-encryption switch file (served switched off), the static pages, the events' description pages,
 // and the asset bundles: <root>/assets/AssetBundles/<platform>/masterVersion.txt ("masterVersion,<ver>"),
 // <ver>/versionPack.txt (lines "name,checksum") and <ver>/<name>, a zip of data/cdn/bundles/<name>/ encrypted
 // with the bundle cipher, as the client's AssetBundles/AssetBundleManager.cs fetches them.
@@ -78,9 +78,10 @@ namespace GameServer
                 type = "application/json";
                 return Encoding.UTF8.GetBytes(SwitchOff);
             }
-            if (parts.Length == 4 && parts[1] == "static")
+            // The static pages (static/<platform>/<page>) and the events' description pages (event/html/<page>).
+            if (parts.Length == 4 && (parts[1] == "static" || parts[1] == "event" && parts[2] == "html"))
             {
-                string page = Path.Combine(dataDir, "cdn", "static", Path.GetFileName(parts[3]));
+                string page = Path.Combine(dataDir, "cdn", parts[1], Path.GetFileName(parts[3]));
                 if (!File.Exists(page))
                 {
                     return null;

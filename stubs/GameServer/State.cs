@@ -57,6 +57,8 @@ namespace GameServer
         public readonly JObject Schedule;
         // The quests of each kind with their groups and periods, and the scenario masters (data/quests.json).
         public readonly JObject Quests;
+        // The drop and point events: descriptions, drops, points, rewards and the rivals' points (data/events.json).
+        public readonly JObject Events;
         // The gachas, their step-up steps and recommended cards (data/gacha.json).
         public readonly JObject Gacha;
 
@@ -83,6 +85,7 @@ namespace GameServer
             PresentMasters = Read(dataDir, "presents.json");
             Schedule = Read(dataDir, "schedule.json");
             Quests = Read(dataDir, "quests.json");
+            Events = Read(dataDir, "events.json");
             // Other players (data/helpers.json), among Users with their own ids but no device (no uuid): helpers, friends.
             foreach (JToken helper in Read(dataDir, "helpers.json")["helpers"])
             {
@@ -249,6 +252,8 @@ namespace GameServer
         public readonly HashSet<int> Friends = new HashSet<int>();
         public readonly HashSet<int> FriendRequests = new HashSet<int>();
         public JObject InterruptedMission;
+        // The points earned in each point event, by its id.
+        public readonly Dictionary<int, int> EventPoints = new Dictionary<int, int>();
         public JObject RaidTemporary;
         public JObject LegionTemporary;
 
