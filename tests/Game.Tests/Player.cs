@@ -2,6 +2,7 @@
 // returning user (tutorial done) logged in through the title, the download and the news to home.
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -44,9 +45,10 @@ namespace Game.Tests
         /// <summary>
         /// A returning user (tutorial done; its server state set up as given) on a new device with the start's own
         /// server: the title's login and download (the account handed to the device counts as today's login), the news
-        /// closed, then home.
+        /// closed, then home. The events held now have been opened from home today, but those of the types given, which
+        /// home opens by itself.
         /// </summary>
-        public static GameServer.User AtHome(Action<GameServer.User> setUp = null)
+        public static GameServer.User AtHome(Action<GameServer.User> setUp = null, params int[] eventTypesToOpen)
         {
             Environment.SetEnvironmentVariable("GAME_SERVER", null);
             BootDevice();
@@ -60,6 +62,10 @@ namespace Game.Tests
             Frames.Until(() => false, 1);
             Assert.Null(Touchscreen.Tap());
             Assert.True(Frames.Until(() => On(UIScene.Id.News), 30), Touchscreen.Screen());
+            foreach (var term in Start.Boot.Server.State.Schedule["event_term_masters"].Where(t => !eventTypesToOpen.Contains((int)t["event_type_masters_id"])))
+            {
+                EventTermManager.Instance.setFirstShow((int)term["event_type_masters_id"], (int)term["masters_id"]);
+            }
             Assert.Null(Touchscreen.Tap("Close"));
             Assert.True(Frames.Until(() => On(UIScene.Id.Main)));
             return user;
