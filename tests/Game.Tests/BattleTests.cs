@@ -99,6 +99,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AQuestsFirstClearLeavesTheBattleOnToItsEndingScenario()
+        {
+            var user = Player.AtHome();
+            Sortie.Begin(102);
+            Assert.True(Frames.Until(() => Player.On(UIScene.Id.Scenario) && Player.Shows("nameplate: Aoi")), Touchscreen.Screen());
+            Assert.Null(Touchscreen.Tap("FastForward"));
+            Assert.True(Sortie.Commands(60), Touchscreen.Screen());
+            Assert.Null(Touchscreen.Tap("Auto"));
+            Assert.True(Frames.Until(() => Player.Shows("userExpText"), 180), Touchscreen.Screen());
+            Assert.Null(Touchscreen.Tap("expPage"));
+            Assert.Null(Touchscreen.Tap("expPage"));
+            Assert.True(Frames.Until(() => GameObject.Find("itemPage") != null));
+            Assert.Null(Touchscreen.Tap("itemPage"));
+            // The helper is a friend already: no request page; the ending plays and goes on to the quest list.
+            Assert.True(Frames.Until(() => Player.On(UIScene.Id.Scenario) && Player.Shows("NovelDialogue: The watchtower is in sight."), 30), Touchscreen.Screen());
+            Assert.Equal(1, (int)user.Album["1_101_ed"]);
+            Assert.Null(Touchscreen.Tap());
+            Assert.True(Frames.Until(() => Player.On(UIScene.Id.MainQuestSelection) && Player.Shows("1-3 The Watchtower"), 30), Touchscreen.Screen());
+        }
+
+        [Fact]
         public void APausedBattleShowsTheQuestAndGoesOnOrIsRetired()
         {
             var user = Player.AtHome();
