@@ -360,7 +360,7 @@ namespace MelnoZa
                 {
                     case BattleJamManager.EffectJamID.Palsy:
                         {
-                            if(UnityEngine.Random.Range(0, 100) <= jamData.xValue)
+                            if(UnityEngine.Random.Range(0, 100) < jamData.xValue)
                             {
                                 actor.Chara.Palsy = true;
                             }

@@ -136,8 +136,8 @@ namespace MelnoZa
 				usermission_1 = saveMaker.ShiftValue();
 				usermission_2 = saveMaker.ShiftValue();
 				usermission_3 = saveMaker.ShiftValue();
-				bool hasFriend = saveMaker.ShiftValue() == 1;
-				if (hasFriend)
+				useFriend = saveMaker.ShiftValue() == 1;
+				if (useFriend)
 				{
 					friend_characterCardId = saveMaker.ShiftValue();
 					friend_friendUserCardId = saveMaker.ShiftValue();
@@ -178,8 +178,8 @@ namespace MelnoZa
 							friend_Armor.subArmorList.Add(subArmor);
 						}
 					}
-					bool hasJamData = saveMaker.ShiftValue() == 1;
-					if (hasJamData)
+					useJamData = saveMaker.ShiftValue() == 1;
+					if (useJamData)
 					{
 						int jamCount = saveMaker.ShiftValue();
 						int jamIndex = 0;
