@@ -25,6 +25,7 @@ namespace Start
             }
             Scenes.Register(FirstScene, MainScene.Build);
             StageScene.Register();
+            TutorialScene.Register();
             Samples.Register();
             Prefabs.Register("GashaScene", GashaScene.Build);
             EngineLoop.RunInitializeOnLoadMethods(typeof(UIScene).Assembly);

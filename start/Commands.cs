@@ -85,6 +85,12 @@ namespace Start
                     text.AppendLine("over them: " + string.Join(", ", over));
                 }
             }
+            // The tutorial's screens have their own manager and stack.
+            Tutorial.TutorialUISceneManager tutorial = Tutorial.TutorialUISceneManager.instance;
+            if (tutorial != null && tutorial.currentScenes != null)
+            {
+                text.AppendLine("tutorial screens: " + string.Join(", ", tutorial.currentScenes.Select(s => s.id.ToString()).ToArray()));
+            }
             return text.ToString();
         }
     }

@@ -108,6 +108,7 @@ namespace Start
             "AddArmorFusionSelectMaterial/Sort: Button", "AddArmorFusionSelectMaterial/OK: Button", "AddArmorFusionSelectMaterial/CancelAll: Button",
             "AddArmorFusionResult/OK: Button", "AddArmorPushLimits/Fusion: Button", "AddArmorPushLimitsSelectCard/Sort: Button",
             "AddArmorSelectCardSell/Sort: Button", "AddArmorSelectCardSell/Back: Button", "AddArmorSelectCardSell/CancelAll: Button",
+            "AddArmorMakeDetails/Close: Button", // armament craft (issue 12)
             "PartyFormation/Rows: RowsAnimator", "PartyFormation/PartyFormationMain: Button", "PartyFormation/CardOverview: Button",
             "PartyFormation/CardUpgrade: Button", "PartyFormation/Fusion: Button", "PartyFormation/PushLimits: Button", "PartyFormation/PartySell: Button",
             "PartyFormation/AddArmor: Button", "PartyFormationMain/Previous: Button", "PartyFormationMain/Next: Button", "PartyFormationMain/Recommend: Button",
@@ -133,6 +134,19 @@ namespace Start
             "ItemTop/ItemOverview: Button NavigateTo", "ItemTop/ItemSell: Button NavigateTo", "ItemOverview/ItemTop: Button NavigateTo",
             "ItemSell/ItemTop: Button NavigateTo", "ItemSell/Sell: Button", "ItemUseConf/OK: Button", "ItemUseConf/Cancel: Button", "PopupSelectItem/OK: Button",
             "PopupSelectItem/Cancel: Button", "ItemSellConfirm/OK: Button", "ItemSellConfirm/Cancel: Button",
+            // The exchange market and the shop.
+            "Shop/Market: Button NavigateTo", "Shop/ShopBuyItem: Button NavigateTo", "Shop/Disclaimer1: Button", "Shop/Disclaimer2: Button",
+            "MarketItem/Back: Button", "MarketSelectValue/OK: Button", "MarketSelectValue/Cancel: Button",
+            "MarketExchangeFinish/PresentBox: Button", "MarketExchangeFinish/Close: Button",
+            "PartySell/Recommend: Button", "PartySell/CancelAll: Button", "PartySell/Sort: Button", // card sell (issue 12)
+            // events: raid
+            "RaidEventTop/BossTab: Button", "RaidEventTop/HelpTab: Button", "RaidEventTop/Detail: Button", "RaidEventTop/History: Button",
+            "RaidEventMissonConf/Back: Button", "RaidEventDetail/Back: Button", "RaidEventHistory/Back: Button", "RaidEventResult/RaidEventTop: Button",
+            // events: legion
+            "LegionEventTop/Detail: Button", "LegionEventTop/Reward: Button", "LegionEventDetail/Back: Button", "LegionEventLegionSelect/Back: Button", "LegionEventPlayerSelect/Back: Button",
+            "LegionEventReward/Back: Button", "LegionEventBattleConf/Back: Button", "LegionEventBattleResult/Back: Button",
+            // events: legion (tabs)
+            "LegionEventReward/RankingTab: Button", "LegionEventReward/PointTab: Button",
             // events: drop, point
             "PointEventTop/PointReward: Button", "PointEventTop/Ranking: Button", "PointEventReachReward/Back: Button", "PointEventRankingReward/Back: Button",
         };
@@ -147,6 +161,11 @@ namespace Start
             "Gacha/view/StepUpSet: StepUpSpendIcon..StepMax", "Gacha/view/BoxSet: BoxSingleSpendIcon..BoxContinueFirstIcon",
             "Gacha/view/Footer: NormalSet StepUpSet BoxSet",
             "GachaResult/confirmDialog: confirmName..confirmPossession", "GachaResult10/confirmDialog: confirmName..confirmPossession",
+            // events: raid
+            "RaidEventTop/boss: bossOrigin", "RaidEventTop/help: helpOrigin",
+            // events: legion
+            "LegionEventReward/RankingView: itemOriginRanikg", "LegionEventReward/Ranking: RankingView",
+            "LegionEventReward/PointView: itemOriginPersonal", "LegionEventReward/Point: PointView",
         };
 
         /// <summary>
@@ -156,6 +175,7 @@ namespace Start
         /// </summary>
         private static readonly string[] Inside =
         {
+            "AlbumCardDetails/ConfPopup/OK: Button", "AlbumCardDetails/ConfPopup/Cancel: Button", // album (issue 12)
             "LoginBonus/core/days/number: Text", "LoginBonus/core/days/day: Image", "LoginBonus/core/tap_image: Image",
             "LoginBonus/core/text_panel: Image", "LoginBonus/core/text_panel/Text: Text", "LoginBonus/core/whole_range_button: Image full",
             "Main: RectTransform", "Main/circular_text: RectTransform Text", "Main/giftCounter: Text", "Main/giftCounter/Counter: Image",
@@ -169,8 +189,8 @@ namespace Start
             "MainQuestSelection/EventQuestListView/origin: VerticalLayoutGroup",
             "AddArmorSort/sort/Obtain: SystemSeSupporter", "AddArmorSort/sort/Rarity: SystemSeSupporter", "AddArmorSort/sort/Level: SystemSeSupporter",
             "AddArmorSort/sort/PushLimits: SystemSeSupporter", "AddArmorSort/sort/Upper: SystemSeSupporter", "AddArmorSort/sort/Lower: SystemSeSupporter",
-            "PushLimits/pushLimitCardParam/BaseCard: Button", "Fusion/mainCardView/userCard: Button", "Fusion/mainCardView: RectTransform ToFusionSelectBase",
-            "AddArmorFusion/mainEnhancedView/mainCard: Button", "AddArmorPushLimits/BaseCard: Button", "AddArmorPushLimits/MaterialCard: Button",
+            "PushLimits/pushLimitCardParam: RectTransform", "PushLimits/pushLimitCardParam/BaseCard: Button", "Fusion/mainCardView/userCard: Button", "Fusion/mainCardView: RectTransform ToFusionSelectBase",
+            "AddArmorFusion/mainEnhancedView/mainCard: Button", "AddArmorPushLimits/BaseCard: Button", "AddArmorPushLimits/MaterialCard: Button CardView",
             "CharacterSortPopup/Obtain: SystemSeSupporter", "CharacterSortPopup/Rarity: SystemSeSupporter", "CharacterSortPopup/Level: SystemSeSupporter",
             "CharacterSortPopup/Hp: SystemSeSupporter", "CharacterSortPopup/Attack: SystemSeSupporter", "CharacterSortPopup/Deffence: SystemSeSupporter",
             "CharacterSortPopup/Agility: SystemSeSupporter", "CharacterSortPopup/Friendship: SystemSeSupporter", "CharacterSortPopup/Upper: SystemSeSupporter",
@@ -188,6 +208,16 @@ namespace Start
             "GachaResult10/view/icons 4: LongTap", "GachaResult10/view/icons 5: LongTap", "GachaResult10/view/icons 6: LongTap", "GachaResult10/view/icons 7: LongTap",
             "GachaResult10/view/icons 8: LongTap", "GachaResult10/view/icons 9: LongTap",
             "GachaOverview/ScrollView: ScrollRect", "GachaOverview/Close: Button",
+            // events: raid
+            "RaidEventTop/HelpBatch/count: Text", "RaidEventTop/view_/help_num/count: Text",
+            "RaidEventMissonConf/view_/Left: Button", "RaidEventMissonConf/view_/Right: Button", "RaidEventMissonConf/BEMissingWarningPanel/Shop: Button",
+            "RaidEventMissonConf/BEMissingWarningPanel/Item: Button", "RaidEventMissonConf/BEMissingWarningPanel/Close: Button",
+            // events: legion
+            "LegionEventTop/conf_dialog: LegionEventSelectLegionView",
+            "LegionEventBattleConf/View/Left: Button", "LegionEventBattleConf/View/Right: Button", "LegionEventBattleConf/BEMissingWarningPanel/Shop: Button",
+            "LegionEventBattleConf/BEMissingWarningPanel/Item: Button", "LegionEventBattleConf/BEMissingWarningPanel/Close: Button",
+            // events: legion (scroll views)
+            "LegionEventReward/Ranking/RankingView: ScrollRect", "LegionEventReward/Point/PointView: ScrollRect",
         };
 
         /// <summary>
@@ -203,9 +233,19 @@ namespace Start
             "AddArmorFusionView.fusionEnhanceds: 10, .: Image, .: CardView", "FusionView.fusionCards: 10, .: Image, .: CardView",
             "PushLimitsController.MaterialCards: 1, .: Image, .: Button",
             "AddArmorMakeDetailsView.arrayTexts: 5", "AddArmorMakePopupView.arrayTexts: 5",
+            "AddArmorMakeController.ingredients: 3, Portrait: Image, Quantity: Text, Title: Text", // armament craft (issue 12)
             "PartyFormationMainController.dotList: 5, On: Image",
             "CharacterCustomizeController.SubCards: 4, .: DeckCardView, Portrait: Image DeckCardView.OnCardTap hold=DeckCardView.OnCardLongTap, "
                 + "Placeholder: Image DeckCardView.OnPlaceholderTap",
+            // Card upgrade (issue 12): the awakening items' slots and their have/need counts.
+            "CardUpgradeController.MaterialCards: 5, .: Image, .: CardView", "CardUpgradeController.materialTextsList: 5, Possesion: Text, Slash: Text, Need: Text",
+            // Album (issue 12): a card's scenario tags and their labels.
+            "AlbumCardDetailsView.GrayStrip: 3, .: Image Button", "AlbumCardDetailsView.GrayStriptext: 3",
+            // events: raid
+            "RaidEventMissionConfView.attribute_list: 7", "RaidEventMissionConfView.dot_list: 5, On: Image", "RaidEventResultView.attribute_list: 7",
+            // events: legion (the opponent's deck slots)
+            "LegionEventBattleConfView.dot_list: 5, On: Image", "LegionEventBattleConfView.target_deck_slot: 3, icon: Image, skill_name: Text",
+            "LegionEventBattleResultView.target_deck_slot: 3, icon: Image, skill_name: Text",
             // events: drop, point
             "PointEventRankingRewardView.rewardItemList: 3, image: Image, num: Text",
         };
@@ -306,6 +346,7 @@ namespace Start
             "AddArmorSort/OK: UI.Panels.AddArmor.AddArmorSort.OnClickOkButton", "AddArmorSort/Cancel: UI.Panels.AddArmor.AddArmorSort.OnClickCancelButton",
             "AddArmorMake/CraftButton: AddArmorMakeController.OnClickCraftButton",
             "AddArmorMakePopup/okButton: AddArmorMakePopupController.OnClickNext", "AddArmorMakePopup/cancelButton: AddArmorMakePopupController.OnClickTop",
+            "AddArmorMakeDetails/Close: PopupUsePolicyButtonController.OnClickCloseButton",
             "AddArmorFusion/mainEnhancedView/mainCard: AddArmorFusionController.ToCardSelect", "AddArmorFusion/Materials: AddArmorFusionController.ToMaterialSelect",
             "AddArmorFusion/fusion_view/startFusion: AddArmorFusionController.Apply", "AddArmorFusion/fusion_view/recommendButton: AddArmorFusionController.SelectRecommendCards",
             "AddArmorFusion/PushLimits: AddArmorFusionController.GotoAddArmorPushlimits",
@@ -364,6 +405,45 @@ namespace Start
             "GachaResult10/Continue: GachaResult10Controller.OnClickOnceAgain", "GachaResult10/confirmDialog/OK: GachaResult10Controller.OnClickConfirmOkButton",
             "GachaResult10/confirmDialog/Cancel: GachaResult10Controller.OnClickConfirmCancelButton", "GachaResult10/Close: PopupUsePolicyButtonController.OnClickCloseButton",
             "GachaOverview/Close: PopupUsePolicyButtonController.OnClickCloseButton",
+            // The exchange market and the shop.
+            "Shop/Market: NavigateTo.Navigate", "Shop/ShopBuyItem: NavigateTo.Navigate",
+            "Shop/Disclaimer1: ShopController.NavigateDisclaimer1", "Shop/Disclaimer2: ShopController.NavigateDisclaimer2",
+            "MarketItem/Back: MarketItemScene.BackButton", "MarketSelectValue/OK: MarketSelectValueController.OnClickOkButton",
+            "MarketSelectValue/Cancel: MarketSelectValueController.OnClickCancelButton",
+            "MarketSelectValue/view/exchangeNumDropdown: MarketSelectValueController.OnValueChangedExchangeNum",
+            "MarketExchangeFinish/PresentBox: MarketExchangeFinishController.GotoPresentBox", "MarketExchangeFinish/Close: MarketExchangeFinishController.OnClose",
+            // Card upgrade (issue 12).
+            "CardUpgrade/BaseCard: CardView.PortraitTap", "CardUpgrade/startUpgradeButton: CardUpgradeController.CardUpgrade",
+            // Card sell (issue 12).
+            "PartySell/btnConfirm: PartySellController.Apply", "PartySell/Recommend: PartySellController.SelectRecommendCards",
+            "PartySell/CancelAll: PartySellController.CancelCardSelectionAll", "PartySell/Sort: PartySellScene.SortButton",
+            // Album (issue 12).
+            "AlbumCardDetails/view/GrayStrip 0: AlbumCardDetailsController.OnClickScenarioTag 0",
+            "AlbumCardDetails/view/GrayStrip 1: AlbumCardDetailsController.OnClickScenarioTag 1",
+            "AlbumCardDetails/view/GrayStrip 2: AlbumCardDetailsController.OnClickScenarioTag 2",
+            "AlbumCardDetails/ConfPopup/OK: AlbumCardDetailsController.OnClickOkButton", "AlbumCardDetails/ConfPopup/Cancel: AlbumCardDetailsController.OnClickCancelButton",
+            "AlbumCardDetails/view/backButton: AlbumCardDetailsController.OnClickBackButton",
+            // events: raid
+            "RaidEventTop/BossTab: RaidEventTopController.onClickBossBtn", "RaidEventTop/HelpTab: RaidEventTopController.onClickHelpBtn",
+            "RaidEventTop/Detail: RaidEventTopController.onClickDescriptionBtn", "RaidEventTop/History: RaidEventTopController.onClickHistoryBtn",
+            "RaidEventDetail/Back: PopupUsePolicyButtonController.OnClickCloseButton", "RaidEventHistory/Back: PopupUsePolicyButtonController.OnClickCloseButton",
+            "RaidEventMissonConf/Back: RaidEventMissionConfController.OnClickBackButton", "RaidEventMissonConf/view_/StartBattleButton: RaidEventMissionConfController.OnClickStartBtn",
+            "RaidEventMissonConf/view_/AbilityButton: RaidEventMissionConfController.OnClickAbilityButton", "RaidEventMissonConf/view_/Left: RaidEventMissionConfView.OnClickLeftArrow",
+            "RaidEventMissonConf/view_/Right: RaidEventMissionConfView.OnClickRightArrow", "RaidEventMissonConf/BEMissingWarningPanel/Shop: RaidEventMissionConfController.OnClickShopButton",
+            "RaidEventMissonConf/BEMissingWarningPanel/Item: RaidEventMissionConfController.OnClickItemButton",
+            "RaidEventMissonConf/BEMissingWarningPanel/Close: RaidEventMissionConfController.OnClickCloseButton", "RaidEventResult/RaidEventTop: RaidEventResultController.ToRaidEventMain",
+            // events: legion
+            "LegionEventTop/mainView/event_button: LegionEventTopController.OnClickToEvent", "LegionEventTop/Detail: LegionEventTopController.OnClickDetailButton",
+            "LegionEventTop/Reward: LegionEventTopController.OnClickToReward", "LegionEventDetail/Back: PopupUsePolicyButtonController.OnClickCloseButton",
+            "LegionEventLegionSelect/Back: LegionEventBattleLegionSelectController.OnClickBackButton",
+            "LegionEventPlayerSelect/Back: LegionEventBattlePlayerSelectController.OnClickBackButton", "LegionEventReward/Back: LegionEventRewardController.OnClickBackButton",
+            "LegionEventReward/RankingTab: LegionEventRewardController.OnClickRankingButton", "LegionEventReward/PointTab: LegionEventRewardController.OnClickRewardButton",
+            "LegionEventBattleConf/Back: LegionEventBattleConfController.OnClickBackButton", "LegionEventBattleConf/View/StartBattleButton: LegionEventBattleConfController.OnClickBattleStart",
+            "LegionEventBattleConf/View/AbilityButton: LegionEventBattleConfController.OnClickAbilityButton", "LegionEventBattleConf/View/Left: LegionEventBattleConfView.OnClickLeftArrow",
+            "LegionEventBattleConf/View/Right: LegionEventBattleConfView.OnClickRightArrow", "LegionEventBattleConf/BEMissingWarningPanel/Shop: LegionEventBattleConfController.OnClickShopButton",
+            "LegionEventBattleConf/BEMissingWarningPanel/Item: LegionEventBattleConfController.OnClickItemButton",
+            "LegionEventBattleConf/BEMissingWarningPanel/Close: LegionEventBattleConfController.OnClickCloseButton",
+            "LegionEventBattleResult/Back: LegionEventBattleResultController.OnClickBackButton",
             // events: drop, point
             "PointEventTop/PointReward: PointEventTopController.GotoPointReward", "PointEventTop/Ranking: PointEventTopController.GotoRanking",
             "PointEventReachReward/Back: PointEventReachRewardController.BackButton", "PointEventRankingReward/Back: PointEventRankingRewardController.BackButton",
@@ -390,6 +470,7 @@ namespace Start
         private static readonly string[] EffectPrefabs =
         {
             "PushLimitsProductionScene.rebirth_scene: Rebirth", "FusionProductionScene.extend_scene: Extend",
+            "CardUpgradeProductionScene.card_upgrade_scene: Awakening", // card upgrade (issue 12)
         };
 
         /// <summary>Buttons that the prefab holds switched off: "Id/path" (a tab that is chosen at first).</summary>
@@ -408,6 +489,8 @@ namespace Start
             "ScenarioSelection ScenarioListController.questToggleList: ScenarioSelection/MainQuestTab ScenarioSelection/CharQuestTab ScenarioSelection/EventQuestTab",
             "Shop/StaminaRecovery UI.Panels.Shop.StaminaRecoveryButton.shopSceneObject: Shop", "Shop/BattleStaminaRecovery UI.Panels.Shop.BattleStaminaRecoveryButton.shopSceneObject: Shop",
             "Shop/CardExtension UI.Panels.Shop.CardExtensionButton.shopSceneObject: Shop", "Shop/AddArmorExtension UI.Panels.Shop.AddArmorExtensionButton.shopSceneObject: Shop",
+            // Armaments (issue 12): the limit break's material slot.
+            "AddArmorPushLimits AddArmorPushLimitsController.MaterialCard: AddArmorPushLimits/MaterialCard",
         };
 
         /// <summary>The quest tabs of the quest list and the album, "Id": each tab's toggle shows its list, one at a time.</summary>
@@ -452,11 +535,11 @@ namespace Start
             "ItemOverviewScene.itemTemplate: label: Text, .: Button",
             "ItemSellScene.itemTemplate: .: ItemSellListItem ItemSellListItem.OnClick, name_: Text, count_: Text, price_: Text, sell_value_: Text",
             "ItemSellConfirmView.item_template: .: ItemSellConfirmListItem, name_: Text, value_: Text",
-            "AddArmorGridView.CardTemplate AddArmorSelectGridView.CardTemplate AddArmorSelectCardSellView.CardTemplate: .: AddArmorGridCard AddArmorGridCard.Tap",
+            "AddArmorGridView.CardTemplate AddArmorSelectGridView.CardTemplate AddArmorSelectCardSellView.CardTemplate: .: AddArmorGridCard, Trigger: AddArmorGridCard.Tap",
             "CardsGrid.cardTemplate FusionSelectMaterialCardsGrid.cardTemplate FusionSelectMaterialItemGrid.cardTemplate PartySellCardsGrid.cardTemplate "
                 + "PushLimitsCardsGrid.cardTemplate: .: GridCard GridCard.Tap, Main: Image, Sub: Image",
             "AlbumCardOverviewGridView.cardPrefab: .: AlbumCardView AlbumCardView.Tap",
-            "AddArmorMakeController.template: .: EnhancedArmamentView EnhancedArmamentView.InvokeSelect",
+            "AddArmorMakeController.template: .: EnhancedArmamentView EnhancedArmamentView.InvokeSelect hold=EnhancedArmamentView.InvokeLongTap",
             "ScenarioController.novelPlayerPrefab TutorialScenarioController.novelPlayerPrefab: .: DigitalNovelPlayer RectTransform, "
                 + "imageOrigin: RectTransform, dialogueOrigin: RectTransform, background: BackgroundInterface RectTransform, "
                 + "restorePanel: NovelInterface Animator, logPopup: NovelInterface Animator, logOrigin: NovelLog ScrollRect, logOrigin/contentTemplate: Text, "
@@ -470,7 +553,24 @@ namespace Start
             "DigitalNovelPlayer.imagePrefab: .: NovelImage Image Canvas RectTransform", "DigitalNovelPlayer.dialoguePrefab: .: NovelDialogue Text",
             "DigitalNovelPlayer.audioClipPrefab: .: NovelAudio",
             "UserCardGridView.CardTemplate: .: UserCardGridCard, Trigger: UserCardGridCard.Tap hold=UserCardGridCard.LongTap, num/Text: Text",
-            "CardOverviewGrid.cardTemplate CardUpgradeCardsGrid.cardTemplate: .: GridCard, Portrait: Image CardView.PortraitTap hold=CardView.LongTap",
+            "CardOverviewGrid.cardTemplate: .: GridCard, Portrait: Image CardView.PortraitTap hold=CardView.LongTap",
+            "CardUpgradeCardsGrid.cardTemplate: .: GridCard GridCard.Tap hold=CardView.LongTap, Portrait: Image", // card upgrade (issue 12)
+            // The exchange market and the shop.
+            "PurchaseScene.itemTemplate: .: ShopBuyItemView ShopBuyItemView.BuyRequest",
+            "PurchaseScene.popupAgeConfScene: .: PopupAgeConfScene PopupAgeConfController PopupAgeConfView, year: InputField, month: InputField, day: InputField, "
+                + "OK: PopupAgeConfView.OnClickOk, Cancel: PopupAgeConfView.OnClickCancel",
+            "PurchaseScene.popupAgeConfResultScene: .: PopupAgeConfResultScene PopupAgeConfResultController PopupAgeConfResultView, "
+                + "OK: PopupAgeConfResultView.OnClickOk, Cancel: PopupAgeConfResultView.OnClickCancel",
+            "PurchaseScene.shopBuyConfScene: .: ShopBuyConfScene ShopBuyConfController ShopBuyConfView, OK: ShopBuyConfController.onClickOkButton, "
+                + "Cancel: ShopBuyConfController.onClickCancelButton",
+            "PurchaseScene.popupParentConsentConfScene: .: PopupParentConsentConfScene PopupParentConsentConfController PopupParentConsentConfView, "
+                + "OK: PopupParentConsentConfController.OnClickOk, Cancel: PopupParentConsentConfController.OnClickCancel",
+            "PurchaseScene.popupMessage: .: PopupScene PopupController, view: PopupView, view/buttonsContainer/OkBt: PopupButton PopupButton.Click",
+            // events: raid
+            "RaidEventTopController.bossTemplate: .: RaidEventTopListItemView RaidEventTopListItemView.TransitionMissionConf, button_: Button, button2_: Button",
+            "RaidEventHistoryController.Template: .: RaidEventTopListItemView",
+            // events: legion
+            "LegionEventTopController.itemTemplate LegionEventBattleLegionSelectController.itemTemplate: .: LegionEventTopView, tag: Button, rank_text/rank: Text",
         };
 
         /// <summary>The parameters that a ParamChanger cycles through and the label it shows for each (its prefab's data).</summary>
@@ -569,6 +669,14 @@ namespace Start
             manager.StartingScene = UIScene.Id.Splash;
             DebugOverlay.Build(canvas);
 
+            // Growthbeat's manager keeps its own object across loads, and a later copy destroys its own.
+            Scenes.NewRoot("GrowthbeatManager").AddComponent<GrowthbeatManager>();
+            SceneRoots(gameUi);
+        }
+
+        /// <summary>The roots of a scene of screens beside its UI (this one's and the tutorial's): the top canvas, the cameras, the event system, the managers.</summary>
+        internal static void SceneRoots(GameObject gameUi)
+        {
             // The canvas over every screen: its filter, off until a confirmation or a request is pending, takes the touches.
             GameObject topCanvas = Scenes.NewRoot("TopCanvas");
             topCanvas.AddComponent<Canvas>().sortingOrder = 100;
@@ -582,8 +690,6 @@ namespace Start
             GameObject uiCamera = Child(gameUi, "Camera", typeof(Camera));
             uiCamera.tag = "MainCamera";
             Scenes.NewRoot("EventSystem").AddComponent(Game("SafeEventSystem") ?? typeof(EventSystem));
-            // Growthbeat's manager keeps its own object across loads, and a later copy destroys its own.
-            Scenes.NewRoot("GrowthbeatManager").AddComponent<GrowthbeatManager>();
             GameObject managers = Scenes.NewRoot("Managers");
             foreach (string name in new[] { "Audio.SystemBgmAudioHandler", "Audio.SystemSeAudioHandler", "TopFadeManager", "PopupArchive", "CustomInput.InputManager" })
             {

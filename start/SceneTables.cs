@@ -54,6 +54,10 @@ namespace Start
                     {
                         navigate.scene = (UIScene.Id)Enum.Parse(typeof(UIScene.Id), words[1]);
                     }
+                    foreach (Tutorial.TutorialNavigateTo navigate in child.GetComponents<Tutorial.TutorialNavigateTo>())
+                    {
+                        navigate.scene = (Tutorial.TutorialUIScene.Id)Enum.Parse(typeof(Tutorial.TutorialUIScene.Id), words[1]);
+                    }
                 }
             }
         }
@@ -266,6 +270,12 @@ namespace Start
                     object effect = typeof(Effects).GetMethod(words[2]).Invoke(null, new object[] { prefabs.transform });
                     // A prefab of its own: its references are filled within it.
                     Prefabs.FillBlankReferences(((Component)effect).gameObject);
+                    // The blank that the screen's fill made for the field goes: the effect takes its place.
+                    var blank = Game(words[0]).GetField(words[1]).GetValue(owner) as Component;
+                    if (blank != null && blank.gameObject != owner.gameObject)
+                    {
+                        UnityEngine.Object.DestroyImmediate(blank.gameObject);
+                    }
                     Game(words[0]).GetField(words[1]).SetValue(owner, effect);
                 }
             }

@@ -239,7 +239,7 @@ namespace Start
                 int[] icons = sides.Length > 1 ? sides[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray() : new int[0];
                 foreach (int id in sides[0].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse))
                 {
-                    add(manager, Child(go, name + " " + id, typeof(TData)).GetComponent<TData>(), id, icons);
+                    add(manager, SceneTables.Child(go, name + " " + id, typeof(TData)).GetComponent<TData>(), id, icons);
                 }
             }
             return go;
@@ -276,27 +276,27 @@ namespace Start
             go.GetComponent<NormalAttackHandler>().attackData.Add(new NormalAttackHandler.Data());
             go.GetComponent<SpecialAttackHandler>().specialAttackData.Add(new SpecialAttackHandler.Data { attackDistance = 2f });
             ScriptTransform anchors = go.GetComponent<ScriptTransform>();
-            anchors.HitTarget = Child(go, "HitTarget").transform;
+            anchors.HitTarget = SceneTables.Child(go, "HitTarget").transform;
             anchors.HitTarget.localPosition = new Vector3(0f, 1f, 0f);
-            anchors.Status = Child(go, "Status").transform;
+            anchors.Status = SceneTables.Child(go, "Status").transform;
             anchors.Status.localPosition = new Vector3(0f, 2f, 0f);
-            anchors.CameraBaseTarget = Child(go, "CameraBaseTarget").transform;
+            anchors.CameraBaseTarget = SceneTables.Child(go, "CameraBaseTarget").transform;
             anchors.CameraBaseTarget.localPosition = new Vector3(0f, 1.5f, -3f);
-            anchors.CameraLookAt = Child(go, "CameraLookAt").transform;
+            anchors.CameraLookAt = SceneTables.Child(go, "CameraLookAt").transform;
             anchors.CameraLookAt.localPosition = new Vector3(0f, 1f, 0f);
-            Child(go, "Body", typeof(SkinnedMeshRenderer));
+            SceneTables.Child(go, "Body", typeof(SkinnedMeshRenderer));
             // The box a tap selects the character by, two levels below it as the selector looks for it.
-            GameObject selection = Child(Child(go, "Selection"), SelectionLayer, typeof(BoxCollider));
+            GameObject selection = SceneTables.Child(SceneTables.Child(go, "Selection"), SelectionLayer, typeof(BoxCollider));
             selection.layer = LayerMask.NameToLayer(SelectionLayer);
             selection.GetComponent<BoxCollider>().center = new Vector3(0f, 1f, 0f);
             selection.GetComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
-            GameObject rig = Child(go, "rig", typeof(Animator), typeof(Battle.AnimEventsReceiver));
+            GameObject rig = SceneTables.Child(go, "rig", typeof(Animator), typeof(Battle.AnimEventsReceiver));
             rig.GetComponent<Animator>().runtimeAnimatorController = Motions();
             BattleCharacter chara = go.AddComponent<BattleCharacter>();
             chara.anim = rig.GetComponent<Animator>();
             chara.animEventReceiver = rig.GetComponent<Battle.AnimEventsReceiver>();
-            chara.enemyVisualEnhanced = Child(go, "VisualEnhanced", typeof(EnemyVisualEnhanced)).GetComponent<EnemyVisualEnhanced>();
-            chara.enemyVisualEnhanced.iconList.AddRange(Enumerable.Range(0, 4).Select(i => Child(chara.enemyVisualEnhanced.gameObject, "icon " + i, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>()));
+            chara.enemyVisualEnhanced = SceneTables.Child(go, "VisualEnhanced", typeof(EnemyVisualEnhanced)).GetComponent<EnemyVisualEnhanced>();
+            chara.enemyVisualEnhanced.iconList.AddRange(Enumerable.Range(0, 4).Select(i => SceneTables.Child(chara.enemyVisualEnhanced.gameObject, "icon " + i, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>()));
             return go;
         }
 
@@ -371,7 +371,7 @@ namespace Start
                 Transform at = roots[path[0]].transform;
                 foreach (string name in path.Skip(1))
                 {
-                    at = at.Find(name) ?? Child(at.gameObject, name).transform;
+                    at = at.Find(name) ?? SceneTables.Child(at.gameObject, name).transform;
                 }
                 foreach (string type in sides.Length > 1 ? sides[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries) : new string[0])
                 {
@@ -416,7 +416,7 @@ namespace Start
                 foreach (Component owner in root.GetComponentsInChildren(field.DeclaringType, true))
                 {
                     // Each item is a copy of one part with its own parts.
-                    var items = Enumerable.Range(0, int.Parse(sides[1])).Select(i => Child(owner.gameObject, field.Name + " " + i, element == typeof(GameObject) ? null : element))
+                    var items = Enumerable.Range(0, int.Parse(sides[1])).Select(i => SceneTables.Child(owner.gameObject, field.Name + " " + i, element == typeof(GameObject) ? null : element))
                                           .Select(go => { Prefabs.FillBlankReferences(go); return element == typeof(GameObject) ? (object)go : go.GetComponent(element); }).ToList();
                     Array array = Array.CreateInstance(element, items.Count);
                     Array.Copy(items.ToArray(), array, items.Count);
@@ -455,7 +455,7 @@ namespace Start
                         kind.SetValue(item, value);
                         foreach (FieldInfo art in entry.GetFields().Where(f => typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)))
                         {
-                            art.SetValue(item, art.FieldType == typeof(GameObject) ? Child(owner.gameObject, field.Name + " " + value) : Resources.Load(field.Name + "_" + value, art.FieldType));
+                            art.SetValue(item, art.FieldType == typeof(GameObject) ? SceneTables.Child(owner.gameObject, field.Name + " " + value) : Resources.Load(field.Name + "_" + value, art.FieldType));
                         }
                         // A list of art (the steps of a chain) has four.
                         foreach (FieldInfo art in entry.GetFields().Where(f => f.FieldType == typeof(List<Sprite>)))
@@ -488,7 +488,7 @@ namespace Start
                 if (button == null)
                 {
                     // A button the code names no field for: a child of the object that holds it.
-                    button = Child(Find(root, words[0].Substring(0, words[0].LastIndexOf('/'))).gameObject, words[0].Substring(words[0].LastIndexOf('/') + 1), typeof(RectTransform), typeof(Image)).transform;
+                    button = SceneTables.Child(Find(root, words[0].Substring(0, words[0].LastIndexOf('/'))).gameObject, words[0].Substring(words[0].LastIndexOf('/') + 1), typeof(RectTransform), typeof(Image)).transform;
                 }
                 int dot = words[1].LastIndexOf('.');
                 Component target = button.GetComponentInParent(Type(words[1].Substring(0, dot))) ?? root.GetComponentInChildren(Type(words[1].Substring(0, dot)), true);
@@ -535,7 +535,7 @@ namespace Start
                     Transform target = path == "." ? owner.transform : path.StartsWith("./") ? owner.transform.Find(path.Substring(2)) : root.transform.Find(path);
                     if (target == null && afterFill)
                     {
-                        target = Child(owner.gameObject, path.Substring(2), field.FieldType).transform;
+                        target = SceneTables.Child(owner.gameObject, path.Substring(2), field.FieldType).transform;
                         Prefabs.FillBlankReferences(target.gameObject);
                     }
                     if (target != null)
@@ -570,15 +570,5 @@ namespace Start
             return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
         }
 
-        private static GameObject Child(GameObject parent, string name, params Type[] components)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            foreach (Type type in components.Where(t => t != null))
-            {
-                go.AddComponent(type);
-            }
-            return go;
-        }
     }
 }

@@ -31,6 +31,7 @@ namespace MelnoZa {
 				for(int i = 0; i < actorList.Count; i++) {
 					if(actorList[i] == trigger) {
 						charaList[i].chara.sprite = actorList[i].Chara.GetSprite(CharaAsset.TypeSprite.StatusAvater);
+						charaList[i].gameObject.SetActive(true);
 						charaList[i].SetSelect(true);
 						activeActorList.Add(i, trigger);
 					} else {
@@ -44,6 +45,7 @@ namespace MelnoZa {
 				for(int i = 0; i < actorList.Count; i++) {
 					activeActorList.Add(i, actorList[i]);
 					CharaActor actor = activeActorList[i];
+					charaList[i].gameObject.SetActive(true);
 
 					charaList[i].chara.sprite = actor.Chara.GetSprite(CharaAsset.TypeSprite.StatusAvater);
 

@@ -17,7 +17,7 @@ namespace Tutorial
             topObj.SetActive(true);
             GameObject sideBar = transform.parent.transform.Find("Tutorial Navigation bar").gameObject;
             sideBar.SetActive(true);
-            if (TutorialBootManager.Instance.TutorialSteps == (int)TutorialBootManager.TutorialStep.TS_CARD_FUSION_1_02)
+            if (TutorialBootManager.Instance.TutorialSteps == (int)TutorialBootManager.TutorialStep.TS_ADD_ARMOR_1_02)
             {
                 armor_make_1_02.SetActive(true);
             }
@@ -60,7 +60,7 @@ namespace Tutorial
             Audio.SystemSeAudioHandler.Instance.PlaySystemSeOneshotOkButton();
             armor_make_1_02.SetActive(false);
             armor_make_1_04.SetActive(true);
-            TutorialBootManager.Instance.SetTutorialStep(TutorialBootManager.TutorialStep.TS_CARD_FUSION_1_04);
+            TutorialBootManager.Instance.SetTutorialStep(TutorialBootManager.TutorialStep.TS_ADD_ARMOR_1_04);
         }
     }
 }

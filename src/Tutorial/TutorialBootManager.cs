@@ -103,7 +103,8 @@ namespace Tutorial
             Instance = this;
             DontDestroyOnLoad(gameObject);
             TutorialSteps = PlayerPrefs.GetInt(StepPrefsKey, -1);
-            if (tutorial_data == null)
+            // A serialized field is never null: an empty one (no script named) is read from the data file.
+            if (tutorial_data == null || string.IsNullOrEmpty(tutorial_data.first_script))
             {
                 TextAsset text = Resources.Load<TextAsset>("tutorial_data");
                 if (text != null)
@@ -175,7 +176,7 @@ namespace Tutorial
 
         /// <summary>
         /// Sends the server step (UPDATE_TUTORIAL_STEP), keeps it as ServerTutorialSetp when the
-        /// server accepts it, and calls back with the API error (0 on success) and the scenes.
+        /// server accepts it (and the local step in the prefs), and calls back with the API error (0 on success) and the scenes.
         /// </summary>
         public IEnumerator StepConnect(int step, TutorialUIScene scene, TutorialUIScene before_scene, bool doBeforeTransition,
             Action<int, TutorialUIScene, TutorialUIScene, bool> callback)
@@ -196,6 +197,8 @@ namespace Tutorial
             if (err == 0)
             {
                 ServerTutorialSetp = step;
+                // The step that opens the part the server accepted is kept: a restart resumes there.
+                LocalSaveTutorialStep();
             }
             if (callback != null)
             {

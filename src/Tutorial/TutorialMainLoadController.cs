@@ -41,7 +41,7 @@ namespace Tutorial
 								QuavoVio.APIManager.Instance.CallRun (CompleteUserLogin);
 						} else {
 								err = true;
-								AssetBundles.AssetBundleManager.Instance.LoadScene ("Loading", "Loading", UnityEngine.SceneManagement.LoadSceneMode.Single);
+								AssetBundles.AssetBundleManager.Instance.LoadScene ("Loading", "Loading", UnityEngine.SceneManagement.LoadSceneMode.Additive);
 								AssetBundles.AssetBundleManager.Instance.StartCoroutine (LoadingProcess ());
 						}
 				}
@@ -58,7 +58,7 @@ namespace Tutorial
 								login_data = QuavoVio.APIManager.Instance.getData (load_userlogin);
 								AW_LoginBonusManager.LoginBonusManager.Instance.init (login_data);
 								AW_GameInfoManager.GameInfoManager.Instance.init (login_data);
-								AssetBundles.AssetBundleManager.Instance.LoadScene ("Loading", "Loading", UnityEngine.SceneManagement.LoadSceneMode.Single);
+								AssetBundles.AssetBundleManager.Instance.LoadScene ("Loading", "Loading", UnityEngine.SceneManagement.LoadSceneMode.Additive);
 								AssetBundles.AssetBundleManager.Instance.StartCoroutine (LoadingProcess ());
 						}
 				}
@@ -140,7 +140,7 @@ namespace Tutorial
 												PopupModel.ComponentLabel.OkBt,
 												(PopupController controller, PopupModel.Payload payload) => {
 														err = true;
-														AssetBundles.AssetBundleManager.Instance.LoadScene ("Loading", "Loading", UnityEngine.SceneManagement.LoadSceneMode.Single);
+														AssetBundles.AssetBundleManager.Instance.LoadScene ("Loading", "Loading", UnityEngine.SceneManagement.LoadSceneMode.Additive);
 														AssetBundles.AssetBundleManager.Instance.StartCoroutine (LoadingProcess ());
 												}
 										}
@@ -163,7 +163,7 @@ namespace Tutorial
 												PopupModel.ComponentLabel.CloseBt,
 												(PopupController controller, PopupModel.Payload payload) => {
 														err = true;
-														AssetBundles.AssetBundleManager.Instance.LoadScene ("Loading", "Loading", UnityEngine.SceneManagement.LoadSceneMode.Single);
+														AssetBundles.AssetBundleManager.Instance.LoadScene ("Loading", "Loading", UnityEngine.SceneManagement.LoadSceneMode.Additive);
 														AssetBundles.AssetBundleManager.Instance.StartCoroutine (LoadingProcess ());
 												}
 										}

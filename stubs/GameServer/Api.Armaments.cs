@@ -188,5 +188,26 @@ namespace GameServer
             AlbumTakeIn(c.User);
             return Data("user_album_card_info_list", new JArray(c.User.AlbumCards.Select(a => new JObject { ["card_masters_id"] = a.Key, ["new_flag"] = a.Value ? 1 : 0 })));
         }
+
+        // USER_ALBUM_CARD_DETAIL: a card the user has had, seen now (no longer new), with its character quests and the
+        // most friendship that the user's cards of its character group have, which opens them.
+        private static JObject AlbumCardDetail(Call c)
+        {
+            int id = c.GetInt("card_masters_id");
+            AlbumTakeIn(c.User);
+            if (!c.User.AlbumCards.ContainsKey(id))
+            {
+                throw new ApiError(-1, "not in the album: " + id);
+            }
+            c.User.AlbumCards[id] = false;
+            JObject master = Row(c.State, "MST_CARD", "card_masters", id);
+            int friendship = c.User.Cards.Where(x => (int)CardMasterRow(c.State, x)["card_group_id"] == (int)master["card_group_id"])
+                .Select(x => (int)x["friendship_point"]).DefaultIfEmpty(0).Max();
+            JObject data = new JObject();
+            data["card_info"] = master;
+            data["mission_list"] = new JArray(MissionGroups(c, 2).SelectMany(g => g["mission_list"]).Where(m => (int)m["card_masters_id"] == id));
+            data["user_character_mission_managers"] = new JArray(new JObject { ["character_mission_group_masters_group_id"] = master["character_mission_group_masters_group_id"], ["max_friendship_point"] = friendship });
+            return data;
+        }
     }
 }

@@ -10,10 +10,13 @@ namespace GameServer
         public const int NameMax = 10;
         public const int CommentMax = 15;
 
-        // EV_LIST: the events' announcement and holding terms, as data/schedule.json holds them.
+        // EV_LIST: the events' announcement and holding terms, as data/schedule.json holds them, and the legion events'
+        // masters (a legion battle reads its stage group there).
         private static JObject Schedule(Call c)
         {
-            return Data("event_term_masters", c.State.Schedule["event_term_masters"].DeepClone());
+            JObject data = Data("event_term_masters", c.State.Schedule["event_term_masters"].DeepClone());
+            data["event_team_masters"] = c.State.Legion["event_team_masters"].DeepClone();
+            return data;
         }
 
         // NEWS_LIST: the information entries, the same rows as the login data carries.

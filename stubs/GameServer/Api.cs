@@ -84,7 +84,7 @@ namespace GameServer
             Add("user/login.php", true, Login);                                      // USER_LOGIN
             Add("user/get_profile.php", true, Profile);                              // USER_PROFILE
             Add("user/get_takeover.php", true, TakeoverInfo);                        // USER_TAKEOVER_INFO
-            Add("user/get_user_monthly_purchase_amount.php", true, c => Data("amount", 0)); // USER_MONTHLY_PAYMENT
+            Add("user/get_user_monthly_purchase_amount.php", true, c => Data("amount", MonthlyPurchase(c.State, c.User))); // USER_MONTHLY_PAYMENT
             Add("shop/get_product_list.php", true, c => Data("stone_sale_list", c.State.Shop["stone_sale_list"].DeepClone())); // SHOP_STONE_LIST
             Add("user/set_takeover_password.php", true, TakeoverPassword);           // TAKEOVER_CHANGE_PASSWORD
             Add("info/set_database_version.php", true, c => { c.User.DatabaseVersion = c.Get("version"); return new JObject(); }); // UPDATE_DATABASE_VERSION
@@ -119,6 +119,7 @@ namespace GameServer
             Add("card/overlap.php", true, CardOverlap);                              // CARD_OVERLAP
             Add("card/sell.php", true, CardSell);                                    // CARD_SELL
             Add("album/get_card_list.php", true, AlbumCards);                        // USER_ALBUM_CARD_LIST
+            Add("album/get_card_detail.php", true, AlbumCardDetail);                 // USER_ALBUM_CARD_DETAIL
 
             // Cards
             Add("card/get_list.php", true, CardList);                                 // USER_CARD_LIST
@@ -159,6 +160,9 @@ namespace GameServer
             Add("gacha/get_list.php", true, GachaList);                               // GASHA_LIST
             Add("gacha/get_detail.php", true, GachaDetail);                           // GASHA_GET_CARS_LIST
             Add("gacha/get_prize.php", true, GachaDraw);                              // GASHA_EXE
+            Add("shop/get_exchange_list.php", true, ExchangeList);                    // EXCHANGE_LIST
+            Add("shop/exchange_item.php", true, ExchangeItem);                        // EXCHANGE_EXE
+            Add("shop/purchase.php", true, Purchase);                                 // SHOP_BUY_STONE
 
             // Battles.
             foreach (string kind in new[] { "", "_weekday", "_time_limited", "_character", "_event_drop", "_event_point" })
@@ -169,6 +173,32 @@ namespace GameServer
             }
             Add("mission/battle_continue.php", true, BattleContinue);                 // BATTLE_CONTINUE
 
+            // events: raid (Api.Raid.cs)
+            Add("raid/get_event_description.php", true, RaidDescription);           // EV_RAID_DESCRIPTION
+            Add("raid/get_raid_top.php", true, RaidTop);                             // EV_RAID_TOP_INFO
+            Add("raid/discard_raid.php", true, RaidDiscard);                         // EV_RAID_RELEASE
+            Add("raid/request_relief.php", true, RaidRelief);                        // EV_RAID_HELP_REQUEST
+            Add("raid/get_battle_ready.php", true, RaidReady);                       // EV_RAID_CONF_INFO
+            Add("raid/battle_start.php", true, RaidStart);                           // EV_RAID_BATTLE_START
+            Add("raid/battle_result.php", true, RaidResult);                         // EV_RAID_BATTLE_RESULT
+            Add("raid/get_history.php", true, RaidHistory);                          // EV_RAID_HISTORY
+
+            // events: legion (Api.Legion.cs)
+            Add("legion/get_event_description.php", true, LegionDescription);       // EV_LEGION_DESCRIPTION
+            Add("legion/get_select_legion_list.php", true, LegionList);             // EV_LEGION_SEL_LEGION_LIST
+            Add("legion/select_legion.php", true, LegionSelect);                    // EV_LEGION_SELECT
+            Add("legion/allot_legion.php", true, LegionAllot);                      // EV_LEGION_AUTO_ENTRY
+            Add("legion/get_legion_top.php", true, LegionTop);                      // EV_LEGION_TOP_INFO
+            Add("legion/get_reward_list.php", true, LegionRewards);                 // EV_LEGION_REWARD_LIST
+            Add("legion/get_battle_legion_list.php", true, LegionOpponents);        // EV_LEGION_BATTLE_LEGION_LIST
+            Add("legion/get_battle_user_list.php", true, LegionPlayers);            // EV_LEGION_BATTLE_USER_LIST
+            Add("legion/get_battle_extra_deck_list.php", true, LegionExtraDecks);   // EV_LEGION_BATTLE_EX_DECK_INFO
+            Add("legion/get_battle_ready.php", true, LegionReady);                  // EV_LEGION_BATTLE_CONF_INFO
+            Add("legion/get_extra_battle_ready.php", true, LegionExtraReady);       // EV_LEGION_BATTLE_EX_CONF_INFO
+            Add("legion/battle_start.php", true, c => LegionStart(c, false));       // EV_LEGION_BATTLE_START
+            Add("legion/extra_battle_start.php", true, c => LegionStart(c, true));  // EV_LEGION_BATTLE_EX_START
+            Add("legion/battle_result.php", true, c => LegionResult(c, false));     // EV_LEGION_BATTLE_RESULT
+            Add("legion/extra_battle_result.php", true, c => LegionResult(c, true)); // EV_LEGION_BATTLE_EX_RESULT
             // events: drop, point (Api.Events.cs).
             Add("event/get_event_drop_description.php", true, c => EventDescription(c, "drop"));       // EV_DROP_DESCRIPTION
             Add("mission/get_event_point_description.php", true, c => EventDescription(c, "point"));  // EV_POINT_DESCRIPTION

@@ -41,6 +41,8 @@ namespace GameServer
                 foreach (string file in Directory.GetFiles(folder))
                 {
                     ZipArchiveEntry entry = zip.CreateEntry(Path.GetFileName(file));
+                    // The file's own time, not the zip's making, so that the bundle's checksum stays the same.
+                    entry.LastWriteTime = File.GetLastWriteTime(file);
                     using (Stream stream = entry.Open())
                     {
                         byte[] bytes = File.ReadAllBytes(file);

@@ -61,6 +61,14 @@ namespace GameServer
         public readonly JObject Events;
         // The gachas, their step-up steps and recommended cards (data/gacha.json).
         public readonly JObject Gacha;
+        // The raid event's masters and seeds (data/raid.json), its bosses and the users whose bosses are seeded.
+        public readonly JObject Raid;
+        public readonly JArray RaidBosses = new JArray();
+        public readonly HashSet<int> RaidSeeded = new HashSet<int>();
+        // The legion event's masters and legions (data/legion.json), the legion of each user who joined and each one's points.
+        public readonly JObject Legion;
+        public readonly Dictionary<int, int> LegionOf = new Dictionary<int, int>();
+        public readonly Dictionary<int, int> LegionUserPoints = new Dictionary<int, int>();
 
         private int nextUserId = 1;
         private readonly Random random = new Random();
@@ -106,6 +114,8 @@ namespace GameServer
                 }
             }
             Gacha = Read(dataDir, "gacha.json");
+            Raid = Read(dataDir, "raid.json");
+            Legion = Read(dataDir, "legion.json");
         }
 
         private static JObject Read(string dataDir, string name)
@@ -240,6 +250,10 @@ namespace GameServer
         public readonly Dictionary<int, bool> AlbumCards = new Dictionary<int, bool>();
         // Each gacha's counts by gacha id, as user_gacha_restriction_managers holds them (and a box gacha's drawn prizes).
         public readonly Dictionary<int, JObject> GachaPlays = new Dictionary<int, JObject>();
+        // How many of each exchange item (exchange_item_display_masters id) the user has taken.
+        public readonly Dictionary<int, int> Exchanged = new Dictionary<int, int>();
+        // What the user has paid for stones by month (yyyy-MM of the stand-in's clock).
+        public readonly Dictionary<string, int> Purchased = new Dictionary<string, int>();
         // Login days: the count the login bonus reads, the last day (server date) and the streak.
         public int LoginCount;
         public int ContinuityCount;

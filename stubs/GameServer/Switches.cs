@@ -59,6 +59,14 @@ namespace GameServer
                     user.Status["now_" + key] = int.Parse(form[key]);
                 }
             }
+            // purchase_amount: what every user has paid for stones this month (the shop's age limits read it).
+            if (form.TryGetValue("purchase_amount", out value))
+            {
+                foreach (User user in state.Users.Values)
+                {
+                    user.Purchased[state.Now.ToString("yyyy-MM")] = int.Parse(value);
+                }
+            }
             JObject answer = new JObject();
             answer["maintenance"] = state.Maintenance ? 1 : 0;
             answer["ban"] = state.Ban ? 1 : 0;

@@ -28,17 +28,17 @@ namespace Game.Tests
             Assert.Null(Touchscreen.Tap("GridCard#1/Portrait"));
             Player.Await(() => Player.On(UIScene.Id.Fusion) && Player.Shows("mainCardView/currentLevel: 1"));
 
-            // The free level 1 cards of the lowest rarity: five of them, their exp, cost and the level they bring.
+            // The free level 1 cards of the lowest rarity: four of them, their exp, cost and the level they bring.
             Assert.Null(Touchscreen.Tap("recommendButton"));
-            Player.Await(() => Player.Shows("fusionView/grantExp: 500") && Player.Shows("fusionView/spendValue: 350") && Player.Shows("mainCardView/nextLevel: 4"));
+            Player.Await(() => Player.Shows("fusionView/grantExp: 400") && Player.Shows("fusionView/spendValue: 300") && Player.Shows("mainCardView/nextLevel: 3"));
             Assert.Null(Touchscreen.Tap("startFusion"));
-            Player.Await(() => Player.Shows("10000LC ⇒ 9650LC"));
+            Player.Await(() => Player.Shows("10000LC ⇒ 9700LC"));
             Assert.Null(Touchscreen.Tap("okButton"));
-            Player.Await(() => Player.On(UIScene.Id.FusionProduction) && Player.Shows("mainCardView(Clone)/nextLevel: 4"));
-            Assert.Equal(4, (int)user.Cards.First(c => (int)c["user_cards_id"] == 1)["level"]);
-            Assert.Equal(5, user.Cards.Count);
+            Player.Await(() => Player.On(UIScene.Id.FusionProduction) && Player.Shows("mainCardView(Clone)/nextLevel: 3"));
+            Assert.Equal(3, (int)user.Cards.First(c => (int)c["user_cards_id"] == 1)["level"]);
+            Assert.Equal(6, user.Cards.Count);
             Assert.Null(Touchscreen.Tap());
-            Player.Await(() => Player.On(UIScene.Id.Fusion) && Player.Shows("mainCardView/currentLevel: 4"));
+            Player.Await(() => Player.On(UIScene.Id.Fusion) && Player.Shows("mainCardView/currentLevel: 3"));
 
             Assert.Null(Touchscreen.Tap("recommendButton"));
             Player.Await(() => Player.On(UIScene.Id.PopupMessage) && Player.Shows("選択できる素材を所持していません。"));

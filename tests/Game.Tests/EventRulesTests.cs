@@ -1,5 +1,6 @@
 // The rules the events rest on: an event's button while it is announced, home opening it by itself while it is held,
-// once a day; the point event's ranking rewards grouped by rank band in rank order, gold, silver, then copper.
+// once a day; the point event's ranking rewards grouped by rank band in rank order, gold, silver, then copper; a raid
+// boss's timer counting down to its limit, then stopped.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -76,6 +77,50 @@ namespace Game.Tests
             // A band of one rank shows no lower end.
             Assert.Equal(new[] { false, true, true, true }, rows.Select(r => r.rankNumLower.gameObject.activeSelf).ToArray());
             Assert.Equal("7", controller.eventRanking.text);
+        }
+    
+
+        private static Dictionary<string, object> Zeros(string keys)
+        {
+            return keys.Split(' ').ToDictionary(k => k, k => (object)0L);
+        }
+
+        [Fact]
+        public void ARaidBossesTimerCountsDownToItsLimitThenStops()
+        {
+            EngineLoop.Reset();
+            AssetBundles.AssetBundleManager.LoadingDataResources = true;
+            try
+            {
+                new GameObject("assets").AddComponent<AssetBundles.AssetBundleManager>();
+                var row = new GameObject("row").AddComponent<RaidEventTopListItemView>();
+                Prefabs.FillBlankReferences(row.gameObject);
+                var summary = Zeros("id event_raid_masters_id event_raid_boss_masters_id user_masters_id now_hp withdrawal_flag");
+                summary["discover_datetime"] = "2030-06-15 11:00:00";
+                summary["limit_datetime"] = "2030-06-15 13:30:05";
+                var group = Zeros("id group_id avatar_type_masters_id attribute_type_masters_id event_raid_stage_masters_group_id time_limit_seconds effective_seconds priority");
+                group["name"] = "Boss";
+                var model = new RaidEventTopListModel();
+                model.init(new Dictionary<string, object> { ["event_raid_boss_summary"] = summary, ["event_raid_boss_group_master"] = group, ["attack_count"] = 0L,
+                    ["discover_user_name"] = "Aoi", ["event_raid_boss_master"] = Zeros("id group_id level hp attack defense agility attack_wait normal_attack_add_wait "
+                        + "add_wait_correction_value skill_store_turn_number target_type_masters_id skill_store_rate defense_rate card_skill_masters_id card_ability_masters_id "
+                        + "event_raid_join_reward_masters_group_id event_raid_discover_reward_masters_group_id event_raid_mvp_reward_masters_group_id") });
+                model.Now_Date = new DateTime(2030, 6, 15, 12, 0, 0);
+                row.Display(model);
+                Assert.Equal("01:30:05", row.time_.text);
+                row.UpdateRemainsTime(new DateTime(2030, 6, 15, 13, 30, 4));
+                Assert.Equal("00:00:01", row.time_.text);
+                Assert.False(row.Inactive_Flag);
+                // Past its limit the row is done: its timer stays and counts no more.
+                row.UpdateRemainsTime(new DateTime(2030, 6, 15, 13, 30, 6));
+                Assert.True(row.Inactive_Flag);
+                row.UpdateRemainsTime(new DateTime(2030, 6, 15, 12, 0, 0));
+                Assert.Equal("00:00:01", row.time_.text);
+            }
+            finally
+            {
+                AssetBundles.AssetBundleManager.LoadingDataResources = false;
+            }
         }
     }
 }

@@ -37,8 +37,8 @@ namespace Game.Tests
             Assert.True(Frames.Until(() => Player.Shows("circular_text: A raid boss has appeared")));
             Assert.DoesNotContain("An ended notice", Touchscreen.Screen());
             Assert.Contains("Panel - Main/giftCounter: 7", Touchscreen.Screen());
-            // The raid, point and first drop events are announced, the second drop event's announcement is over.
-            Assert.Equal(new[] { 1, 2, 3 }, Home.transform.Find("eventButtonParent").GetComponentsInChildren<EventButtonController>()
+            // The raid, point, first drop and legion events are announced, the second drop event's announcement is over.
+            Assert.Equal(new[] { 1, 2, 3, 4 }, Home.transform.Find("eventButtonParent").GetComponentsInChildren<EventButtonController>()
                 .Select(b => (int)typeof(EventButtonController).GetField("eventTypeMastersId_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(b))
                 .OrderBy(t => t).ToArray());
             // The banners for everyone; the one for level 10 and up is left out.

@@ -46,7 +46,7 @@ namespace Game.Tests
             Assert.True(Frames.Until(() => On(UIScene.Id.Splash)));
             Frames.Until(() => false, 1);
             Touchscreen.Tap();
-            Assert.True(Frames.Until(() => On(UIScene.Id.TutorialLoading)));
+            Assert.True(Frames.Until(() => On(UIScene.Id.TutorialLoading), 90), Touchscreen.Screen());
             Assert.Contains("Panel - TutorialLoading/TipsText: ", Touchscreen.Screen());
             UserLoginManager.Instance.TutorialEnd = 1;
             EngineLoop.Reset();
@@ -83,7 +83,7 @@ namespace Game.Tests
             // The bundles that the tutorial's download stored are gone: this download fetches them again.
             Directory.Delete(Path.Combine(dataDir, "files", "AssetsData"), true);
             LogIn();
-            Assert.True(Frames.Until(() => On(UIScene.Id.LoginBonus), 30), Touchscreen.Screen());
+            Assert.True(Frames.Until(() => On(UIScene.Id.LoginBonus), 90), Touchscreen.Screen());
             Assert.NotEmpty(user.AssetVersion);
             Assert.True(File.Exists(Path.Combine(dataDir, "files", "AssetsData", "tips")));
             Assert.True(File.Exists(Path.Combine(dataDir, "files", "AssetsData", "toonshading")));

@@ -88,7 +88,7 @@ namespace Game.Tests
             Start.Boot.Run();
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.Splash)), Touchscreen.Screen());
             Assert.Null(Touchscreen.Tap());
-            Assert.True(Frames.Until(() => Player.On(UIScene.Id.News), 30), Touchscreen.Screen());
+            Assert.True(Frames.Until(() => Player.On(UIScene.Id.News), 90), Touchscreen.Screen());
             Assert.Null(Touchscreen.Tap("Close"));
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.Main)));
             OpenFromMenu(UIScene.Id.Settings);

@@ -104,7 +104,7 @@ namespace Game.Tests
             // Slot 2 takes an armament.
             Assert.Null(Touchscreen.Tap("DeckCardView#2/button"));
             Player.Await(() => Player.On(UIScene.Id.AddArmorSelect));
-            Assert.Null(Touchscreen.Tap("AddArmorGridCard#1"));
+            Assert.Null(Touchscreen.Tap("AddArmorGridCard#1/Trigger"));
             Player.Await(() => Player.On(UIScene.Id.PartyFormationMain) && Deck(user, 1)["armaments"].Any(a => (int)a["slot_number"] == 2));
         }
     }

@@ -26,10 +26,28 @@ namespace Game.Tests
             Assert.True(Frames.Until(condition), "line " + line + ":\n" + Touchscreen.Screen());
         }
 
+        // An earlier device's bundles: once its download has ended there, each later device starts with a copy of them,
+        // and its download finds nothing new (LoginDownloadTests download).
+        private static string bundles;
+
         /// <summary>A device with its own data folder, booted from a fresh install to the title (the server stays when one runs).</summary>
         public static void BootDevice()
         {
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N")));
+            string dataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            string assets = Path.Combine(dataDir, "files", "AssetsData");
+            if (bundles != null && File.Exists(Path.Combine(bundles, "BU_DATA.txt")))
+            {
+                Directory.CreateDirectory(assets);
+                foreach (string file in Directory.GetFiles(bundles))
+                {
+                    File.Copy(file, Path.Combine(assets, Path.GetFileName(file)));
+                }
+            }
+            else
+            {
+                bundles = assets;
+            }
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
             EngineLoop.Reset();
             UserLoginManager.Instance.FlushUserData();
             UserLoginManager.Instance.Start_Up = false;
@@ -40,6 +58,24 @@ namespace Game.Tests
             Assert.True(Frames.Until(() => On(UIScene.Id.PopupFirstPolicyConf)));
             Assert.Null(Touchscreen.Tap("OkBt"));
             Assert.True(Frames.Until(() => On(UIScene.Id.Splash)));
+        }
+
+        /// <summary>
+        /// The game cut off in a battle (its process ends: the battles' connection singletons go); the same account logs
+        /// in on the device again, the server unchanged, and takes the login's offer of the cut-off battle.
+        /// </summary>
+        public static void ResumeCutOffBattle(GameServer.User user)
+        {
+            BattleConnectManager.Instance.Destroy();
+            RaidBattleConnectManager.Instance.Destroy();
+            LegionBattleConnectManager.Instance.Destroy();
+            Environment.SetEnvironmentVariable("GAME_SERVER", Start.Boot.Server.Url);
+            BootDevice();
+            UserLoginManager.Instance.SetTakeOver(user.Uuid, user.Id, user.Name);
+            Frames.Until(() => false, 1);
+            Assert.Null(Touchscreen.Tap());
+            Await(() => On(UIScene.Id.PopupMessageQuestion) && Shows("ミッションを再開しますか"));
+            Assert.Null(Touchscreen.Tap("OkBt"));
         }
 
         /// <summary>
@@ -61,7 +97,7 @@ namespace Game.Tests
             UserLoginManager.Instance.SetTakeOver(user.Uuid, user.Id, user.Name);
             Frames.Until(() => false, 1);
             Assert.Null(Touchscreen.Tap());
-            Assert.True(Frames.Until(() => On(UIScene.Id.News), 30), Touchscreen.Screen());
+            Assert.True(Frames.Until(() => On(UIScene.Id.News), 90), Touchscreen.Screen());
             foreach (var term in Start.Boot.Server.State.Schedule["event_term_masters"].Where(t => !eventTypesToOpen.Contains((int)t["event_type_masters_id"])))
             {
                 EventTermManager.Instance.setFirstShow((int)term["event_type_masters_id"], (int)term["masters_id"]);

@@ -31,6 +31,14 @@ namespace Game.Tests
             Assert.Null(Touchscreen.Tap("StartBattleButton"));
         }
 
+        /// <summary>A tap on home's button of the event of that type.</summary>
+        public static void OpenEvent(int type)
+        {
+            var button = Object.FindObjectsOfType<EventButtonController>().Single(b => (int)typeof(EventButtonController)
+                .GetField("eventTypeMastersId_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(b) == type);
+            Assert.Null(Touchscreen.Tap(PathOf(button.transform)));
+        }
+
         // An object's path as the screen shows it, active twins numbered.
         private static string PathOf(Transform t)
         {

@@ -8,11 +8,13 @@ namespace Tutorial.Battle
     /// <summary>
     /// Runs the tutorial battle that its scene holds, as DebugTBC runs a stored one, but against no
     /// server: PlayTutorial starts the scene's battle data on its TBCExchangeManager, each wave end
-    /// is answered with the next stored wave or the stored result, and the battle's end calls the
+    /// is answered with the next stored wave, the battle's end with no result, and the battle's end calls the
     /// boot's callback. While it exists (Instance is not null) the battle runs in tutorial mode:
     /// the battle code hands it the scene, the party and each wave's enemies, and reports each
     /// command the player carried out and each wave's end through ScriptAction, which it keeps as
     /// the script's last step. A scene without battle data ends the tutorial battle at once.
+    /// Its script frees the commands of each step on the battle's command buttons with their arrows:
+    /// when each wave is set up, after a wave change and when the player carried out the step's command.
     /// </summary>
     public class TutorialStartup : MonoBehaviour
     {
@@ -27,7 +29,7 @@ namespace Tutorial.Battle
         public TBCExchangeManager exchangeManager;
         public BattleData battleData;
         public ExchangeDebugWaveData waveData;
-        public BattleExchangeResultData resultData;
+        public TutorialScript script = new TutorialScript();
 
         private Action onEnd;
         private int waveCount;
@@ -80,12 +82,25 @@ namespace Tutorial.Battle
         public void SetWaveEnemy(List<CharaActor> waveEnemy)
         {
             this.waveEnemy = waveEnemy;
+            Attach();
+        }
+
+        private void Attach()
+        {
+            if (battleScene != null)
+            {
+                battleScene.uiManager.TutorialAttachi(script.FreeCommands(), script.Arrows());
+            }
         }
 
         public void ScriptAction(EndActionType endActionType, TutorialScript.ActionId actionId)
         {
             LastEndAction = endActionType;
             LastAction = actionId;
+            if (endActionType == EndActionType.Wave || script.Done(actionId))
+            {
+                Attach();
+            }
         }
 
         private void OnWaveEnd(ExchangeCallData callData)
@@ -104,7 +119,8 @@ namespace Tutorial.Battle
                 exchangeManager.DoContinue(false);
                 return;
             }
-            exchangeManager.DoResult(resultData != null ? resultData : new BattleExchangeResultData());
+            // The tutorial plays no result: it has no masters yet (they come with the main game's download).
+            OnBattleEnd();
         }
 
         private void OnBattleEnd()

@@ -52,7 +52,8 @@ namespace UnityEngine.StandIn
                 Component c = item as Component;
                 if (c == null)
                 {
-                    items.Remove(item);
+                    // By reference: a destroyed object equals nothing, itself included.
+                    items.RemoveAll(i => ReferenceEquals(i, item));
                     known.Remove(item);
                     continue;
                 }

@@ -100,7 +100,8 @@ namespace UnityEngine
         {
             if (parentTransform != null)
             {
-                parentTransform.Children.Remove(this);
+                // By reference: a destroyed transform equals no other object, not even itself.
+                parentTransform.Children.RemoveAll(c => ReferenceEquals(c, this));
                 parentTransform = null;
             }
         }

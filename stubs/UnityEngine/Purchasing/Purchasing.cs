@@ -327,8 +327,10 @@ namespace UnityEngine.Purchasing
                     return;
                 }
                 product.transactionID = Guid.NewGuid().ToString("N");
-                product.receipt = "{\"Store\":\"fake\",\"TransactionID\":\"" + product.transactionID
-                    + "\",\"Payload\":\"{\\\"json\\\":\\\"{}\\\",\\\"signature\\\":\\\"\\\"}\"}";
+                // The store's purchase data names the product, as a store's receipt does.
+                string json = Newtonsoft.Json.JsonConvert.SerializeObject(new { productId = product.definition.id, orderId = product.transactionID });
+                product.receipt = Newtonsoft.Json.JsonConvert.SerializeObject(new { Store = "fake", TransactionID = product.transactionID,
+                    Payload = Newtonsoft.Json.JsonConvert.SerializeObject(new { json, signature = string.Empty }) });
                 listener.ProcessPurchase(new PurchaseEventArgs(product));
             });
         }
