@@ -64,11 +64,13 @@ namespace UnityEngine
 
         public static bool operator ==(Object a, Object b)
         {
-            bool aNull = IsNullOrDead(a);
-            bool bNull = IsNullOrDead(b);
-            if (aNull || bNull)
+            if (ReferenceEquals(a, null))
             {
-                return aNull && bNull;
+                return IsNullOrDead(b);
+            }
+            if (ReferenceEquals(b, null))
+            {
+                return a.isDestroyed;
             }
             return ReferenceEquals(a, b);
         }
