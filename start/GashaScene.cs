@@ -25,23 +25,23 @@ namespace Start
                 setting.rarityList.Add(new GashaAnimSetting.RarityDirection { thisRarity = rarity, directionTable = { new GashaAnimSetting.DirectionData { ratio = 100 } } });
             }
 
-            GashaAnimScene anim = Child(root, "Anim3D").AddComponent<GashaAnimScene>();
-            Gasha2DAnimationManager arrows = Child(anim.gameObject, "Anim2D").AddComponent<Gasha2DAnimationManager>();
+            GashaAnimScene anim = SceneTables.Child(root, "Anim3D").AddComponent<GashaAnimScene>();
+            Gasha2DAnimationManager arrows = SceneTables.Child(anim.gameObject, "Anim2D").AddComponent<Gasha2DAnimationManager>();
             for (int i = 0; i < 4; i++)
             {
-                arrows.swipeAnimationList.Add(Child(arrows.gameObject, "Arrow" + i, typeof(Animator), typeof(GashaArrow)).transform);
+                arrows.swipeAnimationList.Add(SceneTables.Child(arrows.gameObject, "Arrow" + i, typeof(Animator), typeof(GashaArrow)).transform);
             }
             for (int i = 0; i < 3; i++)
             {
-                arrows.cutinList.Add(Child(arrows.gameObject, "Cutin" + i, typeof(Animator)).transform);
+                arrows.cutinList.Add(SceneTables.Child(arrows.gameObject, "Cutin" + i, typeof(Animator)).transform);
             }
-            GameObject model = Child(anim.gameObject, "Chara", typeof(Animator), typeof(GashaAnimEventsReceiver));
+            GameObject model = SceneTables.Child(anim.gameObject, "Chara", typeof(Animator), typeof(GashaAnimEventsReceiver));
             GashaAnimEventsReceiver receiver = model.GetComponent<GashaAnimEventsReceiver>();
             receiver.extraObject = new GashaAnimEventsReceiver.ExtraObjects[0];
             receiver.branchParticles = new GashaAnimEventsReceiver.BranchParticles[0];
-            Child(anim.gameObject, "Actor").AddComponent<CharaActor>().animator = model.GetComponent<Animator>();
+            SceneTables.Child(anim.gameObject, "Actor").AddComponent<CharaActor>().animator = model.GetComponent<Animator>();
 
-            GashaOutCardScene reveal = Child(root, "OutCard").AddComponent<GashaOutCardScene>();
+            GashaOutCardScene reveal = SceneTables.Child(root, "OutCard").AddComponent<GashaOutCardScene>();
             reveal.directionData = new List<GashaOutCardScene.DirectionData>();
             float[][] times = { new[] { 0f, 0.5f }, new[] { 0.5f, 0.3f }, new[] { 0.8f, 0.3f }, new[] { 1f, 0.5f }, new[] { 1.5f, 1f } };
             for (int i = 0; i < times.Length; i++)
@@ -54,17 +54,6 @@ namespace Start
             manager.partOutCard = reveal;
             face.gashaManager = manager;
             return root;
-        }
-
-        private static GameObject Child(GameObject parent, string name, params System.Type[] components)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            foreach (System.Type type in components)
-            {
-                go.AddComponent(type);
-            }
-            return go;
         }
     }
 }
