@@ -52,8 +52,7 @@ namespace UnityEngine.StandIn
                 Component c = item as Component;
                 if (c == null)
                 {
-                    // By reference: a destroyed object equals nothing, itself included.
-                    items.RemoveAll(i => ReferenceEquals(i, item));
+                    items.Remove(item);
                     known.Remove(item);
                     continue;
                 }

@@ -100,8 +100,7 @@ namespace UnityEngine
         {
             if (parentTransform != null)
             {
-                // By reference: a destroyed transform equals no other object, not even itself.
-                parentTransform.Children.RemoveAll(c => ReferenceEquals(c, this));
+                parentTransform.Children.Remove(this);
                 parentTransform = null;
             }
         }
