@@ -48,12 +48,19 @@ namespace GameServer
             return c.State.LegionUserPoints.TryGetValue(c.User.Id, out points) ? points : 0;
         }
 
-        // legion/get_legion_top.php: the user's legion with its points and rank (res -3, the client's 6, when none is chosen).
-        private static JObject LegionTop(Call c)
+        // The user's legion with its points and the user's (res -3, the client's 6, when none is chosen).
+        private static JObject OwnLegion(Call c)
         {
             JToken legion = Legion(c.State, UserLegion(c));
-            return new JObject { ["ranking_no"] = LegionRank(c.State, (int)legion["total_point"]), ["legion_point"] = legion["total_point"],
-                                 ["user_point"] = UserPoints(c), ["legion_info"] = legion.DeepClone() };
+            return new JObject { ["legion_point"] = legion["total_point"], ["user_point"] = UserPoints(c), ["legion_info"] = legion.DeepClone() };
+        }
+
+        // legion/get_legion_top.php: the user's legion with its rank.
+        private static JObject LegionTop(Call c)
+        {
+            JObject data = OwnLegion(c);
+            data["ranking_no"] = LegionRank(c.State, (int)data["legion_point"]);
+            return data;
         }
 
         // legion/select_legion.php: the user joins the legion chosen, once.
@@ -107,17 +114,18 @@ namespace GameServer
         // legion/get_battle_user_list.php: the players of a legion, each with its leader card.
         private static JObject LegionPlayers(Call c)
         {
-            int own = UserLegion(c), needExp;
+            int needExp;
+            JObject data = OwnLegion(c);
             JArray players = new JArray();
             foreach (User player in (c.State.Legion["members"][c.Get("event_team_legion_masters_id")] ?? new JArray()).Select(id => c.State.Users[(int)id]))
             {
-                JToken leader = player.Cards.First(card => (int)card["user_cards_id"] == Leader(player));
+                JToken leader = LeaderCard(player);
                 players.Add(new JObject { ["user_masters_id"] = player.Id, ["name"] = player.Name, ["user_level"] = Level(c.State, (int)player.Status["exp"], out needExp),
                                           ["card_masters_id"] = leader["card_masters_id"], ["card_exp"] = leader["exp"], ["skill_exp"] = leader["skill_exp"] ?? 0,
                                           ["total_card_level"] = player.Cards.Sum(card => Level(c.State, "card_level_calculate_masters", (int)card["exp"], out needExp)) });
             }
-            return new JObject { ["legion_point"] = Legion(c.State, own)["total_point"], ["user_point"] = UserPoints(c),
-                                 ["legion_info"] = Legion(c.State, own).DeepClone(), ["user_list"] = players };
+            data["user_list"] = players;
+            return data;
         }
 
         // legion/get_event_description.php
@@ -132,7 +140,6 @@ namespace GameServer
             LegionEvent(c);
             return Data("legion_list", c.State.Legion["legions"].DeepClone());
         }
-    
 
         // A deck as the battle's confirmation and start show it: each slot's main card and its armament's master.
         private static JObject LegionDeck(User user, JToken deck)
@@ -194,12 +201,12 @@ namespace GameServer
         // legion/get_battle_extra_deck_list.php: an extra legion's deck groups.
         private static JObject LegionExtraDecks(Call c)
         {
-            int own = UserLegion(c);
-            return new JObject { ["legion_point"] = Legion(c.State, own)["total_point"], ["user_point"] = UserPoints(c), ["legion_info"] = Legion(c.State, own).DeepClone(),
-                                 ["extra_deck_group_list"] = new JArray(c.State.Legion["extra_deck_groups"].Where(g => (int)g["extra_legion"] == c.GetInt("event_team_extra_legion_masters_id"))
-                                     .Select(g => new JObject { ["event_team_extra_deck_group_masters_id"] = g["event_team_extra_deck_group_masters_id"], ["grant_event_point"] = g["grant_event_point"],
-                                                                ["distribute_open_datetime"] = g["distribute_open_datetime"], ["distribute_close_datetime"] = g["distribute_close_datetime"],
-                                                                ["extra_deck_info_list"] = ExtraDecks(c.State, g) })) };
+            JObject data = OwnLegion(c);
+            data["extra_deck_group_list"] = new JArray(c.State.Legion["extra_deck_groups"].Where(g => (int)g["extra_legion"] == c.GetInt("event_team_extra_legion_masters_id"))
+                .Select(g => new JObject { ["event_team_extra_deck_group_masters_id"] = g["event_team_extra_deck_group_masters_id"], ["grant_event_point"] = g["grant_event_point"],
+                                           ["distribute_open_datetime"] = g["distribute_open_datetime"], ["distribute_close_datetime"] = g["distribute_close_datetime"],
+                                           ["extra_deck_info_list"] = ExtraDecks(c.State, g) }));
+            return data;
         }
 
         // legion/get_battle_ready.php: the opponent's leader and deck, and the user's decks.
@@ -207,7 +214,7 @@ namespace GameServer
         {
             User target = LegionTarget(c);
             int needExp;
-            JToken leader = target.Cards.First(card => (int)card["user_cards_id"] == Leader(target));
+            JToken leader = LeaderCard(target);
             JToken armament = target.EnhancedArmaments.FirstOrDefault(a => SelectedDeck(target)["armaments"].Any(s => (int)s["slot_number"] == 1 && (int)s["user_enhanced_armaments_id"] == (int)a["user_equip_id"]));
             return new JObject { ["user_info"] = new JObject { ["name"] = target.Name, ["user_level"] = Level(c.State, (int)target.Status["exp"], out needExp), ["card_masters_id"] = leader["card_masters_id"],
                                                                ["card_exp"] = leader["exp"], ["skill_exp"] = leader["skill_exp"] ?? 0,
@@ -234,7 +241,7 @@ namespace GameServer
             if (saved == null || (int)saved["target_user_masters_id"] != (int)battle["target_user_masters_id"]
                 || (int)saved["event_team_extra_deck_masters_group_id"] != (int)battle["event_team_extra_deck_masters_group_id"])
             {
-                SpendBattleStamina(c, (int)c.State.Legion["battle_stamina"]);
+                SpendStamina(c, "now_battle_stamina", (int)c.State.Legion["battle_stamina"]);
                 battle["return_information_blob"] = c.Get("return_information_blob");
                 c.User.LegionTemporary = saved = battle;
             }

@@ -162,7 +162,7 @@ namespace GameServer
             bool resume = user.RaidTemporary != null && (int)user.RaidTemporary["event_raid_boss_summaries_id"] == (int)boss["id"];
             if (!resume)
             {
-                SpendBattleStamina(c, (int)c.State.Raid["battle_stamina"]);
+                SpendStamina(c, "now_battle_stamina", (int)c.State.Raid["battle_stamina"]);
                 user.RaidTemporary = new JObject { ["event_raid_boss_summaries_id"] = boss["id"], ["return_information_blob"] = c.Get("return_information_blob") };
             }
             JObject data = RaidBattleData(c.State, user, boss);
@@ -170,16 +170,16 @@ namespace GameServer
             return data;
         }
 
-        // A battle's battle stamina spent (res -2 when short).
-        private static void SpendBattleStamina(Call c, int cost)
+        // A battle's stamina (now_stamina or now_battle_stamina) spent after its recovery (res -2 when short).
+        private static void SpendStamina(Call c, string gauge, int cost)
         {
             c.User.Recover(c.State.UnixNow);
-            int stamina = (int)c.User.Status["now_battle_stamina"];
+            int stamina = (int)c.User.Status[gauge];
             if (stamina < cost)
             {
-                throw new ApiError(-2, "not enough BE");
+                throw new ApiError(-2, "not enough " + gauge);
             }
-            c.User.Status["now_battle_stamina"] = stamina - cost;
+            c.User.Status[gauge] = stamina - cost;
         }
 
         // raid/battle_result.php: the damage taken from the boss; a defeat gives the join reward, the MVP's to the

@@ -20,7 +20,7 @@ namespace GameServer
                 ["user_masters_id"] = user.Id,
                 ["name"] = user.Name,
                 ["user_level"] = Level(state, (int)user.Status["exp"], out needExp),
-                ["card_masters_id"] = user.Cards.First(c => (int)c["user_cards_id"] == Leader(user))["card_masters_id"],
+                ["card_masters_id"] = LeaderCard(user)["card_masters_id"],
                 ["last_login_datetime"] = user.LastLogin.ToString("yyyy-MM-dd HH:mm:ss"),
                 ["introduction_comment"] = user.Status["introduction_comment"],
             };

@@ -594,6 +594,12 @@ namespace GameServer
             return (int)deck["cards"].First(s => (int)s["slot_number"] == 1 && ((int?)s["slot_index"] ?? 0) == 0)["user_cards_id"];
         }
 
+        // The leader's user card.
+        private static JToken LeaderCard(User user)
+        {
+            return user.Cards.First(card => (int)card["user_cards_id"] == Leader(user));
+        }
+
         // One of the user's cards with its master rows (USER_CARD_DETAIL, and the profile's leader).
         private static JObject CardDetail(State state, User user, int userCardId)
         {
