@@ -145,7 +145,6 @@ namespace Start
             // events: legion
             "LegionEventTop/Detail: Button", "LegionEventTop/Reward: Button", "LegionEventDetail/Back: Button", "LegionEventLegionSelect/Back: Button", "LegionEventPlayerSelect/Back: Button",
             "LegionEventReward/Back: Button", "LegionEventBattleConf/Back: Button", "LegionEventBattleResult/Back: Button",
-            // events: legion (tabs)
             "LegionEventReward/RankingTab: Button", "LegionEventReward/PointTab: Button",
             // events: drop, point
             "PointEventTop/PointReward: Button", "PointEventTop/Ranking: Button", "PointEventReachReward/Back: Button", "PointEventRankingReward/Back: Button",
@@ -216,7 +215,6 @@ namespace Start
             "LegionEventTop/conf_dialog: LegionEventSelectLegionView",
             "LegionEventBattleConf/View/Left: Button", "LegionEventBattleConf/View/Right: Button", "LegionEventBattleConf/BEMissingWarningPanel/Shop: Button",
             "LegionEventBattleConf/BEMissingWarningPanel/Item: Button", "LegionEventBattleConf/BEMissingWarningPanel/Close: Button",
-            // events: legion (scroll views)
             "LegionEventReward/Ranking/RankingView: ScrollRect", "LegionEventReward/Point/PointView: ScrollRect",
         };
 

@@ -271,12 +271,13 @@ namespace Start
                     // A prefab of its own: its references are filled within it.
                     Prefabs.FillBlankReferences(((Component)effect).gameObject);
                     // The blank that the screen's fill made for the field goes: the effect takes its place.
-                    var blank = Game(words[0]).GetField(words[1]).GetValue(owner) as Component;
+                    FieldInfo field = Game(words[0]).GetField(words[1]);
+                    var blank = field.GetValue(owner) as Component;
                     if (blank != null && blank.gameObject != owner.gameObject)
                     {
                         UnityEngine.Object.DestroyImmediate(blank.gameObject);
                     }
-                    Game(words[0]).GetField(words[1]).SetValue(owner, effect);
+                    field.SetValue(owner, effect);
                 }
             }
             foreach (string line in ArtArrays)

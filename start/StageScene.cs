@@ -569,6 +569,5 @@ namespace Start
         {
             return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
         }
-
     }
 }

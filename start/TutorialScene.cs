@@ -89,9 +89,8 @@ namespace Start
         {
             "Main: RectTransform", "Main/circular_text: RectTransform Text", "Main/banner/SlideshowElementPrefab: Image Button Canvas UIStyleBannerApplyer", "Main/giftCounter: Text", "Main/giftCounter/Counter: Image", "Main/infoCounter: Text",
             "Main/infoCounter/Counter: Image", "Tutorial Top bar/expGauge: Scrollbar", "Fusion/mainCardView/userCard: Button",
-            "Fusion/mainCardView: ToFusionSelectBase",
             // Steps 2-24 (fusion, armament craft, party formation): the card panel is shrunk into the production screen.
-            "Fusion/mainCardView: RectTransform",
+            "Fusion/mainCardView: RectTransform ToFusionSelectBase",
         };
 
         private static readonly string[] Lists =
@@ -249,8 +248,7 @@ namespace Start
         {
             var table = new Dictionary<string, Tuple<Type, Type>>();
             // The later names of an id are the callers' other names for it.
-            foreach (string name in typeof(TutorialUIScene.Id).GetFields(BindingFlags.Public | BindingFlags.Static).Select(f => f.Name)
-                .Where((n, i) => typeof(TutorialUIScene.Id).GetFields(BindingFlags.Public | BindingFlags.Static).Take(i).All(f => Id(f.Name) != Id(n))))
+            foreach (string name in typeof(TutorialUIScene.Id).GetFields(BindingFlags.Public | BindingFlags.Static).Select(f => f.Name).GroupBy(Id).Select(g => g.First()))
             {
                 Type scene = Game("Tutorial" + name + "Scene") ?? Game("TutorialUIScene" + name);
                 if (scene != null)
