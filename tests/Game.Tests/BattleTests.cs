@@ -186,16 +186,7 @@ namespace Game.Tests
             Assert.True(Sortie.Fight(() => Player.Shows("waveCounter: 2/3") && Sortie.Commands(1), 120));
             int turn = Sortie.Scene.GetActiveChara() != null ? MelnoZa.MissionTaskManager.Instance.turnCount : 0;
             float hp = Sortie.Scene.GetPlayerList()[0].Chara.HP;
-            // The game is cut off (its process ends: the battle's connection singleton goes); the same account logs in
-            // on the device again, the server unchanged.
-            BattleConnectManager.Instance.Destroy();
-            Environment.SetEnvironmentVariable("GAME_SERVER", Start.Boot.Server.Url);
-            Player.BootDevice();
-            UserLoginManager.Instance.SetTakeOver(user.Uuid, user.Id, user.Name);
-            Frames.Until(() => false, 1);
-            Assert.Null(Touchscreen.Tap());
-            Assert.True(Frames.Until(() => Player.On(UIScene.Id.PopupMessageQuestion) && Player.Shows("ミッションを再開しますか"), 30), Touchscreen.Screen());
-            Assert.Null(Touchscreen.Tap("OkBt"));
+            Player.ResumeCutOffBattle(user);
             // The battle goes on at its second wave with the turn and the party as they were saved.
             Assert.True(Sortie.Commands(60), Touchscreen.Screen());
             Assert.True(Player.Shows("waveCounter: 2/3") && Player.Shows("chapterName: 1-1 The Gate"));
