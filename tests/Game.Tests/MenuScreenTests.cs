@@ -113,6 +113,9 @@ namespace Game.Tests
             Assert.Null(Touchscreen.Tap("OkBt"));
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.Main)));
             Assert.Equal(new[] { 40, 0, 1, 2 }, new[] { PlayerPrefs.GetInt("bgm_volume"), PlayerPrefs.GetInt("is_bgm_mute"), PlayerPrefs.GetInt("is_se_mute"), PlayerPrefs.GetInt("graphic_mode") });
+            // Opened again, the screen shows the saved settings, not the dropped ones.
+            OpenFromMenu(UIScene.Id.Settings);
+            Assert.True(Player.Shows("Settings/view/bgm_slider: [40]") && Player.Shows("Settings/view/ae_toggle_on: [off]"), Touchscreen.Screen());
         }
 
         [Fact]

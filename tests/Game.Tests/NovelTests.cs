@@ -1,7 +1,8 @@
 // The novel player and the scenario album, run as their users run them: a quest's opening scenario played in
 // the novel player (the typewriter, a tap to show a line whole and one to go on, the log, a skip to the next
 // marker and past the last one, fast forward) to its end and on to the battle load; the album lists a seen
-// scenario as new, replays its opening and ending, and refuses the replay during maintenance.
+// scenario as new, replays its opening and ending (a character scenario's from its tab, then the main tab again),
+// and refuses the replay during maintenance.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -71,6 +72,7 @@ namespace Game.Tests
             // Scenario 101 seen from its quest (the first view adds it to the album as new).
             var user = Player.AtHome();
             user.Album["1_101_op"] = 1;
+            user.Album["2_201_op"] = 0;
             Assert.Null(Touchscreen.Tap("Menu"));
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.Menu)));
             Assert.Null(Touchscreen.Tap("Album"));
@@ -92,6 +94,19 @@ namespace Game.Tests
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.ScenarioSelection), 30));
             Assert.False(row.IsNew());
             Assert.Equal(0, (int)user.Album["1_101_op"]);
+
+            // One replayed from the character tab: back in the album, the list opens on the main tab again.
+            Assert.Null(Touchscreen.Tap("CharQuestTab"));
+            Assert.Null(Touchscreen.Tap("CharQuestListView/origin/DropDown(Clone)/Chapters/origin/ScenarioChapterElement"));
+            Assert.True(Frames.Until(() => Player.On(UIScene.Id.PopupMessage) && Player.Shows("question: を再生しますか？")));
+            Assert.Null(Touchscreen.Tap("OkBt"));
+            Assert.True(Frames.Until(() => Player.On(UIScene.Id.Scenario) && Player.Shows("NovelDialogue: A vanguard keeps every oath.")));
+            Assert.Null(Touchscreen.Tap("FastForward"));
+            Frames.Until(() => false, 5);
+            Assert.Null(Touchscreen.Tap());
+            Assert.Null(Touchscreen.Tap());
+            Assert.True(Frames.Until(() => Player.On(UIScene.Id.ScenarioSelection), 30));
+            Assert.True(Player.Shows("MainQuestTab: [on]") && Player.Shows("CharQuestTab: [off]"), Touchscreen.Screen());
 
             // During maintenance the replay is refused with the server's message.
             Start.Boot.Server.State.Maintenance = true;

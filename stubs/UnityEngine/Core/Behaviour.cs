@@ -5,6 +5,7 @@ namespace UnityEngine
     {
         bool enabledFlag = true;
         internal bool awoken;
+        bool activeAndEnabled; // as the engine's: from just before OnEnable until OnDisable
 
         public bool enabled
         {
@@ -18,6 +19,7 @@ namespace UnityEngine
                 enabledFlag = value;
                 if (awoken && !isDestroyed && owner != null && owner.activeInHierarchy)
                 {
+                    activeAndEnabled = value;
                     if (value)
                     {
                         OnBehaviourEnabled();
@@ -32,7 +34,7 @@ namespace UnityEngine
 
         public bool isActiveAndEnabled
         {
-            get { return enabledFlag && awoken && !isDestroyed && owner != null && owner.activeInHierarchy; }
+            get { return activeAndEnabled && !isDestroyed; }
         }
 
         internal override void OnBecameActive()
@@ -44,6 +46,7 @@ namespace UnityEngine
             }
             if (enabledFlag && !isDestroyed && owner.activeInHierarchy)
             {
+                activeAndEnabled = true;
                 OnBehaviourEnabled();
             }
         }
@@ -52,6 +55,7 @@ namespace UnityEngine
         {
             if (awoken && enabledFlag)
             {
+                activeAndEnabled = false;
                 OnBehaviourDisabled();
             }
         }
