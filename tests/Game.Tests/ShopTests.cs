@@ -51,6 +51,7 @@ namespace Game.Tests
             Frames.Until(() => false, 1);
             Assert.Null(Touchscreen.Tap("Panel - Shop/ShopBuyItem"));
             Player.Await(() => Player.On(UIScene.Id.ShopBuyItem) && Player.Shows("ShopBuyItemView#2/title: Stone x50"));
+            Assert.True(Player.Shows("ShopBuyItemView#1/price: ¥120") && Player.Shows("ShopBuyItemView#2/price: ¥610"), Touchscreen.Screen());
 
             Assert.Null(Touchscreen.Tap("ShopBuyItemView#2"));
             int year = AW_GameTimeManager.GameTimeManager.Instance.Now.Year;
@@ -78,15 +79,15 @@ namespace Game.Tests
             Assert.Equal(610, Api.MonthlyPurchase(Start.Boot.Server.State, user));
         }
 
-        // The month's spend with the price may not reach 5000 under 16 or 20000 from 16 to 19; from 20 there is no limit
-        // and no parent's consent (the store, unpaid, is asked at once).
+        // The month's spend with the price (Stone x10's 120) may not reach 5000 under 16 or 20000 from 16 to 19; from 20
+        // there is no limit and no parent's consent (the store, unpaid, is asked at once).
         [Fact]
         public void TheMonthsSpendIsLimitedByAge()
         {
             User user = Player.AtHome();
             int year = AW_GameTimeManager.GameTimeManager.Instance.Now.Year;
             string month = Start.Boot.Server.State.Now.ToString("yyyy-MM");
-            foreach (var c in new[] { Tuple.Create(15, 4990, true), Tuple.Create(15, 5000, false), Tuple.Create(16, 19990, true), Tuple.Create(19, 20000, false),
+            foreach (var c in new[] { Tuple.Create(15, 4879, true), Tuple.Create(15, 4880, false), Tuple.Create(16, 19879, true), Tuple.Create(19, 19880, false),
                 Tuple.Create(20, 100000, true) })
             {
                 UserLoginManager.Instance.BirthYear = (year - c.Item1).ToString();

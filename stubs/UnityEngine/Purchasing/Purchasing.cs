@@ -1,6 +1,7 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): a billing stand-in that answers unpaid. Initialize
-// lists the products that the game asked for through ConfigurationBuilder; a purchase fails with
-// PurchaseFailureReason.PurchasingUnavailable and gives no receipt. Callbacks come on a later frame.
+// lists the products that the game asked for through ConfigurationBuilder, each at its price in the store's
+// catalogue (BillingStandIn.Catalogue: the stones the game's shop sells; one it lacks is not for sale); a
+// purchase fails with PurchaseFailureReason.PurchasingUnavailable and gives no receipt. Callbacks come on a later frame.
 // UnityEngine.Purchasing.StandIn.BillingStandIn.Paid (default false) makes a purchase succeed with a
 // stand-in receipt; only tests may set it, the start never does.
 using System;
@@ -15,6 +16,9 @@ namespace UnityEngine.Purchasing.StandIn
     {
         /// <summary>For tests only: when true a purchase succeeds. The start never sets it.</summary>
         public static bool Paid;
+
+        /// <summary>The store's catalogue: each product it sells, by its store id, at its price in yen.</summary>
+        internal static readonly Dictionary<string, decimal> Catalogue = new Dictionary<string, decimal> { { "stone_010", 120m }, { "stone_050", 610m } };
     }
 }
 
@@ -126,8 +130,9 @@ namespace UnityEngine.Purchasing
         internal Product(ProductDefinition definition)
         {
             this.definition = definition;
-            metadata = new ProductMetadata("¥0", definition.id, string.Empty, "JPY", 0m);
-            availableToPurchase = true;
+            decimal price;
+            availableToPurchase = UnityEngine.Purchasing.StandIn.BillingStandIn.Catalogue.TryGetValue(definition.storeSpecificId, out price);
+            metadata = new ProductMetadata("¥" + price, definition.id, string.Empty, "JPY", price);
         }
 
         public ProductDefinition definition { get; private set; }
