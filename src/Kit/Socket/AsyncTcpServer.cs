@@ -81,7 +81,9 @@ namespace Kit.Socket
 
         private void AcceptTcpClientCallback(IAsyncResult result)
         {
-            var tcpClient = this.tcpListener.EndAcceptTcpClient(result);
+            TcpClient tcpClient;
+            try { tcpClient = this.tcpListener.EndAcceptTcpClient(result); }
+            catch (ObjectDisposedException) { return; }    // the listener was stopped
 
             var buffer = new byte[tcpClient.ReceiveBufferSize];
             var client = new Client(tcpClient, buffer);
@@ -106,8 +108,10 @@ namespace Kit.Socket
             if (client == null)
                 return;
 
-            NetworkStream networkStream = client.NetworkStream;
-            var bytesRead = networkStream.EndRead(result);
+            NetworkStream networkStream;
+            int bytesRead;
+            try { networkStream = client.NetworkStream; bytesRead = networkStream.EndRead(result); }
+            catch (ObjectDisposedException) { return; }    // the client was closed
 
             if (bytesRead == 0)
             {

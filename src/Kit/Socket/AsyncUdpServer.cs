@@ -85,7 +85,10 @@ namespace Kit.Socket
             var localUdpClient = (UdpClient)result.AsyncState;
             var epSender = this.unknownEP;
 
-            var bytes = udpClient.EndReceive(result, ref epSender);
+            byte[] bytes;
+            try { bytes = udpClient.EndReceive(result, ref epSender); }
+            catch (ObjectDisposedException) { return; }    // the end was closed,
+            catch (SocketException e) when (e.SocketErrorCode == SocketError.Interrupted) { return; }    // or closed as it read
 
             var socketMessage = new SocketMessage(epSender, localUdpClient, bytes, this.Encoding, Guid.NewGuid());
 
