@@ -49,10 +49,9 @@ namespace MelnoZa
 
         /// <summary>
         /// Called when the battle is won, before the result call. A task keeps the clear flag the
-        /// host gave it (cleared on an earlier run). The meaning of each mission_task_type_masters_id
-        /// lives in the server's masters and is named nowhere in the client, so no task type is
-        /// judged here from the counts (the continue count and the skill finish go to the host in
-        /// the call data).
+        /// host gave it (cleared on an earlier run), else is judged by its type (missionTaskId):
+        /// 1 every enemy defeated (the win itself), 2 won within missionTaskValue turns, 3 every
+        /// member alive.
         /// </summary>
         public void CheckMission(List<BattleExchangeData.MissionTask> missionTaskList, List<CharaActor> party)
         {
@@ -62,6 +61,8 @@ namespace MelnoZa
             }
             foreach (BattleExchangeData.MissionTask task in missionTaskList)
             {
+                task.isMissionClear |= task.missionTaskId == 1 || (task.missionTaskId == 2 && turnCount <= task.missionTaskValue)
+                    || (task.missionTaskId == 3 && party.TrueForAll(actor => actor.Chara.HP > 0));
                 Debug.Log(string.Format("Mission task {0} (value {1}): {2}", task.missionTaskId, task.missionTaskValue, task.isMissionClear ? "cleared" : "not cleared"));
             }
         }

@@ -1,7 +1,7 @@
 // The rules the battles rest on, on the characters of a battle started from home (the quest 1-1's first wave: two Scout
 // Drones, HP 40, ATK 150, DEF 20, VEL 50, waits 220 and 20, growing 100‰ a level past the first; the party's cards and
-// skills from the masters): enemy stats by level, damage and gauges, attribute chains, ailments and skills; and the
-// resume snapshot's save and load.
+// skills from the masters): enemy stats by level, damage and gauges, attribute chains, ailments and skills; a win's
+// mission tasks judged; and the resume snapshot's save and load.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -149,6 +149,27 @@ namespace Game.Tests
             Assert.All(party, p => Assert.Equal(0, p.Chara.triggerEnhancedDef));
             Assert.True(skills.PlaySkill(balance, enemies.Take(1).ToList()));
             Assert.Equal((int)Math.Round(balance.Chara.BaseAtk * 1.5f) - (int)balance.Chara.BaseAtk, balance.Chara.modifierSkillAtk);
+        }
+
+        [Fact]
+        public void AWinsMissionTasksAreJudgedFromItsTurnsAndItsParty()
+        {
+            List<CharaActor> party;
+            Wave(out party);
+            // The stand-in's task types: 1 every enemy defeated, 2 within the value's turns, 3 every member alive.
+            Func<bool[], List<BattleExchangeData.MissionTask>> tasks = cleared => new[] { 1, 2, 2, 3 }.Select((type, i) =>
+                new BattleExchangeData.MissionTask { missionTaskId = type, missionTaskValue = 10, isMissionClear = cleared[i] }).ToList();
+            var judge = MissionTaskManager.Instance;
+            judge.turnCount = 10;
+            var met = tasks(new bool[4]);
+            judge.CheckMission(met, party);
+            Assert.True(met.All(t => t.isMissionClear));
+            // Past the turns and a member down: those tasks stay open, unless the host gave them cleared.
+            judge.turnCount = 11;
+            party[1].Chara.HP = 0;
+            var missed = tasks(new[] { false, false, true, false });
+            judge.CheckMission(missed, party);
+            Assert.Equal(new[] { true, false, true, false }, missed.Select(t => t.isMissionClear));
         }
 
         [Fact]

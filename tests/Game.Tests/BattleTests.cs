@@ -117,6 +117,11 @@ namespace Game.Tests
             Assert.Equal(1, (int)user.Album["1_101_ed"]);
             Assert.Null(Touchscreen.Tap());
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.MainQuestSelection) && Player.Shows("1-3 The Watchtower"), 30), Touchscreen.Screen());
+            // The chapter's details mark the tasks the win met: every enemy defeated, and every member kept alive.
+            Assert.Null(Touchscreen.Tap("ChapterElement#2/Details"));
+            Assert.True(Frames.Until(() => Player.On(UIScene.Id.ChapterDetailsPopup)));
+            var marks = UnityEngine.Object.FindObjectOfType<UISceneChapterDetailsPopup>().butterfies;
+            Assert.True(marks[0].gameObject.activeSelf && marks[2].gameObject.activeSelf);
         }
 
         [Fact]
