@@ -498,11 +498,19 @@ namespace Start
         };
 
         /// <summary>
+        /// A quest row's difficulty badges (each with its number), attribute icons and mission marks, saved switched off: the row
+        /// switches on its own.
+        /// </summary>
+        private const string QuestRowMarks = "more_easy: off, more_easy/Text: Text, easy: off, easy/Text: Text, normal: off, normal/Text: Text, "
+            + "hard: off, hard/Text: Text, very_hard: off, very_hard/Text: Text, extream: off, extream/Text: Text, att_all: off, att_atk: off, att_bar: off, "
+            + "att_def: off, att_jam: off, att_sup: off, att_tec: off, mission_clear_1: off, mission_clear_2: off, mission_clear_3: off";
+
+        /// <summary>
         /// Prefabs that a class's field holds (a list's row, a player to clone): "Class.field ...: parts" (or
         /// "Class/object.field" for the object of that name), parts as in Lists ("path: component classes", "." the root);
         /// a "Class.Method" or "Class.Method(argument)" among the classes is the object's click ("hold=Class.Method" its
         /// long tap), wired to that method of the nearest such component as the prefab's saved event is ("full": the
-        /// object covers the screen). The novel player's shake boxes are the player, its images and its text.
+        /// object covers the screen; "off": the object is saved switched off). The novel player's shake boxes are the player, its images and its text.
         /// </summary>
         private static readonly string[] Templates =
         {
@@ -510,8 +518,7 @@ namespace Start
                 + "Chapters: ChapterListView, Header: DropDown.ToggleExpansion",
             "QuestListView/CharQuestListView.prefab: .: DropDown LayoutElement RectTransform, Title: Text, clear: Image, new: Image, Camp: Text, Subtitle: Text, "
                 + "Chapters: CharacterListView, Header: DropDown.ToggleExpansion",
-            "ChapterListView.prefab CharacterListView.prefab: .: ChapterElement ChapterElement.Navigate, Details: ChapterElement.ToChapterDetails, "
-                + "more_easy/Text: Text, easy/Text: Text, normal/Text: Text, hard/Text: Text, very_hard/Text: Text, extream/Text: Text",
+            "ChapterListView.prefab CharacterListView.prefab: .: ChapterElement ChapterElement.Navigate, Details: ChapterElement.ToChapterDetails, " + QuestRowMarks,
             "UISceneChapterDetailsPopup.itemTemplate: .: ChapterDetailsPopupView",
             "FriendSelectView.friendCardPrefab: .: FriendSelectCardView FriendSelectCardView.GoToMainCharSelection, user_level: Text",
             "DeckViewQuestConfirmation.CardInfoPrefab DeckViewQuestConfirmation.CardInfoPrefabMain DeckViewQuestConfirmation.CardInfoPrefabSub1 "
@@ -546,8 +553,7 @@ namespace Start
                 + "Close: DigitalNovelPlayer.OnCloseButton, replayButton: ReplayNovelAudio ReplayNovelAudio.Toggle",
             "ScenarioListView.prefab: .: DropDown LayoutElement RectTransform, Title: Text, clear: Image, new: Image, Subtitle: Text, "
                 + "Chapters: ChapterScenarioListView, Header: DropDown.ToggleExpansion",
-            "ChapterScenarioListView.prefab: .: ScenarioChapterElement ScenarioChapterElement.Navigate, "
-                + "more_easy/Text: Text, easy/Text: Text, normal/Text: Text, hard/Text: Text, very_hard/Text: Text, extream/Text: Text",
+            "ChapterScenarioListView.prefab: .: ScenarioChapterElement ScenarioChapterElement.Navigate, " + QuestRowMarks,
             "DigitalNovelPlayer.imagePrefab: .: NovelImage Image Canvas RectTransform", "DigitalNovelPlayer.dialoguePrefab: .: NovelDialogue Text",
             "DigitalNovelPlayer.audioClipPrefab: .: NovelAudio",
             "UserCardGridView.CardTemplate: .: UserCardGridCard, Trigger: UserCardGridCard.Tap hold=UserCardGridCard.LongTap, num/Text: Text",

@@ -371,7 +371,7 @@ namespace Start
         }
 
         // Builds a prefab's parts under its root: "path: classes" ("." the root), each missing level of the path a new
-        // object; a "Class.Method" among the classes is the object's saved click, "hold=Class.Method" its long tap.
+        // object; a "Class.Method" among the classes is the object's saved click, "hold=Class.Method" its long tap; "off": saved switched off.
         internal static void Build(GameObject root, IEnumerable<string> parts)
         {
             var clicks = new List<KeyValuePair<Transform, string>>();
@@ -383,6 +383,10 @@ namespace Start
                     if (word == "full")
                     {
                         Stretch(at.gameObject);
+                    }
+                    else if (word == "off")
+                    {
+                        at.gameObject.SetActive(false);
                     }
                     else if (word.Contains('.'))
                     {

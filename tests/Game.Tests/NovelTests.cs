@@ -81,6 +81,9 @@ namespace Game.Tests
             Assert.DoesNotContain("1-1 The Gate", Touchscreen.Screen());
             var row = UnityEngine.Object.FindObjectsOfType<ScenarioChapterElement>().Single(e => e.quest_name.text == "1-2 The Old Road");
             Assert.True(row.IsNew());
+            Assert.Equal(new[] { row.more_easy, row.att_atk }, new[] { row.more_easy, row.easy, row.normal, row.hard, row.very_hard, row.extream, row.att_all,
+                row.att_atk, row.att_bar, row.att_def, row.att_jam, row.att_sup, row.att_tec, row.mission_clear_1, row.mission_clear_2, row.mission_clear_3 }
+                .Where(i => i.gameObject.activeSelf));
             Assert.Null(Touchscreen.Tap("MainQuestListView/origin/DropDown(Clone)#1/Chapters/origin/ScenarioChapterElement"));
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.PopupMessage) && Player.Shows("question: を再生しますか？")));
             Assert.Null(Touchscreen.Tap("OkBt"));

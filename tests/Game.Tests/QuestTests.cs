@@ -32,6 +32,11 @@ namespace Game.Tests
             // The first group is listed up to its first uncleared chapter; the second opens once the first is cleared.
             Assert.True(Chapter(101).clear_icon.gameObject.activeSelf);
             Assert.True(Chapter(102).new_icon.gameObject.activeSelf);
+            // A row shows its own difficulty and attribute and the server's mission marks only (1-1: all attributes, [1,1,0]).
+            ChapterElement gate = Chapter(101);
+            Assert.Equal(new[] { gate.more_easy, gate.att_all, gate.mission_clear_1, gate.mission_clear_2 }, new[] { gate.more_easy, gate.easy, gate.normal, gate.hard,
+                gate.very_hard, gate.extream, gate.att_all, gate.att_atk, gate.att_bar, gate.att_def, gate.att_jam, gate.att_sup, gate.att_tec, gate.mission_clear_1,
+                gate.mission_clear_2, gate.mission_clear_3 }.Where(i => i.gameObject.activeSelf));
             Assert.False(Player.Shows("1-3 The Watchtower"));
             Assert.False(Player.Shows("Chapter 2"));
             Assert.Contains("Subtitle: 1/3", Touchscreen.Screen());
