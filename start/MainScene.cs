@@ -160,6 +160,7 @@ namespace Start
             "Gacha/view/StepUpSet: StepUpSpendIcon..StepMax", "Gacha/view/BoxSet: BoxSingleSpendIcon..BoxContinueFirstIcon",
             "Gacha/view/Footer: NormalSet StepUpSet BoxSet",
             "GachaResult/confirmDialog: confirmName..confirmPossession", "GachaResult10/confirmDialog: confirmName..confirmPossession",
+            "Friend/friendReceiveBadge: friendReceiveNum", "AlbumCardDetails/ConfPopup: ConfText",
             // events: raid
             "RaidEventTop/boss: bossOrigin", "RaidEventTop/help: helpOrigin",
             // events: legion

@@ -51,6 +51,8 @@ namespace Start
             "TBCExchangeManager/MelnoZa/UI/SpecialAttack: Animator MelnoZa.SpecialAttackPlayButton",
             "TBCExchangeManager/MelnoZa/UI/Cutin: MelnoZa.SpecialAttackCutin", "TBCExchangeManager/MelnoZa/UI/Cutin/Animation: Animator",
             "TBCExchangeManager/MelnoZa/UI/Pause: melnoZa.PauseControlManager", "TBCExchangeManager/MelnoZa/UI/Continue: MelnoZa.ContinueControlManager",
+            "TBCExchangeManager/MelnoZa/UI/Continue/purchaseScene/purchaseText: Text", "TBCExchangeManager/MelnoZa/UI/Continue/purchaseScene/purchaseSubText: Text",
+            "TBCExchangeManager/MelnoZa/UI/Continue/menuOkDialog/dialogText: Text",
             "TBCExchangeManager/MelnoZa/UI/Result: melnoZa.ResultControlManager",
         };
 
@@ -68,6 +70,8 @@ namespace Start
             "SpecialAttackPlayButton.animator = .", "SpecialAttackCutin.animator = MelnoZa/UI/Cutin/Animation",
             "CutsceneEntry.animator = .", "CutsceneNextWave.animator = .", "CutsceneBossBattle.animator = .", "CutsceneBattleWin.animator = .",
             "CutsceneBattleLose.animator = .", "CutsceneWaveEnd.animator = .",
+            "ContinueControlManager.purchaseText = ./purchaseScene/purchaseText", "ContinueControlManager.purchaseSubText = ./purchaseScene/purchaseSubText",
+            "ContinueControlManager.dialogText = ./menuOkDialog/dialogText",
         };
 
         /// <summary>"Class.field: count" of the lists and arrays the code reads by index, a new object each item.</summary>

@@ -48,6 +48,11 @@ namespace Game.Tests
             Player.Await(() => Player.On(UIScene.Id.AlbumCardDetails) && Player.Shows("GrayStriptext 0: Vanguard's Oath"));
             Assert.Null(Touchscreen.Tap("GrayStrip 0"));
             Player.Await(() => Player.Shows("ConfText: Vanguard's Oath"));
+            // Cancelled, the question goes with its popup; asked again, OK replays the scenario.
+            Assert.Null(Touchscreen.Tap("ConfPopup/Cancel"));
+            Assert.False(Player.Shows("ConfText"));
+            Assert.Null(Touchscreen.Tap("GrayStrip 0"));
+            Player.Await(() => Player.Shows("ConfText: Vanguard's Oath"));
             Assert.Null(Touchscreen.Tap("OK"));
             Player.Await(() => Player.On(UIScene.Id.Scenario) && Player.Shows("NovelDialogue: A vanguard keeps every oath."));
             Assert.NotNull(user.Album["2_201_op"]);

@@ -159,6 +159,7 @@ namespace Game.Tests
             Sortie.Begin(2002, 1, "EventQuestTab");
             Assert.True(Sortie.Fight(() => Player.Shows("Continue/mainMessage"), 120), Touchscreen.Screen());
             Assert.True(Player.Shows("mainMessage: 星屑石を5個使ってコンティニューしますか？") && Player.Shows("subMessage: 所持数 5 → 0"), Touchscreen.Screen());
+            Assert.False(Player.Shows("dialogText") || Player.Shows("purchaseText") || Player.Shows("purchaseSubText"), Touchscreen.Screen());
             Assert.Null(Touchscreen.Tap("continueObject/Continue"));
             Assert.True(Frames.Until(() => Player.Shows("dialogText: 所持数 5 → 0")));
             Assert.Null(Touchscreen.Tap("menuOkDialog/OK"));

@@ -74,9 +74,10 @@ namespace Game.Tests
             Assert.Empty(state.Users[9005].FriendRequests);
             Assert.DoesNotContain(9005, user.Friends);
 
-            // The search: the own id and an unknown id are refused, a request goes out, a full player refuses it.
+            // Both answered, no count of received requests is left. The search: the own id and an unknown id are refused, a request
+            // goes out, a full player refuses it.
             Assert.Null(Touchscreen.Tap("Panel - FriendIncomingOverview/Friend"));
-            Assert.True(Frames.Until(() => Player.On(UIScene.Id.Friend)));
+            Assert.True(Frames.Until(() => Player.On(UIScene.Id.Friend) && !Player.Shows("friendReceiveNum")));
             Assert.Null(Touchscreen.Tap("Panel - Friend/Search"));
             Search(user.Id);
             Assert.NotNull(GameObject.Find("FriendSearchPanel/searchSelfIdErrorObject"));
