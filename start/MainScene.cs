@@ -114,6 +114,7 @@ namespace Start
             "PartyFormation/AddArmor: Button", "PartyFormationMain/Previous: Button", "PartyFormationMain/Next: Button", "PartyFormationMain/Recommend: Button",
             "PartyFormationMain/Back: Button",
             "PartyFormationRecommended/OK: Button", "PartyFormationRecommended/Cancel: Button",
+            "PartyFormationRecommended/statusGroup: ToggleGroup", "PartyFormationRecommended/attributeGroup: ToggleGroup",
             "PartyFormationRecommended/statusHp: Image Toggle UIStyleBannerApplyer", "PartyFormationRecommended/statusAttack: Image Toggle UIStyleBannerApplyer",
             "PartyFormationRecommended/statusDefence: Image Toggle UIStyleBannerApplyer", "PartyFormationRecommended/statusAgirity: Image Toggle UIStyleBannerApplyer",
             "PartyFormationRecommended/attributeBalance: Image Toggle UIStyleBannerApplyer", "PartyFormationRecommended/attributeAttack: Image Toggle UIStyleBannerApplyer",
@@ -450,7 +451,8 @@ namespace Start
 
         /// <summary>
         /// Toggle groups of a prefab: "Id/path of a ToggleGroup: toggle name, ..." where each toggle is "field=Name" or "field": the
-        /// toggle that the group's sibling field made is named as in the prefab (the code reads the name) and joins the group.
+        /// toggle that the group's sibling field made is named as in the prefab (the code reads the name) and joins the group; "none"
+        /// lets the group have no toggle on (the prefab's allowSwitchOff).
         /// </summary>
         private static readonly string[] ToggleGroups =
         {
@@ -462,6 +464,8 @@ namespace Start
             "Settings/view/autoGroup: buttle_auto_toggle_on buttle_auto_toggle_off", "Settings/view/aeGroup: ae_toggle_on ae_toggle_off",
             "Settings/view/beGroup: be_toggle_on be_toggle_off", "Settings/view/eventGroup: event_toggle_on event_toggle_off",
             "PresentBox/Tabs: limitedToggle unlimitedToggle",
+            "PartyFormationRecommended/statusGroup: none statusHp statusAttack statusDefence statusAgirity",
+            "PartyFormationRecommended/attributeGroup: none attributeBalance attributeAttack attributeDefence attributeTechnical attributeSupport attributeJamming",
             "PresentBoxPopup/group: all=ToggleAll card=ToggleCard item=ToggleItem coin=ToggleLinkCoin friendpoint=ToggleFriendPoints stone=TogglePaidCoin",
         };
 

@@ -249,7 +249,8 @@ namespace Start
             {
                 string[] sides = line.Split(':');
                 Transform group = managerObject.transform.Find("Panel - " + sides[0]);
-                foreach (string[] pair in sides[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split('=')))
+                group.GetComponent<ToggleGroup>().allowSwitchOff = sides[1].Split(' ').Contains("none");
+                foreach (string[] pair in sides[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Where(p => p != "none").Select(p => p.Split('=')))
                 {
                     Transform toggle = group.parent.Find(pair[0]);
                     toggle.name = pair[pair.Length - 1];

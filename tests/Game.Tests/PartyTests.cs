@@ -54,9 +54,10 @@ namespace Game.Tests
             Assert.Null(Touchscreen.Tap("changeDeckNameChangeButton"));
             Player.Await(() => Player.Shows("DeckName: Raiders") && (string)Deck(user, 3)["name"] == "Raiders");
 
-            // The recommended deck by attack: the rare mage leads it, each slot saved.
+            // The recommended deck by attack (defence chosen first: a row has one choice): the rare mage leads it, each slot saved.
             Assert.Null(Touchscreen.Tap("Recommend"));
             Player.Await(() => Player.On(UIScene.Id.PartyFormationRecommended));
+            Assert.Null(Touchscreen.Tap("statusDefence"));
             Assert.Null(Touchscreen.Tap("statusAttack"));
             Assert.Null(Touchscreen.Tap("OK"));
             Player.Await(() => Player.On(UIScene.Id.PartyFormationMain) && Deck(user, 3)["cards"].Count(c => (int)c["slot_index"] == 0) == 3);
