@@ -57,6 +57,11 @@ namespace Game.Tests
                 Frames.Until(() => false, 1);
             }
             Player.Await(() => Player.Shows("Box_continuance_stone_value: 50"));
+            // The box gacha's banner page, without a back button, closes back to it.
+            Assert.Null(Touchscreen.Tap("Bunner"));
+            Player.Await(() => Player.On(UIScene.Id.NewsDetails));
+            Assert.Null(Touchscreen.Tap("Panel - NewsDetails/Close"));
+            Player.Await(() => Player.On(UIScene.Id.Gacha) && Player.Shows("Box_continuance_stone_value: 50"));
             Draw("BoxContinueGo", UIScene.Id.GachaResult10);
             Assert.Equal(cards + 11, user.Cards.Count);
             Assert.Equal(5, (int)user.Stone["possession_value_free"]);
