@@ -98,13 +98,13 @@ namespace Start
         };
 
         /// <summary>
-        /// "Class.field": lists with an entry for each value of the entries' enum (a kind of hit, armament, sound), the
-        /// entry's art a blank object or placeholder of its kind.
+        /// "Class.field": lists with an entry for each value of the entries' enum (a kind of hit, armament, sound), or "Class.field: ids"
+        /// for each id given (entries keyed by a number), the entry's art a blank object or placeholder of its kind.
         /// </summary>
         private static readonly string[] Kinds =
         {
             "GeneralParticles.hitParticles", "GeneralParticles.armorParticles", "GeneralParticles.abilityParticles", "BattleSeManager.seList",
-            "ChainImage.chainDataList",
+            "ChainImage.chainDataList", "PlayerEnhancedAnimation.animationData: 0",
         };
 
         /// <summary>"Class.field": references that the code sets at run time, which the prefab leaves empty.</summary>
@@ -446,14 +446,16 @@ namespace Start
                     }
                 }
             }
-            foreach (FieldInfo field in Kinds.Select(FieldOf))
+            foreach (string[] line in Kinds.Select(l => l.Split(':')))
             {
+                FieldInfo field = FieldOf(line[0]);
                 Type entry = field.FieldType.GetGenericArguments()[0];
-                FieldInfo kind = entry.GetFields().First(f => f.FieldType.IsEnum);
+                FieldInfo kind = entry.GetFields().First(f => line.Length > 1 ? f.FieldType == typeof(int) : f.FieldType.IsEnum);
                 foreach (Component owner in root.GetComponentsInChildren(field.DeclaringType, true))
                 {
                     var list = (System.Collections.IList)field.GetValue(owner);
-                    foreach (object value in Enum.GetValues(kind.FieldType))
+                    foreach (object value in line.Length > 1 ? line[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(id => (object)int.Parse(id))
+                                                             : Enum.GetValues(kind.FieldType).Cast<object>())
                     {
                         object item = Activator.CreateInstance(entry);
                         kind.SetValue(item, value);
@@ -461,9 +463,10 @@ namespace Start
                         {
                             art.SetValue(item, art.FieldType == typeof(GameObject) ? SceneTables.Child(owner.gameObject, field.Name + " " + value) : Resources.Load(field.Name + "_" + value, art.FieldType));
                         }
-                        // A list of art (the steps of a chain) has four.
+                        // A list of art (the steps of a chain, an animation's frames) has four.
                         foreach (FieldInfo art in entry.GetFields().Where(f => f.FieldType == typeof(List<Sprite>)))
                         {
+                            art.SetValue(item, art.GetValue(item) ?? new List<Sprite>());
                             ((List<Sprite>)art.GetValue(item)).AddRange(Enumerable.Range(1, 4).Select(i => Resources.Load<Sprite>(field.Name + "_" + value + "_" + i)));
                         }
                         list.Add(item);

@@ -1,6 +1,7 @@
 // The battles, run as a returning user runs them from home through the quest confirmation's start: the load, the
 // commands through the waves, the result and the friend request, pause and retire, defeat and continue, the resume.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -20,6 +21,8 @@ namespace Game.Tests
         {
             var user = Player.AtHome();
             int stamina = (int)user.Status["now_stamina"];
+            var log = new List<string>();
+            Application.logMessageReceived += (condition, stack, type) => log.Add(condition);
             Sortie.Begin(101);
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.BattleLoad)));
             Assert.Contains("TipsText: ", Touchscreen.Screen());
@@ -29,6 +32,8 @@ namespace Game.Tests
             Assert.True(Player.Shows("chapterName: 1-1 The Gate") && Player.Shows("waveCounter: 1/3") && Player.Shows("partyStatus 3/hpText"));
             Assert.Equal(stamina - 3, (int)user.Status["now_stamina"]);
             Assert.Equal(1, (int)user.InterruptedMission["current_wave_no"]);
+            // The abilities' effects at the start play their animation.
+            Assert.DoesNotContain(log, l => l.StartsWith("none animation"));
         }
 
         [Fact]
