@@ -114,6 +114,7 @@ namespace Start
             "PartyFormation/AddArmor: Button", "PartyFormationMain/Previous: Button", "PartyFormationMain/Next: Button", "PartyFormationMain/Recommend: Button",
             "PartyFormationMain/Back: Button",
             "PartyFormationRecommended/OK: Button", "PartyFormationRecommended/Cancel: Button",
+            "PartyFormationRecommended/statusGroup: ToggleGroup", "PartyFormationRecommended/attributeGroup: ToggleGroup",
             "PartyFormationRecommended/statusHp: Image Toggle UIStyleBannerApplyer", "PartyFormationRecommended/statusAttack: Image Toggle UIStyleBannerApplyer",
             "PartyFormationRecommended/statusDefence: Image Toggle UIStyleBannerApplyer", "PartyFormationRecommended/statusAgirity: Image Toggle UIStyleBannerApplyer",
             "PartyFormationRecommended/attributeBalance: Image Toggle UIStyleBannerApplyer", "PartyFormationRecommended/attributeAttack: Image Toggle UIStyleBannerApplyer",
@@ -125,6 +126,7 @@ namespace Start
             "MultipleSubSelection/Sort: Button", "MultipleSubSelection/CancelAll: Button", "AddArmorSelect/Back: Button", "AddArmorSelect/Sort: Button",
             "CardOverview/Sort: Button", "CharacterSortPopup/OK: Button", "CharacterSortPopup/Cancel: Button",
             "News/Close: Button", "TakeoverSetting/Cancel: Button", "TakeOverSettingFinish/OK: Button", "TakeOverConf/OK: Button", "TakeOverConf/Cancel: Button",
+            "NewsDetails/Close: Button",
             "Menu/Friend: Button MenuNavigateTo", "Friend/List: Button", "Friend/Apply: Button", "Friend/Approval: Button", "Friend/Search: Button",
             "FriendOverview/Friend: Button NavigateTo", "FriendOutgoingOverview/Friend: Button NavigateTo", "FriendIncomingOverview/Friend: Button NavigateTo",
             "UserSearchResult/Friend: Button NavigateTo",
@@ -160,6 +162,7 @@ namespace Start
             "Gacha/view/StepUpSet: StepUpSpendIcon..StepMax", "Gacha/view/BoxSet: BoxSingleSpendIcon..BoxContinueFirstIcon",
             "Gacha/view/Footer: NormalSet StepUpSet BoxSet",
             "GachaResult/confirmDialog: confirmName..confirmPossession", "GachaResult10/confirmDialog: confirmName..confirmPossession",
+            "Friend/friendReceiveBadge: friendReceiveNum", "AlbumCardDetails/ConfPopup: ConfText",
             // events: raid
             "RaidEventTop/boss: bossOrigin", "RaidEventTop/help: helpOrigin",
             // events: legion
@@ -291,7 +294,7 @@ namespace Start
             "Main/News: NavigateTo.Navigate", "Main/PresentBox: NavigateTo.Navigate", "Menu/News: NewsButton.OnClick",
             "Menu/Profile: MenuNavigateTo.OnClick", "Menu/PresentBox: MenuNavigateTo.OnClick", "Menu/ItemTop: MenuNavigateTo.OnClick",
             "Menu/Settings: MenuNavigateTo.OnClick",
-            "NewsDetails/BackBtn: UISceneNewsDetails.OnBack",
+            "NewsDetails/BackBtn: UISceneNewsDetails.OnBack", "NewsDetails/Close: UISceneNewsDetails.OnClose",
             "Profile/Back: ProfileController.OnClickBackButton",
             "Profile/ChangeName: ProfileController.OnClickProfileChangeButton true",
             "Profile/ChangeComment: ProfileController.OnClickProfileChangeButton false",
@@ -449,7 +452,8 @@ namespace Start
 
         /// <summary>
         /// Toggle groups of a prefab: "Id/path of a ToggleGroup: toggle name, ..." where each toggle is "field=Name" or "field": the
-        /// toggle that the group's sibling field made is named as in the prefab (the code reads the name) and joins the group.
+        /// toggle that the group's sibling field made is named as in the prefab (the code reads the name) and joins the group; "none"
+        /// lets the group have no toggle on (the prefab's allowSwitchOff).
         /// </summary>
         private static readonly string[] ToggleGroups =
         {
@@ -461,6 +465,8 @@ namespace Start
             "Settings/view/autoGroup: buttle_auto_toggle_on buttle_auto_toggle_off", "Settings/view/aeGroup: ae_toggle_on ae_toggle_off",
             "Settings/view/beGroup: be_toggle_on be_toggle_off", "Settings/view/eventGroup: event_toggle_on event_toggle_off",
             "PresentBox/Tabs: limitedToggle unlimitedToggle",
+            "PartyFormationRecommended/statusGroup: none statusHp statusAttack statusDefence statusAgirity",
+            "PartyFormationRecommended/attributeGroup: none attributeBalance attributeAttack attributeDefence attributeTechnical attributeSupport attributeJamming",
             "PresentBoxPopup/group: all=ToggleAll card=ToggleCard item=ToggleItem coin=ToggleLinkCoin friendpoint=ToggleFriendPoints stone=TogglePaidCoin",
         };
 
@@ -498,11 +504,19 @@ namespace Start
         };
 
         /// <summary>
+        /// A quest row's difficulty badges (each with its number), attribute icons and mission marks, saved switched off: the row
+        /// switches on its own.
+        /// </summary>
+        private const string QuestRowMarks = "more_easy: off, more_easy/Text: Text, easy: off, easy/Text: Text, normal: off, normal/Text: Text, "
+            + "hard: off, hard/Text: Text, very_hard: off, very_hard/Text: Text, extream: off, extream/Text: Text, att_all: off, att_atk: off, att_bar: off, "
+            + "att_def: off, att_jam: off, att_sup: off, att_tec: off, mission_clear_1: off, mission_clear_2: off, mission_clear_3: off";
+
+        /// <summary>
         /// Prefabs that a class's field holds (a list's row, a player to clone): "Class.field ...: parts" (or
         /// "Class/object.field" for the object of that name), parts as in Lists ("path: component classes", "." the root);
         /// a "Class.Method" or "Class.Method(argument)" among the classes is the object's click ("hold=Class.Method" its
         /// long tap), wired to that method of the nearest such component as the prefab's saved event is ("full": the
-        /// object covers the screen). The novel player's shake boxes are the player, its images and its text.
+        /// object covers the screen; "off": the object is saved switched off). The novel player's shake boxes are the player, its images and its text.
         /// </summary>
         private static readonly string[] Templates =
         {
@@ -510,8 +524,7 @@ namespace Start
                 + "Chapters: ChapterListView, Header: DropDown.ToggleExpansion",
             "QuestListView/CharQuestListView.prefab: .: DropDown LayoutElement RectTransform, Title: Text, clear: Image, new: Image, Camp: Text, Subtitle: Text, "
                 + "Chapters: CharacterListView, Header: DropDown.ToggleExpansion",
-            "ChapterListView.prefab CharacterListView.prefab: .: ChapterElement ChapterElement.Navigate, Details: ChapterElement.ToChapterDetails, "
-                + "more_easy/Text: Text, easy/Text: Text, normal/Text: Text, hard/Text: Text, very_hard/Text: Text, extream/Text: Text",
+            "ChapterListView.prefab CharacterListView.prefab: .: ChapterElement ChapterElement.Navigate, Details: ChapterElement.ToChapterDetails, " + QuestRowMarks,
             "UISceneChapterDetailsPopup.itemTemplate: .: ChapterDetailsPopupView",
             "FriendSelectView.friendCardPrefab: .: FriendSelectCardView FriendSelectCardView.GoToMainCharSelection, user_level: Text",
             "DeckViewQuestConfirmation.CardInfoPrefab DeckViewQuestConfirmation.CardInfoPrefabMain DeckViewQuestConfirmation.CardInfoPrefabSub1 "
@@ -546,8 +559,7 @@ namespace Start
                 + "Close: DigitalNovelPlayer.OnCloseButton, replayButton: ReplayNovelAudio ReplayNovelAudio.Toggle",
             "ScenarioListView.prefab: .: DropDown LayoutElement RectTransform, Title: Text, clear: Image, new: Image, Subtitle: Text, "
                 + "Chapters: ChapterScenarioListView, Header: DropDown.ToggleExpansion",
-            "ChapterScenarioListView.prefab: .: ScenarioChapterElement ScenarioChapterElement.Navigate, "
-                + "more_easy/Text: Text, easy/Text: Text, normal/Text: Text, hard/Text: Text, very_hard/Text: Text, extream/Text: Text",
+            "ChapterScenarioListView.prefab: .: ScenarioChapterElement ScenarioChapterElement.Navigate, " + QuestRowMarks,
             "DigitalNovelPlayer.imagePrefab: .: NovelImage Image Canvas RectTransform", "DigitalNovelPlayer.dialoguePrefab: .: NovelDialogue Text",
             "DigitalNovelPlayer.audioClipPrefab: .: NovelAudio",
             "UserCardGridView.CardTemplate: .: UserCardGridCard, Trigger: UserCardGridCard.Tap hold=UserCardGridCard.LongTap, num/Text: Text",

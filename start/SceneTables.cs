@@ -249,7 +249,8 @@ namespace Start
             {
                 string[] sides = line.Split(':');
                 Transform group = managerObject.transform.Find("Panel - " + sides[0]);
-                foreach (string[] pair in sides[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split('=')))
+                group.GetComponent<ToggleGroup>().allowSwitchOff = sides[1].Split(' ').Contains("none");
+                foreach (string[] pair in sides[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Where(p => p != "none").Select(p => p.Split('=')))
                 {
                     Transform toggle = group.parent.Find(pair[0]);
                     toggle.name = pair[pair.Length - 1];
@@ -371,7 +372,7 @@ namespace Start
         }
 
         // Builds a prefab's parts under its root: "path: classes" ("." the root), each missing level of the path a new
-        // object; a "Class.Method" among the classes is the object's saved click, "hold=Class.Method" its long tap.
+        // object; a "Class.Method" among the classes is the object's saved click, "hold=Class.Method" its long tap; "off": saved switched off.
         internal static void Build(GameObject root, IEnumerable<string> parts)
         {
             var clicks = new List<KeyValuePair<Transform, string>>();
@@ -383,6 +384,10 @@ namespace Start
                     if (word == "full")
                     {
                         Stretch(at.gameObject);
+                    }
+                    else if (word == "off")
+                    {
+                        at.gameObject.SetActive(false);
                     }
                     else if (word.Contains('.'))
                     {
