@@ -507,7 +507,7 @@ namespace Start
         /// A quest row's difficulty badges (each with its number), attribute icons and mission marks, saved switched off: the row
         /// switches on its own.
         /// </summary>
-        private const string QuestRowMarks = "more_easy: off, more_easy/Text: Text, easy: off, easy/Text: Text, normal: off, normal/Text: Text, "
+        internal const string QuestRowMarks = "more_easy: off, more_easy/Text: Text, easy: off, easy/Text: Text, normal: off, normal/Text: Text, "
             + "hard: off, hard/Text: Text, very_hard: off, very_hard/Text: Text, extream: off, extream/Text: Text, att_all: off, att_atk: off, att_bar: off, "
             + "att_def: off, att_jam: off, att_sup: off, att_tec: off, mission_clear_1: off, mission_clear_2: off, mission_clear_3: off";
 

@@ -127,7 +127,7 @@ namespace Start
             "QuestListView/TutorialQuestListView.prefab: .: DropDown LayoutElement RectTransform, Title: Text, clear: Image, new: Image, Camp: Text, Subtitle: Text, TutorialChapters: ChapterListView, "
                 + "Header: DropDown.ToggleExpansion",
             "ChapterListView/TutorialChapters.prefab: .: ChapterElement TutorialToQuestConfirmation TutorialToQuestConfirmation.Transition, "
-                + "more_easy/Text: Text, easy/Text: Text, normal/Text: Text, hard/Text: Text, very_hard/Text: Text, extream/Text: Text",
+                + MainScene.QuestRowMarks,
             "FriendSelectView/TutorialFriendList.friendCardPrefab: .: FriendSelectCardView TutorialToQuestConfirme TutorialToQuestConfirme.GoToQuestConfirme, user_level: Text",
         };
 
