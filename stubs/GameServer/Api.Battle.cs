@@ -59,7 +59,8 @@ namespace GameServer
             data["current_key"] = battle["current_key"];
             data["mission"] = mission;
             data["mission_task_list"] = new JArray(c.State.Battles["mission_tasks"].Where(t => (int)t["group_id"] == (int)mission["task_masters_group_id"]));
-            data["wave_part"] = WavePart(c.State, mission, battle, wave);
+            // A resume's wave was counted when it was reached: its enemies are answered on a copy of the battle's totals.
+            data["wave_part"] = WavePart(c.State, mission, resume ? (JObject)battle.DeepClone() : battle, wave);
             return data;
         }
 

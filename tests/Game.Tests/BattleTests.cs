@@ -193,6 +193,8 @@ namespace Game.Tests
             Assert.Equal(hp, Sortie.Scene.GetPlayerList()[0].Chara.HP);
             Assert.True(MelnoZa.MissionTaskManager.Instance.turnCount >= turn);
             Assert.True(Sortie.Fight(() => Player.Shows("userExpText"), 120), Touchscreen.Screen());
+            // The resumed wave's enemies pay once: the three waves' money.
+            Assert.True(Player.Shows("lcPoint: 210"), Touchscreen.Screen());
             Assert.Null(user.InterruptedMission);
         }
     }
