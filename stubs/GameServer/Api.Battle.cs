@@ -43,7 +43,7 @@ namespace GameServer
                           && (string)battle["return_information_blob"] == c.Get("return_information_blob");
             if (!resume)
             {
-                SpendStamina(c, "now_stamina", (int)mission["spend_stamina"]);
+                SpendStamina(c, "now_stamina", MissionStamina(c, mission));
                 wave = 1;
                 battle = new JObject { ["mission_type_masters_id"] = c.GetInt("mission_type"), ["mission_masters_id"] = mission["id"],
                                        ["mission_group_masters_id"] = c.GetInt("time_limited_mission_group_masters_id"),

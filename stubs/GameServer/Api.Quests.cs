@@ -105,6 +105,25 @@ namespace GameServer
             return true;
         }
 
+        // A mission's AE with the mission campaigns open now for its kind (the login data's mission_campaign_masters; one
+        // with a subject_type other than 0 counts for the main or event group of that id), as the client reduces it:
+        // value x the highest percentage / 100, rounded, at least 1.
+        private static int MissionStamina(Call c, JObject mission)
+        {
+            int type = c.GetInt("mission_type"), groupId = 0;
+            if (type == 1 || type == 5 || type == 6)
+            {
+                groupId = (int?)c.State.Quests[Kinds[type]].FirstOrDefault(g => g["missions"].Any(m => (int)m["id"] == (int)mission["id"]))?["id"] ?? 0;
+            }
+            string now = c.State.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            List<int> percentages = c.State.Login["mission_campaign_masters"]
+                .Where(m => string.CompareOrdinal((string)m["open_datetime"], now) <= 0 && string.CompareOrdinal(now, (string)m["close_datetime"]) < 0
+                            && (int)m["mission_set_type"] == type && ((int)m["subject_type"] == 0 || (int)m["subject_value"] == groupId))
+                .Select(m => (int)m["percentage_spend_stamina"]).Where(p => p > 0).ToList();
+            int stamina = (int)mission["spend_stamina"];
+            return percentages.Count == 0 ? stamina : Math.Max(1, (int)(stamina * percentages.Max() / 100f + 0.5f));
+        }
+
         // USER_MISSION_LIST: the user's progress in each group of a kind (mission_type) where a mission is cleared:
         // "id,mark1,mark2,mark3;..." in mission order; for character quests, the cleared mission ids.
         private static JObject UserMissions(Call c)

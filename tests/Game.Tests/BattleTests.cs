@@ -27,7 +27,8 @@ namespace Game.Tests
             // The stage scene replaced the first one; the party is the deck's three cards and the helper.
             Assert.Null(GameObject.Find("_GAMEUI"));
             Assert.True(Player.Shows("chapterName: 1-1 The Gate") && Player.Shows("waveCounter: 1/3") && Player.Shows("partyStatus 3/hpText"));
-            Assert.Equal(stamina - 3, (int)user.Status["now_stamina"]);
+            // The quest's 3 AE halved by the campaign, as the confirmation showed.
+            Assert.Equal(stamina - 2, (int)user.Status["now_stamina"]);
             Assert.Equal(1, (int)user.InterruptedMission["current_wave_no"]);
         }
 

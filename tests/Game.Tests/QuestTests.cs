@@ -35,6 +35,9 @@ namespace Game.Tests
             Assert.False(Player.Shows("1-3 The Watchtower"));
             Assert.False(Player.Shows("Chapter 2"));
             Assert.Contains("Subtitle: 1/3", Touchscreen.Screen());
+            // The login data's campaign halves the first group's AE.
+            Assert.Contains("Camp: ＡＥ消費半減中", Touchscreen.Screen());
+            Assert.Equal("消費ＡＥ2", Chapter(101).stamina_txt.text);
             Assert.Null(Touchscreen.Tap("button_image"));
             Assert.True(Frames.Until(() => Player.Shows("Title: Chapter 1: Departure (Hard)")));
             Assert.Equal(1, UserLoginManager.Instance.MissionMode);
