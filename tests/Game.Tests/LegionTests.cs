@@ -71,8 +71,8 @@ namespace Game.Tests
         [Fact]
         public void BeforeTheEventOpensALegionIsChosenFromTheList()
         {
-            var user = Player.AtHome(u => Start.Boot.Server.State.Schedule["event_term_masters"].Single(t => (int)t["event_type_masters_id"] == 4)
-                ["event_open_datetime"] = Start.Boot.Server.State.Now.AddDays(1).ToString("yyyy-MM-dd HH:mm:ss"));
+            // The clock moved back into the legion term's announcement, before its opening, as README's day=-5000.
+            var user = Player.AtHome(u => Start.Boot.Server.State.Day = -5000);
             Sortie.OpenEvent(4);
             Player.Await(() => Player.On(UIScene.Id.LegionEventTop) && Player.Shows("LegionEventTopView#4/legion_name"));
             Assert.False(Start.Boot.Server.State.LegionOf.ContainsKey(user.Id));
