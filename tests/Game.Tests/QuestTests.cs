@@ -79,7 +79,7 @@ namespace Game.Tests
             Assert.Null(Touchscreen.Tap("FriendSelectCardView#1"));
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.QuestConfirmation) && Player.Shows("quest_title: 1-1 The Gate")));
             Assert.Contains("DeckName: Party 1", Touchscreen.Screen());
-            Assert.Contains("frined_stats/lv: 5", Touchscreen.Screen());
+            Assert.Contains("frined_stats/lv: 6", Touchscreen.Screen());
             // The abilities of the deck's main cards and the helper's.
             Assert.Null(Touchscreen.Tap("AbilityButton"));
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.PopupAbility)));
