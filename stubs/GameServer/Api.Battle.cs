@@ -43,7 +43,7 @@ namespace GameServer
                           && (string)battle["return_information_blob"] == c.Get("return_information_blob");
             if (!resume)
             {
-                SpendStamina(c, "now_stamina", (int)mission["spend_stamina"]);
+                SpendStamina(c, "now_stamina", MissionStamina(c, mission));
                 wave = 1;
                 battle = new JObject { ["mission_type_masters_id"] = c.GetInt("mission_type"), ["mission_masters_id"] = mission["id"],
                                        ["mission_group_masters_id"] = c.GetInt("time_limited_mission_group_masters_id"),
@@ -59,7 +59,8 @@ namespace GameServer
             data["current_key"] = battle["current_key"];
             data["mission"] = mission;
             data["mission_task_list"] = new JArray(c.State.Battles["mission_tasks"].Where(t => (int)t["group_id"] == (int)mission["task_masters_group_id"]));
-            data["wave_part"] = WavePart(c.State, mission, battle, wave);
+            // A resume's wave was counted when it was reached: its enemies are answered on a copy of the battle's totals.
+            data["wave_part"] = WavePart(c.State, mission, resume ? (JObject)battle.DeepClone() : battle, wave);
             return data;
         }
 

@@ -40,6 +40,9 @@ namespace Game.Tests
             Assert.False(Player.Shows("1-3 The Watchtower"));
             Assert.False(Player.Shows("Chapter 2"));
             Assert.Contains("Subtitle: 1/3", Touchscreen.Screen());
+            // The login data's campaign halves the first group's AE.
+            Assert.Contains("Camp: ＡＥ消費半減中", Touchscreen.Screen());
+            Assert.Equal("消費ＡＥ2", Chapter(101).stamina_txt.text);
             Assert.Null(Touchscreen.Tap("button_image"));
             Assert.True(Frames.Until(() => Player.Shows("Title: Chapter 1: Departure (Hard)")));
             Assert.Equal(1, UserLoginManager.Instance.MissionMode);
@@ -81,7 +84,7 @@ namespace Game.Tests
             Assert.Null(Touchscreen.Tap("FriendSelectCardView#1"));
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.QuestConfirmation) && Player.Shows("quest_title: 1-1 The Gate")));
             Assert.Contains("DeckName: Party 1", Touchscreen.Screen());
-            Assert.Contains("frined_stats/lv: 5", Touchscreen.Screen());
+            Assert.Contains("frined_stats/lv: 6", Touchscreen.Screen());
             // The abilities of the deck's main cards and the helper's.
             Assert.Null(Touchscreen.Tap("AbilityButton"));
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.PopupAbility)));
