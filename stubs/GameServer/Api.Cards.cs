@@ -228,7 +228,8 @@ namespace GameServer
         }
 
         // DECK_SET: one slot of a deck takes its main card and sub cards ("main,sub1,..,sub4", 0 for none; no main
-        // empties the slot) and its armament (none when not sent), each the user's own and used once in the deck.
+        // empties the slot) and its armament (none when not sent), each the user's own and used once in the slot; a card that
+        // another slot held leaves it (the recommended deck is saved slot by slot).
         private static JObject DeckSet(Call c)
         {
             JToken deck = OwnedDeck(c);
@@ -238,7 +239,7 @@ namespace GameServer
             {
                 throw new ApiError(-1, "wrong slot");
             }
-            List<JToken> others = deck["cards"].Where(x => (int)x["slot_number"] != slot).ToList();
+            List<JToken> others = deck["cards"].Where(x => (int)x["slot_number"] != slot && !ids.Contains((int)x["user_cards_id"])).ToList();
             JArray cards = new JArray(others);
             for (int index = 0; index < ids.Count && ids[0] > 0; index++)
             {

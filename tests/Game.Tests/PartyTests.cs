@@ -63,6 +63,14 @@ namespace Game.Tests
             Player.Await(() => Player.On(UIScene.Id.PartyFormationMain) && Deck(user, 3)["cards"].Count(c => (int)c["slot_index"] == 0) == 3);
             Assert.Equal(4, (int)Deck(user, 3)["cards"].First(c => (int)c["slot_number"] == 1 && (int)c["slot_index"] == 0)["user_cards_id"]);
             Assert.True(Player.Shows("CardStats#1/lv: 5"));
+            // Again by the attack attribute: its one card leaves the slot that held it for the first.
+            Assert.Null(Touchscreen.Tap("Recommend"));
+            Player.Await(() => Player.On(UIScene.Id.PartyFormationRecommended));
+            Assert.Null(Touchscreen.Tap("attributeAttack"));
+            Assert.Null(Touchscreen.Tap("OK"));
+            Player.Await(() => Player.On(UIScene.Id.PartyFormationMain) && Deck(user, 3)["cards"].Count() == 1);
+            Assert.Equal(2, (int)Deck(user, 3)["cards"][0]["user_cards_id"]);
+            Assert.True(Player.Shows("CardStats#1/lv: 1") && Player.Shows("CardStats#2/lv: ???"));
 
             // Now it can be the main deck.
             Assert.Null(Touchscreen.Tap("SetDeckButton"));
