@@ -154,7 +154,8 @@ namespace Start
 
         /// <summary>
         /// Objects that a prefab nests in another: "Id/path of the parent: names of its siblings that move into it"
-        /// ("A..B": the siblings from A to B in their order), after the fill.
+        /// ("A..B": the siblings from A to B in their order; "Navigation bar/path" for a bar; a number after a name is part of
+        /// it, as a list's items are named), after the fill.
         /// </summary>
         private static readonly string[] Within =
         {
@@ -162,7 +163,7 @@ namespace Start
             "Gacha/view/StepUpSet: StepUpSpendIcon..StepMax", "Gacha/view/BoxSet: BoxSingleSpendIcon..BoxContinueFirstIcon",
             "Gacha/view/Footer: NormalSet StepUpSet BoxSet",
             "GachaResult/confirmDialog: confirmName..confirmPossession", "GachaResult10/confirmDialog: confirmName..confirmPossession",
-            "Friend/friendReceiveBadge: friendReceiveNum", "AlbumCardDetails/ConfPopup: ConfText",
+            "Friend/friendReceiveBadge: friendReceiveNum", "AlbumCardDetails/ConfPopup: ConfText", "Navigation bar/gachaBadge: gachaBadgeNum",
             // events: raid
             "RaidEventTop/boss: bossOrigin", "RaidEventTop/help: helpOrigin",
             // events: legion

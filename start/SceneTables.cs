@@ -68,9 +68,9 @@ namespace Start
             foreach (string line in Within)
             {
                 string[] sides = line.Split(':');
-                Transform parent = managerObject.transform.Find("Panel - " + sides[0]);
+                Transform parent = managerObject.transform.Find("Panel - " + sides[0]) ?? managerObject.transform.Find(sides[0]);
                 List<Transform> siblings = parent.parent.Cast<Transform>().ToList();
-                foreach (string name in sides[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                foreach (string name in System.Text.RegularExpressions.Regex.Split(sides[1].Trim(), @" +(?!\d)"))
                 {
                     string[] range = name.Split(new[] { ".." }, StringSplitOptions.None);
                     int from = siblings.FindIndex(t => t.name == range[0]), to = siblings.FindIndex(t => t.name == range[range.Length - 1]);
