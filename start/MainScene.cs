@@ -517,7 +517,8 @@ namespace Start
         /// "Class/object.field" for the object of that name), parts as in Lists ("path: component classes", "." the root);
         /// a "Class.Method" or "Class.Method(argument)" among the classes is the object's click ("hold=Class.Method" its
         /// long tap), wired to that method of the nearest such component as the prefab's saved event is ("full": the
-        /// object covers the screen; "off": the object is saved switched off). The novel player's shake boxes are the player, its images and its text.
+        /// object covers the screen; "off": the object is saved switched off; "Out=off": its animator's Out trigger ends with it off).
+        /// The novel player's shake boxes are the player, its images and its text.
         /// </summary>
         private static readonly string[] Templates =
         {
@@ -554,7 +555,8 @@ namespace Start
             "AddArmorMakeController.template: .: EnhancedArmamentView EnhancedArmamentView.InvokeSelect hold=EnhancedArmamentView.InvokeLongTap",
             "ScenarioController.novelPlayerPrefab TutorialScenarioController.novelPlayerPrefab: .: DigitalNovelPlayer RectTransform, "
                 + "imageOrigin: RectTransform, dialogueOrigin: RectTransform, background: BackgroundInterface RectTransform, "
-                + "restorePanel: NovelInterface Animator, logPopup: NovelInterface Animator, logOrigin: NovelLog ScrollRect, logOrigin/contentTemplate: Text, "
+                + "restorePanel: NovelInterface Animator, logPopup: NovelInterface Animator off Out=off, logPopup/logOrigin: NovelLog ScrollRect, "
+                + "logPopup/logOrigin/contentTemplate: Text, logPopup/Close: DigitalNovelPlayer.ToggleLog, "
                 + "Tap: NovelSkipper NovelSkipper.Skip DigitalNovelPlayer.OnNormalTap full, SkipToMarker: DigitalNovelPlayer.SkipToNextMarker, "
                 + "FastForward: DigitalNovelPlayer.FastForward(4), NormalSpeed: DigitalNovelPlayer.FastForward(1), LogButton: DigitalNovelPlayer.ToggleLog, "
                 + "Close: DigitalNovelPlayer.OnCloseButton, replayButton: ReplayNovelAudio ReplayNovelAudio.Toggle",

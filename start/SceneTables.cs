@@ -372,7 +372,8 @@ namespace Start
         }
 
         // Builds a prefab's parts under its root: "path: classes" ("." the root), each missing level of the path a new
-        // object; a "Class.Method" among the classes is the object's saved click, "hold=Class.Method" its long tap; "off": saved switched off.
+        // object; a "Class.Method" among the classes is the object's saved click, "hold=Class.Method" its long tap; "off": saved switched off;
+        // "Out=off": its animator's Out trigger ends with it off.
         internal static void Build(GameObject root, IEnumerable<string> parts)
         {
             var clicks = new List<KeyValuePair<Transform, string>>();
@@ -388,6 +389,12 @@ namespace Start
                     else if (word == "off")
                     {
                         at.gameObject.SetActive(false);
+                    }
+                    else if (word == "Out=off")
+                    {
+                        // Its saved animation: the Out trigger plays a state at whose end the object goes off.
+                        at.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController().AddState("Idle", 1f)
+                            .AddState("Out", .5f, ScriptableObject.CreateInstance<DeactivateOnStateExit>()).AddTransition(null, "Out", "Out").AddTransition("Out", null, "Idle");
                     }
                     else if (word.Contains('.'))
                     {
