@@ -38,7 +38,7 @@ namespace Game.Tests
             Assert.Null(Touchscreen.Tap("mainObject/Search"));
             Player.Await(() => Player.On(UIScene.Id.UserSearchResult) && Player.Shows("FriendCardView/name: Aoi"));
             Assert.Null(Touchscreen.Hold("FriendCardView/cardImage"));
-            Player.Await(() => Player.On(UIScene.Id.CharacterDetails) && Player.Shows("info/name: 【Vanguard】Veteran　+1") && Player.Shows("info/statusLevel: 12"));
+            Player.Await(() => Player.On(UIScene.Id.CharacterDetails) && Player.Shows("info/name: 【Vanguard】Veteran　+1") && Player.Shows("info/Status/statusLevel: 12"));
             Assert.False(Active("Panel - CharacterDetails/Lock") || Active("Panel - CharacterDetails/UnLock"));
             Assert.Null(Touchscreen.Tap("Back"));
             Player.Await(() => Player.On(UIScene.Id.UserSearchResult));
@@ -59,7 +59,7 @@ namespace Game.Tests
 
             // Its details, locked and unlocked on the server.
             Assert.Null(Touchscreen.Tap("GridCard#1/Portrait"));
-            Player.Await(() => Player.On(UIScene.Id.CharacterDetails) && Player.Shows("info/name: 【Mage】Adept") && Player.Shows("info/statusLevel: 5"));
+            Player.Await(() => Player.On(UIScene.Id.CharacterDetails) && Player.Shows("info/name: 【Mage】Adept") && Player.Shows("info/Status/statusLevel: 5"));
             JToken mage = user.Cards.First(c => (int)c["user_cards_id"] == 4);
             Assert.Null(Touchscreen.Tap("UnLock"));
             Player.Await(() => (int)mage["protection_flag"] == 1 && Active("Panel - CharacterDetails/Lock"));
