@@ -162,8 +162,14 @@ namespace Start
             "Gacha/confirmDialog: confirmName..confirmPossession", "Gacha/view/NormalSet: SingleSpendIcon..ContinueFirstIcon",
             "Gacha/view/StepUpSet: StepUpSpendIcon..StepMax", "Gacha/view/BoxSet: BoxSingleSpendIcon..BoxContinueFirstIcon",
             "Gacha/view/Footer: NormalSet StepUpSet BoxSet",
+            "Gacha/view/Footer/NormalSet/SingleGo: one_shot_gacha_velue one_shot_stone_value",
+            "Gacha/view/Footer/NormalSet/ContinueGo: continuance_gacha_velue continuance_stone_value",
+            "Gacha/view/Footer/BoxSet/BoxSingleGo: Box_one_shot_gacha_velue Box_one_shot_stone_value",
+            "Gacha/view/Footer/BoxSet/BoxContinueGo: Box_continuance_gacha_velue Box_continuance_stone_value",
             "GachaResult/confirmDialog: confirmName..confirmPossession", "GachaResult10/confirmDialog: confirmName..confirmPossession",
             "Friend/friendReceiveBadge: friendReceiveNum", "AlbumCardDetails/ConfPopup: ConfText", "Navigation bar/gachaBadge: gachaBadgeNum",
+            "AlbumCardDetails/view/GrayStrip 0: GrayStriptext 0", "AlbumCardDetails/view/GrayStrip 1: GrayStriptext 1",
+            "AlbumCardDetails/view/GrayStrip 2: GrayStriptext 2",
             // events: raid
             "RaidEventTop/boss: bossOrigin", "RaidEventTop/help: helpOrigin",
             // events: legion
@@ -517,7 +523,8 @@ namespace Start
         /// "Class/object.field" for the object of that name), parts as in Lists ("path: component classes", "." the root);
         /// a "Class.Method" or "Class.Method(argument)" among the classes is the object's click ("hold=Class.Method" its
         /// long tap), wired to that method of the nearest such component as the prefab's saved event is ("full": the
-        /// object covers the screen; "off": the object is saved switched off). The novel player's shake boxes are the player, its images and its text.
+        /// object covers the screen; "off": the object is saved switched off); a "Class.field" among them: that field of the nearest such
+        /// component holds the object's component of its type. The novel player's shake boxes are the player, its images and its text.
         /// </summary>
         private static readonly string[] Templates =
         {
@@ -533,7 +540,7 @@ namespace Start
                 + "DeckView.CardInfoPrefabSub2: .: CardStats",
             "DeckViewQuestConfirmation.CardPrefab DeckView.CardPrefab: .: DeckCardView, Portrait: DeckCardView.OnCardTap hold=DeckCardView.OnCardLongTap, "
                 + "Placeholder: DeckCardView.OnPlaceholderTap, button: DeckCardView.OnButtonTap",
-            "FriendScene.friendSearchPanelPrefab UserSearchController.friendSearchPanelPrefab: .: FriendSearchPanel, userInput: InputField, "
+            "FriendScene.friendSearchPanelPrefab UserSearchController.friendSearchPanelPrefab: .: FriendSearchPanel, mainObject/userInput: InputField FriendSearchPanel.userInput, "
                 + "mainObject/Search: FriendSearchPanel.OnClickSearchButton, mainObject/Cancel: FriendSearchPanel.OnClickCancelButton, "
                 + "searchSelfIdErrorObject/Close: FriendSearchPanel.OnClickCloseButton",
             "FriendView.friendCardPrefab: .: FriendCardView, buttonRequest: FriendCardView.CancelFriend",

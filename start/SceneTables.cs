@@ -65,6 +65,31 @@ namespace Start
         /// <summary>Applies the other tables to the screens under managerObject, after their references are filled.</summary>
         public void Dress(GameObject gameUi, GameObject managerObject)
         {
+            foreach (string line in Lists)
+            {
+                string[] items = line.Split(',').Select(p => p.Trim()).ToArray();
+                string[] head = items[0].Split(':');
+                head = new[] { head[0].Substring(0, head[0].LastIndexOf('.')), head[0].Substring(head[0].LastIndexOf('.') + 1), head[1] };
+                FieldInfo field = Game(head[0]).GetField(head[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                Type element = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
+                foreach (Component owner in gameUi.GetComponentsInChildren(Game(head[0]), true))
+                {
+                    var list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
+                    for (int i = 0; i < int.Parse(head[2]); i++)
+                    {
+                        GameObject item = Child(owner.gameObject, head[1] + " " + i);
+                        Build(item, items.Skip(1));
+                        list.Add(element == typeof(GameObject) ? (object)item : typeof(Component).IsAssignableFrom(element) ? item.GetComponent(element) ?? item.AddComponent(element) : Plain(element, item));
+                        Prefabs.FillBlankReferences(item);
+                    }
+                    Array array = field.FieldType.IsArray ? Array.CreateInstance(element, list.Count) : null;
+                    if (array != null)
+                    {
+                        list.CopyTo(array, 0);
+                    }
+                    field.SetValue(owner, array ?? list);
+                }
+            }
             foreach (string line in Within)
             {
                 string[] sides = line.Split(':');
@@ -138,31 +163,6 @@ namespace Start
                 else
                 {
                     property.SetValue(owner, value, null);
-                }
-            }
-            foreach (string line in Lists)
-            {
-                string[] items = line.Split(',').Select(p => p.Trim()).ToArray();
-                string[] head = items[0].Split(':');
-                head = new[] { head[0].Substring(0, head[0].LastIndexOf('.')), head[0].Substring(head[0].LastIndexOf('.') + 1), head[1] };
-                FieldInfo field = Game(head[0]).GetField(head[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                Type element = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
-                foreach (Component owner in gameUi.GetComponentsInChildren(Game(head[0]), true))
-                {
-                    var list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
-                    for (int i = 0; i < int.Parse(head[2]); i++)
-                    {
-                        GameObject item = Child(owner.gameObject, head[1] + " " + i);
-                        Build(item, items.Skip(1));
-                        list.Add(element == typeof(GameObject) ? (object)item : typeof(Component).IsAssignableFrom(element) ? item.GetComponent(element) ?? item.AddComponent(element) : Plain(element, item));
-                        Prefabs.FillBlankReferences(item);
-                    }
-                    Array array = field.FieldType.IsArray ? Array.CreateInstance(element, list.Count) : null;
-                    if (array != null)
-                    {
-                        list.CopyTo(array, 0);
-                    }
-                    field.SetValue(owner, array ?? list);
                 }
             }
             foreach (string part in Parts.Where(p => p.Split(':')[0].Count(c => c == '/') > 1))
@@ -372,7 +372,8 @@ namespace Start
         }
 
         // Builds a prefab's parts under its root: "path: classes" ("." the root), each missing level of the path a new
-        // object; a "Class.Method" among the classes is the object's saved click, "hold=Class.Method" its long tap; "off": saved switched off.
+        // object; a "Class.Method" among the classes is the object's saved click, "hold=Class.Method" its long tap; "off": saved switched off;
+        // a "Class.field": the object's component that the field of the nearest such component holds.
         internal static void Build(GameObject root, IEnumerable<string> parts)
         {
             var clicks = new List<KeyValuePair<Transform, string>>();
@@ -406,6 +407,12 @@ namespace Start
                 Type type = Game(call[0]);
                 Component target = click.Key.gameObject.GetComponentsInParent(type, true).FirstOrDefault() ?? root.GetComponentInChildren(type, true);
                 GameObject button = click.Key.gameObject;
+                FieldInfo reference = type.GetField(call[1]);
+                if (reference != null)
+                {
+                    reference.SetValue(target, button.GetComponent(reference.FieldType));
+                    continue;
+                }
                 if (button.GetComponent<Image>() == null)
                 {
                     button.AddComponent<Image>();
