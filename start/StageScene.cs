@@ -43,6 +43,7 @@ namespace Start
             "TBCExchangeManager/MelnoZa/Field/Stage: Kit.Scene.StaticBatchingHelper",
             "TBCExchangeManager/MelnoZa/UI: Canvas GraphicRaycaster MelnoZa.newBattleUIManager",
             "TBCExchangeManager/MelnoZa/UI/Timeline: Battle.TBC.TBCTimeline",
+            "TBCExchangeManager/MelnoZa/UI/turnConnect: MelnoZa.TurnConnect", "TBCExchangeManager/MelnoZa/UI/turnConnect/limitRoot/limitText: Text",
             "TBCExchangeManager/MelnoZa/UI/Strings: MelnoZa.StringDirectionManager",
             "TBCExchangeManager/MelnoZa/UI/Damage: RectTransform DamageEffect.DamageNumberManager",
             "TBCExchangeManager/MelnoZa/UI/Config: RectTransform MelnoZa.BattleConfigSetting",
@@ -53,7 +54,13 @@ namespace Start
             "TBCExchangeManager/MelnoZa/UI/Pause: melnoZa.PauseControlManager", "TBCExchangeManager/MelnoZa/UI/Continue: MelnoZa.ContinueControlManager",
             "TBCExchangeManager/MelnoZa/UI/Continue/purchaseScene/purchaseText: Text", "TBCExchangeManager/MelnoZa/UI/Continue/purchaseScene/purchaseSubText: Text",
             "TBCExchangeManager/MelnoZa/UI/Continue/menuOkDialog/dialogText: Text",
-            "TBCExchangeManager/MelnoZa/UI/Result: melnoZa.ResultControlManager",
+            "TBCExchangeManager/MelnoZa/UI/Continue/mainText/mainObjectText/mainMessage: Text", "TBCExchangeManager/MelnoZa/UI/Continue/mainText/mainObjectText/subMessage: Text",
+            "TBCExchangeManager/MelnoZa/UI/Continue/continueScene/continueObject",
+            "TBCExchangeManager/MelnoZa/UI/Result: melnoZa.ResultControlManager", "TBCExchangeManager/MelnoZa/UI/Result/pageExpItem: melnoZa.ResultExpControl",
+            "TBCExchangeManager/MelnoZa/UI/Result/pageExpItem/expPage/userExpGage: Slider", "TBCExchangeManager/MelnoZa/UI/Result/pageExpItem/expPage/userExpText: Text",
+            "TBCExchangeManager/MelnoZa/UI/Result/pageExpItem/expPage/userLevelText: Text", "TBCExchangeManager/MelnoZa/UI/Result/pageExpItem/expPage/userNeedText: Text",
+            "TBCExchangeManager/MelnoZa/UI/Result/pageExpItem/expPage/expBonus: Text", "TBCExchangeManager/MelnoZa/UI/Result/pageExpItem/itemPage/pageText: Text",
+            "TBCExchangeManager/MelnoZa/UI/Result/pageExpItem/itemPage/upPage: Button", "TBCExchangeManager/MelnoZa/UI/Result/pageExpItem/itemPage/downPage: Button",
         };
 
         /// <summary>
@@ -71,14 +78,19 @@ namespace Start
             "CutsceneEntry.animator = .", "CutsceneNextWave.animator = .", "CutsceneBossBattle.animator = .", "CutsceneBattleWin.animator = .",
             "CutsceneBattleLose.animator = .", "CutsceneWaveEnd.animator = .",
             "ContinueControlManager.purchaseText = ./purchaseScene/purchaseText", "ContinueControlManager.purchaseSubText = ./purchaseScene/purchaseSubText",
-            "ContinueControlManager.dialogText = ./menuOkDialog/dialogText",
+            "ContinueControlManager.dialogText = ./menuOkDialog/dialogText", "TurnConnect.limitText = ./limitRoot/limitText",
+            "ContinueControlManager.mainObjectText = ./mainText/mainObjectText", "ContinueControlManager.mainMessage = ./mainText/mainObjectText/mainMessage",
+            "ContinueControlManager.subMessage = ./mainText/mainObjectText/subMessage", "ContinueControlManager.continueObject = ./continueScene/continueObject",
+            "ResultExpControl.userExpGage = ./expPage/userExpGage", "ResultExpControl.userExpText = ./expPage/userExpText", "ResultExpControl.userLevelText = ./expPage/userLevelText",
+            "ResultExpControl.userNeedText = ./expPage/userNeedText", "ResultExpControl.expBonus = ./expPage/expBonus", "ResultExpControl.pageText = ./itemPage/pageText",
+            "ResultExpControl.upPage = ./itemPage/upPage", "ResultExpControl.downPage = ./itemPage/downPage",
         };
 
-        /// <summary>"Class.field: count" of the lists and arrays the code reads by index, a new object each item.</summary>
+        /// <summary>"Class.field: count [part of the owner that holds them]" of the lists and arrays the code reads by index, a new object each item.</summary>
         private static readonly string[] Lists =
         {
             "newBattleUIManager.partyStatus: 4", "StringDirectionManager.strings: 7", "SelectSkillParty.charaList: 4", "EnemyTarget.targetImgAll: 5",
-            "PauseControlManager.itemList: 4", "ContinueControlManager.itemList: 4", "ResultExpControl.itemList: 4", "PlayerVisualEnhanced.iconList: 4",
+            "PauseControlManager.itemList: 4", "ContinueControlManager.itemList: 4", "ResultExpControl.itemList: 4 itemPage", "PlayerVisualEnhanced.iconList: 4",
             "EnemyVisualEnhanced.iconList: 4", "DamageObject.instanceNumber: 5",
         };
 
@@ -137,7 +149,7 @@ namespace Start
             "UI/SpecialAttack/cancelButton: SpecialAttackPlayButton.OnCancel", "UI/Config/Auto: melnoZaManager.ToggleAutoCombat", "UI/Config/2x: melnoZaManager.Toggle2X",
             "Pause/menuPage/Resume: PauseControlManager.Resume", "Pause/menuPage/Retire: PauseControlManager.PageChangeRetire",
             "Pause/retirePage/Yes: PauseControlManager.Retire", "Pause/retirePage/No: PauseControlManager.PageChangeMenu",
-            "Continue/continueObject/Continue: ContinueControlManager.SelectContinue", "Continue/continueObject/Retire: ContinueControlManager.PageChangeRetire",
+            "Continue/continueScene/continueObject/Continue: ContinueControlManager.SelectContinue", "Continue/continueScene/continueObject/Retire: ContinueControlManager.PageChangeRetire",
             "Continue/retireObject/Yes: ContinueControlManager.SelectRetire", "Continue/retireObject/No: ContinueControlManager.PageChangeContinue",
             "Continue/menuOkDialog/OK: ContinueControlManager.EndContenueScene", "Continue/menuOkDialog/Cancel: ContinueControlManager.ContinueShow",
             "Continue/purchaseScene/Back: ContinueControlManager.ContinueShow",
@@ -415,12 +427,14 @@ namespace Start
             foreach (string line in Lists)
             {
                 string[] sides = line.Split(':');
+                string[] words = sides[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 FieldInfo field = FieldOf(sides[0].Trim());
                 Type element = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
                 foreach (Component owner in root.GetComponentsInChildren(field.DeclaringType, true))
                 {
                     // Each item is a copy of one part with its own parts.
-                    var items = Enumerable.Range(0, int.Parse(sides[1])).Select(i => SceneTables.Child(owner.gameObject, field.Name + " " + i, element == typeof(GameObject) ? null : element))
+                    GameObject holder = words.Length > 1 ? owner.transform.Find(words[1]).gameObject : owner.gameObject;
+                    var items = Enumerable.Range(0, int.Parse(words[0])).Select(i => SceneTables.Child(holder, field.Name + " " + i, element == typeof(GameObject) ? null : element))
                                           .Select(go => { Prefabs.FillBlankReferences(go); return element == typeof(GameObject) ? (object)go : go.GetComponent(element); }).ToList();
                     Array array = Array.CreateInstance(element, items.Count);
                     Array.Copy(items.ToArray(), array, items.Count);

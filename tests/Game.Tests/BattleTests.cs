@@ -168,7 +168,7 @@ namespace Game.Tests
             // Stones for one continue; the daily training's reaper is far beyond a new party.
             var user = Player.AtHome(u => u.Stone["possession_value_free"] = 5);
             Sortie.Begin(2002, 1, "EventQuestTab");
-            Assert.True(Sortie.Fight(() => Player.Shows("Continue/mainMessage"), 120), Touchscreen.Screen());
+            Assert.True(Sortie.Fight(() => Player.Shows("mainObjectText/mainMessage"), 120), Touchscreen.Screen());
             Assert.True(Player.Shows("mainMessage: 星屑石を5個使ってコンティニューしますか？") && Player.Shows("subMessage: 所持数 5 → 0"), Touchscreen.Screen());
             Assert.False(Player.Shows("dialogText") || Player.Shows("purchaseText") || Player.Shows("purchaseSubText"), Touchscreen.Screen());
             Assert.Null(Touchscreen.Tap("continueObject/Continue"));
@@ -179,7 +179,7 @@ namespace Game.Tests
             Assert.Equal(0, (int)user.Stone["possession_value_free"]);
             Assert.True(Sortie.Scene.GetPlayerList().TrueForAll(p => p.Chara.HP == p.Chara.MaxHP));
             // Beaten again with no stones left: the continue is refused and the shop's stones are offered.
-            Assert.True(Sortie.Fight(() => Player.Shows("Continue/mainMessage"), 120), Touchscreen.Screen());
+            Assert.True(Sortie.Fight(() => Player.Shows("mainObjectText/mainMessage"), 120), Touchscreen.Screen());
             Assert.True(Player.Shows("subMessage: 星屑石が足りません。\\n購入しますか?"));
             Assert.Null(Touchscreen.Tap("continueObject/Continue"));
             Assert.True(Frames.Until(() => Player.Shows("purchaseText: コンティニューには星屑石が5個必要です。") && Player.Shows("purchaseSubText: あと5個足りません。")), Touchscreen.Screen());
