@@ -62,6 +62,10 @@ namespace Game.Tests
             var user = Player.AtHome();
             int medals = (int)user.Items.Single(i => (int)i["item_type_masters_id"] == 10 && (int)i["masters_id"] == 1)["possession_number"];
             Quest(2, 2);
+            // The drops on the result's item page.
+            Assert.Null(Touchscreen.Tap("expPage"));
+            Assert.Null(Touchscreen.Tap("expPage"));
+            Player.Await(() => GameObject.Find("itemPage") != null);
             Assert.True(Player.Shows("questName: Drop Rush") && Player.Shows("itemList 0/number: 2") && Player.Shows("itemList 2/number: 1"));
             Assert.Equal(medals + 4, (int)user.Items.Single(i => (int)i["item_type_masters_id"] == 10 && (int)i["masters_id"] == 1)["possession_number"]);
             Assert.NotNull(user.Missions["4001"]);
