@@ -166,9 +166,11 @@ namespace Start
             "Friend/friendReceiveBadge: friendReceiveNum", "AlbumCardDetails/ConfPopup: ConfText", "Navigation bar/gachaBadge: gachaBadgeNum",
             // events: raid
             "RaidEventTop/boss: bossOrigin", "RaidEventTop/help: helpOrigin",
+            "RaidEventResult/view_/success: join..dicoverCount",
             // events: legion
             "LegionEventReward/RankingView: itemOriginRanikg", "LegionEventReward/Ranking: RankingView",
             "LegionEventReward/PointView: itemOriginPersonal", "LegionEventReward/Point: PointView",
+            "LegionEventTop/selectLegion: itemOrigin", "LegionEventTop/LegionMain: selected_view", "LegionEventBattleResult/View/Bottom: PointText",
         };
 
         /// <summary>
