@@ -176,9 +176,11 @@ namespace Start
             "AlbumCardDetails/view/GrayStrip 2: GrayStriptext 2",
             // events: raid
             "RaidEventTop/boss: bossOrigin", "RaidEventTop/help: helpOrigin",
+            "RaidEventResult/view_/success: join..dicoverCount",
             // events: legion
             "LegionEventReward/RankingView: itemOriginRanikg", "LegionEventReward/Ranking: RankingView",
             "LegionEventReward/PointView: itemOriginPersonal", "LegionEventReward/Point: PointView",
+            "LegionEventTop/selectLegion: itemOrigin", "LegionEventTop/LegionMain: selected_view", "LegionEventBattleResult/View/Bottom: PointText",
         };
 
         /// <summary>
