@@ -44,8 +44,9 @@ namespace Game.Tests
             Assert.DoesNotContain("Top bar/", Touchscreen.Screen());
             Assert.Null(Touchscreen.Tap("LogButton"));
             Assert.Contains("contentTemplate: Aoi\\n「The old road starts here.」\\n", Touchscreen.Screen());
-            Assert.Null(Touchscreen.Tap("LogButton"));
-            Frames.Until(() => false, 0.6);   // the skipper takes a tap each half second
+            Frames.Until(() => false, 0.6);   // the log and the skipper take a tap each half second
+            Assert.Null(Touchscreen.Tap("logPopup/Close"));
+            Assert.True(Frames.Until(() => !Touchscreen.Screen().Contains("contentTemplate"), 1));
             Assert.Null(Touchscreen.Tap());
             Assert.True(Frames.Until(() => Player.Shows("NovelDialogue#2: A")));
 
@@ -53,6 +54,7 @@ namespace Game.Tests
             // goes to the log), and the last line comes in.
             Assert.Null(Touchscreen.Tap("SkipToMarker"));
             Assert.True(Frames.Until(() => Player.Shows("NovelDialogue#1: Then let us go.")));
+            Assert.Null(Touchscreen.Tap("LogButton"));
             Assert.Contains("contentTemplate#2: A door slams somewhere\\ndown the street.\\n", Touchscreen.Screen());
             // No marker is left: the skip does nothing.
             Assert.Null(Touchscreen.Tap("SkipToMarker"));
