@@ -46,7 +46,7 @@ namespace Game.Tests
             Assert.Contains("contentTemplate: Aoi\\n「The old road starts here.」\\n", Touchscreen.Screen());
             Frames.Until(() => false, 0.6);   // the log and the skipper take a tap each half second
             Assert.Null(Touchscreen.Tap("logPopup/Close"));
-            Assert.True(Frames.Until(() => !Touchscreen.Screen().Contains("contentTemplate"), 1));
+            Assert.True(Frames.Until(() => !Player.Shows("contentTemplate"), 1));
             Assert.Null(Touchscreen.Tap());
             Assert.True(Frames.Until(() => Player.Shows("NovelDialogue#2: A")));
 
