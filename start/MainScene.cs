@@ -293,6 +293,7 @@ namespace Start
             "Takeover/view/takeoverPassword: TakeoverController.OnChangedPassword",
             "News/Close: UISceneNews.OnClose",
             "Main/Menu: NavigateTo.Navigate", "Main/MainQuestSelection: NavigateTo.Navigate",
+            "Main/Icons 0: MainPanelController.OnTapMainCharacter",
             "MainQuestSelection/button_image: MainQuestSelectionController.OnButtonClick",
             "MainQuestSelection/Back: MainQuestSelectionController.OnClickBackButton",
             "ChapterDetailsPopup/Close: PopupUsePolicyButtonController.OnClickCloseButton", "FriendSelect/Back: PopupUsePolicyButtonController.OnClickCloseButton",

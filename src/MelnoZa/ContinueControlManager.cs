@@ -222,8 +222,9 @@ namespace MelnoZa
 		/// </summary>
 		public void PageChangeRetire()
 		{
-			// Only the text block and the title change; the continue and purchase panels keep
-			// their current state.
+			// The question and the continue buttons make way for the retire page; the purchase
+			// panel keeps its current state.
+			continueObject.SetActive(false);
 			mainObjectText.SetActive(false);
 			retireObject.SetActive(true);
 			title.sprite = retireTexture;

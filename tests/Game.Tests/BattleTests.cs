@@ -185,6 +185,8 @@ namespace Game.Tests
             Assert.True(Frames.Until(() => Player.Shows("purchaseText: コンティニューには星屑石が5個必要です。") && Player.Shows("purchaseSubText: あと5個足りません。")), Touchscreen.Screen());
             Assert.Null(Touchscreen.Tap("purchaseScene/Back"));
             Assert.Null(Touchscreen.Tap("continueObject/Retire"));
+            // The retire page alone: the continue buttons make way for its question.
+            Assert.True(GameObject.Find("retireObject") != null && GameObject.Find("continueObject") == null, Touchscreen.Screen());
             Assert.Null(Touchscreen.Tap("retireObject/Yes"));
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.MainQuestSelection), 30), Touchscreen.Screen());
             Assert.Null(user.InterruptedMission);
