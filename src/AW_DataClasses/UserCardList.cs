@@ -264,8 +264,7 @@ namespace AW_DataClasses
 			List<int> _card_group_list = new List<int> ();
 			if (ignoreCards != null) {
 				foreach (var _ignoreCardUid in ignoreCards) {
-					var _ignoreCardMasterId = _user_card_list [_ignoreCardUid].card_masters_id;
-					var _ignoreCardGroup    = AW_MasterManager.MasterManager.Instanse.CardMaster[_ignoreCardMasterId].card_group;
+					var _ignoreCardGroup    = _user_card_list [_ignoreCardUid].card_group;
 					_card_group_list.Add (_ignoreCardGroup);
 				}
 			}
@@ -276,7 +275,7 @@ namespace AW_DataClasses
 				if (_card_group_list.Count > 0) {
 					bool _isIgnoreCardGroup = false;
 					foreach (var _cardGroup in _card_group_list) {
-						if (AW_MasterManager.MasterManager.Instanse.CardMaster [_cardMasterId].card_group == _cardGroup) {
+						if (item.card_group == _cardGroup) {
 							_isIgnoreCardGroup = true;
 							break;
 						}
@@ -286,7 +285,7 @@ namespace AW_DataClasses
 					}
 				}
 				_out_list.Add (item);
-				_card_group_list.Add (AW_MasterManager.MasterManager.Instanse.CardMaster [_cardMasterId].card_group);
+				_card_group_list.Add (item.card_group);
 			}
 
 			return _out_list;
