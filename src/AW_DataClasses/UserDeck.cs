@@ -68,6 +68,7 @@ namespace AW_DataClasses
             List<object> user_deck_ea = null;
 
             _onChange = false;
+            decks = new Dictionary<int, deck>();
 
             //ユーザーデッキ
             if (data.ContainsKey("user_deck_cards"))
