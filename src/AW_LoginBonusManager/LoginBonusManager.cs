@@ -423,15 +423,15 @@ namespace AW_LoginBonusManager{
 		{
 			int result = 0;
 			// Example: opening at D 03:00 with now at D+2 10:00 gives Days 2, so the count is 3.
-			// Opening before 04:00 while now is past 04:00 adds one more, for 4.
+			// When now's time of day, counted from 04:00, is earlier than the opening's, one more is added, for 4.
 			TimeSpan total = AW_GameTimeManager.GameTimeManager.Instance.Now - openDate;
 			int count = total.Days + 1;
 
 			// ゲーム設定
-			TimeSpan limit = openDate.TimeOfDay;
-			TimeSpan now = AW_GameTimeManager.GameTimeManager.Instance.Now.TimeOfDay;
+			TimeSpan limit = openDate.AddHours(-AW_GameTimeManager.GameTimeManager.CHANGE_HOUR).TimeOfDay;
+			TimeSpan now = AW_GameTimeManager.GameTimeManager.Instance.Now.AddHours(-AW_GameTimeManager.GameTimeManager.CHANGE_HOUR).TimeOfDay;
 			TimeSpan pattern2 = new TimeSpan(AW_GameTimeManager.GameTimeManager.CHANGE_HOUR,0,0);
-			if ((limit < pattern2) && (now > pattern2)) {
+			if (now < limit) {
 				count += 1;
 			}
 			
