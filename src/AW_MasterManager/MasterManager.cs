@@ -1052,6 +1052,7 @@ namespace AW_MasterManager
 				_constant.Stone = stone;
 				_constant.CardCombine = card;
 				_constant.EACombine = ea;
+				_constant.Battle = battle;
 				_constant.max_card_box = 0;
 				_constant.max_ea_box = 0;
 				isComplete = false;
@@ -1192,7 +1193,7 @@ namespace AW_MasterManager
 			temp.effect_id		= Convert.ToInt32( data[ "card_skill_effect_type_masters_id" ] );
 			temp.effect_x		= Convert.ToInt32( data[ "effect_x_value" ] );
 			temp.effect_y		= Convert.ToInt32( data[ "effect_y_value" ] );
-			temp.abnormal_id	= Convert.ToInt32( data[ "state_abnormal_type_masters_id" ] );
+			temp.abnormal_id	= Convert.ToInt32( data[ "state_abnormal_masters_id" ] );
 			temp.range			= Convert.ToInt32( data[ "card_skill_range_type_masters_id" ] );
 			temp.use_gage		= Convert.ToInt32( data[ "spend_gauge_value" ] );
 			temp.max_level		= Convert.ToInt32( data[ "max_level" ] );
