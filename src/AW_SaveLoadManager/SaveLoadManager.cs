@@ -55,7 +55,7 @@ namespace AW_SaveLoadManager{
 			Dictionary<string, object> data = null;
 			BinaryFormatter formatter = new BinaryFormatter();
 			formatter.Binder = new CacheBinder();
-			FileStream file;
+			FileStream file = null;
 			
 			string SaveTarget = ((int)target).ToString();
 			string filepath = Application.temporaryCachePath + "/" + SaveTarget + EXTENSION;
@@ -71,6 +71,8 @@ namespace AW_SaveLoadManager{
 					Debug.Log( "FileOpen Err:" + e.Message );
 				} catch( System.Runtime.Serialization.SerializationException e ) {
 					Debug.Log( "Deserialize Err:" + e.Message );
+				} finally {
+					if (file != null) file.Close();
 				}
 			}
 			else
@@ -136,15 +138,35 @@ namespace AW_SaveLoadManager{
 				if (assemblyName == null || typeName == null || !assemblyName.StartsWith("mscorlib")) {
 					throw new SerializationException("Type not allowed:" + typeName);
 				}
-				// Example: System.Int32[] is checked as System.Int32. Any name beginning with
-				// System.Collections.Generic. passes, whatever its type arguments.
+				// Example: System.Int32[] is checked as System.Int32. A name beginning with
+				// System.Collections.Generic. passes only when all its type arguments are allowed too.
 				string name = typeName.EndsWith("[]") ? typeName.Substring(0, typeName.Length - 2) : typeName;
-				if (name.StartsWith("System.Collections.Generic.") || Array.IndexOf(ALLOWED_TYPES, name) >= 0) {
+				if ((name.StartsWith("System.Collections.Generic.") && IsAllowedGeneric(typeName, assemblyName)) || Array.IndexOf(ALLOWED_TYPES, name) >= 0) {
 					// Returning null lets the formatter resolve an accepted type through its own
 					// default lookup.
 					return null;
 				}
 				throw new SerializationException("Type not allowed:" + typeName);
+			}
+
+			private static bool IsAllowedGeneric(string typeName, string assemblyName) {
+				try {
+					Type type = Type.GetType(typeName + ", " + assemblyName, false);
+					return type != null && IsAllowedType(type);
+				} catch (Exception) {
+					return false;
+				}
+			}
+
+			private static bool IsAllowedType(Type type) {
+				if (type.IsArray) return IsAllowedType(type.GetElementType());
+				if (type.Assembly != typeof(object).Assembly) return false;
+				if (Array.IndexOf(ALLOWED_TYPES, type.FullName) >= 0) return true;
+				if (type.Namespace != "System.Collections.Generic") return false;
+				foreach (Type arg in type.GetGenericArguments()) {
+					if (!IsAllowedType(arg)) return false;
+				}
+				return true;
 			}
 		}
     }
