@@ -118,9 +118,9 @@ public class AddArmorFusionView : MonoBehaviour, IView<AddArmorFusionModel>
 		}
 
 		float has = UserStatusManager.Instance.UserStatusModel.Money;
-		// Shortage is judged on the model's spendValue, before the money campaign rate, and the
+		// Shortage is judged on Money, after the money campaign rate, and the
 		// fuse button below uses the same value.
-		if (has < data.spendValue)
+		if (has < this.Money)
 		{
 			moneyColor = Color.red;
 			if (ColorUtility.TryParseHtmlString(this.Shortage_Money_Text_Color, out moneyColor))
@@ -141,8 +141,8 @@ public class AddArmorFusionView : MonoBehaviour, IView<AddArmorFusionModel>
 		//ベースが無い=ダメ
 		//素材が一つもない＝ダメ
 		//お金が足りない＝ダメ
-		bool cando = data.EnhancedsSelected.Count > 0 && data.MainEnhancedSelected != null && data.spendValue <= has;
-		// Fusion needs a base, at least one material and enough money for spendValue.
+		bool cando = data.EnhancedsSelected.Count > 0 && data.MainEnhancedSelected != null && this.Money <= has;
+		// Fusion needs a base, at least one material and enough money for Money.
 		startFusion.GetComponent<Button>().interactable = cando;
 
 		if (data.MainEnhancedSelected != null)
