@@ -33,6 +33,7 @@ public class AddArmorModel : Model
 			return;
 		}
 		this.addarmors = origin.addarmors;
+		this.equip_addarmors = origin.equip_addarmors;
 		userDeck = origin.userDeck;
 	}
 
