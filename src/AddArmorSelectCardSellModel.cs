@@ -14,6 +14,7 @@ public class AddArmorSelectCardSellModel : AddArmorModel, IModel
 		if(origin==null) return;
 		this.grid = new CardsGridModel(origin.grid);
 		this.addarmors = origin.addarmors.Select(x => { return new UserEnhancedArmorModel(x); }).ToArray();;
+		this.selectedEnhanceds = origin.selectedEnhanceds.Select(x => { return new UserEnhancedArmorModel(x); }).ToList();
 	}
 	public AddArmorSelectCardSellModel (UserEnhancedArmorModel[] pool) : base (null)
 	{
