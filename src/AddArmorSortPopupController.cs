@@ -35,6 +35,7 @@ public class AddArmorSortPopupModel : Model {
     public AddArmorSortPopupModel(AddArmorSortPopupModel origin) {
         AddArmor = origin.AddArmor;
         sort_type = origin.sort_type;
+        is_upper = origin.is_upper;
     }
 
     public AddArmorSortPopupModel(UserEnhancedArmorModel[] pool) {
