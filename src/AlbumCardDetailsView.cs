@@ -88,7 +88,7 @@ public class AlbumCardDetailsView : MonoBehaviour, IView<AlbumCardDetailsModel>
     {
         cardInfoImage.gameObject.SetActive(true);
         backButton.gameObject.SetActive(true);
-        if(al_model.mission_list.Count == 0)
+        if(al_model.mission_list.Count == 0 || !al_model.mission_manager_data.ContainsKey(AW_MasterManager.MasterManager.Instanse.CardMaster[al_model.card_masters_id].character_mission_id))
         {
         }
         else
