@@ -70,11 +70,17 @@ namespace AssetBundles
 			ICryptoTransform cryptoTransform = rijndaelManaged.CreateDecryptor(array, array2);
 			byte[] array3 = binData;
 			// The buffer takes the ciphertext length, which is never shorter than the plaintext,
-			// so any bytes past the plaintext stay zero in the returned array.
+			// so it is trimmed to the bytes actually read before it is returned.
 			byte[] array4 = new byte[array3.Length];
 			MemoryStream memoryStream = new MemoryStream(array3);
 			CryptoStream cryptoStream = new CryptoStream(memoryStream, cryptoTransform, CryptoStreamMode.Read);
-			cryptoStream.Read(array4, 0, array4.Length);
+			int num = 0;
+			int num2;
+			while ((num2 = cryptoStream.Read(array4, num, array4.Length - num)) > 0)
+			{
+				num += num2;
+			}
+			System.Array.Resize(ref array4, num);
 			memoryStream.Dispose();
 			cryptoStream.Dispose();
 			cryptoTransform.Dispose();
