@@ -304,7 +304,9 @@ namespace AssetBundles
 				SceneLoadDone = true;
 
 				yield return new WaitForSeconds (1.0f);
-				bundle.Unload (false);
+				if (bundle != null) {
+					bundle.Unload (false);
+				}
 			}
 		}
 
@@ -411,6 +413,10 @@ namespace AssetBundles
 				yield return operation;
 				if (operation.asset == null) {
 					_LogPrinting ("TextAsset Load Error " + loader.bundleName);
+					www.assetBundle.Unload (true);
+					if (loader.LoadCompCallback != null) {
+						loader.LoadCompCallback ();
+					}
 					yield break;
 				}
 
@@ -424,6 +430,7 @@ namespace AssetBundles
 				byte[] decryptData = aes.Decrypt (dec.bytes);
 
 				if (decryptData == null) {
+					www.assetBundle.Unload (true);
 					if (loader.LoadCompCallback != null) {
 						loader.LoadCompCallback ();
 					}
@@ -473,6 +480,7 @@ namespace AssetBundles
 
 			if (version.error != null) {
 				Debug.LogError (version.error);
+				version.Dispose ();
 				ErrorDialogCallbackList.VersionCheckConnectErrorDialog (callback);
 				yield break;
 			}
@@ -619,10 +627,6 @@ namespace AssetBundles
 			if (dlCountMax == 0) {
 				loader.downloadProgress = 1f;
 				loader.condition = StorageVersionLoader.Condition.Done;
-				if (loader.LoadCompCallback != null) {
-					loader.LoadCompCallback ();
-					yield break;
-				}
 			}
 
 			yield return null;
@@ -831,7 +835,7 @@ namespace AssetBundles
 				throw new Exception ("Not Storage Connect Exception Error!!");
 			}
 			if (Directory.Exists (localStoragePath)) {
-				Directory.Delete (localStoragePath);
+				Directory.Delete (localStoragePath, true);
 			}
 		}
 
@@ -1059,11 +1063,14 @@ namespace AssetBundles
 			if (File.Exists (filepath)) {
 				_LogPrinting ("Load on Storage " + loader.parentName + " : " + loader.childrenName);
 				AssetBundleCreateRequest bundle = AssetBundle.LoadFromFileAsync (filepath);
-				if (!bundle.isDone) {
+				while (!bundle.isDone) {
 					loader.downloadProgress = bundle.progress;
 					yield return null;
 				}
 
+				if (bundle.assetBundle == null) {
+					throw new Exception ("Not found bundle data or Corrupt files");
+				}
 				LoadComplateCallback (loader, bundle.assetBundle);
 				if (loader.caching == true) {
 					downloadingBundle_Cache.Add (loader.childrenName, bundle.assetBundle);
@@ -1194,7 +1201,7 @@ namespace AssetBundles
 			AssetBundleCreateRequest bundle = AssetBundle.LoadFromFileAsync (filepath);
 			yield return bundle;
 
-			if (bundle != null) {
+			if (bundle.assetBundle != null) {
 				this.downloadingBundle_Cache.Add (bundleName, bundle.assetBundle);
 				if (queue) {
 					queue_Cache.Enqueue (bundleName);
