@@ -245,7 +245,7 @@ namespace AssetBundles
 				return;
 			}
 
-			path = paths[0];
+			path = (path.StartsWith("/") ? "/" : string.Empty) + paths[0];
 			for (int i = 0; i < length - 1; i++)
 			{
 				path = path + "/" + paths[i + 1];
