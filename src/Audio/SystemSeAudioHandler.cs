@@ -139,7 +139,7 @@ namespace Audio
 
         private void OnDestroy()
         {
-            if (instance != null)
+            if (instance == this)
             {
                 instance = null;
             }
@@ -309,6 +309,7 @@ namespace Audio
                     PlaySystemSeOneshot(sfx, levelUp);
                     break;
                 case SystemSeSfx.EXP_GAGE:
+                    PlaySystemSeOneshot(sfx, expGage);
                     break;
                 case SystemSeSfx.ADD_ARMOR_MAKE:
                     PlaySystemSeOneshot(sfx, addArmorMake);
