@@ -326,7 +326,7 @@ namespace Awakening
 					EndDirection();
 					break;
 
-				case DirectionStatus.End:
+				case DirectionStatus.EndWait:
 					status = DirectionStatus.End;
 					IsEnd = true;
 					break;
