@@ -65,6 +65,6 @@ public class BackgroundInterface : NovelInterface
         {
             rt = GetComponent<RectTransform>();
         }
-        rt.anchoredPosition = new Vector3(rt.position.x, HidePosY, rt.position.z);
+        rt.anchoredPosition = new Vector2(rt.anchoredPosition.x, HidePosY);
     }
 }
