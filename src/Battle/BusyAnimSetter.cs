@@ -31,6 +31,8 @@ namespace Battle
             try
             {
                 character = animator.transform.parent.GetComponent<BattleCharacter>();
+                if (character == null)
+                    character = animator.transform.GetComponent<BattleCharacter>();
             }
             catch (System.Exception)
             {
