@@ -41,7 +41,9 @@ namespace Battle
             // downloads again.
             if (www.error != null && www.error != string.Empty)
             {
-                throw new System.Exception("Error downloading " + url + ". error code: " + www.error);
+                string error = www.error;
+                www.Dispose();
+                throw new System.Exception("Error downloading " + url + ". error code: " + error);
             }
 
             Debug.LogWarning(string.Format("Downloaded in {0} msec", (int)((Time.realtimeSinceStartup - startTime) * 1000)));
