@@ -1154,6 +1154,7 @@ namespace Battle.TBC
                 elapsed += Time.deltaTime;
                 yield return new WaitForEndOfFrame();
             }
+            this.transform.rotation = t.rotation;
         }
 
         public bool IsBoss
