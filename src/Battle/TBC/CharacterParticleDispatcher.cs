@@ -94,6 +94,7 @@ namespace Battle.TBC
 				battleArmorInstance.SetActive(true);
 			} else {
 				battleArmorInstance.SetActive(false);
+				Destroy(battleArmorInstance);
 				battleArmorInstance = null;
 			}
 		}
