@@ -105,7 +105,7 @@ namespace Battle.TBC
                     BattleCharacter targetEnemyState = waveEnemyList[i] != null ? waveEnemyList[i].Chara : null;
 
                     if (targetEnemyState == null)
-                        return;
+                        continue;
 
                     if (battleScene.GetActiveChara() != null)
                     {
