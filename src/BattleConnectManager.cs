@@ -1295,10 +1295,10 @@ public class BattleConnectManager
 			yield break;
 		}
 
-		// err is reassigned by each of these checks, so afterwards it holds the friend request
-		// list's status, and that value reaches DoResult through CallBackConnectResult.
-		err = QuavoVio.APIManager.Instance.isErr(loadId[(int)loadApi.user_info]);
-		if(err == 0)
+		// These checks use apiErr, so err stays 0 and a failure here only skips updating the
+		// friend counts.
+		apiErr = QuavoVio.APIManager.Instance.isErr(loadId[(int)loadApi.user_info]);
+		if(apiErr == 0)
 		{
 			var data = QuavoVio.APIManager.Instance.getData(loadId[(int)loadApi.user_info]);
 			var user_info = data["user_detail_info"] as Dictionary<string, object>;
@@ -1307,8 +1307,8 @@ public class BattleConnectManager
 			now_friend = System.Convert.ToInt32(user_info["friend_count"]);
 			max_friend = System.Convert.ToInt32(user_info["friend_limit"]);
 		}
-		err = QuavoVio.APIManager.Instance.isErr(loadId[(int)loadApi.req_fre]);
-		if(err == 0)
+		apiErr = QuavoVio.APIManager.Instance.isErr(loadId[(int)loadApi.req_fre]);
+		if(apiErr == 0)
 		{
 			var data = QuavoVio.APIManager.Instance.getData(loadId[(int)loadApi.req_fre]);
 			if(data.ContainsKey("user_info_list"))
