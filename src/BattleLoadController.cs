@@ -946,6 +946,9 @@ public class BattleLoadController : Controller<BattleLoadModel>
 		}
 		exchange_data.stageData.stageEnhancedParam.Add( stage_param );
 		exchange_data.stageData.description			= stageData.description_text;
+		if (exchange_data.jamMasterData != null) {
+			exchange_data.jamMasterData.Clear ();
+		}
 		
 		//-------------------------------------
 		// キャラパラメータ
@@ -1066,8 +1069,6 @@ public class BattleLoadController : Controller<BattleLoadModel>
 		// 状態異常データ格納
 		if (exchange_data.jamMasterData == null) {
 			exchange_data.jamMasterData = new List<MelnoZa.BattleJamManager.JamBaseData> ();
-		} else {
-			exchange_data.jamMasterData.Clear ();
 		}
 		if( LegionBattleConnectManager.Instance.abnormalMaster != null){
 			foreach (LegionBattleConnectManager.AbnormalMaster _master in LegionBattleConnectManager.Instance.abnormalMaster) {
