@@ -103,7 +103,7 @@ public class CalculationCardExp {
 
         int end_level = AW_MasterManager.MasterManager.Instanse.geLevelCard(this.endExp);
         this.need_exp_list = new int[end_level-this.nowLevel+1];
-        int pre_level_need_exp = now;
+        int pre_level_need_exp = now_level_need_exp;
         int next_level_need_exp_for = next_level_need_exp;
         for(int i = 0; i < this.need_exp_list.Length;i++)
         {
