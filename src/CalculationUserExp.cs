@@ -157,6 +157,11 @@ public class CalculationUserExp {
 
     public void Update(float deltaTime)
     {
+        if (this.max)
+        {
+            return;
+        }
+
         this.timer.Update(deltaTime);
 
         if (this.count != (int)this.timer.GetCurrentValue ()) {
