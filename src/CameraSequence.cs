@@ -36,6 +36,9 @@ public class CameraSequence : MonoBehaviour {
                 sequence[i].gameObject.SetActive(false);
             }
         }
+        if (sequence.Count > 1) {
+            sequence[sequence.Count - 1].gameObject.SetActive(false);
+        }
     }
 
 }
