@@ -99,7 +99,8 @@ public class CardUpgradeProductionScene : UIScene {
 		/// --------------------------
 		/// <remarks>Se素材生成。</remarks>
 		foreach ( SeData se in seDataList ) {
-			base.gameObject.AddComponent<AudioSource> ();
+			if ( base.gameObject.GetComponents<AudioSource> ().Length < seDataList.Count )
+				base.gameObject.AddComponent<AudioSource> ();
 		}
 
 		card_upgrade_interface.SetSceneCallback( new AwakeningInterface.SceneCallback(this.EndCallback ) );
