@@ -84,12 +84,14 @@ public class CardUpgradeSelectBaseModel : IModel
 	
 	public void SelectItem( UserItemModel i )
 	{
-		HashSet<UserItemModel> set = new HashSet<UserItemModel>(this.targetMaterials);
+		List<UserItemModel> set = new List<UserItemModel>(this.targetMaterials.Where(x => x != null));
 		if (set.Contains(i)) {
 			set.Remove(i);
 		} else if (set.Count < Constants.MAX_CARD_UPGRADE_MATERIALS) {
 			set.Add(i);
 		}
-		set.CopyTo(targetMaterials);
+		UserItemModel[] slots = new UserItemModel[Math.Max(this.targetMaterials.Length, set.Count)];
+		set.CopyTo(slots);
+		this.targetMaterials = slots;
 	}
 }
