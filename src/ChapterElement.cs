@@ -47,6 +47,8 @@ public class ChapterElement : MonoBehaviour, IView<ChapterModel>
     public Sprite normal_sprite;
     public Sprite hard_sprite;
 
+    private Color? stamina_default_color;
+
     public void Navigate()
     {
         if (model.GetType() == typeof(ScenarioModel))
@@ -69,6 +71,11 @@ public class ChapterElement : MonoBehaviour, IView<ChapterModel>
         model.mission_info = mission_info;
 
         Campaign = campaign;
+
+        if (!stamina_default_color.HasValue)
+        {
+            stamina_default_color = stamina_txt.color;
+        }
 
         if (is_normal)
         {
@@ -224,6 +231,10 @@ public class ChapterElement : MonoBehaviour, IView<ChapterModel>
         if (UserStatusManager.Instance.UserStatusModel.IngameNowStamina < spend_stamina)
         {
             stamina_txt.color = Color.red;
+        }
+        else if (stamina_default_color.HasValue)
+        {
+            stamina_txt.color = stamina_default_color.Value;
         }
     }
 }
