@@ -226,7 +226,7 @@ namespace CharaExtend
 
 		private void WaitUpdate(float deltaTime)
 		{
-			this.eventTimer.Update(Time.deltaTime);
+			this.eventTimer.Update(deltaTime);
 
 			if (this.eventTimer.IsEnd())
 			{
