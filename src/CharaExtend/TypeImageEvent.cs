@@ -68,7 +68,7 @@ namespace CharaExtend
             playsIndex = index;
             playsNumber = 0;
             playsDelete = endDelete;
-            Play(playsIndex[playsNumber], false);
+            Play(playsIndex[playsNumber], playsIndex.Length == 1 && endDelete);
         }
 
         // 停止
@@ -80,6 +80,7 @@ namespace CharaExtend
             }
 
             AnimationIndex = -1;
+            playsNumber = -1;
             if (callback && endCallback != null) endCallback();
 
         }
@@ -93,6 +94,7 @@ namespace CharaExtend
             }
 
             AnimationIndex = -1;
+            playsNumber = -1;
             if (callback && endCallback != null) endCallback();
         }
 
