@@ -14,6 +14,10 @@ public class CharacterQuestModel : QuestModel
     public CharacterQuestModel(CharacterQuestModel origin) : base(origin)
     {
         if(origin == null) return;
+
+        chapterListModel = origin.chapterListModel;
+        character_id = origin.character_id;
+        character_name = origin.character_name;
     }
 
     public CharacterQuestModel(int id, List<object> object_data)
