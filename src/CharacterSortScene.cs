@@ -31,6 +31,7 @@ public class CharacterSortModel : Model
     {
         this.Pool = origin.Pool;
         this.sort_type = origin.sort_type;
+        this.is_upper = origin.is_upper;
     }
     public CharacterSortModel(UserCardModel[] pool)
     {
