@@ -43,7 +43,7 @@ public class CircularSlideshowCharacter : CircularSlideshow
                     element.transform.DOMove(this.TopPosition.position, step);
 
                     var sortOrder = element.GetComponent<Canvas>(); //ソートオーダーを変える                    
-                    DOTween.To(() => (sortOrder.sortingOrder + sortingOrderOffset), s => { sortOrder.sortingOrder = Mathf.RoundToInt(s); },(float)getOrder(j),step);
+                    DOTween.To(() => (sortOrder.sortingOrder), s => { sortOrder.sortingOrder = Mathf.RoundToInt(s); },(float)getOrder(j),step);
                 }
                 else if (j == 2)
                 {
@@ -52,7 +52,7 @@ public class CircularSlideshowCharacter : CircularSlideshow
                     element.transform.DOMove(this.RightPosition.position, step);
 
                     var sortOrder = element.GetComponent<Canvas>(); //ソートオーダーを変える                    
-                    DOTween.To(() => (sortOrder.sortingOrder + sortingOrderOffset), s => { sortOrder.sortingOrder = Mathf.RoundToInt(s); },(float)getOrder(j),step);
+                    DOTween.To(() => (sortOrder.sortingOrder), s => { sortOrder.sortingOrder = Mathf.RoundToInt(s); },(float)getOrder(j),step);
                 }
                 else if (j == 0)
                 {
@@ -60,7 +60,7 @@ public class CircularSlideshowCharacter : CircularSlideshow
                     element.transform.DOMove(this.LeftPosition.position, step);
                     
                     var sortOrder = element.GetComponent<Canvas>(); //ソートオーダーを変える                    
-                    DOTween.To(() => (sortOrder.sortingOrder + sortingOrderOffset), s => { sortOrder.sortingOrder = Mathf.RoundToInt(s); },(float)getOrder(j),step);
+                    DOTween.To(() => (sortOrder.sortingOrder), s => { sortOrder.sortingOrder = Mathf.RoundToInt(s); },(float)getOrder(j),step);
                 }
                 else
                 {
@@ -81,6 +81,7 @@ public class CircularSlideshowCharacter : CircularSlideshow
                 }
             }
         }
+        DOTween.Sequence().AppendInterval(step).OnStepComplete(() => { isTweenComplete_ = true; }).Play();
     }
 
     private int getOrder(int a){
