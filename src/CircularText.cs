@@ -28,6 +28,12 @@ public class CircularText : MonoBehaviour
     public void Init(string[] news)
     {
         if (IsStart) {
+            if (news.Length > 0)
+            {
+                this.news = news;
+                this.index = 0;
+                GetComponent<Text>().text = news[index];
+            }
             sequence.Restart();
         }
         if (this.isActiveAndEnabled && !IsStart)
@@ -52,8 +58,8 @@ public class CircularText : MonoBehaviour
             .Append(rt.DOAnchorPosX(-prt.rect.width, 0.5f).SetEase(Ease.Linear))
             .OnStepComplete(() =>
             {
-                this.index = ++this.index % news.Length;
-                text.text = news[index];
+                this.index = ++this.index % this.news.Length;
+                text.text = this.news[index];
             })
             .SetLoops(-1);
         rt.DOAnchorPosX(prt.rect.width, 0);
