@@ -75,7 +75,7 @@ public class ComebackCore : MonoBehaviour
         MoveingLoop(tap_button.GetComponent<RectTransform>(), 0.8f);
         bool sixGrowth = UserLoginManager.Instance.SixQuest == 1;
         
-        char_index = (int)(UnityEngine.Random.value * (sixGrowth ? LOGIN_EXTRA_CHAR_MAX : LOGIN_CHAR_MAX));
+        char_index = UnityEngine.Random.Range(0, sixGrowth ? LOGIN_EXTRA_CHAR_MAX : LOGIN_CHAR_MAX);
         
         string addString = string.Format("BounsCharacter{0}", char_index + 1);
 
@@ -98,7 +98,14 @@ public class ComebackCore : MonoBehaviour
     {
     }
 
+    void OnDestroy()
+    {
+        if (move_loop != null)
+            move_loop.Kill();
+    }
+
     Sequence first_animation;
+    Sequence move_loop;
     List<CardItem> model_list = new List<CardItem>();
     public System.Action EndCallBack;
 
@@ -122,6 +129,7 @@ public class ComebackCore : MonoBehaviour
         }
 
         onFirstAnimation();
+        play_voice_index = 1;
         PlayVoice(1);
     }
 
@@ -295,7 +303,13 @@ public class ComebackCore : MonoBehaviour
     public void MoveingLoop(RectTransform obj, float duration)
     {
 
+        if (move_loop != null && move_loop.IsActive())
+        {
+            move_loop.Rewind();
+            move_loop.Kill();
+        }
         var s = DOTween.Sequence();
+        move_loop = s;
         s
             .Append(obj.DOMoveY(5, duration).SetRelative())
             .Append(obj.DOMoveY(-5, duration).SetRelative())

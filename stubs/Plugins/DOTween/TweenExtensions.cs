@@ -172,6 +172,21 @@ namespace DG.Tweening
             return t;
         }
 
+        public static bool IsActive(this Tween t)
+        {
+            return t != null && t.active;
+        }
+
+        // Sends the tween back to its start and pauses it.
+        public static void Rewind(this Tween t)
+        {
+            if (t != null && t.active)
+            {
+                t.Goto(0f);
+                t.isPlaying = false;
+            }
+        }
+
         public static void Restart(this Tween t)
         {
             if (t != null)
