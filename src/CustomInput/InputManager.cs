@@ -337,7 +337,7 @@ namespace CustomInput
 
         /// <summary>
         /// Converts the codes to their enum names, so Alpha1 followed by Alpha2 becomes
-        /// "Alpha1Alpha2" before matching.
+        /// "Alpha1,Alpha2" before matching.
         /// </summary>
         public bool GetKeyMatch(KeyCode[] _input)
         {
@@ -350,28 +350,29 @@ namespace CustomInput
         }
 
         /// <summary>
-        /// Joins the names and compares them, ignoring case, against the end of the joined down
-        /// history. For example, history A, B, C gives "abc", and input B, C gives "bc", which
-        /// matches. A match is remembered for the rest of the frame and clears the down history, so
+        /// Joins the names with commas and compares them, ignoring case, against the end of the
+        /// joined down history at a name boundary. For example, history A, B, C gives "a,b,c", and
+        /// input B, C gives "b,c", which matches. A match is remembered for the rest of the frame
+        /// and clears the down history, so
         /// later calls with the same sequence that frame still return true, but the keys must be
         /// pressed again to match in a later frame.
         /// </summary>
         public bool GetKeyMatch(string[] _input)
         {
-            string code = string.Join(string.Empty, _input).ToLower();
+            string code = string.Join(",", _input).ToLower();
             if (mCurrMatchList.Exists((obj) => { return obj.ToLower().Equals(code); }))
             {
                 return true;
             }
             else
             {
-                string current = string.Join(string.Empty, GetKeyDownHistory().ToArray()).ToLower();
+                string current = string.Join(",", GetKeyDownHistory().ToArray()).ToLower();
                 // An empty request or an empty history never matches.
                 if (code.Length <= 0 || current.Length <= 0)
                 {
                     return false;
                 }
-                bool match = (current.EndsWith(code));
+                bool match = (("," + current).EndsWith("," + code));
                 if (match)
                 {
                     mCurrMatchList.Add(code);
