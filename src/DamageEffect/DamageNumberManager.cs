@@ -32,6 +32,7 @@ namespace DamageEffect
 		public void CallDamage(int value, Vector2 point, Color color, float scale = 1f, Transform t = null)
 		{
 
+			damageList.RemoveAll(o => o == null);
 			foreach(DamageObject obj in damageList)
 			{
 				if (!obj.IsUse)
@@ -77,6 +78,7 @@ namespace DamageEffect
 
         public void CallDamage(int value, Camera camera, Transform target, Color color, float scale = 1f, Transform t = null)
         {
+            damageList.RemoveAll(o => o == null);
             foreach (DamageObject obj in damageList)
             {
                 if (!obj.IsUse)
