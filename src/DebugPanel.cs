@@ -231,6 +231,7 @@ public class DebugPanel : MonoBehaviour
             }
 
 			string pending_products = string.Empty;
+			_pendingReceipt = "";
 			var products = Purchaser.Latest.GetPendingProducts();
 			if ( products != null && products.Length > 0 ) {
 				foreach (var p in products) {
