@@ -450,7 +450,7 @@ public class DeckInfoDetailData
                 DeckInfoDetailData.StateAbnormalMasterData temp = new StateAbnormalMasterData();
 
                 temp.init(ea_abnormal_data);
-                abnormal_master_data.Add(temp.id, temp);
+                abnormal_master_data[temp.id] = temp;
             }
 
         }
