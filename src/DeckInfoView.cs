@@ -167,6 +167,10 @@ public class DeckInfoView : MonoBehaviour, IView<DeckInfoModel>
                 skillLevel.text = string.Format("Lv.{0}",user_cards.List[user_card_ids[0]].skill_level);
                 
 
+            }else{
+                skillName.text = "???";
+                skillDescription.text = "???";
+                skillLevel.text = "???";
             }
             // Abl Name
             if(ability_id > 0 ){
