@@ -18,6 +18,7 @@ public class DeckModel : Model
         if (origin == null) return;
         deck_no = origin.deck_no;
         principal = origin.principal;
+        Name = origin.Name;
         cards = origin.cards.Select(x => new DeckUserCardModel(x)).ToList();
     }
 
