@@ -16,6 +16,7 @@ public class DeckUserCardModel : Model
         SlotNumber = origin.SlotNumber;
         SlotIndex = origin.SlotIndex;
         card = new UserCardModel(origin.card);
+        user_card_id = origin.user_card_id;
         isMain = origin.IsMain;
         enhancedArmor = new UserEnhancedArmorModel(origin.enhancedArmor);
         enhancedArmorId = origin.enhancedArmorId;
