@@ -9,12 +9,17 @@ public class DigitalNovelLoadTest : MonoBehaviour {
 	public void Load() {
 		try {
 			Debug.Log (text.text);
-			dnp.OnLoad.AddListener(()=>dnp.active=true);
+			dnp.OnLoad.RemoveListener(ActivatePlayer);
+			dnp.OnLoad.AddListener(ActivatePlayer);
 			dnp.Load (text.text);
 		} catch (System.Exception e) {
 			errorText.text = e.Message;
 			Debug.LogError (e);
 		}
+	}
+
+	private void ActivatePlayer() {
+		dnp.active = true;
 	}
 
 	public void RestartScene() {
