@@ -147,7 +147,14 @@ public class DownloadScene : UIScene {
                 AW_MasterManager.MasterManager.Instanse.initItem(response);
                 this.load_item_master_id = -1;
             } else {
+                if(n == 99) {
+                    GameUtils.Maintenance();
+                    this.load_item_master_id = -1;
+                    return;
+                }
+                GameUtils.Error(n);
                 this.load_item_master_id = -1;
+                return;
             }
         }
         if(this.load_exp_master_id > -1) {
@@ -403,9 +410,10 @@ public class DownloadScene : UIScene {
             select_deck_index = BattleConnectManager.Instance.temporary_data.exchange_recovery_data.exchangeRecovery.userDeckNumber;
         } else if(this.mission_temporary_data.event_raid_boss_summaries_id != 0) {
             select_deck_index = System.Convert.ToInt32(this.mission_temporary_data.return_information_blob);
-        } else if(this.mission_temporary_data.event_team_masters_id != 0) {
+        } else if((this.mission_temporary_data.event_team_masters_id != 0) || (this.mission_temporary_data.event_team_extra_legion_masters_id != 0)) {
             select_deck_index = System.Convert.ToInt32(this.mission_temporary_data.return_information_blob);
         }
+        this.select_deck_no = select_deck_index;
         System.Collections.Generic.Dictionary<string, string> postData = AW_API_PostCreate.PostCreate.PostDeckDetail(user_id, uuid, user_id, select_deck_index) as System.Collections.Generic.Dictionary<string, string>;
         id = QuavoVio.APIManager.Instance.CallStack(QuavoVio.APIDefine.API_IDS.USER_DECK_DETAIL, postData, null);
         this.loadId.Add(((int)(DownloadScene.loadApi.deck_info)), id);
@@ -477,7 +485,7 @@ public class DownloadScene : UIScene {
             } else if(this.mission_temporary_data.event_raid_boss_summaries_id != 0) {
                 RaidBattleConnectManager.Instance.load_scene_str = AW_GameDefine.GameDefine.StageSceneName[RaidBattleConnectManager.Instance.StageMaster.stage_type_masters_id];
                 next_file = RaidBattleConnectManager.Instance.load_scene_str;
-            } else if(this.mission_temporary_data.event_team_masters_id != 0) {
+            } else if((this.mission_temporary_data.event_team_masters_id != 0) || (this.mission_temporary_data.event_team_extra_legion_masters_id != 0)) {
                 LegionBattleConnectManager.Instance.load_scene_str = AW_GameDefine.GameDefine.StageSceneName[LegionBattleConnectManager.Instance.stage_data.stage_type_masters_id];
                 next_file = LegionBattleConnectManager.Instance.load_scene_str;
             }
@@ -512,7 +520,7 @@ public class DownloadScene : UIScene {
                 } else if(this.mission_temporary_data.event_raid_boss_summaries_id != 0) {
                     RaidBattleConnectManager.Instance.tbc_exchange_manager = manager;
                     manager.StartCoroutine(this.DoBattleStartMain(this.CreateExchangeRaidData()));
-                } else if(this.mission_temporary_data.event_team_masters_id != 0) {
+                } else if((this.mission_temporary_data.event_team_masters_id != 0) || (this.mission_temporary_data.event_team_extra_legion_masters_id != 0)) {
                     LegionBattleConnectManager.Instance.tbc_exchange_manager = manager;
                     manager.StartCoroutine(this.DoBattleStartMain(this.CreateExchangeLegionData()));
                 }
@@ -528,7 +536,7 @@ public class DownloadScene : UIScene {
             BattleConnectManager.Instance.tbc_exchange_manager.DoBattleStart(data, new MelnoZa.OnWaveEnd(BattleConnectManager.Instance.NextWaveConnect), new System.Action(BattleConnectManager.Instance.BattleResultConnect), new System.Action(BattleConnectManager.Instance.FriendRequest), BattleConnectManager.Instance.temporary_data.exchange_recovery_data);
         } else if(this.mission_temporary_data.event_raid_boss_summaries_id != 0) {
             RaidBattleConnectManager.Instance.tbc_exchange_manager.DoBattleStart(data, new MelnoZa.OnWaveEnd(RaidBattleConnectManager.Instance.NextWaveConnect), new System.Action(RaidBattleConnectManager.Instance.BattleResultConnect), null, null);
-        } else if(this.mission_temporary_data.event_team_masters_id != 0) {
+        } else if((this.mission_temporary_data.event_team_masters_id != 0) || (this.mission_temporary_data.event_team_extra_legion_masters_id != 0)) {
             LegionBattleConnectManager.Instance.tbc_exchange_manager.DoBattleStart(data, new MelnoZa.OnWaveEnd(LegionBattleConnectManager.Instance.NextWaveConnect), new System.Action(LegionBattleConnectManager.Instance.BattleResultConnect), null, null);
         }
     }
