@@ -121,6 +121,10 @@ public class DownloadTutorialScene : UIScene
 			}
 			else
 			{
+				model = new Model();
+				model.err = api_err;
+				CallBackError();
+				return;
 			}
 		}
 		APIManager.Instance.init(false);
