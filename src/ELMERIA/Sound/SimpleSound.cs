@@ -70,7 +70,7 @@ namespace ELMERIA.Sound
 				return;
 			}
 
-			StartCoroutine( FadeVolume(trackData, trackData.source.volume, 0, 0.1f, true));
+			StartCoroutine( FadeVolume(trackData, trackData.source.volume, 0, fadeTime, true));
 		}
 		
 		IEnumerator FadeVolume(TrackData target, float startVolume, float endVolume, float fadeTime, bool isStop=false)
