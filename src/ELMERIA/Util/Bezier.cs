@@ -132,12 +132,12 @@ namespace ELMERIA.Util
 				double pos_value = 0;
 				for(int i = 0; i < distance; ++i)
 				{
-					uint count = (uint)(i / dis_ * DIV_COUNT + 1);
+					uint count = (uint)((double)i / dis_ * div_size_.Length + 1);
 					if(div_size_.Length <= count)
 					{
-						count = (uint)DIV_COUNT - 1;
+						count = (uint)div_size_.Length - 1;
 					}
-					double count_value = 1 / div_size_[count];
+					double count_value = (div_size_[count] <= 0.0001f) ? 1 : 1 / div_size_[count];
 					
 					pos_value += count_value;
 				}
@@ -514,6 +514,7 @@ namespace ELMERIA.Util
 				timer.Update(deltaTime);
 				if(timer.IsEnd() == true)
 				{
+					subValue_ = end_ - now_;
 					now_ = end_ ;
 					return subValue_;
 				}
