@@ -106,7 +106,8 @@ namespace ELMERIA.Util
 				if (positionMode == Mode.ModeTransform) {
 
 					if (isSetPosLocal == true) {
-						user.localPosition = Utility.In3D.CreateMoveAtPositonInLerp (startTempPosition, positionTransformTarget.position, positionTimer.GetCurrentTimeRatio ());
+						var localTarget = user.parent != null ? user.parent.InverseTransformPoint (positionTransformTarget.position) : positionTransformTarget.position;
+						user.localPosition = Utility.In3D.CreateMoveAtPositonInLerp (startTempPosition, localTarget, positionTimer.GetCurrentTimeRatio ());
 					} else {
 						user.position = Utility.In3D.CreateMoveAtPositonInLerp (startTempPosition, positionTransformTarget.position, positionTimer.GetCurrentTimeRatio ());
 					}
@@ -365,7 +366,7 @@ namespace ELMERIA.Util
 		/// </summary>
 		public void SetFixedPosition (bool isLocal = false)
 		{
-			positionTimer.Set (rotationTimer.GetCurrentValue (), 100, 0);
+			positionTimer.Set (positionTimer.GetCurrentValue (), 100, 0);
 			ApplyPosition ();
 
 			if (isLocal == true) {
