@@ -22,6 +22,7 @@ namespace EffectSource
 			startSwitch = awakePlay;
 		}
 		void Update () {
+			if(!startSwitch) return;
 			timer.Update(Time.deltaTime);
 
 			if(timer.IsEnd() == true)
