@@ -50,6 +50,10 @@ public class EnhancedArmamentView : MonoBehaviour, IView<EnhancedArmamentItemMod
             {
                 Portrait.color = new Color(1.0f, 1.0f, 1.0f, 0.5f);
             }
+            else
+            {
+                Portrait.color = Color.white;
+            }
             Portrait.gameObject.SetActive(true);
         };
         AssetBundleManager.Instance.LoadAssetStorage(loader);
