@@ -151,7 +151,7 @@ public class Event {
 			if(cmdMap ["img"].Type == fsDataType.Int64) {
 				target = imgSrc [(int)cmdMap ["img"].AsInt64].gameObject;
 			}else if(cmdMap ["img"].Type == fsDataType.String && cmdMap ["img"].AsString == "txtbox") {
-				target = SBoxM [EShakeBox.Image].gameObject;
+				target = SBoxM [EShakeBox.Text].gameObject;
 			}
 			evt = new FadeEvent (target, alpha, t);
 		} break;
