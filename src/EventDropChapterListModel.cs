@@ -24,7 +24,8 @@ public class EventDropChapterListModel : ChapterListModel
         provide_datetime = origin.provide_datetime;
         open_datetime = origin.open_datetime;
         close_datetime = origin.close_datetime;
-        chapterModels = origin.chapterModels.Select(x => new ChapterModel(x)).ToList();
+        event_drop_mission_group_masters_id = origin.event_drop_mission_group_masters_id;
+        chapterModels = origin.chapterModels.Select(x => x is EventDropChapterModel ? new EventDropChapterModel((EventDropChapterModel)x) : new ChapterModel(x)).ToList();
     }
 
     public EventDropChapterListModel(string name, string provite, string open, string close, List<object> object_data)
