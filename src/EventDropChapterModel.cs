@@ -31,6 +31,10 @@ public class EventDropChapterModel : ChapterModel
 
     public EventDropChapterModel(EventDropChapterModel origin) : base(origin)
     {
+        group_name = origin.group_name;
+        provide_datetime = origin.provide_datetime;
+        close_datetime = origin.close_datetime;
+        event_drop_mission_group_masters_id = origin.event_drop_mission_group_masters_id;
     }
 
     public EventDropChapterModel(object data)
