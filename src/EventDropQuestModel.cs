@@ -16,6 +16,7 @@ public class EventDropQuestModel : QuestModel
     public EventDropQuestModel(EventDropQuestModel origin): base(origin)
     {
         if(origin == null) return;
+        chapterListModel = new EventDropChapterListModel(origin.chapterListModel);
         group_name = origin.group_name;
         provide_datetime = origin.provide_datetime;
         open_datetime = origin.open_datetime;
