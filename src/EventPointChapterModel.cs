@@ -16,6 +16,10 @@ public class EventPointChapterModel:ChapterModel
 
 	public EventPointChapterModel(EventPointChapterModel origin) : base(origin)
 	{
+		this.group_name = origin.group_name;
+		this.provide_datetime = origin.provide_datetime;
+		this.close_datetime = origin.close_datetime;
+		this.event_point_mission_group_masters_id = origin.event_point_mission_group_masters_id;
 	}
 
 	public EventPointChapterModel(object data)
