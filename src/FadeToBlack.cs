@@ -2,7 +2,7 @@
  * Fades an Image to col and back. FadeIn activates the object at alpha 0, and Update samples curve
  * at an advancing time until alpha passes 0.99. It then holds full opacity, waits one frame,
  * raises callbacks with userdata and fades out along the same curve, so the curve must rise past
- * 0.99 and fall again. The object deactivates once time exceeds duration.
+ * 0.99 and fall again. The object deactivates once time exceeds 1.
  */
 using UnityEngine;
 using System.Collections;
@@ -89,7 +89,7 @@ public class FadeToBlack : MonoBehaviour
                 {
                     // Deactivation stops Update, so the alpha written below is the last one until
                     // the next FadeIn.
-                    if (time > duration)
+                    if (time > 1.0f)
                     {
                         gameObject.SetActive(false);
                     }
