@@ -22,6 +22,7 @@ public class FusionController : Controller<FusionModel> {
     public bool activated { get; set; }
 
     private int apiErr = -1;
+    private int fusionSpendValue = 0;
     private Dictionary<int, int> loadId = new Dictionary<int, int>();
 
     public FusionModel model;
@@ -373,12 +374,13 @@ public class FusionController : Controller<FusionModel> {
 		{
 			if (combineCampaign.ContainsKey(AW_GameDefine.GameDefine.CampaignType.CombineCardMoney))
 			{
-				spendValue = (int)(spendValue * combineCampaign[AW_GameDefine.GameDefine.CampaignType.CombineCardMoney] / 100 + 0.5f);
+				spendValue = (int)(spendValue * combineCampaign[AW_GameDefine.GameDefine.CampaignType.CombineCardMoney] / 100f + 0.5f);
 			}
 		}
 
 		int money = UserStatusManager.Instance.UserStatusModel.Money;
 		int rest = money - spendValue;
+		fusionSpendValue = spendValue;
 
         spendConfirmPanel.Display(
             SpendConfirmPanel.Type.Fusion, message,
@@ -493,7 +495,7 @@ public class FusionController : Controller<FusionModel> {
             int protectionFlag = Convert.ToInt32(cardInfoList["protection_flag"]);
 
             int beforeMoney = UserStatusManager.Instance.UserStatusModel.Money;
-            int afterMoney = beforeMoney - (int)model.spendValue;
+            int afterMoney = beforeMoney - fusionSpendValue;
             UserStatusManager.Instance.UserStatusModel.Money = afterMoney;
         }
         else
