@@ -314,7 +314,7 @@ public class FusionSelectMaterialController : Controller<FusionSelectMaterialMod
                             model.grid.gray = grayAdded_;
                         }
 
-                        model.CardsSelected.Remove(selected);
+                        model.CardsSelected[model.CardsSelected.IndexOf(selected)] = null;
                         break;
                     }
                 }
