@@ -7,6 +7,8 @@ public class FusionSelectMaterialItemGrid : CardsGrid {
 
 	UserItemDisplayGridModel userItemDisplayGridModel;
 
+	List<UserItemDisplayModel> cardModels = new List<UserItemDisplayModel>();
+
 	public class OnCardTapEvent : UnityEvent<UserItemDisplayModel>
 	{
 		public bool retVal = true;
@@ -32,6 +34,7 @@ public class FusionSelectMaterialItemGrid : CardsGrid {
 		Clear();
 
 		var cardlist = new List<GridCard>();
+		cardModels = new List<UserItemDisplayModel>();
 		foreach(var v in data.pool)
 		{
 			if (v.Type != ItemModel.ItemType.FUSION)
@@ -39,6 +42,7 @@ public class FusionSelectMaterialItemGrid : CardsGrid {
 				continue;
 			}
 			SetItemGridModel_(v, ref cardlist);
+			cardModels.Add(v);
 		}
 		this.cards = cardlist.ToArray();
 	}
@@ -102,14 +106,14 @@ public class FusionSelectMaterialItemGrid : CardsGrid {
 		{
 			throw new Exception("Could not find index of selected card!");
 		}
-		return this.userItemDisplayGridModel.pool[match];
+		return this.cardModels[match];
 	}
 	public GridCard GetGridModel(UserItemDisplayModel m)
 	{
 		int match = -1;
-		for (int i = 0; i < this.userItemDisplayGridModel.pool.Length; ++i)
+		for (int i = 0; i < this.cardModels.Count; ++i)
 		{
-			if (this.userItemDisplayGridModel.pool[i] == m)
+			if (this.cardModels[i] == m)
 			{
 				match = i;
 				break;
@@ -124,9 +128,9 @@ public class FusionSelectMaterialItemGrid : CardsGrid {
 	public GridCard SelectGridModelItem(UserItemDisplayModel m)
 	{
 		int match = -1;
-		for (int i = 0; i < this.userItemDisplayGridModel.pool.Length; ++i)
+		for (int i = 0; i < this.cardModels.Count; ++i)
 		{
-			if (this.userItemDisplayGridModel.pool[i] == m)
+			if (this.cardModels[i] == m)
 			{
 				match = i;
 				break;
