@@ -37,6 +37,7 @@ public class FusionView : MonoBehaviour, IView<FusionModel>
 
         for (int i = data.CardsSelected.Count; i < fusionCards.Length; i++)
         {
+            fusionCards[i].GetComponent<CardView>().OnLongTap.RemoveAllListeners();
             fusionCards[i].GetComponent<Image>().sprite = NoCardSelectedSprite;
         }
         UpdateGrantExp(data.baseExp);
@@ -99,10 +100,15 @@ public class FusionView : MonoBehaviour, IView<FusionModel>
 
 
         var playerMoney = (float)UserStatusManager.Instance.UserStatusModel.Money;
+        float spendCost = data.spendValue;
+        if (campains != null && campains.ContainsKey(AW_GameDefine.GameDefine.CampaignType.CombineCardMoney))
+        {
+            spendCost = (int)(data.spendValue * campains[AW_GameDefine.GameDefine.CampaignType.CombineCardMoney] / 100f + 0.5f);
+        }
         bool isStartEnable = false;
         if (isCards)
         {
-            if (data.CardsSelected.Count > 0 && data.MainCardSelected != null && (playerMoney >= data.spendValue))
+            if (data.CardsSelected.Count > 0 && data.MainCardSelected != null && (playerMoney >= spendCost))
             {
                 isStartEnable = true;
             }
@@ -114,7 +120,7 @@ public class FusionView : MonoBehaviour, IView<FusionModel>
         }
         else
         {
-            if (data.CardsSelectedItem.Count > 0 && data.MainCardSelected != null && (playerMoney >= data.spendValue))
+            if (data.CardsSelectedItem.Count > 0 && data.MainCardSelected != null && (playerMoney >= spendCost))
             {
                 isStartEnable = true;
             }
@@ -160,7 +166,7 @@ public class FusionView : MonoBehaviour, IView<FusionModel>
             }
         }
         spendValue.text = resultMoney.ToString();
-        if (UserStatusManager.Instance.UserStatusModel.Money < money)
+        if (UserStatusManager.Instance.UserStatusModel.Money < resultMoney)
         {
             spendValue.color = Color.red;
         }
