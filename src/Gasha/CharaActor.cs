@@ -100,6 +100,7 @@ namespace Gasha
                 if (gasha2DAnimationManager.IsEndCutin() == true) {
                     audioCallback(GashaInterface.AudioParam.Gasha_bgm00, GashaInterface.PlayParam.Stop, -1);
                     animStatus = AnimationStatus.AnimEnd;
+                    endWait = false;
                 }
             }
         }
