@@ -77,7 +77,7 @@ namespace Gasha
 			if (pos.y >= endYvalue)
 			{
 				this.isMoveOk = true;
-				pos.y = Mathf.Max((float)endYvalue, pos.y);
+				pos.y = Mathf.Min((float)endYvalue, pos.y);
 			}
 			this.activeArrow.anchoredPosition = pos;
 
