@@ -244,7 +244,7 @@ namespace Gasha
                 cardList[i].texture = null;
             }
 
-            cardList = null;
+            cardList = new List<CardTexture>();
         }
 
         public void AddCard(Rarity rarity, Sprite texture)
