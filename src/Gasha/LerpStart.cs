@@ -29,6 +29,7 @@ namespace Gasha
 			public float endTime;
 
 			float current;
+			bool reversed;
 
 			public bool IsStart;
 
@@ -36,6 +37,13 @@ namespace Gasha
 			{
 				current = 0;
 				IsStart = false;
+				if(reversed)
+				{
+					var temp = start;
+					start = end;
+					end = temp;
+					reversed = false;
+				}
 			}
 
 			public bool IsEnd()
@@ -115,6 +123,7 @@ namespace Gasha
 					var temp = start;
 					start = end;
 					end = temp;
+					reversed = !reversed;
 					return true;
 				}
 				
