@@ -30,7 +30,7 @@ namespace Gp.Renderer
 			color = Color.HSVToRGB(h,s,v);
 
 			// 全てのrendererに適用する
-			foreach(var renderer in renderer_list)
+			foreach(var renderer in new HashSet<UnityEngine.Renderer>(renderer_list))
 			{
 				var mats = renderer.materials;
 				foreach(var mat in mats)
