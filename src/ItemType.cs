@@ -16,6 +16,8 @@ public class ItemMaster : SystemModel, IMasterModel<ItemModel>
         if (origin == null) return;
         combine_item_list = origin.combine_item_list.Select(x => new CombineItemModel(x)).ToList();
         enhanced_armor_list = origin.enhanced_armor_list.Select(x => new EnhancedArmamentItemModel(x)).ToList();
+        enhanced_material_list = origin.enhanced_material_list.Select(x => new EnhancedArmamentMaterialItemModel(x)).ToList();
+        enhanced_create_list = origin.enhanced_create_list.Select(x => new EnhancedArmamentCreateModel(x)).ToList();
         item_list = origin.item_list.Select(x => new ItemModel(x)).ToList();
     }
 
@@ -139,6 +141,8 @@ public class ItemModel : Model
                 return "単発ガシャチケット";
             case ItemType.MULTIPLE_GACHA_TIKET:
                 return "連続ガシャチケット";
+            case ItemType.UPGRADE:
+                return "強化素材";
             default:
                 throw new System.Exception("Unknown item type");
         }
