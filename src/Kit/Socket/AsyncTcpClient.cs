@@ -72,12 +72,15 @@ namespace Kit.Socket
 			{
 				addresses = Dns.EndGetHostAddresses(result);
 				targetEP = new IPEndPoint(addresses[0], targetEP.Port);
-				dnsGetHostAddressesResetEvent.Set();
 			}
 			catch (Exception ex)
 			{
 				if (DnsGetHostAddressesException != null)
 					DnsGetHostAddressesException(this, new ExceptionEventArgs(ex));
+			}
+			finally
+			{
+				dnsGetHostAddressesResetEvent.Set();
 			}
 		}
 
@@ -159,6 +162,10 @@ namespace Kit.Socket
 
 				if (Disconnected != null)
 					Disconnected(this, socketMessage);
+			}
+			else if (tcpClient != null)
+			{
+				tcpClient.Close();
 			}
 		}
 
