@@ -1130,7 +1130,7 @@ namespace Kit.Socket
                 // again, which the same thread may do because C# lock is reentrant.
                 lock (clientTcpPort)
                 {
-                    foreach (var item in clientTcpPort)
+                    foreach (var item in clientTcpPort.ToList())
                     {
                         // Null entries are removed with only a warning. Clients that are no longer
                         // Alive go through CloseTcpConnection, which disconnects them, detaches
