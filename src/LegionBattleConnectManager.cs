@@ -251,7 +251,7 @@ public class LegionBattleConnectManager
     /// <summary>
     /// Continues the resume only when err is 0. It copies the saved ids into the fields that
     /// LegionBattleStart_ posts, then runs the normal start sequence with the callback stored by
-    /// SuspendBattleStart. When err is non-zero, the stored callback is not invoked.
+    /// SuspendBattleStart. When err is non-zero, the stored callback is invoked with err.
     /// </summary>
     void CallbackSuspendBattleStart()
     {
@@ -268,6 +268,10 @@ public class LegionBattleConnectManager
         else
         {
             // 引き継ぎデータ取得エラー
+            if (ResumeEndCallBack != null)
+            {
+                ResumeEndCallBack(err);
+            }
         }
     }
 
