@@ -86,7 +86,7 @@ public class LegionEventBattleConfModel : Model
 	public int event_team_extra_legion_masters_id = -1;
 	public ExtraDeckInfo[] extra_deck_info;
 
-	public int partyFormationSelectDeckNo;
+	public int partyFormationSelectDeckNo = -1;
 
 	private enum loadApi
 	{
