@@ -64,7 +64,8 @@ public class LegionEventBattleConfView : MonoBehaviour, IView<LegionEventBattleC
 
 				loader.parentName = AssetBundles.Utility.GetBundlePath(AssetBundles.Utility.PathList.CARD_PATH);
 				loader.childrenName = CardPaths.WholeCard(data_.target_deck_info[0].slot_info[index].card_masters_id);
-				loader.LoadCompCallbackSprite = (asset) => { target_deck_slot[index].icon.sprite = asset;};
+				int slotIndex = index;
+				loader.LoadCompCallbackSprite = (asset) => { target_deck_slot[slotIndex].icon.sprite = asset;};
 				AssetBundleManager.Instance.LoadAssetStorage (loader);
 				target_deck_slot[index].skill_name.text = string.Empty;
 				CardMaster card = MasterManager.Instanse.CardMaster[data_.target_deck_info[0].slot_info[index].card_masters_id];
@@ -91,7 +92,8 @@ public class LegionEventBattleConfView : MonoBehaviour, IView<LegionEventBattleC
 
 				loader.parentName = AssetBundles.Utility.GetBundlePath(AssetBundles.Utility.PathList.CARD_PATH);
 				loader.childrenName = CardPaths.WholeCard(data_.extra_deck_info[index].card_masters_id);
-				loader.LoadCompCallbackSprite = (asset) => { target_deck_slot[index].icon.sprite = asset; };
+				int slotIndex = index;
+				loader.LoadCompCallbackSprite = (asset) => { target_deck_slot[slotIndex].icon.sprite = asset; };
 				AssetBundleManager.Instance.LoadAssetStorage (loader);
 				target_deck_slot[index].skill_name.text = string.Empty;
 				CardMaster card = MasterManager.Instanse.CardMaster[data_.extra_deck_info[index].card_masters_id];
