@@ -14,6 +14,9 @@ public class MainChapterModel : ChapterModel
 
 	public MainChapterModel(MainChapterModel origin) : base(origin)
 	{
+		this.questID = origin.questID;
+		this.chapterID = origin.chapterID;
+		this.main_mission_group_masters_id = origin.main_mission_group_masters_id;
 	}
 
 	public MainChapterModel(object data)
