@@ -197,7 +197,7 @@ public class MainCharSelectionController : Controller<MainCharSelectionModel>, I
                     ret.Add(card_group);
                 }
             }
-            ret.Distinct();
+            ret = ret.Distinct().ToList();
         }
         return ret;
     }
