@@ -15,8 +15,8 @@ public class MainCharSelectionModel : Model {
 
     public MainCharSelectionModel(MainCharSelectionModel origin) : base(origin) {
         if (origin == null) { return; }
-        this.TargetDeckUserCards = origin.TargetDeckUserCards.Select(x => new DeckUserCardModel(x)).ToArray();
-        this.AlreadySelected = origin.AlreadySelected.Select(x => new DeckUserCardModel(x)).ToArray();
+        this.TargetDeckUserCards = origin.TargetDeckUserCards == null ? null : origin.TargetDeckUserCards.Select(x => new DeckUserCardModel(x)).ToArray();
+        this.AlreadySelected = origin.AlreadySelected == null ? null : origin.AlreadySelected.Select(x => new DeckUserCardModel(x)).ToArray();
         this.TargetDeck = new DeckModel(origin.TargetDeck);
         this.SlotNumber = origin.SlotNumber;
         this.SlotIndex = origin.SlotIndex;
