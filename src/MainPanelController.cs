@@ -324,7 +324,7 @@ public class MainPanelController : Controller<MainModel>, IView<MainModel>
 
         this.__setPresentCount();
 
-        var infoCount = GameInfoManager.Instance.getInfomationNewCount();
+        infoCount = GameInfoManager.Instance.getInfomationNewCount();
         this.__setInfoCount();
 
 
@@ -408,6 +408,7 @@ public class MainPanelController : Controller<MainModel>, IView<MainModel>
     public void OnTapMainCharacter()
     {
         int SetcharaId = this.Icons[0].SetCardId;
+        if(SetcharaId < 1){ return; }
         int character_id = (int)MasterManager.Instanse.CardMaster[SetcharaId].character;
         int group_id = MasterManager.Instanse.CardMaster[SetcharaId].card_group;
         int rare = (int)MasterManager.Instanse.CardMaster[SetcharaId].rarity;
