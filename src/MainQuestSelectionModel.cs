@@ -286,7 +286,7 @@ public class MainQuestSelectionModel : Model
             foreach (var vale in userCharacterMissionProgresses)
             {
                 var progress = (Dictionary<string, object>)vale;
-                string[] mision_array = progress["mission_information_csv"].ToString().Split(',');
+                string[] mision_array = progress["mission_information_csv"].ToString().Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 foreach (var item in mision_array)
                 {
                     charMissionClearId.Add(Convert.ToInt32(item));
