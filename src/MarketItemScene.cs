@@ -44,6 +44,7 @@ public class MarketItemScene : UIScene
         if (model_.marketModel.err == 0)
         {
             model_.userItemDataList = model_.marketModel.userItemDataList;
+            controller.Dispatch(model_);
             controller.UpdateExchangeItemCount();
         }
         else if (model_.marketModel.err == 99)
