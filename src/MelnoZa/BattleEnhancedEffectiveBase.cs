@@ -259,7 +259,7 @@ namespace MelnoZa {
 			if (!isInit) {
 				return false;
 			}
-			if (!IsCheckBase(place)) {
+			if (calcPlace != place) {
 				return false;
 			}
 
@@ -328,6 +328,7 @@ namespace MelnoZa {
 					PlayEnhanced(place, data, doActor, trigger, attacker, attackTarget, triggerPartiy, triggerEnemy);
 				}
 			}
+			++currentEnchantCount;
 			return true;
 		}
 
