@@ -69,7 +69,7 @@ namespace MelnoZa
             var stack = new SpriteStack();
             stack.loader = loader;
             stack.sprite = referenceSprite;
-            stack.loader.LoadCompCallbackSpriteId = LoadSpriteObject;
+            stack.loader.LoadCompCallbackSpriteId = (sprite, id) => { stack.sprite.value = sprite; stack.isLoad = true; };
 
             if (sync)
             {
@@ -90,7 +90,7 @@ namespace MelnoZa
             var stack = new GameObjectStack();
             stack.loader = loader;
             stack.obj = referenceGameObject;
-            stack.loader.LoadCompCallbackAssetId = LoadGameObject;
+            stack.loader.LoadCompCallbackAssetId = (obj, id) => { stack.obj.value = (GameObject)obj; stack.isLoad = true; };
 
             if (sync)
             {
@@ -111,7 +111,7 @@ namespace MelnoZa
             var stack = new AudioClipStack();
             stack.loader = loader;
             stack.clip = referenceAudioClip;
-            stack.loader.LoadCompCallbackAudioId = LoadAudioObject;
+            stack.loader.LoadCompCallbackAudioId = (clip, id) => { stack.clip.value = clip; stack.isLoad = true; };
 
             if (sync)
             {
