@@ -48,8 +48,12 @@ namespace MelnoZa
 			this.saveData.Clear ();
 
 			// カンマを基準に区切る
-			var devidedString = saveString.Split (',');
-			this.saveData = new List<string>(devidedString);
+			var devidedString = saveString.Split (new char[]{','}, System.StringSplitOptions.RemoveEmptyEntries);
+			this.saveData = new List<string>();
+			foreach (var devided in devidedString)
+			{
+				this.saveData.Add (devided + ",");
+			}
 
 			this.loadString = saveString;
 			this.loadpoint = 0;
@@ -70,7 +74,7 @@ namespace MelnoZa
 
 		private int MakeLoadInt(int loadPoint)
 		{
-			return int.Parse(this.saveData[loadPoint]);
+			return int.Parse(this.saveData[loadPoint].TrimEnd(','));
 		
 		}
 	}
