@@ -1102,6 +1102,11 @@ namespace MelnoZa
 			{
 				Debug.LogError ("temp is null !!");
 				AllActorUpdateTimeline ();
+				tempActionChara = timeline.GetActiveChara();
+				if (tempActionChara == null)
+				{
+					return;
+				}
 			}
 
 			actionChara = playerList.Find(data => data.Chara.name == tempActionChara.name);
