@@ -27,7 +27,7 @@ namespace MelnoZa {
     /// デフォルト行動種別で考慮していないものは、ランダム
     /// </summary>
     public static CharaActor GetTarget(CharaActor self, List<CharaActor> myEnemyList) {
-      ThinkId actionTypeId = (ThinkId)Mathf.Min(1, self.Chara.ActionTypeSet);
+      ThinkId actionTypeId = (ThinkId)Mathf.Max(0, self.Chara.ActionTypeSet);
       return GetTarget(actionTypeId, self, myEnemyList);
     }
 
@@ -38,6 +38,9 @@ namespace MelnoZa {
       CharaActor targetActor = null;
       int maxHate = 0;
       foreach (var at in myEnemyList) {
+        if (at.Chara.HP <= 0.0f) {
+          continue;
+        }
         maxHate = Mathf.Max(maxHate, at.Chara.HateValue);
       }
       List<CharaActor> hateTargetList = new List<CharaActor>();
