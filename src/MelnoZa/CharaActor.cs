@@ -377,11 +377,12 @@ namespace MelnoZa
                     {
                         if (triggerParty[i].Chara.HP > 0) 
                         {
-                            activeCount--;
-                        }
-                        if (activeCount <= 0) 
-                        {
-                            attackList.Add(triggerParty[i]);
+                            if (randValue == 0) 
+                            {
+                                attackList.Add(triggerParty[i]);
+                                break;
+                            }
+                            randValue--;
                         }
                     }
                 }
