@@ -387,6 +387,7 @@ namespace MelnoZa
 				{
 					itemList[i].SetItem(null, 0);
 				}
+				currentPageIndex = 0;
 				CheckItemButton();
 				pageText.text = string.Empty;
 				return;
