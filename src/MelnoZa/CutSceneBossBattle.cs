@@ -170,7 +170,7 @@ namespace MelnoZa
 				{
 					float t2 = ((float)positionLerpTimer.Get() / 100f);
 					vector = In3D.CreateMoveAtPositonInLerp(timerStartPos, timerEndPos, t2);
-					quaternion = Quaternion.Lerp(timerStartQuaternion, timerEndQuaternion, t2);
+					quaternion = Quaternion.Lerp(timerStartQuaternion, timerEndQuaternion, (float)lookatLerpTimer.Get() / 100f);
 				}
 				targetCamera.transform.position = vector;
 				targetCamera.transform.rotation = quaternion;
