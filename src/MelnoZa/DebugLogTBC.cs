@@ -36,7 +36,7 @@ namespace MelnoZa
 				writePoint = 0;
 				readPoint = 0;
 				this.count = 0;
-				str = new string[DEFAULT_MAX];
+				str = new string[count];
 			}
 
 			public void Add(string str)
