@@ -144,7 +144,7 @@ namespace MelnoZa
                 enemyMinPositionX = Vector3.Min(enemyMinPositionX, enemyData[i].Chara.scriptTransform.CameraLookAt.localPosition);
                 enemyMinPositionZ = Vector3.Min(enemyMinPositionZ, enemyData[i].Chara.scriptTransform.CameraLookAt.localPosition);
             }
-            lookAtWaveEnemy = (enemyMinPositionX + enemyMinPositionZ) * 0.5f;
+            lookAtWaveEnemy = enemyPositionParent.position + ((enemyMinPositionX + enemyMinPositionZ) * 0.5f);
         }
 
         public void SetWaveRotation(int waveCount)
