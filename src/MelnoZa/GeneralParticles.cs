@@ -388,7 +388,7 @@ namespace MelnoZa
 
         public void PlayInstanceParent(GameObject playobj, Transform parent, Vector3 offset = default(Vector3))
         {
-            var value = parent.name.GetHashCode();
+            var value = parent.GetInstanceID();
             Transform instance = null;
             if (armorParticleInstance.ContainsKey(value))
             {
@@ -402,7 +402,7 @@ namespace MelnoZa
 
                 armorParticleInstance.Add(value, obj.transform);
             }
-            instance.transform.localPosition = offset;
+            instance.transform.localPosition = isOff ? offset + Vector3.up * 1000 : offset;
             var systems = instance.GetComponentsInChildren<ParticleSystem>();
             foreach (ParticleSystem ps in systems)
             {
@@ -439,7 +439,7 @@ namespace MelnoZa
 
         public void StopInstanceParent(Transform parent)
         {
-            var value = parent.name.GetHashCode();
+            var value = parent.GetInstanceID();
             Debug.Log("value = " + value);
             Transform instance = null;
             if (!armorParticleInstance.ContainsKey(value)) return;
@@ -456,7 +456,7 @@ namespace MelnoZa
 
         public void StopAndClearInstanceParent(Transform parent)
         {
-            var value = parent.name.GetHashCode();
+            var value = parent.GetInstanceID();
             Debug.Log("value = " + value);
             Transform instance = null;
             if (!armorParticleInstance.ContainsKey(value)) return;
@@ -474,7 +474,7 @@ namespace MelnoZa
 
         public void RemoveInstanceParent(Transform parent)
         {
-            var value = parent.name.GetHashCode();
+            var value = parent.GetInstanceID();
             Transform instance = null;
             if (!armorParticleInstance.ContainsKey(value)) return;
             instance = armorParticleInstance[value];
