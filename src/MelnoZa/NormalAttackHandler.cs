@@ -38,7 +38,7 @@ namespace MelnoZa {
 			if(attackData.Count <= idx) {
 				Debug.LogError(string.Format("idx out of range : {0}", idx));
 				Vector3 posRB = transform.position;
-				posRB += transform.rotation * (transform.forward * 1f);
+				posRB += transform.forward * 1f;
 				return posRB;
 			}
 
@@ -48,7 +48,7 @@ namespace MelnoZa {
 				return posW;
 			} else {
 				Vector3 posL = transform.localPosition;
-				posL += transform.forward * attackData[idx].attackDistance;
+				posL += transform.parent != null ? transform.parent.InverseTransformVector(transform.forward * attackData[idx].attackDistance) : transform.forward * attackData[idx].attackDistance;
 				return posL;
 			}
 		}

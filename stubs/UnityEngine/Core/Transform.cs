@@ -347,6 +347,11 @@ namespace UnityEngine
             return new Vector3(Div(v.x, localScl.x), Div(v.y, localScl.y), Div(v.z, localScl.z));
         }
 
+        public Vector3 InverseTransformVector(Vector3 v)
+        {
+            return InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero);
+        }
+
         public Vector3 TransformDirection(Vector3 d)
         {
             return rotation * d;
