@@ -184,6 +184,8 @@ namespace melnoZa
 					itemList[i].SetItem(null, 0);
 				}
 
+				currentPageIndex = 0;
+
 				CheckItemButton();
 
 				pageText.text = string.Empty;
