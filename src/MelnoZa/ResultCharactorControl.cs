@@ -144,6 +144,7 @@ namespace melnoZa
 			float gageValue = (float)expManager.IntValue / (float)expManager.MaxValue;
 		
 			this.expGageTimer.Set(this.prevExpTable, this.nextExpTable, (this.nextExpTable - this.prevExpTable) * expSpeedRate, true);
+			this.expSlider.value = gageValue;
 		}
 
 		public void OnLevelUp()
