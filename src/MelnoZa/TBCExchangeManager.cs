@@ -300,6 +300,7 @@ namespace MelnoZa
 
             stageBgm = null;
             bossBgm  = null;
+            isStageBgm = false;
             loadStepCount = 0;
             avaterCount = 0;
 
@@ -1233,7 +1234,7 @@ namespace MelnoZa
             {
                 LoadBossBgm(bossBgmId);
             }
-            else
+            if (this.stageBgm == null)
             {
                 if( this.stageBgm != null )
                 {
