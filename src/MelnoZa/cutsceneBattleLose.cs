@@ -90,7 +90,7 @@ namespace MelnoZa
 			targetCamera.transform.LookAt( battleScene.fieldFormat.GetLookatPlayer() );
 
 			cameraTemp.position = targetCamera.transform.position;
-			cameraTemp.rotation.SetLookRotation( GetActiveChara().Chara.transform.position );
+			cameraTemp.rotation = Quaternion.LookRotation( GetActiveChara().Chara.transform.position - cameraTemp.position );
 
 			targetCamera.transform.rotation = battleScene.fieldFormat.transform.rotation * Quaternion.Euler (90, 0, 0);
 
