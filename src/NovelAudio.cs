@@ -127,6 +127,7 @@ public class NovelAudio : MonoBehaviour
         }
 
         clip = www.audioClip;
+        www.Dispose();
         SetType_(url);
 
         Debug.Log("Audio fetched!");
