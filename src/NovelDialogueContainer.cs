@@ -12,6 +12,12 @@ public class NovelDialogueContainer : MonoBehaviour
         ShakeEvent.ShakeEnd.AddListener(DisableMovement);
     }
 
+    void OnDestroy()
+    {
+        ShakeEvent.ShakeStart.RemoveListener(EnableMovement);
+        ShakeEvent.ShakeEnd.RemoveListener(DisableMovement);
+    }
+
     private void EnableMovement(Transform t)
     {
         if (t == target)
