@@ -10,6 +10,9 @@ public class NovelImage : MonoBehaviour
 {
     public UnityEvent OnLoad;
     public bool local = true;
+    private Material instancedMaterial;
+    private Sprite createdSprite;
+    private Texture2D createdTexture;
 
     void Start()
     {
@@ -20,6 +23,9 @@ public class NovelImage : MonoBehaviour
     {
         var img = GetComponentInChildren<Image>();
         img.sprite = null;
+        if (instancedMaterial != null) Destroy(instancedMaterial);
+        if (createdSprite != null) Destroy(createdSprite);
+        if (createdTexture != null) Destroy(createdTexture);
     }
 
     public void Init(string url)
@@ -44,7 +50,8 @@ public class NovelImage : MonoBehaviour
             {
                 img.sprite = asset;
                 img.SetNativeSize();
-                img.material = Instantiate(img.material);
+                if (instancedMaterial == null) instancedMaterial = Instantiate(img.material);
+                img.material = instancedMaterial;
                 img.material.SetTextureOffset("_MainTex", new Vector2(0, 0));
             };
             AssetBundles.AssetBundleManager.Instance.LoadAssetStorage(loader);
@@ -66,9 +73,9 @@ public class NovelImage : MonoBehaviour
             Debug.LogWarning(www.error);
         }
 
-        Debug.Log("Texture width: " + www.texture.width + " Texture height: " + www.texture.height);
-
         Texture2D tex = www.texture;
+        Debug.Log("Texture width: " + tex.width + " Texture height: " + tex.height);
+
         SetSprite(tex);
 
         Debug.Log("DOWNLOAD");
@@ -78,9 +85,13 @@ public class NovelImage : MonoBehaviour
     private void SetSprite(Texture2D tex)
     {
         Image img = GetComponentInChildren<Image>();
-        img.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
+        if (createdSprite != null) Destroy(createdSprite);
+        if (createdTexture != null && createdTexture != tex) Destroy(createdTexture);
+        createdTexture = tex;
+        img.sprite = createdSprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
         img.SetNativeSize();
-        img.material = Instantiate(img.material);
+        if (instancedMaterial == null) instancedMaterial = Instantiate(img.material);
+        img.material = instancedMaterial;
         img.material.SetTextureOffset("_MainTex", new Vector2(0, 0));
     }
 
