@@ -190,7 +190,7 @@ public class PartyFormationMainController : Controller<PartyFormationMainModel>
         else
         {
             // 新デッキ名をセット
-            SetDeckName(this.changeDeckNameInputField.text);
+            SetDeckName(tmpDeckName);
         }
     }
     public void OnClickCancelChangeDeckName()
