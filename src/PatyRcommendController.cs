@@ -50,7 +50,7 @@ public class PatyRcommendController : Controller<PatyRcommendModel>
         Audio.SystemSeAudioHandler.Instance.PlaySystemSeOneshotCancelButton();
         if (this.model.callbacks.ContainsKey(PatyRcommendModel.ComponentLabel.CancelBt))
         {
-            this.model.callbacks[PatyRcommendModel.ComponentLabel.OkBt](__getRecommendType(), __getAttribute());
+            this.model.callbacks[PatyRcommendModel.ComponentLabel.CancelBt](__getRecommendType(), __getAttribute());
         }
 
         UISceneManager.Instance.Back();
