@@ -35,8 +35,8 @@ public class Play_sound : MonoBehaviour {
 
     public void PlaySound()
     {
-        // Uses a temporary one-shot source at the main camera's position with clipVolume; requires
-        // a camera tagged MainCamera.
-        AudioSource.PlayClipAtPoint(sound, Camera.main.transform.position,clipVolume);
+        // Plays the clip as a one-shot on the configured source, so it uses clipVolume and the
+        // assigned mixer group.
+        source.PlayOneShot(sound);
     }
 }
