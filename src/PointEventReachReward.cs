@@ -23,6 +23,8 @@ public class PointEventReachRewardListModel : Model
 	
 	public PointEventReachRewardListModel(PointEventReachRewardListModel origin) : base(origin){
 		if(origin == null) return;
+		event_id = origin.event_id;
+		event_point = origin.event_point;
 		items = origin.items.Select(x => new PointEventReachRewardModel(x)).ToArray();
 	}
 	
@@ -95,7 +97,9 @@ public class PointEventReachRewardModel : Model
 	
 	public PointEventReachRewardModel(PointEventReachRewardModel origin) : base(origin) {
 		if(origin == null) return;
-		
+		need_point = origin.need_point;
+		achieved_flag = origin.achieved_flag;
+		reward_data = origin.reward_data;
 	}
 	
 	//Dictionaryの解析
