@@ -51,7 +51,7 @@ public class PointEventReachRewardView : MonoBehaviour,IView<PointEventReachRewa
 			{
 				icon.sprite = null;
 				icon.color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-				needPoint.text = string.Empty;
+				value.text = string.Empty;
 				return;
 			}
 			
