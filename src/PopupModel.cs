@@ -11,6 +11,12 @@ public class PopupModel : Model {
 		this.message = origin.message;
 		this.question = origin.question;
 		this.callbacks	= origin.callbacks;
+		this.url = origin.url;
+		this.sort_callbacks = origin.sort_callbacks;
+		this.group1 = origin.group1;
+		this.group2 = origin.group2;
+		this.isAdjustMessageSize_ = origin.isAdjustMessageSize_;
+		this.isAdjustQuestionSize_ = origin.isAdjustQuestionSize_;
 	}
 	public PopupModel(TitleLabel title,
 					  string message,
