@@ -432,12 +432,14 @@ public class PresentListController : Controller<PresentListModel>, IView<Present
 		if (AW_MasterManager.MasterManager.Instanse.needUpdate && AW_MasterManager.MasterManager.Instanse.isUpdatePopup)
 		{
 			GameUtils.showUpdate();
+			return;
 		}
 		// 引き継ぎチェック
 		else if (UserLoginManager.Instance.TakeoverID != string.Empty &&
 				   UserLoginManager.Instance.TakeoverID != QuavoVio.APIManager.Instance.takeover_id_str)
 		{
 			GameUtils.TakeOverUpdate();
+			return;
 		}
 
 		if (limitedToggle.isOn)
@@ -505,7 +507,7 @@ public class PresentListController : Controller<PresentListModel>, IView<Present
 		}
 
 		bool isErr = false;
-		if (_tmpAllReceiveErr != 0 && receiveCount == _tmpPresentCount)
+		if (_tmpAllReceiveErr != 0 && receiveCount == 0)
 		{
 			isErr = true;
 		}
