@@ -416,6 +416,7 @@ namespace Priratix
                 this.timer.Update(deltaTime);
                 if (this.timer.IsEnd())
                 {
+                    this.subValue_ = this.end_ - this.now_;
                     this.now_ = this.end_;
                     return subValue_;
                 }
@@ -691,8 +692,8 @@ namespace Priratix
                 // テキトーな精度で測る
                 for (int i = 0; i < distance; i++)
                 {
-                    uint div = (uint)((i / dis_ * DIV_COUNT) + 1);
-                    div = (div_size_.Length > div) ? div : (uint)DIV_COUNT - 1;
+                    uint div = (uint)(((double)i / dis_ * div_size_.Length) + 1);
+                    div = (div_size_.Length > div) ? div : (uint)div_size_.Length - 1;
 
                     double m = 1.0f / (div_size_[div]);
                     ret += m;
