@@ -188,13 +188,13 @@ namespace Priratix
             float temp2 = this.currentTime - temp;
 
             // 開始値と終了値の差 * 現在の数値 / 終了時の数値
-            this.deltaValue = (end - start) * temp2 / this.time;
+            this.deltaValue = this.time == 0f ? (end - start) : (end - start) * temp2 / this.time;
             // 繰り返しフラグと終了条件式の判定
             if ((this.currentTime == this.time))
             {
                 if (isLoop)
                 {
-                    Start();
+                    this.currentTime = 0.0f;
                 }
                 else
                 {
@@ -262,6 +262,10 @@ namespace Priratix
         {
             try
             {
+                if (time == 0f)
+                {
+                    return 1.0f;
+                }
                 return currentTime / time;
             }
             catch
