@@ -68,7 +68,6 @@ namespace Priratix
 			for (int i = 0; i < count; ++i)
 			{
 				var child = target.GetChild(i);
-				child.localScale = new Vector3(this.scale, this.scale, this.scale);
 				ChildSetting(child);
 
 				var childPS = child.GetComponent<ParticleSystem>();
