@@ -294,7 +294,7 @@ public class ProfileController : Controller<ProfileModel>, IView<ProfileModel>
                 }
                 ));
         }
-        else if (Utility.IsSurrogate(userInput))
+        else if (Utility.IsSurrogate(payload.userInput))
         {
             UISceneManager.Instance.LocalTransition(UIScene.Id.PopupMessage, new PopupModel(
                 PopupModel.TitleLabel.Profile_enter_change_blankOrOut,
@@ -356,6 +356,7 @@ public class ProfileController : Controller<ProfileModel>, IView<ProfileModel>
 
         model.err = 0;
         var apiErr = QuavoVio.APIManager.Instance.isErr(loadId[(int)loadApi.userProfile]);
+        model.err = apiErr;
 
         if (AW_MasterManager.MasterManager.Instanse.needUpdate == true && AW_MasterManager.MasterManager.Instanse.isUpdatePopup)
         {
