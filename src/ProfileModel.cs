@@ -103,7 +103,7 @@ public class ProfileModel : Model
         }
 
         err = 0;
-        var apiErr = 0;
+        var apiErr = QuavoVio.APIManager.Instance.isErr(loadId[(int)loadApi.userDeck]);
         int main_deck_no = 0;
 
         //UserDeck
@@ -263,6 +263,10 @@ public class ProfileModel : Model
         if (card_ability_master != null)
         {
             main_card.ability_name = (string)card_ability_master["name"];
+        }
+        else
+        {
+            main_card.ability_name = null;
         }
 
         // サブカード
