@@ -109,11 +109,11 @@ public class PushLimitsModel : Model
 
         var postData = AW_API_PostCreate.PostCreate.PostUserCommon(userId, uuId);
         id = QuavoVio.APIManager.Instance.CallStack(QuavoVio.APIDefine.API_IDS.USER_CARD_LIST, postData);
-        loadId.Add((int)loadApi.getList, id);
+        loadId[(int)loadApi.getList] = id;
 
         postData = AW_API_PostCreate.PostCreate.PostUserCommon(userId, uuId);
         id = QuavoVio.APIManager.Instance.CallStack(QuavoVio.APIDefine.API_IDS.USER_DECK, postData);
-        loadId.Add((int)loadApi.deckInfo, id);
+        loadId[(int)loadApi.deckInfo] = id;
 
         QuavoVio.APIManager.Instance.CallRun();
         while (!QuavoVio.APIManager.Instance.isFinish())
