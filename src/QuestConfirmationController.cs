@@ -514,6 +514,12 @@ public class QuestConfirmationController : Controller<QuestConfirmationModel>
 			battleModel.select_deck_no = selectedDeck + 1;
 			battleModel.quest_confirmation_model = model;
 			
+			if( err != 0 )
+			{
+				UISceneManager.Instance.EndConnect();
+				return;
+			}
+
 			//シナリオモデルの作成
 			ScenarioModel s_model = new ScenarioModel();
 			         
