@@ -71,6 +71,7 @@ public class QuestConfirmationModel : Model
         selectedChapterModel = chapterM;
         friendCardModel = cardM;
         this.friendName = friendName;
+        partyFormationSelectDeckNo = -1;
     }
     
     public override IEnumerator ApiRequest(Action callback = null)
