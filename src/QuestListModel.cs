@@ -31,6 +31,7 @@ public class QuestListModel : SystemModel, IMasterModel<QuestModel>
 
         category = origin.category;
         quest_models = origin.quest_models.Select(x => new QuestModel(x)).ToList();
+        hard_quest_models = origin.hard_quest_models.Select(x => new QuestModel(x)).ToList();
     }
 
     public override void init(Dictionary<string, object> data) {
