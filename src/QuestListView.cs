@@ -212,7 +212,7 @@ public class QuestListView : MonoBehaviour, IView<QuestListModel>
 
             if (char_model.chapterListModel.chapterModels == null)
             {
-                break;
+                continue;
             }
 
             foreach (int cid in clearId)
