@@ -733,7 +733,7 @@ public class RaidBattleConnectManager
     private void CallbackSuspendBattleStart()
     {
         // On success, copies the suspended summary ID into boss_summary_id and starts the battle
-        // with the stored callback; on error it returns without calling that callback.
+        // with the stored callback; on error it passes err to that callback and returns.
         if (err == 0)
         {
             this.boss_summary_id = temporary_data.event_raid_boss_summaries_id;
@@ -741,6 +741,10 @@ public class RaidBattleConnectManager
         }
         else
         {
+            if (ResumeEndCallBack != null)
+            {
+                ResumeEndCallBack(err);
+            }
             return;
         }
     }
