@@ -42,6 +42,9 @@ public class RaidEventDetailModel : Model
 		if (origin == null) {
 			return;
 		}
+		event_raid_masters_id = origin.event_raid_masters_id;
+		term_master = origin.term_master;
+		raid_master = origin.raid_master;
     }
 
     #endregion
