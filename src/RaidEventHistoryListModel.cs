@@ -21,7 +21,7 @@ public class RaidEventHistoryListModel : Model {
 		: base( origin ) {
 		if ( origin == null ) return;
 
-		raid_boss_history_list = origin.raid_boss_history_list
+		raid_boss_history_list = origin.raid_boss_history_list == null ? null : origin.raid_boss_history_list
 			.Select(x=>new RaidEventTopListModel(x)).ToArray();
 	}
 
@@ -88,6 +88,8 @@ public class RaidEventHistoryListModel : Model {
 				raid_boss_history_list[i] = new RaidEventTopListModel();
 				raid_boss_history_list[i].init(((Dictionary<string, object>)List[i]));
 			}
+		} else {
+			raid_boss_history_list = null;
 		}
 	}
 }
