@@ -152,7 +152,7 @@ public class RaidEventResultView : MonoBehaviour {
 			if (b < System.TimeSpan.Zero) {
 				b = System.TimeSpan.Zero;
 			}
-			last_time.text = new System.DateTime (0).Add (b).ToString ("HH:mm:ss");
+			last_time.text = string.Format ("{0:00}:{1:00}:{2:00}", (int)b.TotalHours, b.Minutes, b.Seconds);
 		}
 	}
 
