@@ -114,7 +114,7 @@ public class RaidEventTopListItemView : MonoBehaviour, IView<RaidEventTopListMod
 
 		TimeSpan span = data_.Summary.limit_datetime - data_.Now_Date;
 			// 秒数を HH:MM:SS 形式に変換
-		time_.text = new DateTime( 0 ).Add( span ).ToString( "HH:mm:ss" );
+		time_.text = string.Format( "{0:00}:{1:00}:{2:00}", (int)span.TotalHours, span.Minutes, span.Seconds );
 	}
 
 	public void UpdateRemainsTime( DateTime date ) {
