@@ -32,6 +32,10 @@ public class RaidEventTopListModel : Model {
 
 		Summary = origin.Summary;
 		Master = origin.Master;
+		RaidBossMaster = origin.RaidBossMaster;
+		AttackCount = origin.AttackCount;
+		DiscoverUserName = origin.DiscoverUserName;
+		Now_Date = origin.Now_Date;
 	}
 
 	public override void init(Dictionary<string,object> data) {
