@@ -226,7 +226,7 @@ public class RaycastTapEventManager : MonoBehaviour
             var raycast = result.gameObject.GetComponent<ICanvasRaycastFilter>();
             if (raycast != null)
             {
-                if(raycast.IsRaycastLocationValid(firstScreenPos, Camera.main))
+                if(raycast.IsRaycastLocationValid(screenPos, Camera.main))
                     return false;
             }
         }
@@ -278,7 +278,7 @@ public class RaycastTapEventManager : MonoBehaviour
         {
             if (status == Status.Began)
             {
-                if (IsTapTarget(lastScreenPos, data.selfEventBase) == false)
+                if (IsTapTarget(firstScreenPos, data.selfEventBase) == false)
                     data.isActive = false;
             }
             
@@ -310,7 +310,7 @@ public class RaycastTapEventManager : MonoBehaviour
         var datas = events.FindAll(v => v.key == TapEvent.LongTap);
         foreach (var data in datas)
         {
-            if (IsTapTarget(movedScreenPos, data.selfEventBase))
+            if (data.isActive && status != Status.Ended && IsTapTarget(movedScreenPos, data.selfEventBase))
             {
                 if (IsHit(data.targetTransform, movedPos) == false)
                     data.isActive = false;
