@@ -52,7 +52,7 @@ namespace Rebirth {
             playsIndex = index;
             playsNumber = 0;
             playsDelete = endDelete;
-            Play(playsIndex[playsNumber]);
+            Play(playsIndex[playsNumber], playsNumber == playsIndex.Length - 1 ? playsDelete : false);
         }
 
         public void Stop(bool callback = false)
