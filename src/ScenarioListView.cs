@@ -23,7 +23,7 @@ public class ScenarioListView : MonoBehaviour, IView<ScenarioSelectionModel>
 				bool isNewFlag = false;
 				foreach (var item2 in item.mission_list)
 				{
-					if (item2.opening_scenario_masters_id != 0)
+					if (item2.opening_scenario_masters_id != 0 && data.user_album_scenario_info_list.ContainsKey(item2.opening_scenario_masters_id))
 					{
 						if (!data.user_album_scenario_info_list.ContainsKey(item2.opening_scenario_masters_id))
 						{
@@ -36,7 +36,7 @@ public class ScenarioListView : MonoBehaviour, IView<ScenarioSelectionModel>
 							break;
 						}
 					}
-					else if (item2.ending_scenario_masters_id != 0)
+					if (item2.ending_scenario_masters_id != 0)
 					{
 						if (!data.user_album_scenario_info_list.ContainsKey(item2.ending_scenario_masters_id))
 						{
