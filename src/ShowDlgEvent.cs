@@ -16,7 +16,7 @@ public class ShowDlgEvent : Event {
 	public bool skipped; //this is set to true if the text is skipped
 
 	public ShowDlgEvent(int dlgID, NovelDialogue text, Color c, NovelLog log, Text speakerText, NovelAudio snd) : base() {
-		dlgID = dialogueID;
+		dialogueID = dlgID;
 		targetText = text;
 		this.text = targetText.GetComponent<Text>();
 		this.text.color = color = c;
