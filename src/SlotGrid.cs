@@ -32,13 +32,14 @@ public class SlotGrid : MonoBehaviour {
 	public void FlipPage(int direction)
 	{
 		int newIndex = index + direction * NUM_SLOTS;
-		if (newIndex >= 0 && newIndex < data.Count/NUM_SLOTS) {
+		if (newIndex >= 0 && newIndex < data.Count) {
+			index = newIndex;
 			foreach (GameObject go in data)
 				go.SetActive (false);
 			var items = data.ToArray ();
 			for (int i = 0; newIndex + i < items.Length && i < NUM_SLOTS; ++i) {
-				items [i].SetActive (true);
-				items [i].transform.SetParent (slots [i].transform, false);
+				items [newIndex + i].SetActive (true);
+				items [newIndex + i].transform.SetParent (slots [i].transform, false);
 			}
 		}
 	}
