@@ -84,7 +84,8 @@ public class SpendConfirmPanel : MonoBehaviour {
 		okButton.interactable = true;
 		cancelButton.interactable = true;
 		//コールバック設定.
-		if(okAction_ == null){
+		if(okAction_ != okAction){
+			if(okAction_ != null) okButton.onClick.RemoveListener(okAction_);
 			okAction_ = okAction;
 			okButton.onClick.RemoveListener(okAction);
 			okButton.onClick.AddListener(okAction);
@@ -92,7 +93,8 @@ public class SpendConfirmPanel : MonoBehaviour {
 			okButton.onClick.RemoveListener(ButtonCallback_);
 			okButton.onClick.AddListener(ButtonCallback_);
 		}
-		if(cancelAction_ == null){
+		if(cancelAction_ != cancelAction){
+			if(cancelAction_ != null) cancelButton.onClick.RemoveListener(cancelAction_);
 			cancelAction_ = cancelAction;
 			cancelButton.onClick.RemoveListener(cancelAction);
 			cancelButton.onClick.AddListener(cancelAction);
