@@ -552,6 +552,7 @@ public class SplashAnim : Controllable
 			Dictionary<string, object> data = APIManager.Instance.getData(id);
 		} else {
 			err = api_result;
+			GameUtils.Error(err);
 			yield break;
 		}
 
@@ -775,6 +776,10 @@ public class SplashAnim : Controllable
 			yield return null;
 		}
 
+		if(SkipTutorialFailed(id)) {
+			yield break;
+		}
+
 		APIManager.Instance.init(false);
 		postData = AW_API_PostCreate.PostCreate.PostGashaExe(user_id, uuid, 1, 1, AW_API_PostCreate.PostCreate.GashPlayType.Single);
 		id = APIManager.Instance.CallStack(APIDefine.API_IDS.GASHA_EXE, postData, null);
@@ -782,6 +787,10 @@ public class SplashAnim : Controllable
 		APIManager.Instance.CallRun(null, true, true);
 		while(!APIManager.Instance.isFinish()) {
 			yield return null;
+		}
+
+		if(SkipTutorialFailed(id)) {
+			yield break;
 		}
 
 		UserLoginManager.Instance.TutorialEnd = 1;
@@ -796,6 +805,25 @@ public class SplashAnim : Controllable
 
 		start_avtive = false;
 		DoTransition();
+	}
+
+	private bool SkipTutorialFailed(int id) {
+		int api_result = APIManager.Instance.isErr(id);
+		if(api_result == 0) {
+			return false;
+		}
+
+		if(Repair != null) {
+			Repair.interactable = true;
+		}
+
+		if(TakeOver != null) {
+			TakeOver.interactable = true;
+		}
+
+		start_avtive = false;
+		GameUtils.Error(api_result);
+		return true;
 	}
 
 	/// <summary>
