@@ -28,6 +28,7 @@ public class TermChapterListModel : ChapterListModel
         end_datetime = origin.end_datetime;
         time_limited_mission_group_masters_id = origin.time_limited_mission_group_masters_id;
         time_limited_mission_term_masters_id = origin.time_limited_mission_term_masters_id;
+        time_limited_mission_masters_group_id = origin.time_limited_mission_masters_group_id;
         chapterModels = origin.chapterModels.Select(x => new ChapterModel(x)).ToList();
     }
 
