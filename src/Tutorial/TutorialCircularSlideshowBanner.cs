@@ -36,6 +36,7 @@ namespace Tutorial
 				banner.target = tdata.banner_data[i].id.ToString();
 				banner.file_name = tdata.banner_data[i].file_name;
 				banner.display_number = i;
+				banner.id = i;
 
 				bannerLists.Add(banner);
 			}
@@ -82,7 +83,7 @@ namespace Tutorial
 
 				foreach (var v in buffer)
 				{
-					if (v.gameObject != null)
+					if (v != null)
 					{
 						Destroy(v.gameObject);
 					}
