@@ -47,6 +47,7 @@ namespace Tutorial
 
             for (; cardPos < fusionCards.Length; cardPos++)
             {
+                fusionCards[cardPos].GetComponent<CardView>().OnLongTap.RemoveAllListeners();
                 fusionCards[cardPos].GetComponent<Image>().sprite = NoCardSelectedSprite;
             }
 
