@@ -1,6 +1,6 @@
 // The rules that the login and download jobs rest on, through the game's own code: the sign-up signature
-// the server checks, and the master cache kept until the server's database version moves on (the client
-// version comparison is in ClientVersionTests).
+// the server checks, the master cache kept until the server's database version moves on, and an event login
+// bonus's day count (the client version comparison is in ClientVersionTests).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -47,6 +47,21 @@ namespace Game.Tests
             master.checkDBVersion(DbVersion("20261201_1_1"));
             Assert.False(master.loadLocal(SaveLoadManager.saveList.MST_CARD));
             master.initVersion(DbVersion("20261201_1_1"));
+        }
+
+        [Fact]
+        public void AnEventLoginBonusCountsTheGameDaysSinceItOpened()
+        {
+            // The game clock reads the server's Unix seconds nine hours on; the game day changes at 04:00.
+            Action<DateTime> now = t => AW_GameTimeManager.GameTimeManager.Instance.SaverTime = (long)(t.AddHours(-9) - new DateTime(1970, 1, 1)).TotalSeconds;
+            System.Reflection.MethodInfo count = typeof(AW_LoginBonusManager.LoginBonusManager).GetMethod("__ArrivalLoginCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            DateTime open = new DateTime(2026, 12, 1, 12, 0, 0);
+
+            now(new DateTime(2026, 12, 2, 3, 0, 0));
+            Assert.Equal(1, (int)count.Invoke(AW_LoginBonusManager.LoginBonusManager.Instance, new object[] { open }));
+            // The next morning after 04:00, before the opening's noon, is the second day.
+            now(new DateTime(2026, 12, 2, 8, 0, 0));
+            Assert.Equal(2, (int)count.Invoke(AW_LoginBonusManager.LoginBonusManager.Instance, new object[] { open }));
         }
     }
 }
