@@ -62,6 +62,7 @@ namespace Rebirth {
                 AnimationData[i].Stop();
             }
             AnimationIndex = -1;
+            playsNumber = -1;
 
             if (callback)
             {
@@ -79,6 +80,7 @@ namespace Rebirth {
                 AnimationData[i].Skip();
             }
             AnimationIndex = -1;
+            playsNumber = -1;
 
             if (callback)
             {
