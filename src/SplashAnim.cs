@@ -665,9 +665,9 @@ public class SplashAnim : Controllable
 		//６キャラ目 (ハマーン・カーン) 解放フラグON  0:OFF 1:ON
 		if(UserLoginManager.Instance.SixQuest == 1) {
 			//ハマーンの分音声増えたので、乱数値を増やす
-			select_charcter_index = (int)(UnityEngine.Random.value * TITLE_CALL_EXTRA_CHAR_MAX);
+			select_charcter_index = UnityEngine.Random.Range(0, TITLE_CALL_EXTRA_CHAR_MAX);
 		} else {
-			select_charcter_index = (int)(UnityEngine.Random.value * TITLE_CALL_CHAR_MAX);
+			select_charcter_index = UnityEngine.Random.Range(0, TITLE_CALL_CHAR_MAX);
 		}
 
 	}
@@ -682,9 +682,9 @@ public class SplashAnim : Controllable
 		//６キャラ目 (ハマーン・カーン) 解放フラグON  0:OFF 1:ON
 		if(UserLoginManager.Instance.SixQuest == 1) {
 			//ハマーンの分音声増えたので、乱数値を増やす
-			select_charcter_index = (int)(UnityEngine.Random.value * TITLE_CALL_EXTRA_CHAR_MAX);
+			select_charcter_index = UnityEngine.Random.Range(0, TITLE_CALL_EXTRA_CHAR_MAX);
 		} else {
-			select_charcter_index = (int)(UnityEngine.Random.value * TITLE_CALL_CHAR_MAX);
+			select_charcter_index = UnityEngine.Random.Range(0, TITLE_CALL_CHAR_MAX);
 		}
 
 		SimpleAudioPlayer.Instance.PlayVoiceOneShot(this.clip[select_charcter_index]);

@@ -153,7 +153,7 @@ public class LoginBounsCore : MonoBehaviour
             char_max = LOGIN_EXTRA_CHAR_MAX;
         }
 
-        char_index = (int)(UnityEngine.Random.value * char_max);
+        char_index = UnityEngine.Random.Range(0, char_max);
         string bonus_character_path = string.Format("BounsCharacter{0}", char_index + 1);
         AssetBundles.ChildrenAssetLoader loader_I = new AssetBundles.ChildrenAssetLoader();
         loader_I.parentName = AssetBundles.AssetBundleManager.LoadingDataResources ? AssetBundles.Utility.GetBundlePath(AssetBundles.Utility.PathList.BOUNSDATA) + bonus_character_path : bonus_character_path.ToLower();
