@@ -24,7 +24,8 @@ public class EventPointChapterListModel : ChapterListModel
         provide_datetime = origin.provide_datetime;
         open_datetime = origin.open_datetime;
         close_datetime = origin.close_datetime;
-        chapterModels = origin.chapterModels.Select(x => new ChapterModel(x)).ToList();
+        event_point_mission_group_masters_id = origin.event_point_mission_group_masters_id;
+        chapterModels = origin.chapterModels.Select(x => x is EventPointChapterModel ? new EventPointChapterModel((EventPointChapterModel)x) : new ChapterModel(x)).ToList();
     }
 
     public EventPointChapterListModel(string name, string provite, string open, string close, List<object> object_data)

@@ -15,7 +15,7 @@ public class EventPointQuestModel : QuestModel
 		if (origin == null) {
 			return;
 		}
-		chapterListModel = origin.chapterListModel;
+		chapterListModel = new EventPointChapterListModel(origin.chapterListModel);
 		group_name = origin.group_name;
 		provide_datetime = origin.provide_datetime;
 		open_datetime = origin.open_datetime;
