@@ -130,7 +130,7 @@ public class AlbumCardDetailsModel : Model
             {
                 Dictionary<string, object> dTemp = (Dictionary<string, object>)rTemp;
 
-                string[] mission_information_csv = dTemp["mission_information_csv"].ToString().Split(',');
+                string[] mission_information_csv = dTemp["mission_information_csv"].ToString().Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                                 
                 foreach(string indextemp in mission_information_csv)
                 {
