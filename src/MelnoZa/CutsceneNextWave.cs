@@ -140,7 +140,7 @@ namespace MelnoZa
 				{
 					float t = ((float)positionLerpTimer.Get() / 100f);
 					vector = In3D.CreateMoveAtPositonInLerp(timerStartPos, timerEndPos, t);
-					quaternion = Quaternion.Lerp(timerStartQuaternion, timerEndQuaternion, t);
+					quaternion = Quaternion.Lerp(timerStartQuaternion, timerEndQuaternion, (float)lookatLerpTimer.Get() / 100f);
 				}
 				targetCamera.transform.position = vector;
 				targetCamera.transform.rotation = quaternion;
