@@ -152,6 +152,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnEnemyAimsByItsThinkTypeAtALivingMostHatedMember()
+        {
+            List<CharaActor> party;
+            CharaActor enemy = Wave(out party)[0];
+            // Think type HP lowest: the member with the least HP left, whatever the draw.
+            enemy.Chara.GetCharaAsset().EnemyDataAsset.actionTypeId = (int)BattleThinkActionTypeCheck.ThinkId.HPMin;
+            party.ForEach(p => { p.Chara.HateValue = 0; p.Chara.HP = p.Chara.MaxHP; });
+            party[1].Chara.HP = 1;
+            Assert.All(Enumerable.Range(0, 20), i => Assert.Same(party[1], BattleThinkActionTypeCheck.GetTarget(enemy, party)));
+            // The most hated member down: a member still standing is aimed at.
+            party[1].Chara.HateValue = 100;
+            party[1].Chara.HP = 0;
+            Assert.All(Enumerable.Range(0, 20), i => Assert.True(BattleThinkActionTypeCheck.GetTarget(enemy, party)?.Chara.HP > 0));
+        }
+
+        [Fact]
         public void AWinsMissionTasksAreJudgedFromItsTurnsAndItsParty()
         {
             List<CharaActor> party;
