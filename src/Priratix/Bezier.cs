@@ -695,7 +695,7 @@ namespace Priratix
                     uint div = (uint)(((double)i / dis_ * div_size_.Length) + 1);
                     div = (div_size_.Length > div) ? div : (uint)div_size_.Length - 1;
 
-                    double m = 1.0f / (div_size_[div]);
+                    double m = (div_size_[div] <= 0.0001f) ? 1.0 : 1.0f / (div_size_[div]);
                     ret += m;
                 }
 
