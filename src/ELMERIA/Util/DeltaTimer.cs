@@ -133,13 +133,13 @@ namespace ELMERIA.Util
 			currentTime = Math.Min(currentTime + time, this.time);
 			float dt = currentTime-last;
 			
-			deltaValue = ((end-start)*dt)/(this.time);
+			deltaValue = (this.time == 0) ? (end-start) : ((end-start)*dt)/(this.time);
 			
 			if(currentTime == this.time)
 			{
 				if(isLoop == true)
 				{
-					Start();
+					currentTime = 0;
 				}
 				else if(isRoot == true)
 				{
