@@ -13,6 +13,7 @@ public class BackgroundInterface : NovelInterface
     bool logOpen = false;
 
     private DG.Tweening.Tween tween;
+    private UnityEngine.Events.UnityAction<Transform> onShakeStart, onShakeEnd;
 
     void Start()
     {
@@ -24,9 +25,18 @@ public class BackgroundInterface : NovelInterface
         MoveOut_impl(false);
         moveDuration = keepMD;
 
-        ShakeEvent.ShakeStart.AddListener(t => FreezeButtons(false));
-        ShakeEvent.ShakeEnd.AddListener(t => FreezeButtons(true));
+        onShakeStart = t => FreezeButtons(false);
+        onShakeEnd = t => FreezeButtons(true);
+        ShakeEvent.ShakeStart.AddListener(onShakeStart);
+        ShakeEvent.ShakeEnd.AddListener(onShakeEnd);
         logOpen = false;
+    }
+
+    void OnDestroy()
+    {
+        if (onShakeStart == null) return;   // Start never ran
+        ShakeEvent.ShakeStart.RemoveListener(onShakeStart);
+        ShakeEvent.ShakeEnd.RemoveListener(onShakeEnd);
     }
 
     public override void MoveIn()
