@@ -22,6 +22,8 @@ public class PointEventRankingRewardListModel : Model
 
 	public PointEventRankingRewardListModel(PointEventRankingRewardListModel origin) : base(origin){
 		if(origin == null) return;
+		event_id = origin.event_id;
+		rank_num = origin.rank_num;
 		Items = new List<PointEventRankingRewardModel>(origin.Items);
 	}
 
@@ -96,6 +98,10 @@ public class PointEventRankingRewardModel : Model
 
 	public PointEventRankingRewardModel(PointEventRankingRewardModel origin) : base(origin) {
 		if(origin == null) return;
+		rank_num_upper = origin.rank_num_upper;
+		rank_num_lower = origin.rank_num_lower;
+		achieved_flag = origin.achieved_flag;
+		reward_data = origin.reward_data;
 	}
 
 	//Dictionaryの解析
