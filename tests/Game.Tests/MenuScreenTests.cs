@@ -155,6 +155,16 @@ namespace Game.Tests
             Assert.Null(Touchscreen.Tap(MessageOk));
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.Profile) && Player.Shows("Panel - Profile/description: Hello there")));
             Assert.Equal("Hello there", (string)user.Status["introduction_comment"]);
+
+            // During maintenance a change is refused with the server's maintenance message.
+            Start.Boot.Server.State.Maintenance = true;
+            Assert.Null(Touchscreen.Tap("ChangeComment"));
+            Assert.True(Frames.Until(() => Player.On(UIScene.Id.PopupInputQuestion)));
+            Assert.Null(Touchscreen.Type("textField", "Back soon"));
+            Assert.Null(Touchscreen.Tap(InputPopup + "OkBt"));
+            Assert.True(Frames.Until(() => Player.On(UIScene.Id.Maintenance)), Touchscreen.Screen());
+            Assert.Contains("The server is under maintenance.", Touchscreen.Screen());
+            Assert.Equal("Hello there", (string)user.Status["introduction_comment"]);
         }
     }
 }
