@@ -96,7 +96,7 @@ public class ScenarioListView : MonoBehaviour, IView<ScenarioSelectionModel>
 			bool isNewFlag = false;
 			foreach (var item2 in group.mission_list)
 			{
-				if (item2.opening_scenario_masters_id != 0)
+				if (item2.opening_scenario_masters_id != 0 && model.user_album_scenario_info_list.ContainsKey(item2.opening_scenario_masters_id))
 				{
 					if (!model.user_album_scenario_info_list.ContainsKey(item2.opening_scenario_masters_id))
 					{
@@ -109,7 +109,7 @@ public class ScenarioListView : MonoBehaviour, IView<ScenarioSelectionModel>
 						break;
 					}
 				}
-				else if (item2.ending_scenario_masters_id != 0)
+				if (item2.ending_scenario_masters_id != 0)
 				{
 					if (!model.user_album_scenario_info_list.ContainsKey(item2.ending_scenario_masters_id))
 					{
