@@ -116,7 +116,7 @@ public class RaidEventMissionConfView : MonoBehaviour, IView<RaidEventMissionCon
 			return;
 		}
 		System.TimeSpan b = data_.Summary.limit_datetime - data_.Now_Date;
-		last_time.text = new System.DateTime (0).Add (b).ToString ("HH:mm:ss");
+		last_time.text = string.Format ("{0:00}:{1:00}:{2:00}", (int)b.TotalHours, b.Minutes, b.Seconds);
 	}
 	/// <summary>デバック用属性切り替え</summary>
 	public void DebugBtn()
