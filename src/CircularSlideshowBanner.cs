@@ -168,7 +168,7 @@ public class CircularSlideshowBanner : CircularSlideshow
 
         try {
 	        foreach (SlideshowElement o in buffer) {
-	            if (o.gameObject != null) {
+	            if (o != null) {
 	                Destroy(o.gameObject);
 	            }
 	        }
