@@ -48,6 +48,7 @@ namespace Tutorial
                 bannerdata.target = tutorial_data.banner_data[i].id.ToString();
                 bannerdata.file_name = tutorial_data.banner_data[i].file_name;
                 bannerdata.display_number = i;
+                bannerdata.id = i;
 
                 banners.Add(bannerdata);
             }
