@@ -20,6 +20,7 @@ public class RaidEventHistoryListModel : Model {
 	public RaidEventHistoryListModel( RaidEventHistoryListModel origin)
 		: base( origin ) {
 		if ( origin == null ) return;
+		event_raid_masters_id = origin.event_raid_masters_id;
 
 		raid_boss_history_list = origin.raid_boss_history_list == null ? null : origin.raid_boss_history_list
 			.Select(x=>new RaidEventTopListModel(x)).ToArray();

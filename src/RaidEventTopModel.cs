@@ -45,6 +45,9 @@ public class RaidEventTopModel : Model
 		:base(origin)
 	{
 		if (origin == null) return;
+		raid_event_id = origin.raid_event_id;
+		term_master = origin.term_master;
+		raid_master = origin.raid_master;
 		boss_list = origin.boss_list.Select(x => { return new RaidEventTopListModel(x); }).ToArray();
 		relief_list = origin.relief_list.Select(x => { return new RaidEventTopListModel(x); }).ToArray();
 	}
