@@ -17,10 +17,10 @@ public class ChapterList : JSONTemplate
         {
             GameObject go = Instantiate(templatePrefab);
             go.transform.SetParent(this.transform, false);
-            go.GetComponentInChildren<Text>().text = fd.IsString ? fd.AsString : fd.AsInt64.ToString();
+            go.GetComponentInChildren<Text>().text = fd.Type == fsDataType.String ? fd.AsString : fd.AsInt64.ToString();
             ChapterElement ce = go.GetComponent<ChapterElement>();
             ce.questID = questID;
-            ce.chapterID = fd.IsString ? int.Parse(fd.AsString) : (int)fd.AsInt64;
+            ce.chapterID = fd.Type == fsDataType.String ? int.Parse(fd.AsString) : (int)fd.AsInt64;
         }
     }
 }

@@ -63,11 +63,6 @@ namespace FullSerializer
             get { return _value == null; }
         }
 
-        public bool IsString
-        {
-            get { return _value is string; }
-        }
-
         // An Int64 is also read as a double (a whole number written without a decimal point).
         public double AsDouble
         {
