@@ -25,10 +25,6 @@ public class ScenarioListView : MonoBehaviour, IView<ScenarioSelectionModel>
 				{
 					if (item2.opening_scenario_masters_id != 0 && data.user_album_scenario_info_list.ContainsKey(item2.opening_scenario_masters_id))
 					{
-						if (!data.user_album_scenario_info_list.ContainsKey(item2.opening_scenario_masters_id))
-						{
-							continue;
-						}
 						var album = data.user_album_scenario_info_list[item2.opening_scenario_masters_id];
 						if (album.opening_scenario_new_flag == 1)
 						{
@@ -98,10 +94,6 @@ public class ScenarioListView : MonoBehaviour, IView<ScenarioSelectionModel>
 			{
 				if (item2.opening_scenario_masters_id != 0 && model.user_album_scenario_info_list.ContainsKey(item2.opening_scenario_masters_id))
 				{
-					if (!model.user_album_scenario_info_list.ContainsKey(item2.opening_scenario_masters_id))
-					{
-						continue;
-					}
 					var album = model.user_album_scenario_info_list[item2.opening_scenario_masters_id];
 					if (album.opening_scenario_new_flag == 1)
 					{

@@ -430,7 +430,6 @@ namespace AW_LoginBonusManager{
 			// ゲーム設定
 			TimeSpan limit = openDate.AddHours(-AW_GameTimeManager.GameTimeManager.CHANGE_HOUR).TimeOfDay;
 			TimeSpan now = AW_GameTimeManager.GameTimeManager.Instance.Now.AddHours(-AW_GameTimeManager.GameTimeManager.CHANGE_HOUR).TimeOfDay;
-			TimeSpan pattern2 = new TimeSpan(AW_GameTimeManager.GameTimeManager.CHANGE_HOUR,0,0);
 			if (now < limit) {
 				count += 1;
 			}

@@ -1236,11 +1236,6 @@ namespace MelnoZa
             }
             if (this.stageBgm == null)
             {
-                if( this.stageBgm != null )
-                {
-                    return;
-                }
-
                 // バトルタイプのBGMがあれば、フォースBGM
                 if (this.battleData.exchangeData.questData.battleType != BattleExchangeData.QuestData.BattleType.Normal)
                 {
