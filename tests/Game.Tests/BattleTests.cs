@@ -45,6 +45,8 @@ namespace Game.Tests
             int exp = (int)user.Status["exp"], money = (int)user.Status["money"], cards = user.Cards.Count;
             Sortie.Begin(103, 6);
             Assert.True(Sortie.Commands(60), Touchscreen.Screen());
+            // The battle's draws seeded: unseeded, about one run in seven ended before any member had its SP.
+            UnityEngine.Random.InitState(103);
             var scene = Sortie.Scene;
             // No special attack without its SP: the button does nothing.
             var actor = scene.GetActiveChara();
