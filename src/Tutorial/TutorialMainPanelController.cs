@@ -75,11 +75,17 @@ namespace Tutorial
             SystemBgmAudioHandler.Instance.PlayBgm(SystemBgmAudioHandler.Sfx.MYPAGE);
         }
 
+        private GameObject FindSiblingObject(string name)
+        {
+            var t = base.transform.parent.transform.Find(name);
+            return t != null ? t.gameObject : null;
+        }
+
         public void OnLoadComplete()
         {
             if (this.TopBar == null)
             {
-                var objTopBar = base.transform.parent.transform.Find("Tutorial Top bar").gameObject;
+                var objTopBar = FindSiblingObject("Tutorial Top bar");
                 if (objTopBar == null)
                 {
                     this.TopBar = Utils.CloneObject(topPrefab, base.transform.parent);
@@ -90,7 +96,7 @@ namespace Tutorial
             }
             if (this.NavBar == null)
             {
-                var objNavBar = base.transform.parent.transform.Find("Tutorial Navigation bar").gameObject;
+                var objNavBar = FindSiblingObject("Tutorial Navigation bar");
                 if (objNavBar == null)
                 {
                     this.NavBar = Utils.CloneObject(bottomPrefab, base.transform.parent);
@@ -118,7 +124,7 @@ namespace Tutorial
         {
             int n = 4;
             targetSide += direction;
-            float tar = targetSide * 90;
+            float tar = direction * 90;
 
             Vector3 r = new Vector3(0, tar, 0);
             targetSide = (targetSide % n + n) % n;
@@ -170,7 +176,7 @@ namespace Tutorial
             this.model = data;
             if (this.TopBar == null)
             {
-                var objTopBar = base.transform.parent.transform.Find("Tutorial Top bar").gameObject;
+                var objTopBar = FindSiblingObject("Tutorial Top bar");
                 if (objTopBar == null)
                 {
                     this.TopBar = Utils.CloneObject(topPrefab, base.transform.parent);
@@ -181,7 +187,7 @@ namespace Tutorial
             }
             if (this.NavBar == null)
             {
-                var objNavBar = base.transform.parent.transform.Find("Tutorial Navigation bar").gameObject;
+                var objNavBar = FindSiblingObject("Tutorial Navigation bar");
                 if (objNavBar == null)
                 {
                     this.NavBar = Utils.CloneObject(bottomPrefab, base.transform.parent);
