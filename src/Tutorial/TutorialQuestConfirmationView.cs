@@ -92,11 +92,12 @@ namespace Tutorial
 			ChildrenAssetLoader children = new ChildrenAssetLoader();
 			for (int i = 0; i < t_data.party_data.Length; i++)
 			{
+				int index = i;
 				children.parentName = Utility.GetBundleName(Utility.BundleList.Cards);
 				children.childrenName = CardPaths.WholeCard(t_data.party_data[i].card_master_id);
 				children.LoadCompCallbackSprite = (Sprite asset) =>
 				{
-					party_image[i].sprite = asset;
+					party_image[index].sprite = asset;
 				};
 				AssetBundleManager.Instance.LoadAssetStorage(children);
 			}
