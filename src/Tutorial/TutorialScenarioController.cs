@@ -46,6 +46,9 @@ public class TutorialScenarioController : Controller<BattleLoadModel>
             Destroy(dnp.gameObject);
             dnp = null;
 			model = null;
+			foreach (GameObject go in toBeReactivated) {
+				if (go != null) go.SetActive(true);
+			}
 			toBeReactivated = new HashSet<GameObject>();
 			
 			AssetBundleManager.Instance.CleanCache();
