@@ -15,6 +15,7 @@ namespace Tutorial
             UserStatusManager.Instance.TopBarView = obj1.GetComponent<TopBarView>();
             UserStatusManager.Instance.TopBarView.Display(TutorialBootManager.Instance.us_data, TutorialBootManager.Instance.s_data);
 
+            model = data as FusionModel;
             controller.Dispatch((FusionModel)model);
         }
 
