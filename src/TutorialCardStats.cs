@@ -19,7 +19,7 @@ public class TutorialCardStats : MonoBehaviour
 				Flip ();
 		}
 
-		void OnEnabled ()
+		void OnEnable ()
 		{
 				side = 0;
 				Flip ();
