@@ -26,6 +26,7 @@ namespace UI.Panels.Shop
 
         private Dictionary<int, int> loadId = new Dictionary<int, int>();
         private int err;
+        private int prevMax_;
 
         public void Display()
         {
@@ -86,6 +87,7 @@ namespace UI.Panels.Shop
             }
             else
             {
+                prevMax_ = userStatus.enhanced_armament_max_number;
                 UISceneManager.Instance.StartConnect(0.5f);
                 UISceneManager.Instance.StartCoroutine(ApiRequest(CallBackOnOk));
             }
@@ -153,7 +155,7 @@ namespace UI.Panels.Shop
 
                 var message = string.Format("星屑石を{0}個消費して、\n" +
                                             "強化外装枠の上限を{1}つ拡張しました。",
-                                            stoneNum, ExtendNum
+                                            stoneNum, UserStatusManager.Instance.UserStatusModel.enhanced_armament_max_number - prevMax_
                                             );
                 var caption = string.Empty;
                 UISceneManager.Instance.Transition(UIScene.Id.PopupMessageClose,
@@ -166,9 +168,11 @@ namespace UI.Panels.Shop
                                                    false);
             }
             else if( (int)APIManager.APIErrorCodes.API_ERROR_MAINTENANCE == err ) {
+                shopScene_.IsTransition = true;
                 GameUtils.Maintenance();
             }
             else {
+                shopScene_.IsTransition = true;
                 GameUtils.Error ((int)err);
             }
         }
@@ -185,7 +189,7 @@ namespace UI.Panels.Shop
                                                      new PopupModel (PopupModel.TitleLabel.EMERGENCE_NOTIFICATION,
                                                                      "星屑石が不足しています",
                                                                      string.Empty,
-                                                                     new Dictionary<PopupModel.ComponentLabel,System.Action<PopupController, PopupModel.Payload>> { { PopupModel.ComponentLabel.OkBt, (controller, payload) => UISceneManager.Instance.Back(true) } }
+                                                                     new Dictionary<PopupModel.ComponentLabel,System.Action<PopupController, PopupModel.Payload>> { { PopupModel.ComponentLabel.OkBt, (controller, payload) => { shopScene_.IsTransition = true; UISceneManager.Instance.Back(true); } } }
                                                      ),
                                                      true);
         }
@@ -202,7 +206,7 @@ namespace UI.Panels.Shop
                                                      new PopupModel (PopupModel.TitleLabel.EMERGENCE_NOTIFICATION,
                                                                      "強化外装枠が最大のため、拡張できませんでした。",
                                                                      string.Empty,
-                                                                     new Dictionary<PopupModel.ComponentLabel,System.Action<PopupController, PopupModel.Payload>> { { PopupModel.ComponentLabel.OkBt, (controller, payload) => UISceneManager.Instance.Back(true) } }
+                                                                     new Dictionary<PopupModel.ComponentLabel,System.Action<PopupController, PopupModel.Payload>> { { PopupModel.ComponentLabel.OkBt, (controller, payload) => { shopScene_.IsTransition = true; UISceneManager.Instance.Back(true); } } }
                                                      ),
                                                      true);
         }
