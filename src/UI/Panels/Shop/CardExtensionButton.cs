@@ -26,6 +26,8 @@ namespace UI.Panels.Shop
 
         private Dictionary<int, int> loadId = new Dictionary<int, int>();
         private int err;
+        // 拡張前のカード最大数
+        private int beforeMax_;
 
         public void Display()
         {
@@ -86,6 +88,7 @@ namespace UI.Panels.Shop
             }
             else
             {
+                beforeMax_ = userStatus.card_max_number;
                 UISceneManager.Instance.StartConnect(0.5f);
                 UISceneManager.Instance.StartCoroutine(ApiRequest(CallBackOnOk));
             }
@@ -153,7 +156,7 @@ namespace UI.Panels.Shop
 
                 var message = string.Format("星屑石を{0}個消費して、\n" +
                                             "カード枠の上限を{1}つ拡張しました。",
-                                            stoneNum, ExtendNum
+                                            stoneNum, UserStatusManager.Instance.UserStatusModel.card_max_number - beforeMax_
                                             );
                 var caption = string.Empty;
                 UISceneManager.Instance.Transition(UIScene.Id.PopupMessageClose,
