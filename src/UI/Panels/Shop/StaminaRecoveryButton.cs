@@ -217,7 +217,7 @@ namespace UI.Panels.Shop
                      , "星屑石が不足しています"
                      , string.Empty
                      , new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>{
-                    {PopupModel.ComponentLabel.OkBt, (controller, payload) => UISceneManager.Instance.Back(true)},
+                    {PopupModel.ComponentLabel.OkBt, (controller, payload) => { this.shopScene_.IsTransition = true; UISceneManager.Instance.Back(true); }},
                      }
                  ),
                 true, string.Empty);
@@ -244,7 +244,7 @@ namespace UI.Panels.Shop
                      , "AEが最大のため、\n回復できませんでした。"
                      , string.Empty
                      , new Dictionary<PopupModel.ComponentLabel, System.Action<PopupController, PopupModel.Payload>>{
-                    {PopupModel.ComponentLabel.OkBt, (controller, payload) => UISceneManager.Instance.Back(true)},
+                    {PopupModel.ComponentLabel.OkBt, (controller, payload) => { this.shopScene_.IsTransition = true; UISceneManager.Instance.Back(true); }},
                      }
                  ),
                 true, string.Empty);
