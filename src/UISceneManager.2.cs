@@ -439,9 +439,7 @@ public class UISceneManager : MonoBehaviour {
             GetScene(id).option = option;
             GetScene(id).RequestScene(data);
             StartCoroutine(LoadRequest(id, from, doBeforeTransition, data, option));
-            if (!GetScene(id).LoadCompleteFlag) {
-                return;
-            }
+            return;
         }
 
         if (data != null && !back) {
