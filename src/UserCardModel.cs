@@ -32,6 +32,7 @@ public class UserCardModel : Model{
 		skillLevel = origin.skillLevel;
 		detailLoaded = origin.detailLoaded;
 		cardList = origin.CardList;
+		canEvolution = origin.canEvolution;
 	}
 
     public UserCardModel()
