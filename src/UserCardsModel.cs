@@ -23,6 +23,17 @@ public class UserCardsModel : Model
     {
         if (origin == null) return;
 
+        id = origin.id;
+        user_masters_id = origin.user_masters_id;
+        card_masters_id = origin.card_masters_id;
+        friendship_point = origin.friendship_point;
+        exp = origin.exp;
+        overlap_count = origin.overlap_count;
+        card_skill_exp = origin.card_skill_exp;
+        lock_flag = origin.lock_flag;
+        del_flag = origin.del_flag;
+        created = origin.created;
+
         userCards = origin.userCards.Select(x => new UserCardModel(x)).ToArray();
     }
 
