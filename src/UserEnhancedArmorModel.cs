@@ -62,7 +62,7 @@ public class UserEnhancedArmorModel : Model
 
     public DateTime Obtain
     {
-        get { return DateTime.Now; }
+        get { return obtain; }
         set { obtain = value; }
     }
 
