@@ -1595,6 +1595,7 @@ public class UserLoginManager {
         birth_day = string.Empty;
         birth_fix = string.Empty;
         login_time = string.Empty;
+        info_view_time = string.Empty;
 
         deck_ea_sort_type = 0;
         deck_ea_sort_upper = 0;
@@ -1623,6 +1624,7 @@ public class UserLoginManager {
         recov_quest_name = string.Empty;
         six_quest = 0;
         takeover_id = string.Empty;
+        info_open_ids = string.Empty;
         // Settings are reset in memory as well, matching the failure path of LoadUserData.
         this.setting.Reset();
     }
