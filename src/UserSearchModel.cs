@@ -132,6 +132,10 @@ public class UserSearchModel : Model
 		} else {
 			//通信失敗時.
 			
+			//ロード完了フラグ.
+			load_flg = true;
+			//グローバルAPIエラーストック.
+			this.err = api_err;
 			//コールバック処理.
 			if(callback != null) callback();
 			yield break;
@@ -224,6 +228,8 @@ public class UserSearchModel : Model
 			
 			//ロード完了フラグ.
 			load_flg = true;
+			//グローバルAPIエラーストック.
+			this.err = api_err;
 			//コールバック処理.
 			if(callback != null) callback();
 			//処理終了.
@@ -253,6 +259,10 @@ public class UserSearchModel : Model
 			target_user.card_masters_id = Convert.ToInt32(user_card["card_masters_id"]);
 		}else {
 			//通信失敗時.
+			//ロード完了フラグ.
+			load_flg = true;
+			//グローバルAPIエラーストック.
+			this.err = api_err;
 			
 			//コールバック処理.
 			if(callback != null) callback();

@@ -35,8 +35,7 @@ public class UserSearchScene : UIScene
 	/// </summary>
 	public override void OnLoadComplete()
 	{
-		
-		LoadCompleteFlag = true;
+		base.OnLoadComplete();
 	}
 	
 }
