@@ -45,7 +45,7 @@ public class UserSearchView : MonoBehaviour, IView<UserSearchModel> {
 	{
 		for(var i = 0; i < friendCardsOrigin.childCount; i++)
 		{
-			Destroy(friendCardsOrigin.GetChild(0).gameObject);
+			Destroy(friendCardsOrigin.GetChild(i).gameObject);
 		}
 	}
 
