@@ -28,7 +28,7 @@ namespace Util
 			deltaTimer.Update(Time.deltaTime);
 			var col = tempColor;
 			col.a = 1.0f - deltaTimer.GetCurrentTimeRatio();
-			loopImage.color = new Color(1,1,1, baseColor.a*col.a);
+			loopImage.color = new Color(baseColor.r, baseColor.g, baseColor.b, baseColor.a*col.a);
 
 			var scale = 1.0f + (deltaTimer.GetCurrentTimeRatio()*(maxScale-1.0f));
 			loopImage.transform.localScale = new Vector3(scale, scale, 1.0f);
