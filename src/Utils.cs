@@ -32,7 +32,7 @@ public static class Utils
             if (_service == null)
             {
                 _service = new GameObject("Utils_service");
-                _service.AddComponent<MonoBehaviour>();
+                _service.AddComponent<EmptyMonoBehaviour.EmptyMono>();
             }
             return _service.GetComponent<MonoBehaviour>();
         }
@@ -86,7 +86,7 @@ public static class Utils
     {
         position.x /= xscale;
         var r = position.magnitude;
-        var th = Mathf.Asin(position.y / r);
+        var th = Mathf.Atan2(position.y, position.x);
         var ret = new Vector2(r, th);
         return ret;
     }
@@ -446,7 +446,7 @@ public static class Utils
             if(dummy == null)
             {
                 var gobj = new GameObject("Dummy");
-                gobj.AddComponent<MonoBehaviour>();
+                gobj.AddComponent<EmptyMonoBehaviour.EmptyMono>();
                 dummy = gobj.GetComponent<MonoBehaviour>();
             }
             return dummy;

@@ -1,4 +1,4 @@
-// A component with no behaviour of its own: APIManager adds it to a hidden object to run its coroutines on.
+// A component with no behaviour of its own: APIManager and Utils add it to hidden objects to run their coroutines on.
 using UnityEngine;
 
 namespace EmptyMonoBehaviour
