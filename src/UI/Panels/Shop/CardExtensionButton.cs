@@ -169,9 +169,11 @@ namespace UI.Panels.Shop
                                                    false);
             }
             else if( (int)APIManager.APIErrorCodes.API_ERROR_MAINTENANCE == err ) {
+                shopScene_.IsTransition = true;
                 GameUtils.Maintenance();
             }
             else {
+                shopScene_.IsTransition = true;
                 GameUtils.Error ((int)err);
             }
         }
@@ -188,7 +190,7 @@ namespace UI.Panels.Shop
                                                      new PopupModel (PopupModel.TitleLabel.EMERGENCE_NOTIFICATION,
                                                                      "星屑石が不足しています",
                                                                      string.Empty,
-                                                                     new Dictionary<PopupModel.ComponentLabel,System.Action<PopupController, PopupModel.Payload>> { { PopupModel.ComponentLabel.OkBt, (controller, payload) => UISceneManager.Instance.Back(true) } }
+                                                                     new Dictionary<PopupModel.ComponentLabel,System.Action<PopupController, PopupModel.Payload>> { { PopupModel.ComponentLabel.OkBt, (controller, payload) => { shopScene_.IsTransition = true; UISceneManager.Instance.Back(true); } } }
                                                      ),
                                                      true);
         }
@@ -205,7 +207,7 @@ namespace UI.Panels.Shop
                                                      new PopupModel (PopupModel.TitleLabel.EMERGENCE_NOTIFICATION,
                                                                      "カード枠が最大のため、拡張できませんでした。",
                                                                      string.Empty,
-                                                                     new Dictionary<PopupModel.ComponentLabel,System.Action<PopupController, PopupModel.Payload>> { { PopupModel.ComponentLabel.OkBt, (controller, payload) => UISceneManager.Instance.Back(true) } }
+                                                                     new Dictionary<PopupModel.ComponentLabel,System.Action<PopupController, PopupModel.Payload>> { { PopupModel.ComponentLabel.OkBt, (controller, payload) => { shopScene_.IsTransition = true; UISceneManager.Instance.Back(true); } } }
                                                      ),
                                                      true);
         }

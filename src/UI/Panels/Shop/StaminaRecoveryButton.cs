@@ -186,11 +186,13 @@ namespace UI.Panels.Shop
             else if (this.err == 99)
             {
                 // メンテ処理
+                this.shopScene_.IsTransition = true;
                 GameUtils.Maintenance();
             }
             else
             {
                 // エラー処理
+                this.shopScene_.IsTransition = true;
                 GameUtils.Error(this.err);
             }
 
