@@ -43,7 +43,7 @@ namespace Game.Tests
         [Fact]
         public void StonesRecoverStaminaAndExtendTheBoxesUntilTheyRunShort()
         {
-            User user = Player.AtHome(u => { u.Status["now_stamina"] = 3; u.Status["now_battle_stamina"] = 1; });
+            User user = Player.AtHome(u => { u.Status["now_stamina"] = 3; u.Status["now_battle_stamina"] = 1; u.Status["card_max_number"] = 297; });
             Assert.Null(Touchscreen.Tap("Button 5"));
             Assert.True(Frames.Until(() => Player.On(UIScene.Id.Shop)));
             Buy("StaminaRecovery", "AE最大値の100％分を回復しました。");
@@ -60,8 +60,9 @@ namespace Game.Tests
             Assert.Equal(cards, (int)user.Status["card_max_number"]);
             user.Stone["possession_value"] = 80;
             ToShopThroughTheGacha();
-            Buy("CardExtension", "カード枠の上限を5つ拡張しました。");
-            Assert.Equal(cards + 5, (int)user.Status["card_max_number"]);
+            // The card box was three short of the constant master's largest: the popup says three were added.
+            Buy("CardExtension", "カード枠の上限を3つ拡張しました。");
+            Assert.Equal(300, (int)user.Status["card_max_number"]);
             Buy("AddArmorExtension", "強化外装枠の上限を5つ拡張しました。");
             Assert.Equal(armaments + 5, (int)user.Status["enhanced_armament_max_number"]);
             Assert.Equal(0, (int)user.Stone["possession_value_free"] + (int)user.Stone["possession_value"]);
