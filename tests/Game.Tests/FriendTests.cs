@@ -1,6 +1,7 @@
 // The friends job, run as a returning user runs it from home's menu: the friend list and a release, the sent
 // requests and a cancel, the received requests accepted and rejected, the search by user id (the own id and an
-// unknown one refused) and a request sent, refused by a player whose friends are full; then the player's own caps.
+// unknown one refused) and a request sent, refused by a player whose friends are full; then the player's own caps and
+// a search during maintenance.
 using System;
 using System.Linq;
 using GameServer;
@@ -122,6 +123,21 @@ namespace Game.Tests
             Answer("OkBt");
             Assert.True(Frames.Until(() => Player.Shows("フレンド数が最大のため、\\n承認できませんでした。")));
             Assert.DoesNotContain(9005, user.Friends);
+        }
+
+        // A search during maintenance shows the server's maintenance message.
+        [Fact]
+        public void ASearchDuringMaintenanceShowsTheMaintenanceMessage()
+        {
+            Player.AtHome();
+            Assert.Null(Touchscreen.Tap("Menu"));
+            Assert.True(Frames.Until(() => Player.On(UIScene.Id.Menu)));
+            Assert.Null(Touchscreen.Tap("Friend"));
+            Assert.True(Frames.Until(() => Player.On(UIScene.Id.Friend)));
+            Assert.Null(Touchscreen.Tap("Panel - Friend/Search"));
+            Start.Boot.Server.State.Maintenance = true;
+            Search(9006);
+            Assert.True(Frames.Until(() => Player.On(UIScene.Id.Maintenance)), Touchscreen.Screen());
         }
 
         // The server's refusals of a request, in the order it checks them (the client shows each code's text).
