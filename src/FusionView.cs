@@ -95,16 +95,11 @@ public class FusionView : MonoBehaviour, IView<FusionModel>
         }
         var campains = AW_GameInfoManager.GameInfoManager.Instance.getCombineCampaign(UserStatusManager.Instance.UserStatusModel.Level);
         UpdateGrantExp(data.baseExp, campains);
-        UpdateSpendValue(data.spendValue, campains);
+        int spendCost = UpdateSpendValue(data.spendValue, campains);
 
 
 
         var playerMoney = (float)UserStatusManager.Instance.UserStatusModel.Money;
-        float spendCost = data.spendValue;
-        if (campains != null && campains.ContainsKey(AW_GameDefine.GameDefine.CampaignType.CombineCardMoney))
-        {
-            spendCost = (int)(data.spendValue * campains[AW_GameDefine.GameDefine.CampaignType.CombineCardMoney] / 100f + 0.5f);
-        }
         bool isStartEnable = false;
         if (isCards)
         {
@@ -155,7 +150,7 @@ public class FusionView : MonoBehaviour, IView<FusionModel>
         grantExp.text = resultExp.ToString();
     }
 
-    public void UpdateSpendValue(float money, Dictionary<AW_GameDefine.GameDefine.CampaignType, int> Camp = null)
+    public int UpdateSpendValue(float money, Dictionary<AW_GameDefine.GameDefine.CampaignType, int> Camp = null)
     {
         int resultMoney = (int)money;
         if (Camp != null)
@@ -174,6 +169,7 @@ public class FusionView : MonoBehaviour, IView<FusionModel>
         {
             spendValue.color = Color.white;
         }
+        return resultMoney;
     }
 
     public void Reset()
