@@ -1,11 +1,13 @@
 using UnityEngine;
 using UnityEngine.UI;
+using QuavoVio;
 
 using AssetBundles;
 using AW_MasterManager;
 using AW_GameDefine;
 using AW_Process;
 
+//ポイントイベント到達報酬プレファブ(結果一覧で表示する）
 public class PointEventReachRewardView : MonoBehaviour,IView<PointEventReachRewardModel>
 {
 
@@ -23,6 +25,7 @@ public class PointEventReachRewardView : MonoBehaviour,IView<PointEventReachRewa
 
     private PointEventReachRewardModel model_;
 
+	//ビューの更新
 	public void Display(PointEventReachRewardModel data)
 	{
 		model_ = data;
