@@ -37,23 +37,20 @@ namespace AssetBundles
 			RijndaelManaged rijndaelManaged = new RijndaelManaged();
 			rijndaelManaged.Padding = PaddingMode.PKCS7;
 			rijndaelManaged.Mode = CipherMode.CBC;
-			rijndaelManaged.KeySize = 256;
-			rijndaelManaged.BlockSize = 256;
-			byte[] array = new byte[0];
-			byte[] array2 = new byte[0];
-			array = Encoding.UTF8.GetBytes(aesKey);
-			array2 = Encoding.UTF8.GetBytes(aesVector);
+			rijndaelManaged.KeySize = keySize;
+			rijndaelManaged.BlockSize = blockSize;
+			byte[] key = Encoding.UTF8.GetBytes(aesKey);
+			byte[] iv = Encoding.UTF8.GetBytes(aesVector);
 			// KeySize and BlockSize are 256 bits, so the key and the IV passed here must each be
 			// 32 bytes.
-			ICryptoTransform cryptoTransform = rijndaelManaged.CreateEncryptor(array, array2);
+			ICryptoTransform cryptoTransform = rijndaelManaged.CreateEncryptor(key, iv);
 			MemoryStream memoryStream = new MemoryStream();
 			CryptoStream cryptoStream = new CryptoStream(memoryStream, cryptoTransform, CryptoStreamMode.Write);
 			cryptoStream.Write(binData, 0, binData.Length);
 			// FlushFinalBlock writes the padded last block. PKCS7 always adds 1 to 32 bytes, so 40
 			// input bytes become 64 and 64 become 96.
 			cryptoStream.FlushFinalBlock();
-			byte[] result = memoryStream.ToArray();
-			return result;
+			return memoryStream.ToArray();
 		}
 
 		public byte[] Decrypt(byte[] binData)
@@ -61,32 +58,29 @@ namespace AssetBundles
 			RijndaelManaged rijndaelManaged = new RijndaelManaged();
 			rijndaelManaged.Padding = PaddingMode.PKCS7;
 			rijndaelManaged.Mode = CipherMode.CBC;
-			rijndaelManaged.KeySize = 256;
-			rijndaelManaged.BlockSize = 256;
-			byte[] array = new byte[0];
-			byte[] array2 = new byte[0];
-			array = Encoding.UTF8.GetBytes(aesKey);
-			array2 = Encoding.UTF8.GetBytes(aesVector);
-			ICryptoTransform cryptoTransform = rijndaelManaged.CreateDecryptor(array, array2);
-			byte[] array3 = binData;
+			rijndaelManaged.KeySize = keySize;
+			rijndaelManaged.BlockSize = blockSize;
+			byte[] key = Encoding.UTF8.GetBytes(aesKey);
+			byte[] iv = Encoding.UTF8.GetBytes(aesVector);
+			ICryptoTransform cryptoTransform = rijndaelManaged.CreateDecryptor(key, iv);
 			// The buffer takes the ciphertext length, which is never shorter than the plaintext,
 			// so it is trimmed to the bytes actually read before it is returned.
-			byte[] array4 = new byte[array3.Length];
-			MemoryStream memoryStream = new MemoryStream(array3);
+			byte[] decrypted = new byte[binData.Length];
+			MemoryStream memoryStream = new MemoryStream(binData);
 			CryptoStream cryptoStream = new CryptoStream(memoryStream, cryptoTransform, CryptoStreamMode.Read);
-			int num = 0;
-			int num2;
-			while ((num2 = cryptoStream.Read(array4, num, array4.Length - num)) > 0)
+			int length = 0;
+			int read;
+			while ((read = cryptoStream.Read(decrypted, length, decrypted.Length - length)) > 0)
 			{
-				num += num2;
+				length += read;
 			}
-			System.Array.Resize(ref array4, num);
+			System.Array.Resize(ref decrypted, length);
 			memoryStream.Dispose();
 			cryptoStream.Dispose();
 			cryptoTransform.Dispose();
-			array = null;
-			array2 = null;
-			return array4;
+			key = null;
+			iv = null;
+			return decrypted;
 		}
 	}
 }
