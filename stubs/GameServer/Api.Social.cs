@@ -154,12 +154,12 @@ namespace GameServer
             int type = (int)present["item_type_masters_id"], held, max;
             switch (type)
             {
-                case 1: held = (int)user.Status["money"]; max = 999999999; break;
-                case 2: held = (int)user.Stone["possession_value_free"]; max = 100000; break;
-                case 3: held = (int)user.Status["gacha_point"]; max = 100000; break;
-                case 4: held = user.Cards.Count; max = (int)user.Status["card_max_number"]; break;
+                case MoneyType: held = (int)user.Status["money"]; max = 999999999; break;
+                case StoneType: held = (int)user.Stone["possession_value_free"]; max = 100000; break;
+                case GachaPointType: held = (int)user.Status["gacha_point"]; max = 100000; break;
+                case CardType: held = user.Cards.Count; max = (int)user.Status["card_max_number"]; break;
                 case 5: held = user.EnhancedArmaments.Count; max = (int)user.Status["enhanced_armament_max_number"]; break;
-                case 12: held = 0; max = 99999; break;
+                case EventPointType: held = 0; max = 99999; break;
                 default: held = Possession(user, type, (int)present["masters_id"]); max = type >= 7 && type <= 9 ? 9999 : 99999; break;
             }
             return held + (int)present["quantity"] <= max;
@@ -183,10 +183,10 @@ namespace GameServer
             int type = (int)present["item_type_masters_id"], mastersId = (int)present["masters_id"], quantity = (int)present["quantity"];
             switch (type)
             {
-                case 1: user.Status["money"] = (int)user.Status["money"] + quantity; break;
-                case 2: user.Stone["possession_value_free"] = (int)user.Stone["possession_value_free"] + quantity; break;
-                case 3: user.Status["gacha_point"] = (int)user.Status["gacha_point"] + quantity; break;
-                case 4:
+                case MoneyType: user.Status["money"] = (int)user.Status["money"] + quantity; break;
+                case StoneType: user.Stone["possession_value_free"] = (int)user.Stone["possession_value_free"] + quantity; break;
+                case GachaPointType: user.Status["gacha_point"] = (int)user.Status["gacha_point"] + quantity; break;
+                case CardType:
                     for (int i = 0; i < quantity; i++)
                     {
                         GiveCard(state, user, mastersId);
