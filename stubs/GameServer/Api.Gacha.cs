@@ -278,30 +278,30 @@ namespace GameServer
             {
                 string prefix = single ? "" : "continuity_";
                 int limit = (int)master[prefix + "limit_count"];
-                if (limit < 0 || (limit > 0 && (int)plays[single ? "use_count" : "continuity_use_count"] >= limit))
+                if (limit < 0 || (limit > 0 && (int)plays[prefix + "use_count"] >= limit))
                 {
                     throw new ApiError(-3, "no more draws of this gacha");
                 }
                 count = single ? 1 : (int)master["continuity_lottery_count"];
-                price = (int)master[(single ? "" : "continuity_") + "spend_value"];
+                price = (int)master[prefix + "spend_value"];
                 if (!single && type == NormalGacha && (currency == MoneyType || currency == GachaPointType || currency == EventPointType))
                 {
                     count = ContinuityCount(Possession(user, currency, 0), (int)master["spend_value"]);
                     price = count * (int)master["spend_value"];
                 }
                 int first = (int)master["first_time_" + prefix + "spend_value"];
-                if (first > 0 && (int)plays[single ? "use_count" : "continuity_use_count"] == 0)
+                if (first > 0 && (int)plays[prefix + "use_count"] == 0)
                 {
                     price = first;
                 }
-                if ((int)plays["todays_" + (single ? "" : "continuity_") + "use_count"] < (int)master[prefix + "free_count"])
+                if ((int)plays["todays_" + prefix + "use_count"] < (int)master[prefix + "free_count"])
                 {
                     price = 0;
                 }
-                else if (paidWith == (single ? SingleTicketType : ContinueTicketType) && (int)master[(single ? "" : "continuity_") + "item_spend__item_type_masters_id"] == paidWith)
+                else if (paidWith == (single ? SingleTicketType : ContinueTicketType) && (int)master[prefix + "item_spend__item_type_masters_id"] == paidWith)
                 {
                     currency = paidWith;
-                    price = (int)master[(single ? "" : "continuity_") + "item_spend_value"];
+                    price = (int)master[prefix + "item_spend_value"];
                 }
             }
             if (currency == GachaPointType && price > 0)
