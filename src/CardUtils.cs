@@ -29,7 +29,7 @@ public static class CardUtils
         {
             return initial;
         }
-        return UnityEngine.Mathf.FloorToInt(initial + ((float)max - (float)initial) * ((level - 1f) / (max_level - 1f)) * (1f + friendship / 200f));
+        return UnityEngine.Mathf.FloorToInt(initial + ((float)max - initial) * ((level - 1f) / (max_level - 1f)) * (1f + friendship / 200f));
     }
 
     public static CardStat GetStatsForLevel(UserCardModel card, int level)
