@@ -110,7 +110,7 @@ namespace Game.Tests
                 Assert.Equal(c.Item2 * 300, master.continuity_spend_value);
             }
 
-            var steps = new List<object>(Enumerable.Range(1, 3).Select(n => (object)new Dictionary<string, object> { { "id", (long)n }, { "gacha_count", (long)n },
+            var steps = new List<object>(Enumerable.Range(1, 3).Select(n => new Dictionary<string, object> { { "id", (long)n }, { "gacha_count", (long)n },
                 { "group_id", 1L }, { "spend_value", 5L * n }, { "continuity_lottery_count", (long)n }, { "description_text", "" } }));
             Func<int, int, int?> step = (after, played) =>
             {
