@@ -26,8 +26,7 @@ namespace Game.Tests
                 .OnComplete(() => steps.Add("done"));
 
             EngineLoop.RunFor(0.5f);
-            float x = go.transform.position.x;
-            Assert.InRange(x, 4f, 6f);
+            Assert.InRange(go.transform.position.x, 4f, 6f);
             Assert.False(completed);
 
             EngineLoop.RunFor(0.6f);
