@@ -46,8 +46,7 @@ namespace UnityEngine.StandIn
         {
             float dt = Time.deltaTime;
             float udt = Time.unscaledDeltaTime;
-            IFrameTicked[] now = items.ToArray();
-            foreach (IFrameTicked item in now)
+            foreach (IFrameTicked item in items.ToArray())
             {
                 Component c = item as Component;
                 if (c == null)

@@ -136,8 +136,7 @@ namespace UnityEngine
                 }
                 any = true;
                 object[] args = m.GetParameters().Length == 1 ? new[] { value } : new object[0];
-                object result = Invoke(m, mb, args);
-                System.Collections.IEnumerator e = result as System.Collections.IEnumerator;
+                System.Collections.IEnumerator e = Invoke(m, mb, args) as System.Collections.IEnumerator;
                 if (e != null && go.activeInHierarchy)
                 {
                     mb.StartCoroutine(e);

@@ -87,8 +87,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
                 return null;
             }
-            object r = m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : new object[0]);
-            IEnumerator e = r as IEnumerator;
+            IEnumerator e = m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : new object[0]) as IEnumerator;
             return e == null ? null : StartCoroutine(e, methodName);
         }
 
