@@ -58,8 +58,7 @@ namespace DG.Tweening
         {
             get
             {
-                var obj = target as UnityEngine.Object;
-                return target != null && obj == null;
+                return target != null && target as UnityEngine.Object == null;
             }
         }
 

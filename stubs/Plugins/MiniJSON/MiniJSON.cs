@@ -22,8 +22,7 @@ namespace SG.Util
                 {
                     reader.DateParseHandling = DateParseHandling.None;
                     reader.FloatParseHandling = FloatParseHandling.Double;
-                    JToken token = JToken.ReadFrom(reader);
-                    return Convert(token);
+                    return Convert(JToken.ReadFrom(reader));
                 }
             }
             catch (JsonException)
