@@ -49,7 +49,7 @@ public class iTween : MonoBehaviour
     {
         var tween = target.AddComponent<iTween>();
         tween.kind = kind;
-        Vector3 amount = args.Contains("amount") ? (Vector3)args["amount"] : new Vector3(0f, 0f, 0f);
+        Vector3 amount = args.Contains("amount") ? (Vector3)args["amount"] : Vector3.zero;
         if (args.Contains("x")) amount.x = ToFloat(args["x"]);
         if (args.Contains("y")) amount.y = ToFloat(args["y"]);
         if (args.Contains("z")) amount.z = ToFloat(args["z"]);
