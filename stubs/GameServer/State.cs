@@ -258,13 +258,13 @@ namespace GameServer
         public int LoginCount;
         public int ContinuityCount;
         public string LastLoginDay = string.Empty;
-        // The running battle (kept from its start to its result, so a battle cut off is offered again on login).
         // The game day a comeback began (after an absence), whose comeback bonus runs on for its validity period.
         public string ComebackDay = string.Empty;
         public DateTime LastLogin;
         // Friends, and the players this one has asked to be friends (the asked see the request as received).
         public readonly HashSet<int> Friends = new HashSet<int>();
         public readonly HashSet<int> FriendRequests = new HashSet<int>();
+        // The running battle (kept from its start to its result, so a battle cut off is offered again on login).
         public JObject InterruptedMission;
         // The points earned in each point event, by its id.
         public readonly Dictionary<int, int> EventPoints = new Dictionary<int, int>();
