@@ -91,7 +91,7 @@ public class CardView : ItemView
     // One unit of a held item; grayOut dims the picture.
     public void Display(UserItemDisplayModel item, bool isItem, bool grayOut)
     {
-        Display((ItemModel)item, isItem);
+        Display(item, isItem);
         if (Portrait != null)
         {
             Portrait.color = grayOut ? Color.gray : Color.white;
