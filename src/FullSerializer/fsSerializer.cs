@@ -308,8 +308,7 @@ namespace FullSerializer
                 {
                     continue;
                 }
-                var f = field;
-                yield return new Member { Name = f.Name, Type = f.FieldType, Get = f.GetValue, Set = f.SetValue };
+                yield return new Member { Name = field.Name, Type = field.FieldType, Get = field.GetValue, Set = field.SetValue };
             }
             foreach (var property in type.GetProperties(BindingFlags.Instance | BindingFlags.Public))
             {
@@ -319,8 +318,7 @@ namespace FullSerializer
                 {
                     continue;
                 }
-                var p = property;
-                yield return new Member { Name = p.Name, Type = p.PropertyType, Get = o => p.GetValue(o, null), Set = (o, v) => p.SetValue(o, v, null) };
+                yield return new Member { Name = property.Name, Type = property.PropertyType, Get = o => property.GetValue(o, null), Set = (o, v) => property.SetValue(o, v, null) };
             }
         }
     }
