@@ -71,9 +71,9 @@ namespace FullSerializer
             {
                 return fsResult.Fail(GetType().Name + " expected JSON of type Object but got " + data.Type);
             }
-            var obj = (TModel)instance;
-            var result = DoDeserialize(data.AsDictionary, ref obj);
-            instance = obj;
+            var model = (TModel)instance;
+            var result = DoDeserialize(data.AsDictionary, ref model);
+            instance = model;
             return result;
         }
 
