@@ -18,8 +18,8 @@ public class AddArmorFusionResultScene : UIScene
 		UserEnhancedArmorModel after = result.after.MainEnhancedSelected;
 		card.Display(after.EnhancedArmor, true);
 		cardName.text = after.Name;
-		levelBefore.text = before.Level + "/" + (before.OverlapCount + 10);
-		levelAfter.text = after.Level + "/" + (after.OverlapCount + 10);
+		levelBefore.text = before.Level + "/" + (before.OverlapCount + AddArmorPushLimitsController.AddArmorDefaultMaxLv);
+		levelAfter.text = after.Level + "/" + (after.OverlapCount + AddArmorPushLimitsController.AddArmorDefaultMaxLv);
 		exp.text = "+" + (after.Exp - before.Exp);
 	}
 

@@ -15,7 +15,7 @@ public class AddArmorFusionSelectCardScene : UIScene
 			model = (AddArmorFusionModel)data;
 		}
 		AddArmorFusionModel fusion = (AddArmorFusionModel)model;
-		UserEnhancedArmorModel[] capped = fusion.addarmors.Where(x => x.Level >= x.OverlapCount + 10).ToArray();
+		UserEnhancedArmorModel[] capped = fusion.addarmors.Where(x => x.Level >= x.OverlapCount + AddArmorPushLimitsController.AddArmorDefaultMaxLv).ToArray();
 		UserEnhancedArmorModel[] top = fusion.MainEnhancedSelected == null ? null : fusion.addarmors.Where(x => x.Id == fusion.MainEnhancedSelected.Id).ToArray();
 		grid.OnCardTap.RemoveAllListeners();
 		grid.OnCardLongTap.RemoveAllListeners();
