@@ -5,9 +5,9 @@ namespace AW_Game
     public static class GameError
     {
         // No error (errRes.None).
-        public const int NONE = 0;
+        public const int NONE = (int)QuavoVio.APIManager.errRes.None;
 
         // Data that the client holds does not fit (errRes.DataErr; GachaResult10View passes 6 for the same case).
-        public const int INTERNAL_DATA = 6;
+        public const int INTERNAL_DATA = (int)QuavoVio.APIManager.errRes.DataErr;
     }
 }
