@@ -108,7 +108,7 @@ namespace Start
             "AddArmorFusionSelectMaterial/Sort: Button", "AddArmorFusionSelectMaterial/OK: Button", "AddArmorFusionSelectMaterial/CancelAll: Button",
             "AddArmorFusionResult/OK: Button", "AddArmorPushLimits/Fusion: Button", "AddArmorPushLimitsSelectCard/Sort: Button",
             "AddArmorSelectCardSell/Sort: Button", "AddArmorSelectCardSell/Back: Button", "AddArmorSelectCardSell/CancelAll: Button",
-            "AddArmorMakeDetails/Close: Button", // armament craft (issue 12)
+            "AddArmorMakeDetails/Close: Button", // armament craft
             "PartyFormation/Rows: RowsAnimator", "PartyFormation/PartyFormationMain: Button", "PartyFormation/CardOverview: Button",
             "PartyFormation/CardUpgrade: Button", "PartyFormation/Fusion: Button", "PartyFormation/PushLimits: Button", "PartyFormation/PartySell: Button",
             "PartyFormation/AddArmor: Button", "PartyFormationMain/Previous: Button", "PartyFormationMain/Next: Button", "PartyFormationMain/Recommend: Button",
@@ -140,7 +140,7 @@ namespace Start
             "Shop/Market: Button NavigateTo", "Shop/ShopBuyItem: Button NavigateTo", "Shop/Disclaimer1: Button", "Shop/Disclaimer2: Button",
             "MarketItem/Back: Button", "MarketSelectValue/OK: Button", "MarketSelectValue/Cancel: Button",
             "MarketExchangeFinish/PresentBox: Button", "MarketExchangeFinish/Close: Button",
-            "PartySell/Recommend: Button", "PartySell/CancelAll: Button", "PartySell/Sort: Button", // card sell (issue 12)
+            "PartySell/Recommend: Button", "PartySell/CancelAll: Button", "PartySell/Sort: Button", // card sell
             // events: raid
             "RaidEventTop/BossTab: Button", "RaidEventTop/HelpTab: Button", "RaidEventTop/Detail: Button", "RaidEventTop/History: Button",
             "RaidEventMissonConf/Back: Button", "RaidEventDetail/Back: Button", "RaidEventHistory/Back: Button", "RaidEventResult/RaidEventTop: Button",
@@ -190,7 +190,7 @@ namespace Start
         /// </summary>
         private static readonly string[] Inside =
         {
-            "AlbumCardDetails/ConfPopup/OK: Button", "AlbumCardDetails/ConfPopup/Cancel: Button", // album (issue 12)
+            "AlbumCardDetails/ConfPopup/OK: Button", "AlbumCardDetails/ConfPopup/Cancel: Button", // album
             "LoginBonus/core/days/number: Text", "LoginBonus/core/days/day: Image", "LoginBonus/core/tap_image: Image",
             "LoginBonus/core/text_panel: Image", "LoginBonus/core/text_panel/Text: Text", "LoginBonus/core/whole_range_button: Image full",
             "Main: RectTransform", "Main/circular_text: RectTransform Text", "Main/giftCounter: Text", "Main/giftCounter/Counter: Image",
@@ -247,13 +247,13 @@ namespace Start
             "AddArmorFusionView.fusionEnhanceds: 10, .: Image, .: CardView", "FusionView.fusionCards: 10, .: Image, .: CardView",
             "PushLimitsController.MaterialCards: 1, .: Image, .: Button",
             "AddArmorMakeDetailsView.arrayTexts: 5", "AddArmorMakePopupView.arrayTexts: 5",
-            "AddArmorMakeController.ingredients: 3, Portrait: Image, Quantity: Text, Title: Text", // armament craft (issue 12)
+            "AddArmorMakeController.ingredients: 3, Portrait: Image, Quantity: Text, Title: Text", // armament craft
             "PartyFormationMainController.dotList: 5, On: Image",
             "CharacterCustomizeController.SubCards: 4, .: DeckCardView, Portrait: Image DeckCardView.OnCardTap hold=DeckCardView.OnCardLongTap, "
                 + "Placeholder: Image DeckCardView.OnPlaceholderTap",
-            // Card upgrade (issue 12): the awakening items' slots and their have/need counts.
+            // Card upgrade: the awakening items' slots and their have/need counts.
             "CardUpgradeController.MaterialCards: 5, .: Image, .: CardView", "CardUpgradeController.materialTextsList: 5, Possesion: Text, Slash: Text, Need: Text",
-            // Album (issue 12): a card's scenario tags and their labels.
+            // Album: a card's scenario tags and their labels.
             "AlbumCardDetailsView.GrayStrip: 3, .: Image Button", "AlbumCardDetailsView.GrayStriptext: 3",
             // events: raid
             "RaidEventMissionConfView.attribute_list: 7", "RaidEventMissionConfView.dot_list: 5, On: Image", "RaidEventResultView.attribute_list: 7",
@@ -427,12 +427,12 @@ namespace Start
             "MarketSelectValue/Cancel: MarketSelectValueController.OnClickCancelButton",
             "MarketSelectValue/view/exchangeNumDropdown: MarketSelectValueController.OnValueChangedExchangeNum",
             "MarketExchangeFinish/PresentBox: MarketExchangeFinishController.GotoPresentBox", "MarketExchangeFinish/Close: MarketExchangeFinishController.OnClose",
-            // Card upgrade (issue 12).
+            // Card upgrade.
             "CardUpgrade/BaseCard: CardView.PortraitTap", "CardUpgrade/startUpgradeButton: CardUpgradeController.CardUpgrade",
-            // Card sell (issue 12).
+            // Card sell.
             "PartySell/btnConfirm: PartySellController.Apply", "PartySell/Recommend: PartySellController.SelectRecommendCards",
             "PartySell/CancelAll: PartySellController.CancelCardSelectionAll", "PartySell/Sort: PartySellScene.SortButton",
-            // Album (issue 12).
+            // Album.
             "AlbumCardDetails/view/GrayStrip 0: AlbumCardDetailsController.OnClickScenarioTag 0",
             "AlbumCardDetails/view/GrayStrip 1: AlbumCardDetailsController.OnClickScenarioTag 1",
             "AlbumCardDetails/view/GrayStrip 2: AlbumCardDetailsController.OnClickScenarioTag 2",
@@ -488,7 +488,7 @@ namespace Start
         private static readonly string[] EffectPrefabs =
         {
             "PushLimitsProductionScene.rebirth_scene: Rebirth", "FusionProductionScene.extend_scene: Extend",
-            "CardUpgradeProductionScene.card_upgrade_scene: Awakening", // card upgrade (issue 12)
+            "CardUpgradeProductionScene.card_upgrade_scene: Awakening", // card upgrade
         };
 
         /// <summary>Buttons that the prefab holds switched off: "Id/path" (a tab that is chosen at first).</summary>
@@ -507,7 +507,7 @@ namespace Start
             "ScenarioSelection ScenarioListController.questToggleList: ScenarioSelection/MainQuestTab ScenarioSelection/CharQuestTab ScenarioSelection/EventQuestTab",
             "Shop/StaminaRecovery UI.Panels.Shop.StaminaRecoveryButton.shopSceneObject: Shop", "Shop/BattleStaminaRecovery UI.Panels.Shop.BattleStaminaRecoveryButton.shopSceneObject: Shop",
             "Shop/CardExtension UI.Panels.Shop.CardExtensionButton.shopSceneObject: Shop", "Shop/AddArmorExtension UI.Panels.Shop.AddArmorExtensionButton.shopSceneObject: Shop",
-            // Armaments (issue 12): the limit break's material slot.
+            // Armaments: the limit break's material slot.
             "AddArmorPushLimits AddArmorPushLimitsController.MaterialCard: AddArmorPushLimits/MaterialCard",
         };
 
@@ -581,7 +581,7 @@ namespace Start
             "DigitalNovelPlayer.audioClipPrefab: .: NovelAudio",
             "UserCardGridView.CardTemplate: .: UserCardGridCard, Trigger: UserCardGridCard.Tap hold=UserCardGridCard.LongTap, num/Text: Text",
             "CardOverviewGrid.cardTemplate: .: GridCard, Portrait: Image CardView.PortraitTap hold=CardView.LongTap",
-            "CardUpgradeCardsGrid.cardTemplate: .: GridCard GridCard.Tap hold=CardView.LongTap, Portrait: Image", // card upgrade (issue 12)
+            "CardUpgradeCardsGrid.cardTemplate: .: GridCard GridCard.Tap hold=CardView.LongTap, Portrait: Image", // card upgrade
             // The exchange market and the shop.
             "PurchaseScene.itemTemplate: .: ShopBuyItemView ShopBuyItemView.BuyRequest",
             "PurchaseScene.popupAgeConfScene: .: PopupAgeConfScene PopupAgeConfController PopupAgeConfView, year: InputField, month: InputField, day: InputField, "
