@@ -79,7 +79,7 @@ namespace Start
                     {
                         GameObject item = Child(owner.gameObject, head[1] + " " + i);
                         Build(item, items.Skip(1));
-                        list.Add(element == typeof(GameObject) ? (object)item : typeof(Component).IsAssignableFrom(element) ? item.GetComponent(element) ?? item.AddComponent(element) : Plain(element, item));
+                        list.Add(element == typeof(GameObject) ? item : typeof(Component).IsAssignableFrom(element) ? item.GetComponent(element) ?? item.AddComponent(element) : Plain(element, item));
                         Prefabs.FillBlankReferences(item);
                     }
                     Array array = field.FieldType.IsArray ? Array.CreateInstance(element, list.Count) : null;

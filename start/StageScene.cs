@@ -438,7 +438,7 @@ namespace Start
                                           .Select(go => { Prefabs.FillBlankReferences(go); return element == typeof(GameObject) ? (object)go : go.GetComponent(element); }).ToList();
                     Array array = Array.CreateInstance(element, items.Count);
                     Array.Copy(items.ToArray(), array, items.Count);
-                    field.SetValue(owner, field.FieldType.IsArray ? (object)array : Activator.CreateInstance(field.FieldType, new object[] { array }));
+                    field.SetValue(owner, field.FieldType.IsArray ? array : Activator.CreateInstance(field.FieldType, new object[] { array }));
                 }
             }
             Prefabs.FillBlankReferences(root);
