@@ -214,8 +214,7 @@ namespace Start
                 }
                 Component target = button.gameObject.GetComponentsInParent(type, true).FirstOrDefault() ?? managerObject.transform.Find("Panel - " + words[0].Split('/')[0]).GetComponentInChildren(type, true) ?? button.gameObject.AddComponent(type);
                 var method = type.GetMethods().First(m => m.Name == words[1].Substring(dot + 1) && m.GetParameters().Length == Math.Max(args.Length, m.GetParameters().Length == 1 ? 1 : 0));
-                Transform at = button;
-                object[] values = method.GetParameters().Select((p, i) => typeof(Component).IsAssignableFrom(p.ParameterType) ? at.GetComponent(p.ParameterType) : i < args.Length ? Convert.ChangeType(args[i], p.ParameterType) : null).ToArray();
+                object[] values = method.GetParameters().Select((p, i) => typeof(Component).IsAssignableFrom(p.ParameterType) ? button.GetComponent(p.ParameterType) : i < args.Length ? Convert.ChangeType(args[i], p.ParameterType) : null).ToArray();
                 InputField field = button.GetComponent<InputField>();
                 Slider slider = button.GetComponent<Slider>();
                 Toggle toggle = button.GetComponent<Toggle>();
