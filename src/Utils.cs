@@ -16,9 +16,9 @@ using AssetBundles;
 public static class Utils
 {
     // Card rarities the home screen tells apart, by their GameDefine.rarityType numbers.
-    public enum Rarity { SR = 5, LE = 8 }
+    public enum Rarity { SR = (int)GameDefine.rarityType.SUPER_RARE, LE = (int)GameDefine.rarityType.LEGEND }
     // Item types as UserItemList.getItem takes them (GameDefine.itemType numbers).
-    public enum UserItemType { WEAPONS_SELECT_MATERIAL = 9 }
+    public enum UserItemType { WEAPONS_SELECT_MATERIAL = (int)GameDefine.itemType.EnhancedArmamentCreateItem }
 
     #region Wrapper
 

@@ -18,9 +18,9 @@ namespace QuavoVio
 	public class APIDefine
 	{
 		// Names some callers use for APIManager.errRes codes: success and maintenance.
-		public const int API_ERR_NONE = 0;
-		public enum ERR { NONE = 0, MANTENANCE = 99 }
-		public enum API_ANSWER { NONE = 0, MAINTENANCE = 99 }
+		public const int API_ERR_NONE = (int)APIManager.errRes.None;
+		public enum ERR { NONE = (int)APIManager.errRes.None, MANTENANCE = (int)APIManager.errRes.Mentenance }
+		public enum API_ANSWER { NONE = (int)APIManager.errRes.None, MAINTENANCE = (int)APIManager.errRes.Mentenance }
 		//---------------------------------------------------------------------------------------------------
 		public const string BASE_ENDPOINT = "https://api.game.example/";			
 		/// <summary>
