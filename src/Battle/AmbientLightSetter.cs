@@ -20,7 +20,7 @@ namespace Battle
             
             // find all renderers
             List<Renderer> allRenderers = new List<Renderer>(GetComponents<SkinnedMeshRenderer>());
-            allRenderers.AddRange(GetComponentsInChildren<SkinnedMeshRenderer>().Where(r => r.gameObject != gameObject).Cast<Renderer>());
+            allRenderers.AddRange(GetComponentsInChildren<SkinnedMeshRenderer>().Where(r => r.gameObject != gameObject));
             allRenderers.AddRange(GetComponentsInChildren<MeshRenderer>());
 
             // update all of them
