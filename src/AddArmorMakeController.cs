@@ -69,7 +69,7 @@ public class AddArmorMakeController : Controller<AddArmorMakeModel>, IView<AddAr
 	void OnItemSelection(EnhancedArmamentItemModel item){
 		CleanIngredients();
 		model.ToCraft = item;
-		items.ForEach(x => x.SetBg((object)x.model == (object)item));
+		items.ForEach(x => x.SetBg(x.model == item));
 		Craft_money.text = use_money[item.RarityTypeMastersId].ToString();
 		if (UserStatusManager.Instance.UserStatusModel.Money < use_money[item.RarityTypeMastersId]) {
 			Craft_money.color = Color.red;

@@ -28,10 +28,10 @@ public class UISceneQuestConfirmation : UIScene
         QuestConfirmationModel dataModel = data as QuestConfirmationModel;
         if (dataModel != null)
         {
-            ((QuestConfirmationModel)(object)model).selectedChapterModel = dataModel.selectedChapterModel;
-            ((QuestConfirmationModel)(object)model).friend_model = dataModel.friend_model;
+            ((QuestConfirmationModel)model).selectedChapterModel = dataModel.selectedChapterModel;
+            ((QuestConfirmationModel)model).friend_model = dataModel.friend_model;
         }
-        controller.Dispatch((QuestConfirmationModel)(object)model);
+        controller.Dispatch((QuestConfirmationModel)model);
     }
 
     /// <summary>
@@ -48,15 +48,15 @@ public class UISceneQuestConfirmation : UIScene
         QuestConfirmationModel dataModel = data as QuestConfirmationModel;
         if (dataModel != null)
         {
-            ((QuestConfirmationModel)(object)model).selectedChapterModel = dataModel.selectedChapterModel;
-            ((QuestConfirmationModel)(object)model).friend_model = dataModel.friend_model;
+            ((QuestConfirmationModel)model).selectedChapterModel = dataModel.selectedChapterModel;
+            ((QuestConfirmationModel)model).friend_model = dataModel.friend_model;
         }
 
         PartyFormationMainModel partyFormationModel = data as PartyFormationMainModel;
 
         if (partyFormationModel != null)
         {
-            ((QuestConfirmationModel)(object)model).partyFormationSelectDeckNo = partyFormationModel.select_deck_no;
+            ((QuestConfirmationModel)model).partyFormationSelectDeckNo = partyFormationModel.select_deck_no;
         }
 
         //APIから取得した情報をModelに保存

@@ -22,7 +22,7 @@ public class UserSearchScene : UIScene
 	/// </summary>
 	/// <param name="data">Data.</param>
 	public override void RequestScene(IModel data){
-		model = (UserSearchModel)(object)data;
+		model = (UserSearchModel)data;
 
 		//ユーザー検索のデータ取得.
 		UISceneManager.Instance.StartCoroutine(model.ApiRequest(                                           
