@@ -13,7 +13,7 @@ public class AddArmorMakeDetailsController : Controller<EnhancedArmamentItemMode
 	public override void Dispatch(EnhancedArmamentItemModel data){
         ChildrenAssetLoader ChildAsset = new ChildrenAssetLoader();
         ChildAsset.parentName = Utility.GetBundleName(Utility.BundleList.Addarmorrecipes);
-        ChildAsset.childrenName = CardPaths.AddArmor((int)data.Id);
+        ChildAsset.childrenName = CardPaths.AddArmor(data.Id);
         ChildAsset.LoadCompCallbackSprite = (Sprite asset) => { Portrait.sprite = asset; };
         AssetBundleManager.Instance.LoadAssetAsyncStorage(ChildAsset);
 		Title.text = data.Name;

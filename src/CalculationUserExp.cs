@@ -171,7 +171,7 @@ public class CalculationUserExp {
                 CallBack();
         }
 
-        this.last_need_value = this.need_exp_list[this.count] - (int)Mathf.RoundToInt(this.need_exp_list[this.count] * (this.timer.GetCurrentValue() - this.count));
+        this.last_need_value = this.need_exp_list[this.count] - Mathf.RoundToInt(this.need_exp_list[this.count] * (this.timer.GetCurrentValue() - this.count));
     }
 
     public void Skip()

@@ -566,7 +566,7 @@ public class CardUpgradeController : Controller<CardUpgradeModel>
 
         Dictionary<string, string> postDataCardEvolution  = PostCreate.PostCardEvolution(user_id, uuid, model.BaseCard.UserCardId, cardEvolutionInfo_.id);
 
-        id = (int)APIManager.Instance.CallStack(APIDefine.API_IDS.CARD_EVOLUTION, postDataCardEvolution);
+        id = APIManager.Instance.CallStack(APIDefine.API_IDS.CARD_EVOLUTION, postDataCardEvolution);
 
         loadId.Add((int)loadApi.cardEvolution, id);
 
@@ -614,7 +614,7 @@ public class CardUpgradeController : Controller<CardUpgradeModel>
 
             postDataCardEvolution  = PostCreate.PostUserCommon(user_id, uuid);
 
-            id = (int)APIManager.Instance.CallStack(APIDefine.API_IDS.USER_CARD_LIST, postDataCardEvolution);
+            id = APIManager.Instance.CallStack(APIDefine.API_IDS.USER_CARD_LIST, postDataCardEvolution);
 
             loadId.Add((int)loadApi.getList, id);
 

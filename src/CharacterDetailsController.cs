@@ -193,7 +193,7 @@ public class CharacterDetailsController : Controller<CharacterDetailsModel>{
 			string _filename = GetVoiceDirectory ( _voiceType, AssetBundleManager.LoadingDataResources );
 			voiceLoader.childrenName = _filename;
 			voiceLoader.LoadCompCallbackAudio = (AudioClip asset) => {
-				AudioClip _clip = asset as AudioClip;
+				AudioClip _clip = asset;
 				Audio.SimpleAudioPlayer.Instance.PlayVoiceOneShot (_clip);
 			};
 			AssetBundleManager.Instance.LoadAssetStorage( voiceLoader );
@@ -207,7 +207,7 @@ public class CharacterDetailsController : Controller<CharacterDetailsModel>{
 			string _filename = GetVoiceDirectory ( _voiceType, AssetBundleManager.LoadingDataResources );
 			voiceLoader.childrenName = _filename;
 			voiceLoader.LoadCompCallbackAudio = (AudioClip asset) => {
-				AudioClip _clip = asset as AudioClip;
+				AudioClip _clip = asset;
 				Audio.SimpleAudioPlayer.Instance.PlayVoiceOneShot (_clip);
 			};
 			AssetBundleManager.Instance.LoadAssetStorage( voiceLoader );
@@ -221,7 +221,7 @@ public class CharacterDetailsController : Controller<CharacterDetailsModel>{
 			string _filename = GetVoiceDirectory ( _voiceType, AssetBundleManager.LoadingDataResources );
 			voiceLoader.childrenName = _filename;
 			voiceLoader.LoadCompCallbackAudio = (AudioClip asset) => {
-				AudioClip _clip = asset as AudioClip;
+				AudioClip _clip = asset;
 				Audio.SimpleAudioPlayer.Instance.PlayVoiceOneShot (_clip);
 			};
 			AssetBundleManager.Instance.LoadAssetStorage( voiceLoader );

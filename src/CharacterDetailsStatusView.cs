@@ -72,7 +72,7 @@ public class CharacterDetailsStatusView : MonoBehaviour {
         //特殊
         int id01 = data.UserCards[user_card_id].skill_id;
         int id02 = data.UserCards[user_card_id].ability_id;
-        int status = (int)data.UserCards[user_card_id].attribute;
+        int status = data.UserCards[user_card_id].attribute;
 
         if (id01 > 0) {
             specialStatusLevel.gameObject.SetActive(true);

@@ -412,7 +412,7 @@ public class FusionController : Controller<FusionModel> {
         loadId.Clear();
         QuavoVio.APIManager.Instance.init(false);
 
-        int baseUserCardId = (int)model.MainCardSelected.UserCardId;
+        int baseUserCardId = model.MainCardSelected.UserCardId;
 		int[] materialIds;
 
 		Dictionary<string, string> postData;
@@ -423,7 +423,7 @@ public class FusionController : Controller<FusionModel> {
 			for (int iCardSelected = 0;
 				iCardSelected < model.CardsSelected.Count; iCardSelected++)
 			{
-				materialIds[iCardSelected] = (int)model.CardsSelected[iCardSelected].UserCardId;
+				materialIds[iCardSelected] = model.CardsSelected[iCardSelected].UserCardId;
 			}
 
             postData = AW_API_PostCreate.PostCreate.PostCardCombine(userId, uuId, baseUserCardId, materialIds);

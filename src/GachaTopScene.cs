@@ -11,10 +11,10 @@ public class GachaTopScene : UIScene
 	public override void Load(IModel data)
 	{
 		GachaTopListModel d = (GachaTopListModel)this.model;
-		((GachaTopListModel)d).RemoveTutorialGasha();
+		d.RemoveTutorialGasha();
 
 		// 表示するガチャを指定
-		((GachaTopListModel)d).setDefaultShowIndex();
+		d.setDefaultShowIndex();
 
 		this.controller.Dispatch(d);
 	}

@@ -77,7 +77,7 @@ public class LegionEventTopController : Controller<LegionEventTopModel>, IView<L
 		select_view.Display(info.name);
 		select_view.OkButton.onClick.AddListener(() => {
 			SystemSeAudioHandler.Instance.PlaySystemSeOneshotOkButton();
-			(data_ as LegionEventTopModel).selected_legion_id = info.event_team_legion_masters_id;
+			data_.selected_legion_id = info.event_team_legion_masters_id;
 			UISceneManager.Instance.StartCoroutine(data_.SelectLegionApiRequest(CallbackLegionSelected));
 		});
 		select_view.CancelButton.onClick.AddListener(() => {

@@ -128,7 +128,7 @@ public class LegionEventTopModel : Model
 		int api_err = APIManager.Instance.isErr(loadId[(int)loadApi.get_event_description]);
 		if (api_err == 0)
 		{
-			Dictionary<string, object> data = (Dictionary<string, object>)APIManager.Instance.getData(loadId[(int)loadApi.get_event_description]);
+			Dictionary<string, object> data = APIManager.Instance.getData(loadId[(int)loadApi.get_event_description]);
 			description_init(data);
 		}
 		else
@@ -185,7 +185,7 @@ public class LegionEventTopModel : Model
 
 		if (api_err == 0)
 		{
-			Dictionary<string, object> data = (Dictionary<string, object>)APIManager.Instance.getData(loadId[(int)loadApi.get_event_top]);
+			Dictionary<string, object> data = APIManager.Instance.getData(loadId[(int)loadApi.get_event_top]);
 			init(data);
 			legion_selected = true;
 
@@ -218,7 +218,7 @@ public class LegionEventTopModel : Model
 					api_err = APIManager.Instance.isErr(loadId[(int)loadApi.opening_scenario]);
 					if (api_err == 0)
 					{
-						Dictionary<string, object> albumName = (Dictionary<string, object>)APIManager.Instance.getData(loadId[(int)loadApi.opening_scenario]);
+						Dictionary<string, object> albumName = APIManager.Instance.getData(loadId[(int)loadApi.opening_scenario]);
 						this.opening_scenario_masters_name = (string)albumName["scenario_file_name"];
 					}else{
 						load_flg = true;
@@ -234,7 +234,7 @@ public class LegionEventTopModel : Model
 					api_err = APIManager.Instance.isErr(loadId[(int)loadApi.ending_scenario]);
 					if (api_err == 0)
 					{
-						Dictionary<string, object> albumName = (Dictionary<string, object>)APIManager.Instance.getData(loadId[(int)loadApi.ending_scenario]);
+						Dictionary<string, object> albumName = APIManager.Instance.getData(loadId[(int)loadApi.ending_scenario]);
 						this.ending_scenario_masters_name = (string)albumName["scenario_file_name"];
 					}else{
 						load_flg = true;
@@ -277,7 +277,7 @@ public class LegionEventTopModel : Model
 		api_err = APIManager.Instance.isErr(loadId[(int)loadApi.get_select_legion]);
 		if (api_err == 0)
 		{
-			Dictionary<string, object> data = (Dictionary<string, object>)APIManager.Instance.getData(loadId[(int)loadApi.get_select_legion]);
+			Dictionary<string, object> data = APIManager.Instance.getData(loadId[(int)loadApi.get_select_legion]);
 			select_legion_init(data);
 		}
 		else
@@ -320,7 +320,7 @@ public class LegionEventTopModel : Model
 				api_err = APIManager.Instance.isErr(loadId[(int)loadApi.opening_scenario]);
 				if (api_err == 0)
 				{
-					Dictionary<string, object> albumName = (Dictionary<string, object>)APIManager.Instance.getData(loadId[(int)loadApi.opening_scenario]);
+					Dictionary<string, object> albumName = APIManager.Instance.getData(loadId[(int)loadApi.opening_scenario]);
 					this.opening_scenario_masters_name = (string)albumName["scenario_file_name"];
 				}else{
 					load_flg = true;
@@ -336,7 +336,7 @@ public class LegionEventTopModel : Model
 				api_err = APIManager.Instance.isErr(loadId[(int)loadApi.ending_scenario]);
 				if (api_err == 0)
 				{
-					Dictionary<string, object> albumName = (Dictionary<string, object>)APIManager.Instance.getData(loadId[(int)loadApi.ending_scenario]);
+					Dictionary<string, object> albumName = APIManager.Instance.getData(loadId[(int)loadApi.ending_scenario]);
 					this.ending_scenario_masters_name = (string)albumName["scenario_file_name"];
 				}else{
 					load_flg = true;
@@ -444,7 +444,7 @@ public class LegionEventTopModel : Model
 		int api_err = APIManager.Instance.isErr(loadId[(int)loadApi.selected_legion]);
 		if (api_err == 0)
 		{
-			Dictionary<string, object> data = (Dictionary<string, object>)APIManager.Instance.getData(loadId[(int)loadApi.selected_legion]);
+			Dictionary<string, object> data = APIManager.Instance.getData(loadId[(int)loadApi.selected_legion]);
 		}
 		else
 		{

@@ -454,7 +454,7 @@ public class PartySellController : Controller<PartySellModel>, IView<PartySellMo
             // 正常終了時（エラーなし）
 
             //API取得データ取得
-            var data = APIManager.Instance.getData((int)loadId[(int)loadApi.cardSell]);
+            var data = APIManager.Instance.getData(loadId[(int)loadApi.cardSell]);
 
             //売却したカードの価値をユーザのリンクコインに反映
             int beforeMoney = Convert.ToInt32(data["before_money"]);

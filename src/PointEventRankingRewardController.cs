@@ -18,7 +18,7 @@ public class PointEventRankingRewardController : Controller<PointEventRankingRew
 
 	public override void Dispatch(PointEventRankingRewardListModel data)
 	{
-		model_ = (PointEventRankingRewardListModel)data;
+		model_ = data;
 		Display(data);
 	}
 
@@ -55,7 +55,7 @@ public class PointEventRankingRewardController : Controller<PointEventRankingRew
 		}
 		for(int i = 0; i < pointEventRankingRewardViewInfoList_.Count; i++) {
              Action<PointEventRankingRewardView.PointEventRankingRewardViewInfo> function =(viewInfo) => {
-				PointEventRankingRewardView itemView = (PointEventRankingRewardView)Utils.Clone(itemTemplate, itemOrigin);
+				PointEventRankingRewardView itemView = Utils.Clone(itemTemplate, itemOrigin);
 				itemView.Display(viewInfo);
             };
             function(pointEventRankingRewardViewInfoList_[i]);

@@ -14,7 +14,7 @@ public class PointEventReachRewardController : Controller<PointEventReachRewardL
 
 	public override void Dispatch(PointEventReachRewardListModel data)
 	{
-		model_ = (PointEventReachRewardListModel)data;
+		model_ = data;
 		Display(data);
 	}
 
@@ -25,7 +25,7 @@ public class PointEventReachRewardController : Controller<PointEventReachRewardL
 		{
 			Action<PointEventReachRewardModel> function = (PointEventReachRewardModel model) =>
 			{
-				PointEventReachRewardView itemView = (PointEventReachRewardView)Utils.Clone(itemTemplate, itemOrigin);
+				PointEventReachRewardView itemView = Utils.Clone(itemTemplate, itemOrigin);
 				itemView.Display(model);
 			};
 

@@ -12,7 +12,7 @@ public class PresentSortController : Controller<PopupModel>
     public override void Dispatch(PopupModel data)
     {
         model = data;
-        Init((int)data.group1);
+        Init(data.group1);
     }
 
     public void OnOk()

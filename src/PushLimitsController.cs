@@ -254,7 +254,7 @@ public class PushLimitsController : Controller<PushLimitsModel>
 		}
 
 		pushLimitCardParam.CardName.text = name;
-		int maxLvl = model.BaseCard != null ? (int)model.BaseCard.CardModel.MaxCardLevel : 0;
+		int maxLvl = model.BaseCard != null ? model.BaseCard.CardModel.MaxCardLevel : 0;
 		int beforeLvl = 0;
 		if (model.BaseCard != null)
 		{
@@ -450,7 +450,7 @@ public class PushLimitsController : Controller<PushLimitsModel>
 		apiErr = QuavoVio.APIManager.Instance.isErr(loadId[(int)loadApi.overlap]);
 		if (apiErr == 0)
 		{
-			Dictionary<string, object> data2 = (Dictionary<string, object>)QuavoVio.APIManager.Instance.getData(loadId[(int)loadApi.overlap]);
+			Dictionary<string, object> data2 = QuavoVio.APIManager.Instance.getData(loadId[(int)loadApi.overlap]);
 			//私が要件に書いた項目もありますがここでは使用していません
 		}
 		else

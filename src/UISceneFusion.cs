@@ -68,7 +68,7 @@ public class UISceneFusion : UIScene
             }
 
             lvCorrection = AW_MasterManager.MasterManager.Instanse.Constant.CardCombine.level_correction;
-            tempExp += (baseExp + baseExp * ((lv - 1) * lvCorrection) + baseExp * (int)overlap * overlapCorrection) * evoCorrection;
+            tempExp += (baseExp + baseExp * ((lv - 1) * lvCorrection) + baseExp * overlap * overlapCorrection) * evoCorrection;
         }
 
         // キャンペーンを取得

@@ -78,7 +78,7 @@ public class UniWebViewManager
 		    // For example, screen height 1920 and top viewport y 0.9 give 1920 - 1728 = 192.
 		    int minY = (int)(screenHeight - Mathf.RoundToInt (screenHeight * maxPosition.y));
 		    // For example, bottom viewport y 0.1 at height 1920 gives 192.
-		    int maxY = (int)Mathf.RoundToInt (minPosition.y * screenHeight);
+		    int maxY = Mathf.RoundToInt (minPosition.y * screenHeight);
 		    int bottom = minX;
 		    int right = maxX;
 		    UniWebViewEdgeInsets insets = new UniWebViewEdgeInsets (minY, bottom, maxY, right);

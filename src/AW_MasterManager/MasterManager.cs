@@ -199,7 +199,7 @@ namespace AW_MasterManager
 	    	foreach( object elem in list )
 	    	{
 	    		Dictionary< string, object > dd = (Dictionary< string, object >)elem;
-	    		if( Convert.ToInt32( dd[ "data_type" ] ) == (int)DB_VERSION_MASTER_KEY )
+	    		if( Convert.ToInt32( dd[ "data_type" ] ) == DB_VERSION_MASTER_KEY )
 	    		{
 	    			version = dd[ "version" ].ToString();
 	    			break;
@@ -1523,7 +1523,7 @@ namespace AW_MasterManager
 	    	foreach( object elem in list )
 	    	{
 	    		Dictionary<string, object> dd = (Dictionary<string, object>)elem;
-	    		if( Convert.ToInt32( dd["data_type"] ) == (int)DB_VERSION_MASTER_KEY )
+	    		if( Convert.ToInt32( dd["data_type"] ) == DB_VERSION_MASTER_KEY )
 	    		{
 	    			List<int> tag = __ParseVersion( dd["version"].ToString( ) );
 					if( __isNewVer( server_version, tag ) )

@@ -96,7 +96,7 @@ namespace AssetBundles
 
 		public static void MessageDialog(uint id, string etcMessage = "")
 		{
-			if ((long)eMessage.Length <= (long)((ulong)id))
+			if (eMessage.Length <= id)
 			{
 				EEDialog(id);
 				return;

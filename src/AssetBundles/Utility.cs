@@ -263,7 +263,7 @@ namespace AssetBundles
                 return (false);
             }
 
-            return ((bool)true);
+            return (true);
         }
 
         public static string GetPlatformName()

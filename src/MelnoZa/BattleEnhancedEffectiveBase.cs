@@ -806,13 +806,13 @@ namespace MelnoZa {
 					value = (int)doActor.Chara.WP;
 					break;
 				case ParamType.GIVE_DAM:
-					value = (int)doActor.Chara.GiveDam;
+					value = doActor.Chara.GiveDam;
 					break;
 				case ParamType.RECEIVE_DAM:
-					value = (int)doActor.Chara.PreReceiveDam;
+					value = doActor.Chara.PreReceiveDam;
 					break;
 				case ParamType.RES_JAM:
-					value = (int)doActor.Chara.ResJam;
+					value = doActor.Chara.ResJam;
 					break;
 				case ParamType.ARMOR_COST:
 					if (doActor.Chara.GetCharaAsset().CharaDataAsset.armorData != null && doActor.Chara.GetCharaAsset().CharaDataAsset.armorData.enhancedArmorMasterId > 0) {
@@ -974,12 +974,12 @@ namespace MelnoZa {
 					doActor.Chara.WP = wp;
 					break;
 				case ParamType.GIVE_DAM:
-					int giveDam = (int)doActor.Chara.GiveDam;
+					int giveDam = doActor.Chara.GiveDam;
 					SetCalcParamApproach(ref giveDam, doActor.Chara.GiveDam, calcValue, enhancedData.enchancedApproach, isEnd);
 					doActor.Chara.GiveDam = giveDam;
 					break;
 				case ParamType.RECEIVE_DAM:
-					int receiveDam = (int)doActor.Chara.ReceiveDam;
+					int receiveDam = doActor.Chara.ReceiveDam;
 					SetCalcParamApproach(ref receiveDam, doActor.Chara.ReceiveDam, calcValue, enhancedData.enchancedApproach, isEnd);
 					doActor.Chara.ReceiveDam = receiveDam;
 					break;
@@ -987,7 +987,7 @@ namespace MelnoZa {
 					doActor.GetBattleJamManager().AddJam(doActor, calcValue);
 					break;
 				case ParamType.RES_JAM:
-					int resJam = (int)doActor.Chara.ResJam;
+					int resJam = doActor.Chara.ResJam;
 					SetCalcParamApproach(ref resJam, doActor.Chara.ResJam, calcValue, enhancedData.enchancedApproach, isEnd);
 					doActor.Chara.ResJam = resJam;
 					break;
@@ -1017,12 +1017,12 @@ namespace MelnoZa {
 					doActor.Chara.ReceiveWp = receiveWp;
 					break;
 				case ParamType.HATE:
-					int hate = (int)doActor.Chara.HateValue;
+					int hate = doActor.Chara.HateValue;
 					SetCalcParamApproach(ref hate, doActor.Chara.HateValue, calcValue, enhancedData.enchancedApproach, isEnd);
 					doActor.Chara.HateValue = hate;
 					break;
 				case ParamType.KNOCK_BACK_BLOCK_RATE:
-					int blockRate = (int)doActor.Chara.KnockBackBlockRate;
+					int blockRate = doActor.Chara.KnockBackBlockRate;
 					SetCalcParamApproach(ref blockRate, doActor.Chara.KnockBackBlockRate, calcValue, enhancedData.enchancedApproach, isEnd);
 					doActor.Chara.KnockBackBlockRate = blockRate;
 					break;

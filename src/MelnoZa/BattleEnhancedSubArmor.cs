@@ -57,21 +57,21 @@ namespace MelnoZa
                 switch (subArmor.subArmorId)
                 {
                     case (int)TypeId.ATK:
-                        actor.Chara.triggerEnhancedAtk += (int)((float)0.5f + (float)actor.Chara.BaseAtk * (float)subArmor.subArmorValue / 100);
+                        actor.Chara.triggerEnhancedAtk += (int)(0.5f + (float)actor.Chara.BaseAtk * (float)subArmor.subArmorValue / 100);
                         Log(true, actor, (TypeId)subArmor.subArmorId, subArmor.subArmorValue);
                         break;
                     case (int)TypeId.DEF:
-                        actor.Chara.triggerEnhancedDef += (int)((float)0.5f +(float)actor.Chara.BaseDef * (float)subArmor.subArmorValue / 100);
+                        actor.Chara.triggerEnhancedDef += (int)(0.5f +(float)actor.Chara.BaseDef * (float)subArmor.subArmorValue / 100);
                         Log(true, actor, (TypeId)subArmor.subArmorId, subArmor.subArmorValue);
                         break;
                     case (int)TypeId.VEL:
-                        actor.Chara.triggerEnhancedVel += (int)((float)0.5f + (float)actor.Chara.BaseVel * (float)subArmor.subArmorValue / 100);
+                        actor.Chara.triggerEnhancedVel += (int)(0.5f + (float)actor.Chara.BaseVel * (float)subArmor.subArmorValue / 100);
                         Log(true, actor, (TypeId)subArmor.subArmorId, subArmor.subArmorValue);
                         break;
                     case (int)TypeId.HP:
                         {
                             int beforeMaxHp = (int)actor.Chara.BaseMaxHP + actor.Chara.triggerEnhancedMaxHp;
-                            actor.Chara.triggerEnhancedMaxHp += (int)((float)0.5f + (float)actor.Chara.BaseMaxHP * (float)subArmor.subArmorValue / 100);
+                            actor.Chara.triggerEnhancedMaxHp += (int)(0.5f + (float)actor.Chara.BaseMaxHP * (float)subArmor.subArmorValue / 100);
                             int afterMaxHp = (int)actor.Chara.BaseMaxHP + actor.Chara.triggerEnhancedMaxHp;
                             if (actor.Chara.HP > 0)
                             {
@@ -159,21 +159,21 @@ namespace MelnoZa
                 switch (subArmor.subArmorId)
                 {
                     case (int)TypeId.ATK:
-                        actor.Chara.triggerEnhancedAtk -= (int)((float)0.5f + (float)actor.Chara.BaseAtk * (float)subArmor.subArmorValue / 100);
+                        actor.Chara.triggerEnhancedAtk -= (int)(0.5f + (float)actor.Chara.BaseAtk * (float)subArmor.subArmorValue / 100);
                         Log(false, actor, (TypeId)subArmor.subArmorId, subArmor.subArmorValue);
                         break;
                     case (int)TypeId.DEF:
-                        actor.Chara.triggerEnhancedDef -= (int)((float)0.5f + (float)actor.Chara.BaseDef * (float)subArmor.subArmorValue / 100);
+                        actor.Chara.triggerEnhancedDef -= (int)(0.5f + (float)actor.Chara.BaseDef * (float)subArmor.subArmorValue / 100);
                         Log(false, actor, (TypeId)subArmor.subArmorId, subArmor.subArmorValue);
                         break;
                     case (int)TypeId.VEL:
-                        actor.Chara.triggerEnhancedVel -= (int)((float)0.5f + (float)actor.Chara.BaseVel * (float)subArmor.subArmorValue / 100);
+                        actor.Chara.triggerEnhancedVel -= (int)(0.5f + (float)actor.Chara.BaseVel * (float)subArmor.subArmorValue / 100);
                         Log(false, actor, (TypeId)subArmor.subArmorId, subArmor.subArmorValue);
                         break;
                     case (int)TypeId.HP:
                         {
                             int beforeMaxHp = (int)actor.Chara.BaseMaxHP + actor.Chara.triggerEnhancedMaxHp;
-                            actor.Chara.triggerEnhancedMaxHp -= (int)((float)0.5f + (float)actor.Chara.BaseMaxHP * (float)subArmor.subArmorValue / 100);
+                            actor.Chara.triggerEnhancedMaxHp -= (int)(0.5f + (float)actor.Chara.BaseMaxHP * (float)subArmor.subArmorValue / 100);
                             int afterMaxHp = (int)actor.Chara.BaseMaxHP + actor.Chara.triggerEnhancedMaxHp;
                             if (actor.Chara.HP > 0)
                             {

@@ -25,7 +25,7 @@ namespace Tutorial
             sortType = (Utils.CARD_SORT_TYPE)UserLoginManager.Instance.FusionBaseSortType;
 
             data.pool = Utils.GetSortedUserCard(data.pool,
-                (Utils.CARD_SORT_TYPE)sortType, isUpper);
+                sortType, isUpper);
 
             model = data;
             view.pool = data.pool;
@@ -44,7 +44,7 @@ namespace Tutorial
             view.pool = data.pool;
             view.Display(data);
 
-            SetSortParam(model, (Utils.CARD_SORT_TYPE)dataSort.sort_type);
+            SetSortParam(model, dataSort.sort_type);
         }
 
         public void SetSortSaveData(bool upper, Utils.CARD_SORT_TYPE sortType)

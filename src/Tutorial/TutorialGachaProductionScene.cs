@@ -100,7 +100,7 @@ namespace Tutorial
                 for( int i = 0; i < num; ++i )
 				{
 					table.parentName = Utility.GetBigCardsBundlePath( models[i].card_masters_id );
-					table.childrenName = CardPaths.BigCard( (int)models[i].card_masters_id );
+					table.childrenName = CardPaths.BigCard( models[i].card_masters_id );
                     table.LoadCompCallbackSprite = delegate(Sprite asset) {
 						inter_face.AddQueCard(asset, models[i].card_rarity);
 					};

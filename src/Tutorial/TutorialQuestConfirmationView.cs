@@ -54,7 +54,7 @@ namespace Tutorial
 			// 左を見て動けないんじゃ別のスクリプトにいったん投げて右で渡したり・・・
 			var data_cookie = new GameObject();
 			data_cookie.name = "data_cookie";
-			QuestCookie cookie = data_cookie.AddComponent<QuestCookie>() as QuestCookie;
+			QuestCookie cookie = data_cookie.AddComponent<QuestCookie>();
 
 			cookie.chapter = data.selectedChapterModel;
 			cookie.helperModel = data.friendCardModel;

@@ -173,7 +173,7 @@ namespace UI.Panels.Shop
             }
             else {
                 shopScene_.IsTransition = true;
-                GameUtils.Error ((int)err);
+                GameUtils.Error (err);
             }
         }
 
