@@ -55,44 +55,44 @@ public class DownloadScene : UIScene {
         QuavoVio.APIManager.Instance.init(false);
         System.Collections.Generic.Dictionary<string, string> postData;
         if(!AW_MasterManager.MasterManager.Instanse.loadLocal(AW_SaveLoadManager.SaveLoadManager.saveList.MST_ITEM) == true) {
-            postData = AW_API_PostCreate.PostCreate.PostUserCommon(UserLoginManager.Instance.UserId, UserLoginManager.Instance.UUid) as System.Collections.Generic.Dictionary<string, string>;
+            postData = AW_API_PostCreate.PostCreate.PostUserCommon(UserLoginManager.Instance.UserId, UserLoginManager.Instance.UUid);
             this.load_item_master_id = QuavoVio.APIManager.Instance.CallStack(QuavoVio.APIDefine.API_IDS.MST_ITEM_LIST, postData, null);
         } else {
             UnityEngine.Debug.Log("ItemMaster: Load from Cache!");
         }
         if(!AW_MasterManager.MasterManager.Instanse.loadLocal(AW_SaveLoadManager.SaveLoadManager.saveList.MST_EXPERIENCE) == true) {
-            postData = AW_API_PostCreate.PostCreate.PostUserCommon(UserLoginManager.Instance.UserId, UserLoginManager.Instance.UUid) as System.Collections.Generic.Dictionary<string, string>;
+            postData = AW_API_PostCreate.PostCreate.PostUserCommon(UserLoginManager.Instance.UserId, UserLoginManager.Instance.UUid);
             this.load_exp_master_id = QuavoVio.APIManager.Instance.CallStack(QuavoVio.APIDefine.API_IDS.MST_EXPERIENCE, postData, null);
         } else {
             UnityEngine.Debug.Log("ExpMaster: Load from Cache!");
         }
         if(!AW_MasterManager.MasterManager.Instanse.loadLocal(AW_SaveLoadManager.SaveLoadManager.saveList.MST_CONSTANT) == true) {
-            postData = AW_API_PostCreate.PostCreate.PostUserCommon(UserLoginManager.Instance.UserId, UserLoginManager.Instance.UUid) as System.Collections.Generic.Dictionary<string, string>;
+            postData = AW_API_PostCreate.PostCreate.PostUserCommon(UserLoginManager.Instance.UserId, UserLoginManager.Instance.UUid);
             this.load_constant_master_id = QuavoVio.APIManager.Instance.CallStack(QuavoVio.APIDefine.API_IDS.MST_CONSTANT, postData, null);
         } else {
             UnityEngine.Debug.Log("ConstantMaster: Load from Cache!");
         }
         if(!AW_MasterManager.MasterManager.Instanse.loadLocal(AW_SaveLoadManager.SaveLoadManager.saveList.MST_CARD) == true) {
-            postData = AW_API_PostCreate.PostCreate.PostUserCommon(UserLoginManager.Instance.UserId, UserLoginManager.Instance.UUid) as System.Collections.Generic.Dictionary<string, string>;
+            postData = AW_API_PostCreate.PostCreate.PostUserCommon(UserLoginManager.Instance.UserId, UserLoginManager.Instance.UUid);
             this.load_card_master_id = QuavoVio.APIManager.Instance.CallStack(QuavoVio.APIDefine.API_IDS.MST_CARD, postData, null);
         } else {
             UnityEngine.Debug.Log("CardMaster: Load from Cache!");
         }
         if(!AW_MasterManager.MasterManager.Instanse.loadLocal(AW_SaveLoadManager.SaveLoadManager.saveList.MST_STAGE) == true) {
-            postData = AW_API_PostCreate.PostCreate.PostUserCommon(UserLoginManager.Instance.UserId, UserLoginManager.Instance.UUid) as System.Collections.Generic.Dictionary<string, string>;
+            postData = AW_API_PostCreate.PostCreate.PostUserCommon(UserLoginManager.Instance.UserId, UserLoginManager.Instance.UUid);
             this.load_stage_master_id = QuavoVio.APIManager.Instance.CallStack(QuavoVio.APIDefine.API_IDS.MST_STAGE, postData, null);
         } else {
             UnityEngine.Debug.Log("StagetMaster: Load from Cache!");
         }
         if(!AW_MasterManager.MasterManager.Instanse.loadLocal(AW_SaveLoadManager.SaveLoadManager.saveList.MST_DBVERSION) == true) {
-            postData = AW_API_PostCreate.PostCreate.PostUserCommon(UserLoginManager.Instance.UserId, UserLoginManager.Instance.UUid) as System.Collections.Generic.Dictionary<string, string>;
+            postData = AW_API_PostCreate.PostCreate.PostUserCommon(UserLoginManager.Instance.UserId, UserLoginManager.Instance.UUid);
             this.load_db_version = QuavoVio.APIManager.Instance.CallStack(QuavoVio.APIDefine.API_IDS.SYS_DATABASE_VERSION, postData, null);
         } else {
             UnityEngine.Debug.Log("DbVersion: Load from Cache!");
         }
-        postData = AW_API_PostCreate.PostCreate.PostUserProfile(UserLoginManager.Instance.UserId, UserLoginManager.Instance.UUid, 0) as System.Collections.Generic.Dictionary<string, string>;
+        postData = AW_API_PostCreate.PostCreate.PostUserProfile(UserLoginManager.Instance.UserId, UserLoginManager.Instance.UUid, 0);
         this.load_user_prof_id = QuavoVio.APIManager.Instance.CallStack(QuavoVio.APIDefine.API_IDS.USER_PROFILE, postData, null);
-        postData = AW_API_PostCreate.PostCreate.PostUserCommon(UserLoginManager.Instance.UserId, UserLoginManager.Instance.UUid) as System.Collections.Generic.Dictionary<string, string>;
+        postData = AW_API_PostCreate.PostCreate.PostUserCommon(UserLoginManager.Instance.UserId, UserLoginManager.Instance.UUid);
         this.load_user_status = QuavoVio.APIManager.Instance.CallStack(QuavoVio.APIDefine.API_IDS.USER_STATUS, postData, null);
         this.load_count = QuavoVio.APIManager.Instance.stackCount;
         if(this.load_count > 0) {
@@ -143,7 +143,7 @@ public class DownloadScene : UIScene {
         if(this.load_item_master_id > -1) {
             n = QuavoVio.APIManager.Instance.isErr(this.load_item_master_id);
             if(n == 0) {
-                System.Collections.Generic.Dictionary<string, object> response = QuavoVio.APIManager.Instance.getData(this.load_item_master_id) as System.Collections.Generic.Dictionary<string, object>;
+                System.Collections.Generic.Dictionary<string, object> response = QuavoVio.APIManager.Instance.getData(this.load_item_master_id);
                 AW_MasterManager.MasterManager.Instanse.initItem(response);
                 this.load_item_master_id = -1;
             } else {
@@ -160,7 +160,7 @@ public class DownloadScene : UIScene {
         if(this.load_exp_master_id > -1) {
             n = QuavoVio.APIManager.Instance.isErr(this.load_exp_master_id);
             if(n == 0) {
-                System.Collections.Generic.Dictionary<string, object> response = QuavoVio.APIManager.Instance.getData(this.load_exp_master_id) as System.Collections.Generic.Dictionary<string, object>;
+                System.Collections.Generic.Dictionary<string, object> response = QuavoVio.APIManager.Instance.getData(this.load_exp_master_id);
                 AW_MasterManager.MasterManager.Instanse.initExp(response);
                 this.load_exp_master_id = -1;
             } else {
@@ -177,7 +177,7 @@ public class DownloadScene : UIScene {
         if(this.load_constant_master_id > -1) {
             n = QuavoVio.APIManager.Instance.isErr(this.load_constant_master_id);
             if(n == 0) {
-                System.Collections.Generic.Dictionary<string, object> response = QuavoVio.APIManager.Instance.getData(this.load_constant_master_id) as System.Collections.Generic.Dictionary<string, object>;
+                System.Collections.Generic.Dictionary<string, object> response = QuavoVio.APIManager.Instance.getData(this.load_constant_master_id);
                 AW_MasterManager.MasterManager.Instanse.initConstant(response);
                 this.load_constant_master_id = -1;
             } else {
@@ -194,7 +194,7 @@ public class DownloadScene : UIScene {
         if(this.load_card_master_id > -1) {
             n = QuavoVio.APIManager.Instance.isErr(this.load_card_master_id);
             if(n == 0) {
-                System.Collections.Generic.Dictionary<string, object> response = QuavoVio.APIManager.Instance.getData(this.load_card_master_id) as System.Collections.Generic.Dictionary<string, object>;
+                System.Collections.Generic.Dictionary<string, object> response = QuavoVio.APIManager.Instance.getData(this.load_card_master_id);
                 AW_MasterManager.MasterManager.Instanse.initCardMasters(response);
                 this.load_card_master_id = -1;
             } else {
@@ -211,7 +211,7 @@ public class DownloadScene : UIScene {
         if(this.load_stage_master_id > -1) {
             n = QuavoVio.APIManager.Instance.isErr(this.load_stage_master_id);
             if(n == 0) {
-                System.Collections.Generic.Dictionary<string, object> response = QuavoVio.APIManager.Instance.getData(this.load_stage_master_id) as System.Collections.Generic.Dictionary<string, object>;
+                System.Collections.Generic.Dictionary<string, object> response = QuavoVio.APIManager.Instance.getData(this.load_stage_master_id);
                 AW_MasterManager.MasterManager.Instanse.initStageMaster(response);
                 this.load_stage_master_id = -1;
             } else {
@@ -228,7 +228,7 @@ public class DownloadScene : UIScene {
         if(this.load_db_version > -1) {
             n = QuavoVio.APIManager.Instance.isErr(this.load_db_version);
             if(n == 0) {
-                System.Collections.Generic.Dictionary<string, object> response = QuavoVio.APIManager.Instance.getData(this.load_db_version) as System.Collections.Generic.Dictionary<string, object>;
+                System.Collections.Generic.Dictionary<string, object> response = QuavoVio.APIManager.Instance.getData(this.load_db_version);
                 AW_MasterManager.MasterManager.Instanse.initVersion(response);
                 this.load_db_version = -1;
                 this.updateDB = true;
@@ -246,7 +246,7 @@ public class DownloadScene : UIScene {
         if(this.load_user_prof_id > -1) {
             n = QuavoVio.APIManager.Instance.isErr(this.load_user_prof_id);
             if(n == 0) {
-                System.Collections.Generic.Dictionary<string, object> response = QuavoVio.APIManager.Instance.getData(this.load_user_prof_id) as System.Collections.Generic.Dictionary<string, object>;
+                System.Collections.Generic.Dictionary<string, object> response = QuavoVio.APIManager.Instance.getData(this.load_user_prof_id);
                 System.Collections.Generic.Dictionary<string, object> userMaster = response["user_master"] as System.Collections.Generic.Dictionary<string, object>;
                 System.Collections.Generic.Dictionary<string, object> userStone = response["user_stone"] as System.Collections.Generic.Dictionary<string, object>;
                 UserStatusManager.Instance.UserStoneModel.init(userStone);
@@ -266,7 +266,7 @@ public class DownloadScene : UIScene {
         if(this.load_user_status > -1) {
             n = QuavoVio.APIManager.Instance.isErr(this.load_user_status);
             if(n == 0) {
-                System.Collections.Generic.Dictionary<string, object> response = QuavoVio.APIManager.Instance.getData(this.load_user_status) as System.Collections.Generic.Dictionary<string, object>;
+                System.Collections.Generic.Dictionary<string, object> response = QuavoVio.APIManager.Instance.getData(this.load_user_status);
                 System.Collections.Generic.Dictionary<string, object> userStatus = response["user_status"] as System.Collections.Generic.Dictionary<string, object>;
                 UserStatusManager.Instance.UserStatusModel.init(userStatus);
                 this.load_user_status = -1;
@@ -290,7 +290,7 @@ public class DownloadScene : UIScene {
                 this.BundleDownload();
             }
         } else {
-            System.Collections.Generic.Dictionary<string, string> postData = AW_API_PostCreate.PostCreate.PostUpdateDatabaseVersion(UserLoginManager.Instance.UserId, UserLoginManager.Instance.UUid, AW_API_PostCreate.PostCreate.DatabaseType.Master, AW_MasterManager.MasterManager.Instanse.Version) as System.Collections.Generic.Dictionary<string, string>;
+            System.Collections.Generic.Dictionary<string, string> postData = AW_API_PostCreate.PostCreate.PostUpdateDatabaseVersion(UserLoginManager.Instance.UserId, UserLoginManager.Instance.UUid, AW_API_PostCreate.PostCreate.DatabaseType.Master, AW_MasterManager.MasterManager.Instanse.Version);
             this.update_db = QuavoVio.APIManager.Instance.CallStack(QuavoVio.APIDefine.API_IDS.UPDATE_DATABASE_VERSION, postData, null);
             QuavoVio.APIManager.Instance.CallRun(new System.Action(this.CompleteUpdateDb), false, true);
         }
@@ -337,7 +337,7 @@ public class DownloadScene : UIScene {
         int userId = UserLoginManager.Instance.UserId;
         string uuId = UserLoginManager.Instance.UUid;
         QuavoVio.APIManager.Instance.init(false);
-        System.Collections.Generic.Dictionary<string, string> postData = AW_API_PostCreate.PostCreate.PostVersion(userId, uuId, version.ToString()) as System.Collections.Generic.Dictionary<string, string>;
+        System.Collections.Generic.Dictionary<string, string> postData = AW_API_PostCreate.PostCreate.PostVersion(userId, uuId, version.ToString());
         QuavoVio.APIManager.Instance.CallStack(QuavoVio.APIDefine.API_IDS.UPDATE_ACCET_VERSION, postData, null);
         QuavoVio.APIManager.Instance.CallRun(null, true, true);
         while(!QuavoVio.APIManager.Instance.isFinish()) {
@@ -414,7 +414,7 @@ public class DownloadScene : UIScene {
             select_deck_index = System.Convert.ToInt32(this.mission_temporary_data.return_information_blob);
         }
         this.select_deck_no = select_deck_index;
-        System.Collections.Generic.Dictionary<string, string> postData = AW_API_PostCreate.PostCreate.PostDeckDetail(user_id, uuid, user_id, select_deck_index) as System.Collections.Generic.Dictionary<string, string>;
+        System.Collections.Generic.Dictionary<string, string> postData = AW_API_PostCreate.PostCreate.PostDeckDetail(user_id, uuid, user_id, select_deck_index);
         id = QuavoVio.APIManager.Instance.CallStack(QuavoVio.APIDefine.API_IDS.USER_DECK_DETAIL, postData, null);
         this.loadId.Add(((int)(DownloadScene.loadApi.deck_info)), id);
         int index = BattleConnectManager.Instance.mission_data.ending_scenario_masters_id;
@@ -434,7 +434,7 @@ public class DownloadScene : UIScene {
                     sType = AW_API_PostCreate.PostCreate.ScenarioType.DropType;
                     break;
             }
-            postData = AW_API_PostCreate.PostCreate.PostAlbumAdvName(user_id, uuid, sType, AW_API_PostCreate.PostCreate.ScenarioFlg.Ending, index, AW_API_PostCreate.PostCreate.EventFlg.NotEvent) as System.Collections.Generic.Dictionary<string, string>;
+            postData = AW_API_PostCreate.PostCreate.PostAlbumAdvName(user_id, uuid, sType, AW_API_PostCreate.PostCreate.ScenarioFlg.Ending, index, AW_API_PostCreate.PostCreate.EventFlg.NotEvent);
             id = QuavoVio.APIManager.Instance.CallStack(QuavoVio.APIDefine.API_IDS.USER_ALBUM_ADV_NAME, postData, null);
             this.loadId.Add(((int)(DownloadScene.loadApi.ending_scenario_info)), id);
         }
@@ -445,7 +445,7 @@ public class DownloadScene : UIScene {
         this.err = 0;
         int api_err = QuavoVio.APIManager.Instance.isErr(this.loadId[((int)(DownloadScene.loadApi.deck_info))]);
         if(api_err == 0) {
-            System.Collections.Generic.Dictionary<string, object> data = QuavoVio.APIManager.Instance.getData(this.loadId[((int)(DownloadScene.loadApi.deck_info))]) as System.Collections.Generic.Dictionary<string, object>;
+            System.Collections.Generic.Dictionary<string, object> data = QuavoVio.APIManager.Instance.getData(this.loadId[((int)(DownloadScene.loadApi.deck_info))]);
             System.Collections.Generic.List<object> deck_list = data["deck_list"] as System.Collections.Generic.List<object>;
             this.user_deck_info = new DeckInfoDetailData();
             this.user_deck_info.init(deck_list[0] as System.Collections.Generic.Dictionary<string, object>);
@@ -460,7 +460,7 @@ public class DownloadScene : UIScene {
         if(this.loadId.ContainsKey(((int)(DownloadScene.loadApi.ending_scenario_info))) == true) {
             api_err = QuavoVio.APIManager.Instance.isErr(this.loadId[((int)(DownloadScene.loadApi.ending_scenario_info))]);
             if(api_err == 0) {
-                System.Collections.Generic.Dictionary<string, object> data = QuavoVio.APIManager.Instance.getData(this.loadId[((int)(DownloadScene.loadApi.ending_scenario_info))]) as System.Collections.Generic.Dictionary<string, object>;
+                System.Collections.Generic.Dictionary<string, object> data = QuavoVio.APIManager.Instance.getData(this.loadId[((int)(DownloadScene.loadApi.ending_scenario_info))]);
                 this.ending_scenario_name = data["scenario_file_name"] as string;
             } else {
                 this.load_flg = true;
@@ -524,7 +524,7 @@ public class DownloadScene : UIScene {
                     LegionBattleConnectManager.Instance.tbc_exchange_manager = manager;
                     manager.StartCoroutine(this.DoBattleStartMain(this.CreateExchangeLegionData()));
                 }
-                bool flag = UnityEngine.SceneManagement.SceneManager.UnloadScene("main");
+                UnityEngine.SceneManagement.SceneManager.UnloadScene("main");
             }
             this.load_once = true;
         }
@@ -1050,7 +1050,7 @@ public class DownloadScene : UIScene {
         string uuid = UserLoginManager.Instance.UUid;
         QuavoVio.APIManager.Instance.init(false);
         this.loadId.Clear();
-        System.Collections.Generic.Dictionary<string, string> postData = AW_API_PostCreate.PostCreate.PostUserCommon(user_id, uuid) as System.Collections.Generic.Dictionary<string, string>;
+        System.Collections.Generic.Dictionary<string, string> postData = AW_API_PostCreate.PostCreate.PostUserCommon(user_id, uuid);
         id = QuavoVio.APIManager.Instance.CallStack(QuavoVio.APIDefine.API_IDS.EV_LEGION_CANCEL_TEMPORARY, postData, null);
         this.loadId.Add(((int)(DownloadScene.loadApi.cancel_mission_temporary)), id);
         QuavoVio.APIManager.Instance.CallRun(null, true, true);
@@ -1060,7 +1060,7 @@ public class DownloadScene : UIScene {
         this.err = 0;
         int api_err = QuavoVio.APIManager.Instance.isErr(this.loadId[((int)(DownloadScene.loadApi.cancel_mission_temporary))]);
         if(api_err == 0) {
-            System.Collections.Generic.Dictionary<string, object> data = QuavoVio.APIManager.Instance.getData(this.loadId[((int)(DownloadScene.loadApi.cancel_mission_temporary))]) as System.Collections.Generic.Dictionary<string, object>;
+            System.Collections.Generic.Dictionary<string, object> data = QuavoVio.APIManager.Instance.getData(this.loadId[((int)(DownloadScene.loadApi.cancel_mission_temporary))]);
         } else {
             this.err = api_err;
         }
