@@ -569,38 +569,38 @@ namespace MelnoZa
 			for (int j = 0; j < enemyRecovery.Count; j++)
 			{
 				Enemy enemy = enemyRecovery[j];
-				CharaActor charaActor2 = waveEnemy[j];
+				CharaActor charaActor = waveEnemy[j];
 				if (enemy.currentHp <= 0)
 				{
-					charaActor2.Chara.GetCharaAsset().EnemyDataAsset.dropFlag = false;
+					charaActor.Chara.GetCharaAsset().EnemyDataAsset.dropFlag = false;
 				}
-				charaActor2.Chara.HP = enemy.currentHp;
-				charaActor2.Chara.SP = enemy.currentSp;
-				charaActor2.Chara.WP = enemy.currentWp;
-				charaActor2.Chara.battleArmorEnabled = enemy.usePlayArmor;
-				foreach (JamData jam2 in enemy.jamList)
+				charaActor.Chara.HP = enemy.currentHp;
+				charaActor.Chara.SP = enemy.currentSp;
+				charaActor.Chara.WP = enemy.currentWp;
+				charaActor.Chara.battleArmorEnabled = enemy.usePlayArmor;
+				foreach (JamData jam in enemy.jamList)
 				{
-					battleScene.battleJamManager.AddJamData(charaActor2, jam2.jamId, jam2.currentTurn);
+					battleScene.battleJamManager.AddJamData(charaActor, jam.jamId, jam.currentTurn);
 				}
-				foreach (SkillBuff skillBuff2 in enemy.skillBuffList)
+				foreach (SkillBuff skillBuff in enemy.skillBuffList)
 				{
-					List<CharaActor> list2 = new List<CharaActor>();
-					foreach (SkillBuff.SkillTarget targe2 in skillBuff2.targes)
+					List<CharaActor> list = new List<CharaActor>();
+					foreach (SkillBuff.SkillTarget targe in skillBuff.targes)
 					{
-						if (targe2.isEnemy)
+						if (targe.isEnemy)
 						{
-							list2.Add(waveEnemy[targe2.idx]);
+							list.Add(waveEnemy[targe.idx]);
 						}
 						else
 						{
-							list2.Add(player[targe2.idx]);
+							list.Add(player[targe.idx]);
 						}
 					}
-					battleScene.battleSkillManager.PlaySkill(charaActor2, list2, skillBuff2.currentTurn);
+					battleScene.battleSkillManager.PlaySkill(charaActor, list, skillBuff.currentTurn);
 				}
-				charaActor2.Chara.charging = enemy.isCharge;
-				charaActor2.Chara.guarding = enemy.isGuard;
-				charaActor2.Chara.currentChargeCount = enemy.skillCurrentChargeCount;
+				charaActor.Chara.charging = enemy.isCharge;
+				charaActor.Chara.guarding = enemy.isGuard;
+				charaActor.Chara.currentChargeCount = enemy.skillCurrentChargeCount;
 			}
 		}
 
