@@ -1646,11 +1646,11 @@ namespace AW_MasterManager
 			List<int> result = new List<int>();
 	
 			string[] list = versionStr.Split(new char[]{'.'} );
-			if( list.Length < 3 )
+			if( list.Length < (int)CLIENT_VERSION_COLUM.COLUM_MAX )
 			{
 				return null;
 			}
-			for( int i = 0; i < 3; ++i)
+			for( int i = 0; i < (int)CLIENT_VERSION_COLUM.COLUM_MAX; ++i)
 			{
 				result.Add( Convert.ToInt32( list[i] ) );
 			}
@@ -1671,11 +1671,11 @@ namespace AW_MasterManager
 			List<int> result = new List<int>();
 	
 			string[] list = versionStr.Split(new char[]{'_'} );
-			if( list.Length < 3 )
+			if( list.Length < (int)DB_VERSION_COLUM.COLUM_MAX )
 			{
 				return null;
 			}
-			for( int i = 0; i < 3; ++i)
+			for( int i = 0; i < (int)DB_VERSION_COLUM.COLUM_MAX; ++i)
 			{
 				result.Add( Convert.ToInt32( list[i] ) );
 			}
