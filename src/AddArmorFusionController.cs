@@ -64,7 +64,7 @@ public class AddArmorFusionController : Controller<AddArmorFusionModel>
 	{
 		//ベースがMAXの場合はCancelMainSelection相当
 		if (model.MainEnhancedSelected != null
-			&& model.MainEnhancedSelected.Level >= (model.MainEnhancedSelected.OverlapCount + 10))
+			&& model.MainEnhancedSelected.Level >= (model.MainEnhancedSelected.OverlapCount + AddArmorPushLimitsController.AddArmorDefaultMaxLv))
 		{
 			// Reached when the base is at its level cap of OverlapCount + 10; for example,
 			// OverlapCount 3 gives 13. The base is dropped only if every sub effect with a
@@ -102,9 +102,9 @@ public class AddArmorFusionController : Controller<AddArmorFusionModel>
 			// For example, OverlapCount 2 caps it at 12 even if the exp table gives 14. baseExp
 			// here is before any campaign rate; only the view applies that rate.
 			model.afterLevel = MasterManager.Instanse.geLeveEA(model.MainEnhancedSelected.Exp + model.baseExp);
-			if (model.afterLevel > model.MainEnhancedSelected.OverlapCount + 10)
+			if (model.afterLevel > model.MainEnhancedSelected.OverlapCount + AddArmorPushLimitsController.AddArmorDefaultMaxLv)
 			{
-				model.afterLevel = model.MainEnhancedSelected.OverlapCount + 10;
+				model.afterLevel = model.MainEnhancedSelected.OverlapCount + AddArmorPushLimitsController.AddArmorDefaultMaxLv;
 			}
 		}
 	}
@@ -353,7 +353,7 @@ public class AddArmorFusionController : Controller<AddArmorFusionModel>
 		// Uses the level the current picks would reach. For example, with OverlapCount 2 (cap 12),
 		// picks that bring the base to level 12 return false and stop the fill.
 		int addlevel = MasterManager.Instanse.geLeveEA(model.MainEnhancedSelected.Exp + exp);
-		int limitlevel = model.MainEnhancedSelected.OverlapCount + 10;
+		int limitlevel = model.MainEnhancedSelected.OverlapCount + AddArmorPushLimitsController.AddArmorDefaultMaxLv;
 
 		return addlevel < limitlevel;
 	}

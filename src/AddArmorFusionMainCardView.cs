@@ -31,7 +31,7 @@ public class AddArmorFusionMainCardView : MonoBehaviour, IView<AddArmorFusionMod
             CardUtils.GoToEnhancedDetails(armor);
         });
 
-        int maxLevel = armor.OverlapCount + 10;
+        int maxLevel = armor.OverlapCount + AddArmorPushLimitsController.AddArmorDefaultMaxLv;
         cardName.text = armor.Name;
         currentLevel.text = armor.Level + "/" + maxLevel;
         int afterLevel = data.afterLevel < armor.Level ? armor.Level : data.afterLevel;

@@ -149,7 +149,7 @@ public class AddArmorFusionView : MonoBehaviour, IView<AddArmorFusionModel>
 		{
             // Recommend is enabled only while the base is below its level cap of OverlapCount +
             // 10.
-            if (data.MainEnhancedSelected.Level < data.MainEnhancedSelected.OverlapCount + 10)
+            if (data.MainEnhancedSelected.Level < data.MainEnhancedSelected.OverlapCount + AddArmorPushLimitsController.AddArmorDefaultMaxLv)
             {
                 this.recommendButton.interactable = true;
             }
