@@ -193,8 +193,7 @@ public class CharacterDetailsController : Controller<CharacterDetailsModel>{
 			string _filename = GetVoiceDirectory ( _voiceType, AssetBundleManager.LoadingDataResources );
 			voiceLoader.childrenName = _filename;
 			voiceLoader.LoadCompCallbackAudio = (AudioClip asset) => {
-				AudioClip _clip = asset;
-				Audio.SimpleAudioPlayer.Instance.PlayVoiceOneShot (_clip);
+				Audio.SimpleAudioPlayer.Instance.PlayVoiceOneShot (asset);
 			};
 			AssetBundleManager.Instance.LoadAssetStorage( voiceLoader );
 		} else if( masterCard.rarity >= 5 ){	// LIMITED
@@ -207,8 +206,7 @@ public class CharacterDetailsController : Controller<CharacterDetailsModel>{
 			string _filename = GetVoiceDirectory ( _voiceType, AssetBundleManager.LoadingDataResources );
 			voiceLoader.childrenName = _filename;
 			voiceLoader.LoadCompCallbackAudio = (AudioClip asset) => {
-				AudioClip _clip = asset;
-				Audio.SimpleAudioPlayer.Instance.PlayVoiceOneShot (_clip);
+				Audio.SimpleAudioPlayer.Instance.PlayVoiceOneShot (asset);
 			};
 			AssetBundleManager.Instance.LoadAssetStorage( voiceLoader );
 		} else {										// COMMON
@@ -221,8 +219,7 @@ public class CharacterDetailsController : Controller<CharacterDetailsModel>{
 			string _filename = GetVoiceDirectory ( _voiceType, AssetBundleManager.LoadingDataResources );
 			voiceLoader.childrenName = _filename;
 			voiceLoader.LoadCompCallbackAudio = (AudioClip asset) => {
-				AudioClip _clip = asset;
-				Audio.SimpleAudioPlayer.Instance.PlayVoiceOneShot (_clip);
+				Audio.SimpleAudioPlayer.Instance.PlayVoiceOneShot (asset);
 			};
 			AssetBundleManager.Instance.LoadAssetStorage( voiceLoader );
 		}
