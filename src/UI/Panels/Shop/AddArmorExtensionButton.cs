@@ -26,7 +26,8 @@ namespace UI.Panels.Shop
 
         private Dictionary<int, int> loadId = new Dictionary<int, int>();
         private int err;
-        private int prevMax_;
+        // 拡張前の強化外装最大数
+        private int beforeMax_;
 
         public void Display()
         {
@@ -87,7 +88,7 @@ namespace UI.Panels.Shop
             }
             else
             {
-                prevMax_ = userStatus.enhanced_armament_max_number;
+                beforeMax_ = userStatus.enhanced_armament_max_number;
                 UISceneManager.Instance.StartConnect(0.5f);
                 UISceneManager.Instance.StartCoroutine(ApiRequest(CallBackOnOk));
             }
@@ -155,7 +156,7 @@ namespace UI.Panels.Shop
 
                 var message = string.Format("星屑石を{0}個消費して、\n" +
                                             "強化外装枠の上限を{1}つ拡張しました。",
-                                            stoneNum, UserStatusManager.Instance.UserStatusModel.enhanced_armament_max_number - prevMax_
+                                            stoneNum, UserStatusManager.Instance.UserStatusModel.enhanced_armament_max_number - beforeMax_
                                             );
                 var caption = string.Empty;
                 UISceneManager.Instance.Transition(UIScene.Id.PopupMessageClose,
