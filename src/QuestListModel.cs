@@ -112,8 +112,8 @@ public class QuestListModel : SystemModel, IMasterModel<QuestModel>
                 var name = (string)dict ["group_name"];
                 var open = (string)dict ["open_datetime"];
                 var close = (string)dict ["close_datetime"];
-                var start = (string)dict ["group_name"];
-                var end = (string)dict ["group_name"];
+                var start = (string)dict ["start_datetime"];
+                var end = (string)dict ["end_datetime"];
                 var group_id = System.Convert.ToInt32 (dict ["time_limited_mission_group_masters_id"]);
                 var term_id = System.Convert.ToInt32 (dict ["time_limited_mission_term_masters_id"]);
                 var missions = (List<object>)dict ["mission_list"];

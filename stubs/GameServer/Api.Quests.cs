@@ -69,6 +69,9 @@ namespace GameServer
                 {
                     entry["time_limited_mission_group_masters_id"] = group["id"];
                     entry["time_limited_mission_term_masters_id"] = group["term_id"];
+                    // The term runs over its group's open time.
+                    entry["start_datetime"] = entry["open_datetime"];
+                    entry["end_datetime"] = entry["close_datetime"];
                 }
                 JArray missions = new JArray();
                 foreach (JObject mission in group["missions"])

@@ -54,7 +54,8 @@ namespace Game.Tests
             {
                 { "weekday_mission_group_list", new List<object> { Group("daily", new Dictionary<string, object>(), Mission(2001, "weekday_mission_group_masters_id", 7)) } },
                 { "time_limited_mission_group_list", new List<object> { Group("festival", new Dictionary<string, object> {
-                    { "time_limited_mission_group_masters_id", 4L }, { "time_limited_mission_term_masters_id", 9L } }, Mission(3001, "term_mission_group_masters_id", 4)) } },
+                    { "time_limited_mission_group_masters_id", 4L }, { "time_limited_mission_term_masters_id", 9L },
+                    { "start_datetime", "2020-02-01 00:00:00" }, { "end_datetime", "2020-02-29 23:59:59" } }, Mission(3001, "term_mission_group_masters_id", 4)) } },
                 { "event_drop_mission_group_list", new List<object> { Group("drop", new Dictionary<string, object>(), Mission(4001, "event_drop_mission_group_masters_id", 5)) } },
                 { "event_point_mission_group_list", new List<object> { Group("point", new Dictionary<string, object>(), Mission(5001, "event_point_mission_group_masters_id", 6)) } },
             };
@@ -63,6 +64,7 @@ namespace Game.Tests
             Assert.Equal(7, ((WeekdayQuestModel)model.questListModels["Weekday"].quest_models.Single()).chapterListModel.weekday_mission_group_masters_id);
             var term = (TermChapterModel)((TermQuestModel)model.questListModels["TimeLimit"].quest_models.Single()).chapterListModel.chapterModels.Single();
             Assert.Equal(new[] { 4, 9 }, new[] { term.time_limited_mission_group_masters_id, term.time_limited_mission_term_masters_id });
+            Assert.Equal(new[] { "2020-02-01 00:00:00", "2020-02-29 23:59:59" }, new[] { term.start_datetime, term.end_datetime });
             Assert.Equal(5, ((EventDropQuestModel)model.questListModels["EventDrop"].quest_models.Single()).chapterListModel.event_drop_mission_group_masters_id);
             Assert.Equal(QuestModel.type.EVENT_POINT, model.questListModels["EventPoint"].quest_models.Single().type_id);
             Assert.Equal(AW_API_PostCreate.PostCreate.MissionType.Period, term.chapter_type);
