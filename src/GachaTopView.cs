@@ -107,7 +107,10 @@ public class GachaTopView : MonoBehaviour, IView<GachaTopModel> {
 
 	public void OnEnable()
 	{
-		InitArrowPosition();
+		// Displayが位置を保存するまでは動かさない
+		if (_initArrowLeft != 0.0f && _initArrowRight != 0.0f) {
+			InitArrowPosition();
+		}
 	}
 
 

@@ -126,5 +126,21 @@ namespace Game.Tests
             Assert.Equal(1, step(3, 3));
             Assert.Equal(3, step(3, 5));
         }
+
+        // The banner arrows stay where they stand when the view shows before its first Display has saved them.
+        [Fact]
+        public void TheBannerArrowsStayPutUntilTheFirstDisplay()
+        {
+            EngineLoop.Reset();
+            var root = new UnityEngine.GameObject("view");
+            root.SetActive(false);
+            var view = root.AddComponent<GachaTopView>();
+            view.leftBannerArrow = new UnityEngine.GameObject("leftBannerArrow");
+            view.rightBannerArrow = new UnityEngine.GameObject("rightBannerArrow");
+            view.leftBannerArrow.transform.position = new UnityEngine.Vector3(-3f, 0f, 0f);
+            view.rightBannerArrow.transform.position = new UnityEngine.Vector3(3f, 0f, 0f);
+            root.SetActive(true);
+            Assert.Equal(new[] { -3f, 3f }, new[] { view.leftBannerArrow.transform.position.x, view.rightBannerArrow.transform.position.x });
+        }
     }
 }
