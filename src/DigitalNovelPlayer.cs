@@ -528,6 +528,7 @@ public class DigitalNovelPlayer : MonoBehaviour
 
         if (loaded && activeQueue.Count == 0 && eventQueue.Count == 0)
         {
+            loaded = false;
             NovelEnd.Invoke();
         }
 

@@ -61,6 +61,7 @@ public class QuestConfirmationModel : Model
         deckModel = new DeckModel(origin.deckModel);
         friendCardModel = new UserCardModel(origin.friendCardModel);
         friendName = origin.friendName;
+        friend_model = origin.friend_model;
     }
 
     public QuestConfirmationModel(ChapterModel chapterM,

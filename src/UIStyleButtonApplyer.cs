@@ -26,6 +26,7 @@ public class UIStyleButtonApplyer : UIStyleApplyer<UIStyleButton>
         {
             text.font = style.font;
             text.fontStyle = style.fontStyle;
+            text.color = style.fontColor;
             text.resizeTextForBestFit = true;
         }
     }

@@ -97,7 +97,10 @@ namespace Kit.Socket
                 , buffer
                 , this.Encoding, Guid.NewGuid());
 
-            DummyAccept.Add(socketMessage);
+            lock (DummyAccept)
+            {
+                DummyAccept.Add(socketMessage);
+            }
             client.NetworkStream.BeginRead(client.Buffer, 0, client.Buffer.Length, new AsyncCallback(ReadCallback), client);
             tcpListener.BeginAcceptTcpClient(new AsyncCallback(AcceptTcpClientCallback), null);
         }
@@ -123,7 +126,10 @@ namespace Kit.Socket
                         , client.Buffer
                         , this.Encoding, Guid.NewGuid());
 
-                    DummyDisconnect.Add(socketMessage);
+                    lock (DummyDisconnect)
+                    {
+                        DummyDisconnect.Add(socketMessage);
+                    }
                     return;
                 }
             }
@@ -137,7 +143,10 @@ namespace Kit.Socket
                     , client.TcpClient
                     , buffer
                    , this.Encoding, Guid.NewGuid());
-                DummyReceived.Add(socketMessage);
+                lock (DummyReceived)
+                {
+                    DummyReceived.Add(socketMessage);
+                }
             }
 
             networkStream.BeginRead(client.Buffer, 0, client.Buffer.Length, new AsyncCallback(ReadCallback), client);
@@ -232,7 +241,10 @@ namespace Kit.Socket
             var socketMessage = result.AsyncState as SocketMessage;
             socketMessage.tcpClient.GetStream().EndWrite(result);
 
-            DummyWritten.Add(socketMessage);
+            lock (DummyWritten)
+            {
+                DummyWritten.Add(socketMessage);
+            }
         }
 
         public List<System.Net.IPEndPoint> GetClientsIP()
@@ -247,65 +259,77 @@ namespace Kit.Socket
 
         public void SyncEventHandler()
         {
-            foreach (var o in DummyAccept)
+            lock (DummyAccept)
             {
-                try
+                foreach (var o in DummyAccept)
                 {
-                    if (Accept != null)
-                        this.Accept(this, o);
-                }
-                catch
-                {
+                    try
+                    {
+                        if (Accept != null)
+                            this.Accept(this, o);
+                    }
+                    catch
+                    {
 
-                }
+                    }
                 
+                }
+                DummyAccept.Clear();
             }
-            DummyAccept.Clear();
 
-            foreach (var o in DummyDisconnect)
+            lock (DummyDisconnect)
             {
-                try
+                foreach (var o in DummyDisconnect)
                 {
-                    if (Disconnect != null)
-                        this.Disconnect(this, o);
-                }
-                catch
-                {
+                    try
+                    {
+                        if (Disconnect != null)
+                            this.Disconnect(this, o);
+                    }
+                    catch
+                    {
 
-                }
+                    }
                 
+                }
+                DummyDisconnect.Clear();
             }
-            DummyDisconnect.Clear();
 
-            foreach (var o in DummyWritten)
+            lock (DummyWritten)
             {
-                try
+                foreach (var o in DummyWritten)
                 {
-                    if (Written != null)
-                        this.Written(this, o);
-                }
-                catch
-                {
+                    try
+                    {
+                        if (Written != null)
+                            this.Written(this, o);
+                    }
+                    catch
+                    {
 
-                }
+                    }
                 
+                }
+                DummyWritten.Clear();
             }
-            DummyWritten.Clear();
 
-            foreach (var o in DummyReceived)
+            lock (DummyReceived)
             {
-                try
+                foreach (var o in DummyReceived)
                 {
-                    if (Received != null)
-                        this.Received(this, o);
-                }
-                catch
-                {
+                    try
+                    {
+                        if (Received != null)
+                            this.Received(this, o);
+                    }
+                    catch
+                    {
 
-                }
+                    }
                 
+                }
+                DummyReceived.Clear();
             }
-            DummyReceived.Clear();
         }
 
 
