@@ -709,6 +709,9 @@ public class GachaResult10Controller : Controller<GachaResultListModel>, IView<G
 		} else {
 			confirmText.text = "" + temp_data.gacha_model.gacha_master.continuity_lottery_count + "連ガシャを引きますか？";
 			price = temp_data.gacha_model.gacha_master.continuity_spend_value;
+			if (temp_data.gacha_model.continuity_first_flag == 1 && temp_data.gacha_model.gacha_master.first_time_continuity_spend_value > 0) {
+				price = temp_data.gacha_model.gacha_master.first_time_continuity_spend_value;
+			}
 		}
 
 		//フレンドポイント→キャンペーン存在チェック
@@ -752,6 +755,15 @@ public class GachaResult10Controller : Controller<GachaResultListModel>, IView<G
 				possession + "ポイント" +
 				" ⇒ " + 
 				minus + "ポイント";
+		} else if (payment == (int)GameDefine.GachaResourceSpendItemTypeMasterIds.MONEY) {
+			possession = UserStatusManager.Instance.UserStatusModel.Money;
+			minus = possession - price;
+			
+			confirmSpendItem.text = "所持リンクコイン";
+			confirmPossession.text = 
+				possession + 
+				" ⇒ " + 
+				minus;
 		} else if (payment == (int)GameDefine.GachaResourceSpendItemTypeMasterIds.STONE) {
 			possession = UserStatusManager.Instance.UserStoneModel.GetStoneValue();
 			minus = possession - price;
@@ -883,6 +895,9 @@ public class GachaResult10Controller : Controller<GachaResultListModel>, IView<G
 
 		confirmText.text = "" + temp_data.gacha_model.box_gacha_master.continuity_lottery_count + "連ガシャを引きますか？";
 		price = temp_data.gacha_model.box_gacha_master.continuity_spend_value;
+		if (temp_data.gacha_model.continuity_first_flag == 1 && temp_data.gacha_model.box_gacha_master.first_time_continuity_spend_value > 0) {
+			price = temp_data.gacha_model.box_gacha_master.first_time_continuity_spend_value;
+		}
 
 		//フレンドポイント→キャンペーン存在チェック
 		if (temp_data.gacha_model.box_gacha_master.resource_spend__item_type_masters_id == (int)GameDefine.GachaResourceSpendItemTypeMasterIds.FRIENDSHIP_POINT

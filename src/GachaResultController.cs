@@ -759,6 +759,17 @@ public class GachaResultController : Controller<GachaResultListModel>, IView<Gac
 			this.confirmSpendItem.text = "所持フレンドポイント";
 			this.confirmPossession.text = string.Format("{0}ポイント ⇒ {1}ポイント", resultprev, pay_param);
 		}
+		else if (resource == 1)
+		{
+			//リンクコイン用
+
+			resultprev = UserStatusManager.Instance.UserStatusModel.Money;
+
+			pay_param = resultprev - pay;//差分ではなく残り
+
+			this.confirmSpendItem.text = "所持リンクコイン";
+			this.confirmPossession.text = string.Format("{0} ⇒ {1}", resultprev, pay_param);
+		}
 		else if (resource == 2)
 		{
 			//星屑石用

@@ -536,6 +536,12 @@ public class GachaTopController : Controller<GachaTopListModel>, IView<GachaTopL
 			confirmSpendItem.text = string.Format("所持フレンドポイント");
 			confirmPossession.text = string.Format("{0}ポイント ⇒ {1}ポイント", before, after_val);
         }
+        else if(currencyIndex == ITEM_TYPE_MONEY) {
+            before = UserStatusManager.Instance.UserStatusModel.Money;
+            after_val = before - consume;
+            confirmSpendItem.text = string.Format("所持リンクコイン");
+            confirmPossession.text = string.Format("{0} ⇒ {1}", before, after_val);
+        }
 		else if(currencyIndex == ITEM_TYPE_STONE) {
 			before = UserStatusManager.Instance.UserStoneModel.GetStoneValue();
 			after_val = before - consume;

@@ -1,6 +1,7 @@
 // The gacha, run as a returning user runs it from the footer's Button 4: the drop rates, a free single draw of the
 // normal gacha and a ten-card draw of the box gacha through the production to their results, the draw again refused
-// when the stones run short and a draw refused while the card box is full; then the rules they rest on.
+// when the stones run short and a draw refused while the card box is full, a coin gacha's confirm dialogs; then the
+// rules they rest on.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -79,6 +80,34 @@ namespace Game.Tests
             Assert.Null(Touchscreen.Tap("BoxSingleGo"));
             Player.Await(() => Player.Shows("カード所持数が最大です"));
             Assert.Equal(cards + 11, user.Cards.Count);
+        }
+
+        // A normal gacha paid in link coins: the confirm dialogs of its page and of each result's draw again show the
+        // coins before and after the draw.
+        [Fact]
+        public void ACoinGachasConfirmDialogsShowTheCoinsBeforeAndAfter()
+        {
+            Player.AtHome(u =>
+            {
+                u.Status["money"] = 1000;
+                Start.Boot.Server.State.Gacha["gachas"][2]["master"]["resource_spend__item_type_masters_id"] = 1;
+            });
+            Assert.Null(Touchscreen.Tap("Button 4"));
+            Player.Await(() => Player.On(UIScene.Id.Gacha) && Player.Shows("【Paladin】 Crusader"));
+            Assert.Null(Touchscreen.Tap("rightBannerArrow"));
+            Player.Await(() => Player.Shows("possessionSpendItemNum: 1000"));
+            Assert.Null(Touchscreen.Tap("SingleGo"));
+            Assert.True(Player.Shows("confirmSpendItem: 所持リンクコイン") && Player.Shows("confirmPossession: 1000 ⇒ 990"), Touchscreen.Screen());
+
+            Draw("SingleGo", UIScene.Id.GachaResult);
+            Assert.Null(Touchscreen.Tap("Panel - GachaResult/Continue"));
+            Assert.True(Player.Shows("confirmPossession: 990 ⇒ 980"), Touchscreen.Screen());
+            Assert.Null(Touchscreen.Tap("Panel - GachaResult/confirmDialog/Cancel"));
+            Assert.Null(Touchscreen.Tap("Panel - GachaResult/Close"));
+            Player.Await(() => Player.On(UIScene.Id.Gacha));
+            Draw("ContinueGo", UIScene.Id.GachaResult10);
+            Assert.Null(Touchscreen.Tap("Panel - GachaResult10/Continue"));
+            Assert.True(Player.Shows("confirmPossession: 890 ⇒ 790"), Touchscreen.Screen());
         }
 
         // The drop rates: a card's share of its group's share, per rarity from the highest.
